@@ -1,0 +1,10 @@
+namespace WebAdminComp
+{
+    class GenericDBWrapper : WebAdminComp.GenericDBService.GenericDBService
+    {
+        public GenericDBWrapper(string strURL)
+        {
+            this.Url = strURL + "GenericDBService.asmx";
+        }
+    }
+}
