@@ -11,6 +11,15 @@ namespace Example
             string text = args.Length > 0 ? args[0] : "hello";
             DateTime seed = args.Length > 1 ? DateTime.Parse(args[1], CultureInfo.InvariantCulture) : new DateTime(2024, 1, 1);
             Console.WriteLine("001 Gfn_Encrypt: " + new clsEncDec().Gfn_Encrypt(text, seed));
+            LORVETRO.GenericBL.ResourceManager.DCENValue["lblSave"] = "Save";
+            LORVETRO.GenericBL.ResourceManager.DCHIValue["lblSave"] = "सहेजें";
+            foreach (string culture in new[] { "hi-IN", "en-US" })
+            {
+                System.Threading.Thread.CurrentThread.CurrentUICulture = new CultureInfo(culture);
+                var html = new System.IO.StringWriter();
+                new FTWebControl.FTWebLabel { Text = "lblSave" }.RenderControl(new System.Web.UI.HtmlTextWriter(html));
+                Console.WriteLine("004 FTWebLabel (" + culture + "): " + html);
+            }
             return 0;
         }
     }
