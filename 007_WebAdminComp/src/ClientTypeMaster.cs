@@ -34,7 +34,7 @@ namespace WebAdminComp
 				
 				try
 				{
-					objDataTable = objDataFetcher.ExecuteTable(strQuery,out intReturn,out strMsg,0);
+					objDataTable = objDataFetcher.ExecuteTable(strQuery,ref intReturn,ref strMsg,0);
 				}
 				finally
 				{
@@ -72,7 +72,7 @@ namespace WebAdminComp
 				strQuery = "Exec stp_InsertNewClientTypeDetails '"+EscapeSql(strClientTypeId.ToUpper())+"','"+EscapeSql(strClientTypeName.ToUpper())+"', '"+EscapeSql(strBSECode)+"', "
 					+"'"+EscapeSql(strNSECode)+"','"+EscapeSql(strEnteredBy)+"','"+EscapeSql(strFlag)+"','"+EscapeSql(strStatus.Trim())+"'" ;
 				
-				nAffectedRows = Convert.ToInt32 (objDataFetcher.ExecuteQuery(strQuery,out intReturn, out strMsg));
+				nAffectedRows = Convert.ToInt32 (objDataFetcher.ExecuteQuery(strQuery,ref intReturn, ref strMsg));
 							
 				if (intReturn!=0)
 				{
@@ -107,7 +107,7 @@ namespace WebAdminComp
 				+ ",''," + (int)enumAction.Delete + ",'"+ EscapeSql(strEnteredBy.Trim()) +"'"
 				+ ",@nReturn output,@sOutPutMsg output,1  Select @nReturn  Select @sOutPutMsg";
 
-				flgFlag = Convert.ToInt32(objDataFetcher.ExecuteScalar(strQuery,out intReturn,out strMsg));
+				flgFlag = Convert.ToInt32(objDataFetcher.ExecuteScalar(strQuery,ref intReturn,ref strMsg));
 							
 				if (intReturn!=0)
 				{
@@ -144,7 +144,7 @@ namespace WebAdminComp
 				
 				try
 				{
-					objDataTable = objDataFetcher.ExecuteTable(strQuery,out intReturn,out strMsg,0);
+					objDataTable = objDataFetcher.ExecuteTable(strQuery,ref intReturn,ref strMsg,0);
 				}
 				finally
 				{

@@ -141,7 +141,7 @@ namespace WebAdminComp
 
 								try
 								{
-									nReturnFromSp = Convert.ToInt32(df.ExecuteScalar(strStoredProc,out nReturn,out strMsgString));
+									nReturnFromSp = Convert.ToInt32(df.ExecuteScalar(strStoredProc,ref nReturn,ref strMsgString));
 								}
 								finally
 								{
@@ -225,7 +225,7 @@ namespace WebAdminComp
 
 				try
 				{
-					objDataSet = objDataFetcher.ExecuteDataSet(strQuery,out intReturn,out strMsg);
+					objDataSet = objDataFetcher.ExecuteDataSet(strQuery,ref intReturn,ref strMsg);
 				}
 				finally
 				{

@@ -65,7 +65,7 @@ namespace WebAdminComp
                     {
                         //there are some problems with the file that has been uploaded.
                         base.FailedRecords = base.FailedRecords + 1;
-                        base.LogWriter.WriteLogEndUser(base.TimeStamp, "Import NSDL DP Import", "Wrong File Imported. Import Failed", strUserId);
+                        LogWriter.WriteLogEndUser(base.TimeStamp, "Import NSDL DP Import", "Wrong File Imported. Import Failed", strUserId);
                         break;
                     }
                     else
@@ -117,7 +117,7 @@ namespace WebAdminComp
                                     //Invalid Data For Client
 
                                     base.FailedRecords = base.FailedRecords + 1;
-                                    base.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseNSDLData", "For First Holder " + strH1Name.Trim() + " with Client ID " + strPin.Trim() + ": " + strMessage.Trim() + ". Import failed.", strUserId);
+                                    LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseNSDLData", "For First Holder " + strH1Name.Trim() + " with Client ID " + strPin.Trim() + ": " + strMessage.Trim() + ". Import failed.", strUserId);
                                     continue;
 
                                 }
@@ -143,41 +143,41 @@ namespace WebAdminComp
                             {
                                 //Client with Same DP exists
                                 base.FailedRecords = base.FailedRecords + 1;
-                                base.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseNSDLData", "For First Holder " + strH1Name.Trim() + " with Client ID " + strPin.Trim() + ": This record already exists.", strUserId);
+                                LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseNSDLData", "For First Holder " + strH1Name.Trim() + " with Client ID " + strPin.Trim() + ": This record already exists.", strUserId);
                             }
                             else
                                 if (intRetValue==4)
                                 {
                                     //Client with Same BenfId exists
                                     base.FailedRecords = base.FailedRecords + 1;
-                                    base.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseNSDLData", "For First Holder " + strH1Name.Trim() + " with Client ID " + strPin.Trim() + ": Client Beneficiary Id " + strBranchCode.Trim() + " is already mapped.", strUserId);
+                                    LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseNSDLData", "For First Holder " + strH1Name.Trim() + " with Client ID " + strPin.Trim() + ": Client Beneficiary Id " + strBranchCode.Trim() + " is already mapped.", strUserId);
                                 }
                                 else
                                     if (intRetValue==5)
                                     {
                                         //If Already Mapped
                                         base.FailedRecords = base.FailedRecords + 1;
-                                        base.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseNSDLData", "For First Holder " + strH1Name.Trim() + " with Client ID " + strPin.Trim() + ": Client Beneficiary Id " + strBranchCode.Trim() + " already exist in the system", strUserId);
+                                        LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseNSDLData", "For First Holder " + strH1Name.Trim() + " with Client ID " + strPin.Trim() + ": Client Beneficiary Id " + strBranchCode.Trim() + " already exist in the system", strUserId);
                                     }
                                     else
                                         if (intRetValue == 20)
                                         {
                                             //If Already Mapped
                                             base.FailedRecords = base.FailedRecords + 1;
-                                            base.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseNSDLData", "For First Holder " + strH1Name.Trim() + " with Client ID " + strPin.Trim() + ": Client Beneficiary Id " + strBranchCode.Trim() + " already mapped to other user ", strUserId);
+                                            LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseNSDLData", "For First Holder " + strH1Name.Trim() + " with Client ID " + strPin.Trim() + ": Client Beneficiary Id " + strBranchCode.Trim() + " already mapped to other user ", strUserId);
                                         }
                                         else if (intRetValue==10)
                                         {
                                             //Client with Same DP exists
                                             base.FailedRecords = base.FailedRecords + 1;
-                                            base.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseNSDLData", "For First Holder " + strH1Name.Trim() + " with Client ID " + strPin.Trim() + ": Client Beneficiary Id " + strBranchCode.Trim() + " already exist with other DP", strUserId);
+                                            LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseNSDLData", "For First Holder " + strH1Name.Trim() + " with Client ID " + strPin.Trim() + ": Client Beneficiary Id " + strBranchCode.Trim() + " already exist with other DP", strUserId);
                                         }
                                         else
                                             if (intRetValue==-1)
                                             {
                                                 //Invalid Data
                                                 base.FailedRecords = base.FailedRecords + 1;
-                                                base.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseNSDLData", "For First Holder " + strH1Name.Trim() + " with Client ID " + strPin.Trim() + ": Error occurred while importing the record.", strUserId);
+                                                LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseNSDLData", "For First Holder " + strH1Name.Trim() + " with Client ID " + strPin.Trim() + ": Error occurred while importing the record.", strUserId);
                                             }
                                             else
                                             {
@@ -188,7 +188,7 @@ namespace WebAdminComp
                             {
                                 //Imported record count error
                                 base.FailedRecords = base.FailedRecords + 1;
-                                this.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseNSDLData", strErrorMessage, strUserId);
+                                LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseNSDLData", strErrorMessage, strUserId);
                             }
                         }
                     }
@@ -199,7 +199,7 @@ namespace WebAdminComp
             {
                 //Invalid Data
 
-                base.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseNSDLData", "For Client " + strH1Name.Trim() + " with Client ID " + strPin.Trim() + ": " + excep.Message, strUserId);
+                LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseNSDLData", "For Client " + strH1Name.Trim() + " with Client ID " + strPin.Trim() + ": " + excep.Message, strUserId);
             }
             finally
             {
@@ -267,7 +267,7 @@ namespace WebAdminComp
                         if (strData == "")
                         {
                             base.FailedRecords = base.FailedRecords + 1;
-                            this.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "Import CDSL DP Import", "All fields are blank in record. Import Failed", strUserId);
+                            LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "Import CDSL DP Import", "All fields are blank in record. Import Failed", strUserId);
                             if (FailedRecords % 2 != 0)
                             {
                                 FailedRecords = FailedRecords - 1;
@@ -285,7 +285,7 @@ namespace WebAdminComp
                         {
                             //there are some problems with the file that has been uploaded.
                             base.FailedRecords = base.FailedRecords + 1;
-                            this.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "Import CDSL DP Import", "Wrong File Imported. Import Failed", strUserId);
+                            LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "Import CDSL DP Import", "Wrong File Imported. Import Failed", strUserId);
 
                             if (FailedRecords % 2 != 0)
                             {
@@ -348,14 +348,14 @@ namespace WebAdminComp
                                             catch
                                             {
                                                 base.FailedRecords = base.FailedRecords + 1;
-                                                base.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": Client Beneficiary Id is not provided. Import failed.", strUserId);
+                                                LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": Client Beneficiary Id is not provided. Import failed.", strUserId);
                                                 continue;
                                             }
                                         }
                                         else
                                         {
                                             base.FailedRecords = base.FailedRecords + 1;
-                                            base.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": Client Beneficiary Id is not provided. Import failed.", strUserId);
+                                            LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": Client Beneficiary Id is not provided. Import failed.", strUserId);
                                             continue;
                                         }
                                     }
@@ -363,7 +363,7 @@ namespace WebAdminComp
                                     {
                                         //Row Invalid
                                         base.FailedRecords = base.FailedRecords + 1;
-                                        base.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": Either the Client Beneficiary Id is not provided, or does not have 16 characters." +
+                                        LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": Either the Client Beneficiary Id is not provided, or does not have 16 characters." +
                                         "Client Beneficiary Id should be preceded with other 8 numeric characters. Import failed.", strUserId);
                                         LogWriter.WriteLog("FileParserDPImport", "ParseCDSLData", ex.Message);
                                         continue;
@@ -380,7 +380,7 @@ namespace WebAdminComp
                                 {
                                     //Invalid Set Data
                                     base.FailedRecords = base.FailedRecords + 1;
-                                    base.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": " + strMessage.Trim() + ". Import failed.", strUserId);
+                                    LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": " + strMessage.Trim() + ". Import failed.", strUserId);
                                     SETFLAG = '1';
                                     continue;
                                 }
@@ -404,7 +404,7 @@ namespace WebAdminComp
                                         {
                                             //Invalid Benificiary ID Data
                                             base.FailedRecords = base.FailedRecords + 1;
-                                            base.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": " + strMessage.Trim() + ". Import failed.", strUserId);
+                                            LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": " + strMessage.Trim() + ". Import failed.", strUserId);
                                             continue;
                                         }
                                     }
@@ -451,7 +451,7 @@ namespace WebAdminComp
                             if (intRowsAffected != 0 && boolRecord == true)
                             {
                                 base.FailedRecords = base.FailedRecords + 1;
-                                base.LogWriter.WriteLog("FileParserDPImport.cs", "ParseCDSLData", strErrorMessage);
+                                LogWriter.WriteLog("FileParserDPImport.cs", "ParseCDSLData", strErrorMessage);
                             }
                             else
                                 if (boolRecord == true)
@@ -460,28 +460,28 @@ namespace WebAdminComp
                                     {
                                         //Client with Same DP exists
                                         base.FailedRecords = base.FailedRecords + 1;
-                                        base.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": This record already exists.", strUserId);
+                                        LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": This record already exists.", strUserId);
                                     }
                                     else
                                         if (intRetValue == 4)
                                         {
                                             //Client with Same BenfId exists
                                             base.FailedRecords = base.FailedRecords + 1;
-                                            base.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": Client Beneficiary Id " + strBenID.Trim() + " is already mapped.", strUserId);
+                                            LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": Client Beneficiary Id " + strBenID.Trim() + " is already mapped.", strUserId);
                                         }
                                         else
                                             if (intRetValue==5)
                                             {
                                                 //If Already Mapped
                                                 base.FailedRecords = base.FailedRecords + 1;
-                                                base.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": Client Beneficiary Id " + strBenID.Trim() + " already exist in the system", strUserId);
+                                                LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": Client Beneficiary Id " + strBenID.Trim() + " already exist in the system", strUserId);
                                             }
                                             else
                                                 if (intRetValue == -1)
                                                 {
                                                     //Invalid Data
                                                     base.FailedRecords = base.FailedRecords + 1;
-                                                    base.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": Error occurred while importing the record.", strUserId);
+                                                    LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": Error occurred while importing the record.", strUserId);
                                                 }
                                                 else
                                                 {
@@ -492,7 +492,7 @@ namespace WebAdminComp
                                     {
                                         //Error occurred while inserting into the database
                                         base.FailedRecords = base.FailedRecords + 1;
-                                        this.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", strErrorMessage, strUserId);
+                                        LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", strErrorMessage, strUserId);
                                     }
                                 }
                         }
@@ -514,7 +514,7 @@ namespace WebAdminComp
             {
                 //Invalid Data
 
-                this.LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": " + excep.Message, strEnteredBy);
+                LogWriter.WriteLogEndUser(base.TimeStamp.ToString(), "ParseCDSLData", "For Holder " + strH1Name.Trim() + " with Client ID " + strClientId.Trim() + ": " + excep.Message, strEnteredBy);
 
                 
             }
@@ -581,7 +581,7 @@ namespace WebAdminComp
             }
             catch (Exception excep)
             {
-                this.LogWriter.WriteLog("frmImportDPClientMaster.cs", "ValidateBeneficiaryId", excep.Message);
+                LogWriter.WriteLog("frmImportDPClientMaster.cs", "ValidateBeneficiaryId", excep.Message);
                 return false;
             }
             return true;
@@ -798,7 +798,7 @@ namespace WebAdminComp
             }
             catch (Exception excep)
             {
-                this.LogWriter.WriteLog("frmImportDPClientMaster.cs", "ValidateDP", excep.Message);
+                LogWriter.WriteLog("frmImportDPClientMaster.cs", "ValidateDP", excep.Message);
                 return false;
             }
 

@@ -219,7 +219,7 @@ namespace WebAdminComp
                 int intErrCode = 0;
                 df = new DataFetcher(strWAConnString);
                 strQuery = " Exec stp_GetNewMigrationId";
-                object objResult = df.ExecuteScalar(strQuery, out intErrCode, out strErrorMsg);
+                object objResult = df.ExecuteScalar(strQuery, ref intErrCode, ref strErrorMsg);
                 if (intErrCode == 0)
                 {
                     if (objResult != null)
@@ -261,7 +261,7 @@ namespace WebAdminComp
 
                 DataTable dt = new DataTable();
                 strQuery = "Exec stp_ViewOdinManagerSettings '" + EscapeSql(strManagerIP) + "'";
-                dt = df.ExecuteTable(strQuery, out intErrCode, out strErrorMsg, 0);
+                dt = df.ExecuteTable(strQuery, ref intErrCode, ref strErrorMsg, 0);
 
                 if (intErrCode == 0)
                 {
@@ -305,7 +305,7 @@ namespace WebAdminComp
 
                 DataTable dt = new DataTable();
                 strQuery = "Exec stp_ViewLastMigrationDetails '" + EscapeSql(strManagerIP) + "','" + EscapeSql(strCategory) + "'";
-                dt = df.ExecuteTable(strQuery, out intErrCode, out strErrorMsg, 0);
+                dt = df.ExecuteTable(strQuery, ref intErrCode, ref strErrorMsg, 0);
 
                 if (intErrCode == 0)
                 {
@@ -349,7 +349,7 @@ namespace WebAdminComp
                 df = new DataFetcher(strWAConnString);
 
                 DataTable dt = new DataTable();
-                dt = df.ExecuteTable(strQuery, out intErrCode, out strErrorMsg, 0);
+                dt = df.ExecuteTable(strQuery, ref intErrCode, ref strErrorMsg, 0);
                 if (intErrCode == 0)
                 {
                     if (dt != null)
@@ -402,7 +402,7 @@ namespace WebAdminComp
                 strQuery = " Exec stp_InsertMigratedUsersErrorLog '" + EscapeSql(strMigrationId) + "', '" + EscapeSql(strUserId) + "', '" + EscapeSql(strGroupId) + "', " +
                             "" + intCategory + ", '" + EscapeSql(strManagerIP) + "', '" + EscapeSql(strOdinDBName) + "', '" + EscapeSql(strErrorMsg) + "', '" + strIp + "' ";
                 df = new DataFetcher(strWAConnString);
-                delResult = df.ExecuteQuery(strQuery, out intErrCode, out strErrorMessage);
+                delResult = df.ExecuteQuery(strQuery, ref intErrCode, ref strErrorMessage);
                 if (intErrCode != 0)
                 {
                     LogWriter.WriteLog("frmMigrateUsers.cs", "InsertMigratedUserErrorLog", strErrorMessage);
@@ -433,7 +433,7 @@ namespace WebAdminComp
                 int intResult;
                 strQuery = " Exec stp_UpdateLastMigrationTime '" + EscapeSql(strManagerIP) + "','" + EscapeSql(strCategory) + "','" + EscapeSql(strOdinDB) + "', '" + EscapeSql(strLastMigrationTime) + "'";
                 df = new DataFetcher(strWAConnString);
-                intResult = df.ExecuteQuery(strQuery, out intErrCode, out strErrorMsg);
+                intResult = df.ExecuteQuery(strQuery, ref intErrCode, ref strErrorMsg);
                 if (intErrCode != 0)
                 {
                     LogWriter.WriteLog("frmMigrateUsers.cs", "UpdateLastMigrationTime", strErrorMsg);

@@ -39,7 +39,7 @@ namespace WebAdminComp
                 {
                     case (int)DBMethod.Normal:
                         DataFetcher dfData = new DataFetcher(strConnection);
-                        dtRes = dfData.ExecuteTable(strQuery, out intRes, out strErrMsg, 0);
+                        dtRes = dfData.ExecuteTable(strQuery, ref intRes, ref strErrMsg, 0);
                         dfData.CloseConnection();
 
                         if (intRes != (int)MessageDefinitions.SUCCESS)
@@ -54,7 +54,7 @@ namespace WebAdminComp
                     case (int)DBMethod.WebService:
                         GenericDBWrapper objDBWrapper = new GenericDBWrapper(strConnection);
                         DataSet Dset = new DataSet(); 
-                        Dset = objDBWrapper.ExecuteDataTable(strUserId, objDBWrapper.WEBADMINCon, strQuery, 0, strSource + "-WebAdminComp-clsUserList.cs-GetMasterDetails");
+                        Dset = objDBWrapper.ExecuteDataTable(strUserId, objDBWrapper.get_WEBADMINCon(), strQuery, 0, strSource + "-WebAdminComp-clsUserList.cs-GetMasterDetails");
                         if (Dset == null)
                         {
                             LogWriter.WriteLog("clsUserList.cs", "GetMasterDetails", "Web Service returns null");
@@ -109,7 +109,7 @@ namespace WebAdminComp
 							+ "'" + EscapeSql(strGroupId.Trim()) + "', '" 
 							+ EscapeSql(strEnteredBy) + "' ";
 
-				dtRes = dfData.ExecuteTable(strQuery, out intRes, out strErrMsg, 0);
+				dtRes = dfData.ExecuteTable(strQuery, ref intRes, ref strErrMsg, 0);
 				dfData.CloseConnection();
 
 				if(intRes != (int)MessageDefinitions.SUCCESS)
@@ -140,7 +140,7 @@ namespace WebAdminComp
 				// A null user id throws at Trim, so the caller gets an empty table rather than
 				// null.
 				strQuery = "Exec stp_GetIPOMapping '" + EscapeSql(strUserId.Trim()) + "'";				
-				dtRes = dfData.ExecuteTable(strQuery, out intRes, out strErrMsg, 0);
+				dtRes = dfData.ExecuteTable(strQuery, ref intRes, ref strErrMsg, 0);
 				dfData.CloseConnection();
 
 				if(intRes != (int)MessageDefinitions.SUCCESS)
@@ -174,7 +174,7 @@ namespace WebAdminComp
 					+ EscapeSql(strUserId.Trim()) 
 					+ "', '" + EscapeSql(strGroupId.Trim()) + "'";
 				
-				dtRes = dfData.ExecuteTable(strQuery, out intRes, out strErrMsg, 0);
+				dtRes = dfData.ExecuteTable(strQuery, ref intRes, ref strErrMsg, 0);
 				dfData.CloseConnection();
 
 				if(intRes != (int)MessageDefinitions.SUCCESS)
@@ -208,7 +208,7 @@ namespace WebAdminComp
 					+ EscapeSql(strUserId.Trim()) 
 					+ "'";
 				
-				dtRes = dfData.ExecuteTable(strQuery, out intRes, out strErrMsg, 0);
+				dtRes = dfData.ExecuteTable(strQuery, ref intRes, ref strErrMsg, 0);
 				dfData.CloseConnection();
 
 				if(intRes != (int)MessageDefinitions.SUCCESS)
@@ -241,7 +241,7 @@ namespace WebAdminComp
 					+ EscapeSql(strUserId.Trim()) 
 					+ "'";
 
-				dtRes = dfData.ExecuteTable(strQuery, out intRes, out strErrMsg, 0);
+				dtRes = dfData.ExecuteTable(strQuery, ref intRes, ref strErrMsg, 0);
 				dfData.CloseConnection();
 
 				if(intRes != (int)MessageDefinitions.SUCCESS)
@@ -272,7 +272,7 @@ namespace WebAdminComp
 				
 				DataFetcher dfData = new DataFetcher(strConnection);
 				strQuery = "Exec stp_GetUserBankDetails '" + EscapeSql(strApplicantID.Trim()) + "'";
-				dtRes = dfData.ExecuteTable(strQuery, out intRes, out strErrMsg, 0);
+				dtRes = dfData.ExecuteTable(strQuery, ref intRes, ref strErrMsg, 0);
 				dfData.CloseConnection();
 
 				if(intRes != (int)MessageDefinitions.SUCCESS)
@@ -325,7 +325,7 @@ namespace WebAdminComp
                     + "'', " + intCategory + ", '" 
                     + EscapeSql(strSubBrokerCode) + "', '" + EscapeSql(strFHName) + "','" + EscapeSql(strEnteredBy) + "' ";
 				
-				dfData.ExecuteQuery(strQuery, out intRes, out strErrMsg);
+				dfData.ExecuteQuery(strQuery, ref intRes, ref strErrMsg);
 				dfData.CloseConnection();
 
 				if(intRes != (int)MessageDefinitions.SUCCESS)
@@ -355,7 +355,7 @@ namespace WebAdminComp
                 // The argument order must match stp_InsertIPODetailsMapping: user, branch, client
                 // type, category, entered by.
                 strQuery = "Exec stp_InsertIPODetailsMapping '" + EscapeSql(strUserId) + "', '" + EscapeSql(strBranch) + "', " + "'" + EscapeSql(strClientType) + "', '" + EscapeSql(strApplicationCategory) + "', '"+ EscapeSql(strEnteredBy)+ "'";				                
-                dfData.ExecuteQuery(strQuery, out intRes, out strErrMsg);				
+                dfData.ExecuteQuery(strQuery, ref intRes, ref strErrMsg);				
 				dfData.CloseConnection();
 
 				if(intRes != (int)MessageDefinitions.SUCCESS)
@@ -404,7 +404,7 @@ namespace WebAdminComp
 					+ iODINCategory + ", '"
 					+ cModifyFlag + "' ";
 					
-					dfData.ExecuteQuery(strQuery, out intRes, out strErrMsg);
+					dfData.ExecuteQuery(strQuery, ref intRes, ref strErrMsg);
 				    dfData.CloseConnection();
 
 				    if(intRes != (int)MessageDefinitions.SUCCESS)
@@ -449,7 +449,7 @@ namespace WebAdminComp
 					+ "'" + EscapeSql(strEmailId) + "', '" 
 					+ cModifyFlag + "' ";
 					
-					dfData.ExecuteQuery(strQuery, out intRes, out strErrMsg);
+					dfData.ExecuteQuery(strQuery, ref intRes, ref strErrMsg);
 				    dfData.CloseConnection();
 
 				    if(intRes != (int)MessageDefinitions.SUCCESS)
@@ -497,7 +497,7 @@ namespace WebAdminComp
 					+ EscapeSql(strEmail) + "', " 
 					+ "'" + EscapeSql(strUserId) + "','" + EscapeSql(strEnteredBy) + "'";
 				
-				dfData.ExecuteQuery(strQuery, out intRes, out strErrMsg);
+				dfData.ExecuteQuery(strQuery, ref intRes, ref strErrMsg);
 				dfData.CloseConnection();
 
 				if(intRes != (int)MessageDefinitions.SUCCESS)
@@ -521,13 +521,13 @@ namespace WebAdminComp
             try
             {
                 string strQuery = "";
-                int iRes;
-                string strMsg;
+                int iRes = 0;
+                string strMsg = "";
 
                 DataFetcher dfData = new DataFetcher(strConnection);
 
                 strQuery = "Exec stp_CheckDuplicateBankAccount '" + EscapeSql(strApplicantId) + "', " + "'" + EscapeSql(strAccountNo) + "', '" + EscapeSql(strCustomerId) + "', '" + EscapeSql(strBankId) + "' ";
-                dt = dfData.ExecuteTable(strQuery, out iRes, out strMsg, 0);
+                dt = dfData.ExecuteTable(strQuery, ref iRes, ref strMsg, 0);
                 dfData.CloseConnection();
 
                 if (iRes != (int)MessageDefinitions.SUCCESS)
@@ -571,7 +571,7 @@ namespace WebAdminComp
 					+ cDefaultBank + "', '" 
 					+ EscapeSql(strEnteredBy) + "'";
 				
-				dfData.ExecuteQuery(strQuery, out intRes, out strErrMsg);
+				dfData.ExecuteQuery(strQuery, ref intRes, ref strErrMsg);
 				dfData.CloseConnection();
 
 				if(intRes != (int)MessageDefinitions.SUCCESS)
@@ -606,7 +606,7 @@ namespace WebAdminComp
 					+ EscapeSql(strUserId) + "', '" 
 					+ EscapeSql(strGroupId) + "', '" 
 					+ EscapeSql(strEnteredBy) + "'";
-                dfData.ExecuteQuery(strQuery, out intRes, out strErrMsg);
+                dfData.ExecuteQuery(strQuery, ref intRes, ref strErrMsg);
 				dfData.CloseConnection();
 
 				if(intRes == (int)MessageDefinitions.SUCCESS)
@@ -641,7 +641,7 @@ namespace WebAdminComp
 				// This procedure takes no arguments.
 				strQuery = "Exec stp_GetSecretQuestions";
 				
-				dtRes = dfData.ExecuteTable(strQuery, out intRes, out strErrMsg, 0);
+				dtRes = dfData.ExecuteTable(strQuery, ref intRes, ref strErrMsg, 0);
 				dfData.CloseConnection();
 
 				if(intRes != (int)MessageDefinitions.SUCCESS)
@@ -677,7 +677,7 @@ namespace WebAdminComp
 
                 strQuery = "Exec stp_CheckForDuplicateUserId '" + EscapeSql(strUserId) + "'";
 
-                object obj = dfData.ExecuteScalar(strQuery, out intRes, out strErrMsg);                
+                object obj = dfData.ExecuteScalar(strQuery, ref intRes, ref strErrMsg);                
                 dfData.CloseConnection();
 
                 strRes = Convert.ToString(obj);
@@ -721,7 +721,7 @@ namespace WebAdminComp
 					+ EscapeSql(strSecretAnswer) + "', '" 
 					+ EscapeSql(strEnteredBy) + "'";
 				
-				dfData.ExecuteQuery(strQuery, out intRes, out strErrMsg);
+				dfData.ExecuteQuery(strQuery, ref intRes, ref strErrMsg);
 				dfData.CloseConnection();
 
 				if(intRes != (int)MessageDefinitions.SUCCESS)
@@ -770,7 +770,7 @@ namespace WebAdminComp
 
                 string strResult = "";
 
-                object objrt = dfData.ExecuteScalar(strQuery, out intRes, out strErrMsg);
+                object objrt = dfData.ExecuteScalar(strQuery, ref intRes, ref strErrMsg);
                 // A null scalar throws here. That lands in the catch, which returns a FAILURE row.
                 strResult = objrt.ToString(); 
 
@@ -829,7 +829,7 @@ namespace WebAdminComp
                 {
                     case (int)DBMethod.Normal:
                         DataFetcher dfData = new DataFetcher(strConnection);
-                        dtRes = dfData.ExecuteTable(strQuery, out intRes, out strErrMsg, 0);
+                        dtRes = dfData.ExecuteTable(strQuery, ref intRes, ref strErrMsg, 0);
                         dfData.CloseConnection();
 
                         if (intRes != (int)MessageDefinitions.SUCCESS)
@@ -844,7 +844,7 @@ namespace WebAdminComp
                         DataSet Dset = new DataSet();
                         // The wrapper receives strEnteredBy as its user id, not strUserId. In this
                         // method strUserId is never read.
-                        Dset = objDBWrapper.ExecuteDataTable(strEnteredBy, objDBWrapper.WEBADMINCon, strQuery, 0, strSource + "-WebAdminComp-clsUserList.cs-GetMappedUsers");
+                        Dset = objDBWrapper.ExecuteDataTable(strEnteredBy, objDBWrapper.get_WEBADMINCon(), strQuery, 0, strSource + "-WebAdminComp-clsUserList.cs-GetMappedUsers");
                         if (Dset == null)
                         {
                             LogWriter.WriteLog("clsUserList.cs", "GetMappedUsers", "Web Service returns null");
@@ -882,7 +882,7 @@ namespace WebAdminComp
 				strQuery = "Exec stp_GetUserMappingDetails '" 
 					+ EscapeSql(strUserId) + "'";
 				
-				dtRes = dfData.ExecuteTable(strQuery, out intRes, out strErrMsg, 0);
+				dtRes = dfData.ExecuteTable(strQuery, ref intRes, ref strErrMsg, 0);
 				dfData.CloseConnection();
 
 				if(intRes != (int)MessageDefinitions.SUCCESS)
@@ -915,7 +915,7 @@ namespace WebAdminComp
 					+ EscapeSql(strUserId) + "'" +
                     ",'" + EscapeSql(strMappedUserId) + "', '" + EscapeSql(strEnteredBy) + "'";
 				
-				dfData.ExecuteQuery(strQuery, out intRes, out strErrMsg);
+				dfData.ExecuteQuery(strQuery, ref intRes, ref strErrMsg);
 				dfData.CloseConnection();
 
 				if(intRes != (int)MessageDefinitions.SUCCESS)
@@ -947,7 +947,7 @@ namespace WebAdminComp
 					+ intStatus + ", '" 
 					+ EscapeSql(strEnteredBy) + "' ";
 				
-				dfData.ExecuteQuery(strQuery, out intRes, out strErrMsg);
+				dfData.ExecuteQuery(strQuery, ref intRes, ref strErrMsg);
 				dfData.CloseConnection();
 
 				if(intRes != (int)MessageDefinitions.SUCCESS)
@@ -984,7 +984,7 @@ namespace WebAdminComp
 					+ EscapeSql(strUserId.Trim()) 
 					+ "'";
 				
-				dtRes = dfData.ExecuteTable(strQuery, out intRes, out strErrMsg, 0);
+				dtRes = dfData.ExecuteTable(strQuery, ref intRes, ref strErrMsg, 0);
 				dfData.CloseConnection();
 
 				if(intRes != (int)MessageDefinitions.SUCCESS)
@@ -1028,7 +1028,7 @@ namespace WebAdminComp
                 {
                     case (int)DBMethod.Normal:
                         DataFetcher dfData = new DataFetcher(strConnection);
-                        dtRes = dfData.ExecuteTable(strQuery, out intRes, out strErrMsg, 0);
+                        dtRes = dfData.ExecuteTable(strQuery, ref intRes, ref strErrMsg, 0);
                         dfData.CloseConnection();
 
                         if (intRes != (int)MessageDefinitions.SUCCESS)
@@ -1043,7 +1043,7 @@ namespace WebAdminComp
                         DataSet Dset = new DataSet();
                         // The source tag reuses the GetMappedUsers suffix, so log entries from
                         // this call carry that name.
-                        Dset = objDBWrapper.ExecuteDataTable(strEnteredBy, objDBWrapper.WEBADMINCon, strQuery, 0, strSource + "-WebAdminComp-clsUserList.cs-GetMappedUsers");
+                        Dset = objDBWrapper.ExecuteDataTable(strEnteredBy, objDBWrapper.get_WEBADMINCon(), strQuery, 0, strSource + "-WebAdminComp-clsUserList.cs-GetMappedUsers");
                         if (Dset == null)
                         {
                             LogWriter.WriteLog("clsUserList.cs", "GetRetailUsers", "Web Service returns null");
