@@ -20,6 +20,10 @@ namespace Example
                 new FTWebControl.FTWebLabel { Text = "lblSave" }.RenderControl(new System.Web.UI.HtmlTextWriter(html));
                 Console.WriteLine("004 FTWebLabel (" + culture + "): " + html);
             }
+            var branches = new WebAdminComp.BranchMaster(System.Configuration.ConfigurationManager.AppSettings["WEBADMINCon"]);
+            branches.UpdateBranchMaster("MUM01", "MUMBAI", '1', '1', '1', "example", "A");
+            foreach (System.Data.DataRow row in branches.GetBranchMaster("N", "", "", 0).Rows)
+                Console.WriteLine("007 GetBranchMaster: " + row["sBranchId"] + " " + row["sBranchName"] + " NSE=" + row["cNSE"] + " BSE=" + row["cBSE"]);
             return 0;
         }
     }
