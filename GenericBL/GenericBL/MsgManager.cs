@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using System.IO;
+
+namespace LORVETRO.GenericBL
+{
+    /// <summary>Texts of the message codes, read once from Messages.txt (CODE=text lines) beside this assembly.</summary>
+    public static class MsgManager
+    {
+        static Dictionary<string, string> dictMessages;
+
+        public static string GetMsgCodeValue(string strCode)
+        {
+            if (dictMessages == null)
+            {
+                var dict = new Dictionary<string, string>();
+                foreach (string strLine in File.ReadAllLines(Path.Combine(Path.GetDirectoryName(typeof(MsgManager).Assembly.Location), "Messages.txt")))
+                {
+                    int nPos = strLine.IndexOf('=');
+                    if (nPos > 0)
+                        dict[strLine.Substring(0, nPos).Trim()] = strLine.Substring(nPos + 1).Trim();
+                }
+                dictMessages = dict;
+            }
+            string strText;
+            // An unknown code comes back as itself, so the message still names what went wrong.
+            return strCode != null && dictMessages.TryGetValue(strCode, out strText) ? strText : strCode;
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System.IO;
+using System.IO.Compression;
+
+namespace LORVETRO.TradingBL
+{
+    public static class CompressionObject
+    {
+        /// <summary>The bytes GZip-compressed (Compress) or expanded (UnCompress) for the queue; abyKey is unused.</summary>
+        public static byte[] GetDataToSend(byte[] abyData, byte[] abyKey, MSMQHandler.Constants.CompressSwitch enmSwitch)
+        {
+            using (MemoryStream msResult = new MemoryStream())
+            {
+                if (enmSwitch == MSMQHandler.Constants.CompressSwitch.Compress)
+                {
+                    using (GZipStream gzStream = new GZipStream(msResult, CompressionMode.Compress, true))
+                        gzStream.Write(abyData, 0, abyData.Length);
+                }
+                else
+                {
+                    using (GZipStream gzStream = new GZipStream(new MemoryStream(abyData), CompressionMode.Decompress))
+                        gzStream.CopyTo(msResult);
+                }
+                return msResult.ToArray();
+            }
+        }
+    }
+}
