@@ -11,6 +11,7 @@ namespace Example
             string text = args.Length > 0 ? args[0] : "hello";
             DateTime seed = args.Length > 1 ? DateTime.Parse(args[1], CultureInfo.InvariantCulture) : new DateTime(2024, 1, 1);
             Console.WriteLine("001 Gfn_Encrypt: " + new clsEncDec().Gfn_Encrypt(text, seed));
+            Console.WriteLine("002 Base64 encode: " + com.quabetec.feba.tools.shoppingmallencryption.ShoppingMallBase64EncoderDecoder.encode(System.Text.Encoding.UTF8.GetBytes(text)));
             LORVETRO.GenericBL.ResourceManager.DCENValue["lblSave"] = "Save";
             LORVETRO.GenericBL.ResourceManager.DCHIValue["lblSave"] = "सहेजें";
             foreach (string culture in new[] { "hi-IN", "en-US" })
