@@ -1,9 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 
 namespace LORVETRO.GenericBL
 {
-    /// <summary>Texts of the message codes, read once from Messages.txt (CODE=text lines) beside this assembly.</summary>
+    /// <summary>Texts of the message codes, read once from Messages.txt (CODE=text lines) beside this assembly (its original place, not a shadow copy).</summary>
     public static class MsgManager
     {
         static Dictionary<string, string> dictMessages;
@@ -13,7 +14,7 @@ namespace LORVETRO.GenericBL
             if (dictMessages == null)
             {
                 var dict = new Dictionary<string, string>();
-                foreach (string strLine in File.ReadAllLines(Path.Combine(Path.GetDirectoryName(typeof(MsgManager).Assembly.Location), "Messages.txt")))
+                foreach (string strLine in File.ReadAllLines(Path.Combine(Path.GetDirectoryName(new Uri(typeof(MsgManager).Assembly.CodeBase).LocalPath), "Messages.txt")))
                 {
                     int nPos = strLine.IndexOf('=');
                     if (nPos > 0)
