@@ -106,9 +106,9 @@ namespace LORVETRO.MutualFundBL
         /// Installment orders take their own path; every other mode (new, modify, cancel) goes
         /// through ValidateAndSaveTransaction.
         /// </summary>
-        public FT.GenericBL.GenericResponse SubmitTransaction(TransactionDetails objTransactionDetails, UserBL.User objUserDetails, bool bXPlazaEnabled)
+        public LORVETRO.GenericBL.GenericResponse SubmitTransaction(TransactionDetails objTransactionDetails, UserBL.User objUserDetails, bool bXPlazaEnabled)
         {
-            FT.GenericBL.GenericResponse objGenericResponse;
+            LORVETRO.GenericBL.GenericResponse objGenericResponse;
             // The transaction mode is held as a string, so it is compared with the numeric enum
             // value converted to text, for example "2" against "2".
             if (objTransactionDetails.TransactionMode == Convert.ToInt16(TxnType.TMODE_INSTALLMENT).ToString())
@@ -128,9 +128,9 @@ namespace LORVETRO.MutualFundBL
         /// at once. OEUIMode "S" only adds confirmation messages, while "C" also saves and forwards
         /// the order.
         /// </summary>
-        private FT.GenericBL.GenericResponse ValidateAndSaveTransaction(TransactionDetails objTransactionDetails, UserBL.User objUserDetails,bool bXPlazaEnabled)
+        private LORVETRO.GenericBL.GenericResponse ValidateAndSaveTransaction(TransactionDetails objTransactionDetails, UserBL.User objUserDetails,bool bXPlazaEnabled)
         {
-            FT.GenericBL.GenericResponse objGenericResponse = new FT.GenericBL.GenericResponse(), objTmp;
+            LORVETRO.GenericBL.GenericResponse objGenericResponse = new LORVETRO.GenericBL.GenericResponse(), objTmp;
             // For modify and cancel requests, the stored order is loaded by its sequence number so
             // the new request can be compared with it. Its amount and units are kept as the old
             // values.
@@ -151,7 +151,7 @@ namespace LORVETRO.MutualFundBL
                         // Extra rules apply only when all three hold: the exchange is BSE, online
                         // mode is ON, and the stored order came through channel 1. Any other order
                         // may be modified only while its status is 1.
-                        if (objTransactionDetails.ExchangeCode == (int)ExchangeType.BSE && FT.GenericBL.MFConfigManager.MF_BSE_STARMF_ONLINE_MODE == "ON" && objOldTransactionDetails.OrderChannel == 1)
+                        if (objTransactionDetails.ExchangeCode == (int)ExchangeType.BSE && LORVETRO.GenericBL.MFConfigManager.MF_BSE_STARMF_ONLINE_MODE == "ON" && objOldTransactionDetails.OrderChannel == 1)
                         {
                             // This check does not stop the later checks. Its message is added
                             // alongside any others.
@@ -183,7 +183,7 @@ namespace LORVETRO.MutualFundBL
                             if (!objFolioDetails.IsExchGatewayConnected)
                             {
                                 objGenericResponse.ResponseStatus = false;
-                                objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF257"));
+                                objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF257"));
                             }
                             // This condition reads the new type for "P" but the stored type for
                             // "R". The cancel branch below uses the same mix.
@@ -201,7 +201,7 @@ namespace LORVETRO.MutualFundBL
                             if (objOldTransactionDetails.OrderStatus != 2 && objOldTransactionDetails.OrderStatus != 10)
                             {
                                 objGenericResponse.ResponseStatus = false;
-                                objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF12"));
+                                objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF12"));
                             }
                             else
                             {
@@ -214,7 +214,7 @@ namespace LORVETRO.MutualFundBL
                                 if (Convert.ToDateTime(objOldTransactionDetails.ExchOrderDate).Date != DateTime.Now.Date && !objOldTransactionDetails.PostCutOffOrder)
                                 {
                                     objGenericResponse.ResponseStatus = false;
-                                    objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF247"));
+                                    objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF247"));
                                 }
                             }
                             if (!string.IsNullOrWhiteSpace(objOldTransactionDetails.BSEUCCMode))
@@ -233,7 +233,7 @@ namespace LORVETRO.MutualFundBL
                         else if (objOldTransactionDetails.OrderStatus != 1)
                         {
                             objGenericResponse.ResponseStatus = false;
-                            objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF12"));
+                            objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF12"));
                         }
                     }
                     else if (objTransactionDetails.TransactionMode == Convert.ToInt16(TxnType.TMODE_CANCEL).ToString())
@@ -241,7 +241,7 @@ namespace LORVETRO.MutualFundBL
                         // The cancel path uses the same BSE online and channel-1 conditions as
                         // modification. SIP and SWP orders may also be cancelled at status 3,
                         // while P and R orders may only be cancelled at status 2 or 10.
-                        if (objTransactionDetails.ExchangeCode == (int)ExchangeType.BSE && FT.GenericBL.MFConfigManager.MF_BSE_STARMF_ONLINE_MODE == "ON" && objOldTransactionDetails.OrderChannel == 1)
+                        if (objTransactionDetails.ExchangeCode == (int)ExchangeType.BSE && LORVETRO.GenericBL.MFConfigManager.MF_BSE_STARMF_ONLINE_MODE == "ON" && objOldTransactionDetails.OrderChannel == 1)
                         {
                             bool bOrderStatusValid = true;
                             if (objOldTransactionDetails.TransactionType == "SIP" || objOldTransactionDetails.TransactionType == "SWP")
@@ -249,7 +249,7 @@ namespace LORVETRO.MutualFundBL
                                 if (objOldTransactionDetails.OrderStatus != 2 && objOldTransactionDetails.OrderStatus != 10 && objOldTransactionDetails.OrderStatus != 3)
                                 {
                                     objGenericResponse.ResponseStatus = false;
-                                    objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF11"));
+                                    objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF11"));
                                     bOrderStatusValid = false;
                                 }
                             }
@@ -258,7 +258,7 @@ namespace LORVETRO.MutualFundBL
                                 if (objOldTransactionDetails.OrderStatus != 2 && objOldTransactionDetails.OrderStatus != 10)
                                 {
                                     objGenericResponse.ResponseStatus = false;
-                                    objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF11"));
+                                    objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF11"));
                                     bOrderStatusValid = false;
                                 }
                             }
@@ -309,7 +309,7 @@ namespace LORVETRO.MutualFundBL
                                     if (oldOrderDate.Date != DateTime.Now.Date && !objOldTransactionDetails.PostCutOffOrder)
                                     {
                                         objGenericResponse.ResponseStatus = false;
-                                        objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF247"));
+                                        objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF247"));
                                     }
                                 }
                             }
@@ -346,7 +346,7 @@ namespace LORVETRO.MutualFundBL
                         else if (objOldTransactionDetails.OrderStatus != 1)
                         {
                             objGenericResponse.ResponseStatus = false;
-                            objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF12"));
+                            objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF12"));
                         }
                     }
                 }
@@ -366,7 +366,7 @@ namespace LORVETRO.MutualFundBL
             if (!objAMCBrokerDetails.ValidAMC)
             {
                 objGenericResponse.ResponseStatus = false;
-                objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF149"));
+                objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF149"));
             }
             else
             {
@@ -378,10 +378,10 @@ namespace LORVETRO.MutualFundBL
                 }
                 else if (objTransactionDetails.OrderType != "TRIGGER")
                 {
-                    FT.GenericBL.GenericResponse holdingValidated = new FT.GenericBL.GenericResponse();
+                    LORVETRO.GenericBL.GenericResponse holdingValidated = new LORVETRO.GenericBL.GenericResponse();
                     // When holding validation is ON, the folio's held units are passed in so that
                     // amounts or units can be checked against the holding.
-                    if (FT.GenericBL.MFConfigManager.MF_HOLDING_VALIDATION == "ON")
+                    if (LORVETRO.GenericBL.MFConfigManager.MF_HOLDING_VALIDATION == "ON")
                     {
                         holdingValidated = objScheme.ValidateTransaction(objTransactionDetails, objFolioDetails.HoldingUnits, objUserDetails.UserInfo.MFConString);
                     }
@@ -419,39 +419,39 @@ namespace LORVETRO.MutualFundBL
                             objGenericResponse.AddMessages(lstDisclaimers);
                         // Optional messages are added only when their text is configured as
                         // non-blank, so an empty configured text suppresses them.
-                        if (FT.GenericBL.MsgManager.GetMsgCodeValue("MF203").Trim().Length > 0)
+                        if (LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF203").Trim().Length > 0)
                         {
-                            objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF203"));
+                            objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF203"));
                         }
-                        if (objTransactionDetails.EUINDeclaration == "N" && FT.GenericBL.MsgManager.GetMsgCodeValue("MF235").Trim().Length > 0)
+                        if (objTransactionDetails.EUINDeclaration == "N" && LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF235").Trim().Length > 0)
                         {
-                            objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF235"));
+                            objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF235"));
                         }
-                        if (objTransactionDetails.IsUserDefinedEUIN && FT.GenericBL.MsgManager.GetMsgCodeValue("MF236").Trim().Length > 0)
+                        if (objTransactionDetails.IsUserDefinedEUIN && LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF236").Trim().Length > 0)
                         {
-                            objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF236"));
+                            objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF236"));
                         }
-                        if (objTransactionDetails.ExchangeCode == (int)ExchangeType.BSE && FT.GenericBL.MFConfigManager.MF_BSE_STARMF_ONLINE_MODE == "ON")
+                        if (objTransactionDetails.ExchangeCode == (int)ExchangeType.BSE && LORVETRO.GenericBL.MFConfigManager.MF_BSE_STARMF_ONLINE_MODE == "ON")
                         {
                             // After cut-off, the parking notice MF254 takes priority over the
                             // gateway-down notice MF253.
                             if (objScheme.IsPostCutOffTime)
                             {
-                                if (FT.GenericBL.MFConfigManager.MF_BSE_PARK_ORDERS_POST_CUTOFF == "ON")
-                                    objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF254"));
-                                else if (!objFolioDetails.IsExchGatewayConnected && FT.GenericBL.MFConfigManager.MF_BSE_PARK_MF_ORDERS == "ON")
-                                    objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF253"));
+                                if (LORVETRO.GenericBL.MFConfigManager.MF_BSE_PARK_ORDERS_POST_CUTOFF == "ON")
+                                    objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF254"));
+                                else if (!objFolioDetails.IsExchGatewayConnected && LORVETRO.GenericBL.MFConfigManager.MF_BSE_PARK_MF_ORDERS == "ON")
+                                    objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF253"));
                             }
-                            else if (!objFolioDetails.IsExchGatewayConnected && FT.GenericBL.MFConfigManager.MF_BSE_PARK_MF_ORDERS == "ON")
-                                objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF253"));
+                            else if (!objFolioDetails.IsExchGatewayConnected && LORVETRO.GenericBL.MFConfigManager.MF_BSE_PARK_MF_ORDERS == "ON")
+                                objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF253"));
                         }
                         if (objTransactionDetails.IsRTADirectTransferModePurAndSIP)
                         {
-                            objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF245"));
+                            objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF245"));
                         }
                         else
                         {
-                            objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF201"));
+                            objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF201"));
                         }
                     }
                     // The post-cut-off flag is set before the save, so it is stored with the order
@@ -464,33 +464,33 @@ namespace LORVETRO.MutualFundBL
                     // a modification, MF46 otherwise, and MF230 for a trigger order.
                     if (objGenericResponse.ResponseStatus && objTransactionDetails.OEUIMode == "C")
                     {
-                        FT.GenericBL.GenericResponse objSaveResponse = objScheme.SaveTransaction(objTransactionDetails, objFolioDetails, objUserDetails, bXPlazaEnabled);
+                        LORVETRO.GenericBL.GenericResponse objSaveResponse = objScheme.SaveTransaction(objTransactionDetails, objFolioDetails, objUserDetails, bXPlazaEnabled);
 
                         string strMsgCodeValue = string.Empty;
 
                         if (objSaveResponse.ResponseStatus)
                         {
                             if (objTransactionDetails.TransactionMode == Convert.ToInt16(TxnType.TMODE_MOD).ToString())
-                                strMsgCodeValue = FT.GenericBL.MsgManager.GetMsgCodeValue("MF145");
+                                strMsgCodeValue = LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF145");
                             else
-                                strMsgCodeValue = FT.GenericBL.MsgManager.GetMsgCodeValue("MF46");
+                                strMsgCodeValue = LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF46");
                             if (objTransactionDetails.OrderType == "TRIGGER")
-                                strMsgCodeValue = FT.GenericBL.MsgManager.GetMsgCodeValue("MF230");
+                                strMsgCodeValue = LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF230");
 
                             // For BSE online, the order is forwarded here only when it is
                             // post-cut-off. When the gateway is connected before cut-off, only a
                             // queue name is chosen in this method. Other exchanges always forward
                             // after a successful save.
-                            if (objTransactionDetails.ExchangeCode == (int)ExchangeType.BSE && FT.GenericBL.MFConfigManager.MF_BSE_STARMF_ONLINE_MODE == "ON")
+                            if (objTransactionDetails.ExchangeCode == (int)ExchangeType.BSE && LORVETRO.GenericBL.MFConfigManager.MF_BSE_STARMF_ONLINE_MODE == "ON")
                             {
                                 if (objFolioDetails.IsExchGatewayConnected && !objTransactionDetails.PostCutOffOrder)
                                 {
                                     string strQueueMFD = string.Empty;
 
                                     if (objTransactionDetails.BSEUCCMode == "MFI")
-                                        strQueueMFD = FT.GenericBL.MFConfigManager.MF_BSE_ORDER_REQUEST_QUEUE;
+                                        strQueueMFD = LORVETRO.GenericBL.MFConfigManager.MF_BSE_ORDER_REQUEST_QUEUE;
                                     else
-                                        strQueueMFD = FT.GenericBL.MFConfigManager.MF_BSE_ORDER_REQUEST_QUEUE_MFD;
+                                        strQueueMFD = LORVETRO.GenericBL.MFConfigManager.MF_BSE_ORDER_REQUEST_QUEUE_MFD;
                                 }
                                 else if (objTransactionDetails.PostCutOffOrder)
                                     MFManager.SendNewAndModOrdMsgToeBuzz(objTransactionDetails);
@@ -514,7 +514,7 @@ namespace LORVETRO.MutualFundBL
                     // Trigger orders are only checked against the scheme, without holdings, and
                     // are stored in the trigger table instead of being saved as normal
                     // transactions.
-                    FT.GenericBL.GenericResponse objSaveResponse = new FT.GenericBL.GenericResponse();
+                    LORVETRO.GenericBL.GenericResponse objSaveResponse = new LORVETRO.GenericBL.GenericResponse();
                     objSaveResponse = objScheme.ValidateTransaction(objTransactionDetails, objUserDetails.UserInfo.MFConString);
                     objGenericResponse.AddMessages(objSaveResponse.Messages);
                     if (!objSaveResponse.ResponseStatus)
@@ -523,7 +523,7 @@ namespace LORVETRO.MutualFundBL
                     }
                     if (objGenericResponse.ResponseStatus && objTransactionDetails.OEUIMode == "S")
                     {
-                        objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF201"));
+                        objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF201"));
                         if (objTransactionDetails.TriggerType == "INDEX")
                         {
                             
@@ -534,12 +534,12 @@ namespace LORVETRO.MutualFundBL
                             if (objTmp.ResponseStatus)
                                 triggerTime = objTmp.ResponseDataset.Tables[0].Rows[0]["TriggerTime"].ToString();
 
-                            string strMsg = FT.GenericBL.MsgManager.GetMsgCodeValue("MF214");
+                            string strMsg = LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF214");
 
                             strMsg = strMsg.Replace("XX", triggerTime);
 
                             objGenericResponse.Messages.Add(strMsg);
-                            string strMsg1 = FT.GenericBL.MsgManager.GetMsgCodeValue("MF215");
+                            string strMsg1 = LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF215");
                             objGenericResponse.Messages.Add(strMsg1);
                         }
                     }
@@ -557,7 +557,7 @@ namespace LORVETRO.MutualFundBL
                                                     objTransactionDetails.TriggerType, objTransactionDetails.NAVIndex, objTransactionDetails.CloseAccount, objTransactionDetails.Amount,objTransactionDetails.Units, objTransactionDetails.IndexToken,
                                                     objTransactionDetails.ExchCode, objTransactionDetails.AdminWAUserId.ToString(), objTransactionDetails.Remarks.ToString(), orderType,
                                                     objTransactionDetails.TransactionSeqNo, objTransactionDetails.AutoFundAllocation);
-                        objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF230"));
+                        objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF230"));
                     }
                 }
             }
@@ -574,9 +574,9 @@ namespace LORVETRO.MutualFundBL
             string ResponseMessage = string.Empty;
             if (objTransactionDetails.TransactionType == Constants.MFConstants.TX_PURCHASE || (objTransactionDetails.TransactionType == Constants.MFConstants.TX_SIP && !objTransactionDetails.SIPInitialOrder))
             {
-                if (objUserDetails.OdinUser && (MFManager.GetAutoAllocationDefault(FT.GenericBL.GenericConfigManager.PG_CONN_STRING, 8) != -1))
+                if (objUserDetails.OdinUser && (MFManager.GetAutoAllocationDefault(LORVETRO.GenericBL.GenericConfigManager.PG_CONN_STRING, 8) != -1))
                 {
-                    FT.GenericBL.GenericResponse rmsValidationResponse = MFManager.ValidateFund(objTransactionDetails, objUserDetails);
+                    LORVETRO.GenericBL.GenericResponse rmsValidationResponse = MFManager.ValidateFund(objTransactionDetails, objUserDetails);
                     if (!rmsValidationResponse.ResponseStatus)
                     {
                         if (rmsValidationResponse.Messages.Count > 0)
@@ -594,9 +594,9 @@ namespace LORVETRO.MutualFundBL
         /// consulted here. The user check passes the purchase type in the place where the other
         /// path passes the transaction type.
         /// </summary>
-        private FT.GenericBL.GenericResponse ValidateAndSaveInstallmentTransaction(TransactionDetails objTransactionDetails, UserBL.User objUserDetails,bool bXPlazaEnabled)
+        private LORVETRO.GenericBL.GenericResponse ValidateAndSaveInstallmentTransaction(TransactionDetails objTransactionDetails, UserBL.User objUserDetails,bool bXPlazaEnabled)
         {
-            FT.GenericBL.GenericResponse objGenericResponse = new FT.GenericBL.GenericResponse(), objTmp;
+            LORVETRO.GenericBL.GenericResponse objGenericResponse = new LORVETRO.GenericBL.GenericResponse(), objTmp;
             objTmp = objUserDetails.ValidateUserMFDetails(objTransactionDetails.ExchangeCode, objTransactionDetails.BankAccountNo, objTransactionDetails.BankId,
                                                          objTransactionDetails.AllocationMode, objTransactionDetails.FolioNo, objScheme.RTACode, objTransactionDetails.PurchaseType, objTransactionDetails.InstallmentId,
                                                          objTransactionDetails.IsRTADirectTransferModePurAndSIP, objTransactionDetails.AdminWAUserId);
@@ -608,7 +608,7 @@ namespace LORVETRO.MutualFundBL
             if (!objAMCBrokerDetails.ValidAMC)
             {
                 objGenericResponse.ResponseStatus = false;
-                objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF149"));
+                objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF149"));
             }
             else
             {
@@ -620,7 +620,7 @@ namespace LORVETRO.MutualFundBL
                 }
                 else
                 {
-                    FT.GenericBL.GenericResponse objSaveResponse = new FT.GenericBL.GenericResponse();
+                    LORVETRO.GenericBL.GenericResponse objSaveResponse = new LORVETRO.GenericBL.GenericResponse();
                     // Installment checks always receive the folio's held units, whatever the
                     // holding-validation setting.
                     objSaveResponse = (objScheme.ValidateInstallmentTransaction(objTransactionDetails, objFolioDetails.HoldingUnits,objUserDetails));
@@ -633,7 +633,7 @@ namespace LORVETRO.MutualFundBL
             }
             if (objGenericResponse.ResponseStatus)
             {
-                FT.GenericBL.GenericResponse objSaveResponse = objScheme.SaveTransaction(objTransactionDetails, objFolioDetails, objUserDetails, bXPlazaEnabled);
+                LORVETRO.GenericBL.GenericResponse objSaveResponse = objScheme.SaveTransaction(objTransactionDetails, objFolioDetails, objUserDetails, bXPlazaEnabled);
                 if (!objSaveResponse.ResponseStatus)
                 {
                     objGenericResponse.ResponseStatus = false;
@@ -647,10 +647,10 @@ namespace LORVETRO.MutualFundBL
         /// Order-level rules for the folio, exchange, resident status, KYC, BSE UCC and mandate,
         /// and EUIN. All failures are collected rather than stopping at the first one.
         /// </summary>
-        private FT.GenericBL.GenericResponse ValidateOrder(TransactionDetails objTransactionDetails, UserBL.User objUserDetails)
+        private LORVETRO.GenericBL.GenericResponse ValidateOrder(TransactionDetails objTransactionDetails, UserBL.User objUserDetails)
         {
-            FT.GenericBL.GenericResponse objGenericResponse = new FT.GenericBL.GenericResponse();
-            string strOEPanelChoice = FT.GenericBL.MFConfigManager.MF_OEPANEL_CHOICE;
+            LORVETRO.GenericBL.GenericResponse objGenericResponse = new LORVETRO.GenericBL.GenericResponse();
+            string strOEPanelChoice = LORVETRO.GenericBL.MFConfigManager.MF_OEPANEL_CHOICE;
             // The exchange check inside this block can never be true, because it tests for
             // allocation mode "D" within the "P" branch.
             if (objTransactionDetails.AllocationMode == "P")
@@ -662,7 +662,7 @@ namespace LORVETRO.MutualFundBL
                     if (objTransactionDetails.FolioNo.Length == 0 && objTransactionDetails.PurchaseType == "A")
                     {
                         objGenericResponse.ResponseStatus = false;
-                        objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF147"));
+                        objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF147"));
                     }
                 }
                 else
@@ -674,25 +674,25 @@ namespace LORVETRO.MutualFundBL
                         if (strOEPanelChoice == "Panel1")
                         {
                             objGenericResponse.ResponseStatus = false;
-                            objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF147"));
+                            objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF147"));
                         }
                         else
                         {
                             objGenericResponse.ResponseStatus = false;
-                            objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF204"));
+                            objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF204"));
                         }
                     }
                 }
                 if (objTransactionDetails.ExchangeCode == (int)ExchangeType.NSE && objTransactionDetails.AllocationMode == "D")
                 {
                     objGenericResponse.ResponseStatus = false;
-                    objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF161"));
+                    objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF161"));
                 }
             }
             if (!objAMCBrokerDetails.ValidAMC)
             {
                 objGenericResponse.ResponseStatus = false;
-                objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF149"));
+                objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF149"));
             }
             else
             {
@@ -703,18 +703,18 @@ namespace LORVETRO.MutualFundBL
                         if (!objAMCBrokerDetails.IsNRIAllowed)
                         {
                             objGenericResponse.ResponseStatus = false;
-                            objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF172"));
+                            objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF172"));
                         }
                         else if (objScheme.Status && !objScheme.IsNRIAllowed)//Added this check becoz if we not providing scheed code in order then as dataset is null this condition is throwing exception
                         {
                             objGenericResponse.ResponseStatus = false;
-                            objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF173"));
+                            objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF173"));
                         }
                     }
                     if (string.IsNullOrEmpty(objAMCBrokerDetails.BrokerCode))
                     {
                         objGenericResponse.ResponseStatus = false;
-                        objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF13"));
+                        objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF13"));
                     }
                     // An empty folio is refused on new orders when the fund house requires one and
                     // the user already has folios (MF162) or pending orders (MF156). Modifications
@@ -726,19 +726,19 @@ namespace LORVETRO.MutualFundBL
                             if (objFolioDetails.FolioList.Count > 0)
                             {
                                 objGenericResponse.ResponseStatus = false;
-                                objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF162"));
+                                objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF162"));
                             }
                             else if (objFolioDetails.ExistingOrderCount > 0)
                             {
                                 objGenericResponse.ResponseStatus = false;
-                                objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF156"));
+                                objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF156"));
                             }
                         }
                     }
                     if (!objUserDetails.IsKYCCompleted)
                     {
                         objGenericResponse.ResponseStatus = false;
-                        objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF146"));
+                        objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF146"));
                     }
                 }
                 if (objTransactionDetails.ExchangeCode == (int)ExchangeType.BSE)
@@ -748,22 +748,22 @@ namespace LORVETRO.MutualFundBL
                         if (!objAMCBrokerDetails.IsNRIAllowed)
                         {
                             objGenericResponse.ResponseStatus = false;
-                            objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF172"));
+                            objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF172"));
                         }
                         else if (objScheme.Status && !objScheme.IsNRIAllowed)//Added this check becoz if we not providing scheed code in order then as dataset is null this condition is throwing exception
                         {
                             objGenericResponse.ResponseStatus = false;
-                            objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF173"));
+                            objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF173"));
                         }
                     }
 
-                    if (FT.GenericBL.MFConfigManager.MF_BSE_STARMF_ONLINE_MODE == "ON")
+                    if (LORVETRO.GenericBL.MFConfigManager.MF_BSE_STARMF_ONLINE_MODE == "ON")
                     {
                         if ((objTransactionDetails.AllocationMode == "P") 
                             && !MFCommonMethods.ValidateBSEPhysicalTransType(objTransactionDetails.TransactionType))
                         {
                             objGenericResponse.ResponseStatus = false;
-                            objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF249"));
+                            objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF249"));
                         }
                         // UCC mode is compared as a string with the user's value. A mismatch is
                         // rejected only on new orders.
@@ -796,7 +796,7 @@ namespace LORVETRO.MutualFundBL
                         if (!objFolioDetails.ValidAMCFolio)
                         {
                             objGenericResponse.ResponseStatus = false;
-                            objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF158"));
+                            objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF158"));
                         }
                         else if (objTransactionDetails.TransactionType == "R" || (objTransactionDetails.TransactionType == "P" && objTransactionDetails.PurchaseType == "A"))
                         {
@@ -806,12 +806,12 @@ namespace LORVETRO.MutualFundBL
                                 if (strOEPanelChoice == "Panel1")
                                 {
                                     objGenericResponse.ResponseStatus = false;
-                                    objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF159"));
+                                    objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF159"));
                                 }
                                 else
                                 {
                                     objGenericResponse.ResponseStatus = false;
-                                    objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF205"));
+                                    objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF205"));
                                 }
                             }
                         }
@@ -823,13 +823,13 @@ namespace LORVETRO.MutualFundBL
             if (objTransactionDetails.EUINDeclaration == "Y" && objTransactionDetails.EUINCode.Trim().Length == 0)
             {
                 objGenericResponse.ResponseStatus = false;
-                objGenericResponse.Messages.Add(FT.GenericBL.MsgManager.GetMsgCodeValue("MF237"));
+                objGenericResponse.Messages.Add(LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF237"));
             }
             else
             {
                 // Under the "FE" option, the EUIN must be mapped to the user for this exchange.
                 // Cancellations are exempt.
-                if (objTransactionDetails.EUINCode.Length > 0 && FT.GenericBL.MFConfigManager.MF_EUIN_OPTIONS == "FE")
+                if (objTransactionDetails.EUINCode.Length > 0 && LORVETRO.GenericBL.MFConfigManager.MF_EUIN_OPTIONS == "FE")
                 {
                     if (objTransactionDetails.TransactionMode != Convert.ToInt16(TxnType.TMODE_CANCEL).ToString() &&
                             objFolioDetails.EUINList.Where(x => x.ExchangeCode == objTransactionDetails.ExchangeCode && x.EUIN == objTransactionDetails.EUINCode).FirstOrDefault() == null)
@@ -847,15 +847,15 @@ namespace LORVETRO.MutualFundBL
         /// to the upload error log and sets the status to false. The format string is returned in
         /// ResponseString once it is non-empty.
         /// </summary>
-        public static FT.GenericBL.GenericResponse ValidateDateFormat(string strImportDateFormat, string strAMCCode, string strValueDate, string strErrorLogFileName)
+        public static LORVETRO.GenericBL.GenericResponse ValidateDateFormat(string strImportDateFormat, string strAMCCode, string strValueDate, string strErrorLogFileName)
         {
-            FT.GenericBL.GenericResponse objGenericResponse = new FT.GenericBL.GenericResponse();
+            LORVETRO.GenericBL.GenericResponse objGenericResponse = new LORVETRO.GenericBL.GenericResponse();
             StringBuilder objErrLogFileName = new StringBuilder();
 
             if (strImportDateFormat.Length == 0)
             {
-                objErrLogFileName.Append("\r\n" + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF217"));
-                FT.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, objErrLogFileName.ToString());
+                objErrLogFileName.Append("\r\n" + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF217"));
+                LORVETRO.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, objErrLogFileName.ToString());
                 objGenericResponse.ResponseStatus = false;
             }
             else
@@ -863,8 +863,8 @@ namespace LORVETRO.MutualFundBL
                 objGenericResponse.ResponseString = strImportDateFormat;
                 if (strImportDateFormat != ConfigDateFormat.DDMMYYYY.ToString() && strImportDateFormat != ConfigDateFormat.MMDDYYYY.ToString())
                 {
-                    objErrLogFileName.Append("\r\n" + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF218"));
-                    FT.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, objErrLogFileName.ToString());
+                    objErrLogFileName.Append("\r\n" + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF218"));
+                    LORVETRO.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, objErrLogFileName.ToString());
                     objGenericResponse.ResponseStatus = false;
                 }
                 else
@@ -886,8 +886,8 @@ namespace LORVETRO.MutualFundBL
                     }
                     catch (Exception)
                     {
-                        objErrLogFileName.Append("\r\n" + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF448"));
-                        FT.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, objErrLogFileName.ToString());
+                        objErrLogFileName.Append("\r\n" + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF448"));
+                        LORVETRO.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, objErrLogFileName.ToString());
                         objGenericResponse.ResponseStatus = false;
                     }
                 }
@@ -895,9 +895,9 @@ namespace LORVETRO.MutualFundBL
             return objGenericResponse;
         }
 
-        public static FT.GenericBL.GenericResponse GetTransferInAMCList(string strMFConnectionString)
+        public static LORVETRO.GenericBL.GenericResponse GetTransferInAMCList(string strMFConnectionString)
         {
-            FT.GenericBL.GenericResponse objGenericResponse = new FT.GenericBL.GenericResponse();
+            LORVETRO.GenericBL.GenericResponse objGenericResponse = new LORVETRO.GenericBL.GenericResponse();
             // ResponseStatus is set to false only when the dataset comes back null. An empty
             // dataset still counts as success.
             Database objMFDatabase = DatabaseFactory.CreateDatabase(strMFConnectionString, true);
@@ -938,7 +938,7 @@ namespace LORVETRO.MutualFundBL
                 // values they carry.
                 if (objTransactionDetails.InstallmentId == 1)
                 {
-                    if (FT.GenericBL.MFConfigManager.MF_EUIN_OPTIONS == "NOFE")
+                    if (LORVETRO.GenericBL.MFConfigManager.MF_EUIN_OPTIONS == "NOFE")
                     {
                         objTransactionDetails.EUINDeclaration = "N";
                         // Under "NOFE", the declaration starts as "N" and becomes "Y" only when a
@@ -949,26 +949,26 @@ namespace LORVETRO.MutualFundBL
                             objTransactionDetails.EUINDeclaration = "Y";
                             objTransactionDetails.EUINCode = defaultEUIN.EUIN;
                         }
-                        else if (FT.GenericBL.MFConfigManager.Auto_EUIN_Mapping == "ON")
+                        else if (LORVETRO.GenericBL.MFConfigManager.Auto_EUIN_Mapping == "ON")
                         {
                             if (objTransactionDetails.ExchangeCode == (int)ExchangeType.NSE && objTransactionDetails.TransactionType != Constants.MFConstants.TX_REDEMPTION)
                             {
                                 objTransactionDetails.EUINDeclaration = "Y";
-                                objTransactionDetails.EUINCode = FT.GenericBL.MFConfigManager.RTA_AUTO_EUIN_Code;
+                                objTransactionDetails.EUINCode = LORVETRO.GenericBL.MFConfigManager.RTA_AUTO_EUIN_Code;
                             }
                             else if (objTransactionDetails.ExchangeCode == (int)ExchangeType.BSE)
                             {
                                 objTransactionDetails.EUINDeclaration = "Y";
-                                objTransactionDetails.EUINCode = FT.GenericBL.MFConfigManager.BSE_AUTO_EUIN_Code;
+                                objTransactionDetails.EUINCode = LORVETRO.GenericBL.MFConfigManager.BSE_AUTO_EUIN_Code;
                             }
                             else if (objTransactionDetails.ExchangeCode == (int)ExchangeType.BFSL && objTransactionDetails.TransactionType != Constants.MFConstants.TX_REDEMPTION)
                             {
                                 objTransactionDetails.EUINDeclaration = "Y";
-                                objTransactionDetails.EUINCode = FT.GenericBL.MFConfigManager.NSE_AUTO_EUIN_Code;
+                                objTransactionDetails.EUINCode = LORVETRO.GenericBL.MFConfigManager.NSE_AUTO_EUIN_Code;
                             }
                         }
                     }
-                    else if (FT.GenericBL.MFConfigManager.MF_EUIN_OPTIONS == "FEWITHENTRY")
+                    else if (LORVETRO.GenericBL.MFConfigManager.MF_EUIN_OPTIONS == "FEWITHENTRY")
                     {
                         // Under "FEWITHENTRY", a code not mapped for this exchange is flagged as
                         // user-defined, which later adds message MF236.
@@ -977,7 +977,7 @@ namespace LORVETRO.MutualFundBL
                             objTransactionDetails.IsUserDefinedEUIN = true;
                         }
                     }
-                    else if (FT.GenericBL.MFConfigManager.MF_EUIN_OPTIONS == "FE" && string.IsNullOrWhiteSpace(objTransactionDetails.EUINDeclaration))
+                    else if (LORVETRO.GenericBL.MFConfigManager.MF_EUIN_OPTIONS == "FE" && string.IsNullOrWhiteSpace(objTransactionDetails.EUINDeclaration))
                     {
                         //Setting EUIN Code and Declaration if not set from UI
                         EUINDetails EUIN = objFolioDetails.EUINList.Where(x => x.ExchangeCode == objTransactionDetails.ExchangeCode && x.EUIN == objTransactionDetails.EUINCode).FirstOrDefault();
@@ -994,7 +994,7 @@ namespace LORVETRO.MutualFundBL
 
                     // Even with declaration "N", an EUIN code may still be sent: the exchange's
                     // default mapping first, otherwise its first mapping.
-                    if (FT.GenericBL.MFConfigManager.MF_SEND_EUINCODE_FOR_EXECUTION_ORDERTYPE == "ON" && objTransactionDetails.EUINDeclaration == "N")
+                    if (LORVETRO.GenericBL.MFConfigManager.MF_SEND_EUINCODE_FOR_EXECUTION_ORDERTYPE == "ON" && objTransactionDetails.EUINDeclaration == "N")
                     {
                         EUINDetails EUIN = objFolioDetails.EUINList.Where(x => x.ExchangeCode == objTransactionDetails.ExchangeCode && x.Default).FirstOrDefault();
                         if (EUIN != null)
@@ -1017,9 +1017,9 @@ namespace LORVETRO.MutualFundBL
             }
         }
 
-        public static FT.GenericBL.GenericResponse GetOnlineFolioList(string strUserId, string strGroupId, string strAMC, string strMFConnectionString)
+        public static LORVETRO.GenericBL.GenericResponse GetOnlineFolioList(string strUserId, string strGroupId, string strAMC, string strMFConnectionString)
         {
-            FT.GenericBL.GenericResponse objGenericResponse = new FT.GenericBL.GenericResponse();
+            LORVETRO.GenericBL.GenericResponse objGenericResponse = new LORVETRO.GenericBL.GenericResponse();
             Database objMFDatabase = DatabaseFactory.CreateDatabase(strMFConnectionString, true);
             // Returns the online folios for a user, group and fund house. A null dataset is the
             // only failure signal.

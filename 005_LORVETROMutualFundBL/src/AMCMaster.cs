@@ -5,7 +5,7 @@ using System.Text;
 using System.Data;
 using System.Xml;
 using System.IO;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 
 namespace LORVETRO.MutualFundBL

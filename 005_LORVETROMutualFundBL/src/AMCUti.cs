@@ -1,7 +1,7 @@
 using System.Data.Common;
 
-using FT.GenericBL;
-using FT.Constants;
+using LORVETRO.GenericBL;
+using LORVETRO.Constants;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 
 namespace LORVETRO.MutualFundBL

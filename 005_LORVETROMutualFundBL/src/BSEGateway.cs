@@ -8,7 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Configuration;
 using System.Collections.Generic;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using System.Text;
 using MutualFundBL.BSEStarMF;
 
@@ -623,7 +623,7 @@ namespace LORVETRO.MutualFundBL
                 byte[] objData = bData;
                 if (ConfigurationManager.AppSettings["BSEOnlineOrderLogging"] == "ON")
                 {
-                    FT.GenericBL.ErrorLog.WriteLog("BSEGateway.cs", "ParseTransData", Encoding.ASCII.GetString(bData));
+                    LORVETRO.GenericBL.ErrorLog.WriteLog("BSEGateway.cs", "ParseTransData", Encoding.ASCII.GetString(bData));
                 }
                 short intSenderMsgCode = 0;
                 intSenderMsgCode = BitConverter.ToInt16(objData, 0);
@@ -843,7 +843,7 @@ namespace LORVETRO.MutualFundBL
                     objResp.Messages.Add("Invalid Packet Length: " + objLength);
                     if (ConfigurationManager.AppSettings["BSEOnlineOrderLogging"] == "ON")
                     {
-                        FT.GenericBL.ErrorLog.WriteLog("BSEGateway.cs", "ParseTransData", "Packet Length:" + objLength + " " + Encoding.ASCII.GetString(bData));
+                        LORVETRO.GenericBL.ErrorLog.WriteLog("BSEGateway.cs", "ParseTransData", "Packet Length:" + objLength + " " + Encoding.ASCII.GetString(bData));
                     }
                 }
             }
@@ -851,7 +851,7 @@ namespace LORVETRO.MutualFundBL
             {
                 objResp.ResponseStatus = false;
                 objResp.Messages.Add("Error occured while processing your Request,Kindly Contact the Administrator");
-                FT.GenericBL.ErrorLog.WriteLog("BSEGateway.cs", "ParseTransactionData", FT.GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+                LORVETRO.GenericBL.ErrorLog.WriteLog("BSEGateway.cs", "ParseTransactionData", LORVETRO.GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
             }
             return objResp;
 

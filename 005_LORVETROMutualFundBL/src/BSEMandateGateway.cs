@@ -1,4 +1,4 @@
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using MutualFundBL.BSEMFMandate;
 using System;
 using System.Collections.Concurrent;
@@ -22,7 +22,7 @@ namespace LORVETRO.MutualFundBL
         /// <summary>
         /// Memeber Id Login Connection used in Memeber All Web Service Connection.
         /// </summary>
-        private BSEMFMandate.StarMFWebServiceClient bseMandateService = null;
+        private global::MutualFundBL.BSEMFMandate.StarMFWebServiceClient bseMandateService = null;
 
         /// <summary>
         /// Session Interval For Login Password Generate.
@@ -226,7 +226,7 @@ namespace LORVETRO.MutualFundBL
                 intLoginSessionIntervalInSec = Convert.ToInt32(dsExchLoginDetails.Tables[0].Rows[0]["nUserKeepAliveTime"]);
 
                 //Assigning of Web service URL.
-                bseMandateService = new BSEMFMandate.StarMFWebServiceClient();
+                bseMandateService = new global::MutualFundBL.BSEMFMandate.StarMFWebServiceClient();
                 bseMandateService.Endpoint.Address = new EndpointAddress(strServiceUrl);
             }
         }

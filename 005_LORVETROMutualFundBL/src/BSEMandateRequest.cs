@@ -1,5 +1,5 @@
-using FT.GenericBL;
-using FT.TradingBL;
+using LORVETRO.GenericBL;
+using LORVETRO.TradingBL;
 using MutualFundBL.BSEMFMandate;
 using Newtonsoft.Json;
 using System;

@@ -1,7 +1,6 @@
-using FT.GenericBL;
-using FT.RestDataContracts;
-using FT.TradingBL;
-using FT.UserBL;
+using LORVETRO.GenericBL;
+using LORVETRO.TradingBL;
+using LORVETRO.UserBL;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using MutualFundBL.BSEMFMandate;
 using System;

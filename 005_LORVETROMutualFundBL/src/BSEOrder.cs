@@ -1,7 +1,7 @@
-using FT.GenericBL;
-using FT.RestDataContracts;
-using FT.TradingBL;
-using FT.UserBL;
+using LORVETRO.GenericBL;
+using LORVETRO.Constants;
+using LORVETRO.TradingBL;
+using LORVETRO.UserBL;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using MutualFundBL.BSEStarMF;
 using System;

@@ -1,5 +1,5 @@
-using FT.GenericBL;
-using FT.Constants;
+using LORVETRO.GenericBL;
+using LORVETRO.Constants;
 using System.Security.Cryptography;
 
 namespace LORVETRO.MutualFundBL

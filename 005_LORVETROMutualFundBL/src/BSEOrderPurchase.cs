@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using MutualFundBL.BSEStarMF;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 
 namespace LORVETRO.MutualFundBL
 {

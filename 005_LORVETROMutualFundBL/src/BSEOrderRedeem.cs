@@ -4,10 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Data;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using MutualFundBL.BSEStarMF;
 using LORVETRO.MutualFundBL;
-using Constants;
+using LORVETRO.Constants;
 
 namespace LORVETRO.MutualFundBL
 {

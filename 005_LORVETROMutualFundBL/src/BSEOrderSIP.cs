@@ -3,8 +3,8 @@ using System.Configuration;
 using System.Collections.Generic;
 using System.Linq;
 using MutualFundBL.BSEStarMF;
-using FT.GenericBL;
-using Constants;
+using LORVETRO.GenericBL;
+using LORVETRO.Constants;
 
 namespace LORVETRO.MutualFundBL
 {

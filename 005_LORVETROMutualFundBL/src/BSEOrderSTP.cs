@@ -3,10 +3,10 @@ using System.Configuration;
 using Newtonsoft.Json;
 using System.Linq;
 using MutualFundBL.BSEStarMF;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Data;
-using Constants;
+using LORVETRO.Constants;
 
 namespace LORVETRO.MutualFundBL
 {

@@ -3,7 +3,7 @@ using System.Configuration;
 using System.Collections.Generic;
 using System.Linq;
 using MutualFundBL.BSEStarMF;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 
 namespace LORVETRO.MutualFundBL
 {    

@@ -14,7 +14,7 @@ namespace LORVETRO.MutualFundBL
         /// <summary>
         /// Read once when the type is first used and shared by every instance for error logging.
         /// </summary>
-        private static bool bIncludeStackTrace = FT.GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS;
+        private static bool bIncludeStackTrace = LORVETRO.GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS;
         private string strUserCode = string.Empty;
         private int iColumnProfileId = 0;
         private string strTemplateName = string.Empty;
@@ -130,7 +130,7 @@ namespace LORVETRO.MutualFundBL
             }
             catch (Exception Ex)
             {
-                FT.GenericBL.ErrorLog.WriteLog("ColumnPreference.cs", "GetDefaultColumnPreference", bIncludeStackTrace, Ex);
+                LORVETRO.GenericBL.ErrorLog.WriteLog("ColumnPreference.cs", "GetDefaultColumnPreference", bIncludeStackTrace, Ex);
             }
             return iResult;
         }//GetDefaultColumnPreference close
@@ -156,7 +156,7 @@ namespace LORVETRO.MutualFundBL
             }
             catch (Exception Ex)
             {
-                FT.GenericBL.ErrorLog.WriteLog("ColumnPreference.cs", "SaveDefaultColumnPreference", bIncludeStackTrace, Ex);
+                LORVETRO.GenericBL.ErrorLog.WriteLog("ColumnPreference.cs", "SaveDefaultColumnPreference", bIncludeStackTrace, Ex);
             }
             return iResult;
         }//SaveDefaultColumnPreference close

@@ -5,8 +5,8 @@ using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Data.Common;
 using System.IO;
 using System.Data;
-using FT.GenericBL;
-using FT.UserBL;
+using LORVETRO.GenericBL;
+using LORVETRO.UserBL;
 
 namespace LORVETRO.MutualFundBL
 {

@@ -1,7 +1,7 @@
 using System.Data.Common;
 using Microsoft.Practices.EnterpriseLibrary.Data;
-using FT.UserBL;
-using FT.GenericBL;
+using LORVETRO.UserBL;
+using LORVETRO.GenericBL;
 namespace LORVETRO.MutualFundBL
 {
     public class EditHoldings

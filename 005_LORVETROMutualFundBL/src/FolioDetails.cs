@@ -4,7 +4,7 @@ using System.Linq;
 using System.Data;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Data.SqlClient;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 
 namespace LORVETRO.MutualFundBL
 {

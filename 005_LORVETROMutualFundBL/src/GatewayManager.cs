@@ -1,7 +1,7 @@
 namespace LORVETRO.MutualFundBL
 {
     #region Generic Imports
-    using FT.GenericBL;
+    using LORVETRO.GenericBL;
     using System;
     using System.Collections.Concurrent;
     using System.Threading;
@@ -9,7 +9,6 @@ namespace LORVETRO.MutualFundBL
     using System.Messaging;
     using System.Configuration;
     using MSMQHandler;
-    using RestDataContracts;
     #endregion
 
     /// <summary>

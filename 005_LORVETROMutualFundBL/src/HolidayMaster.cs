@@ -6,7 +6,7 @@ using System.Data;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Web.Configuration;
 using System.Data.SqlClient;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using System.IO;
 
 namespace LORVETRO.MutualFundBL

@@ -4,7 +4,7 @@ using System.Data.Common;
 using System.Text;
 using System.Collections;
 using Microsoft.Practices.EnterpriseLibrary.Data;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 namespace LORVETRO.MutualFundBL
 {
     public class ImportTransaction

@@ -18,8 +18,8 @@ using System.Net;
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using FT.GenericBL;
-using FT.Constant;
+using LORVETRO.GenericBL;
+using LORVETRO.Constants;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using IxtaVel;
 using MSMQHandler;
@@ -965,7 +965,7 @@ namespace LORVETRO.MutualFundBL
             {
                 if (strDataFromCSV.Length > 0)
                 {
-                    arrData = FT.GenericBL.GenericMethods.SplitCsv(strDataFromCSV);
+                    arrData = LORVETRO.GenericBL.GenericMethods.SplitCsv(strDataFromCSV);
 
                     if (isHeader)
                     {
@@ -2953,7 +2953,7 @@ namespace LORVETRO.MutualFundBL
         /// <param name="strManagerIP"></param>
         public static void WriteRequestToQueue(byte[] baMessage, string strManagerIP)
         {
-            string strQueuePath = FT.GenericBL.MFConfigManager.MF_BSE_ORDER_REQUEST_QUEUE.Trim();
+            string strQueuePath = LORVETRO.GenericBL.MFConfigManager.MF_BSE_ORDER_REQUEST_QUEUE.Trim();
             ErrorLog.WriteLog("MFCommonMethods.cs", "WriteRequestToQueue", "strQueuePath: " + strQueuePath);
             try
             {
@@ -3040,7 +3040,7 @@ namespace LORVETRO.MutualFundBL
                 bool bRtVal = false;
                 // The configured value is a bit mask of the transaction kinds allowed in physical
                 // mode. A kind is allowed only when its flag bit is set.
-                int nBit = Convert.ToInt32(FT.GenericBL.MFConfigManager.MF_BSE_PHYSICAL_TRANSACTION_MODE);
+                int nBit = Convert.ToInt32(LORVETRO.GenericBL.MFConfigManager.MF_BSE_PHYSICAL_TRANSACTION_MODE);
                 switch (strTransType)
                 {
                     case "P":
@@ -3194,11 +3194,11 @@ namespace LORVETRO.MutualFundBL
                 DateTime dtCutOffTime = Convert.ToDateTime(strCutOffTime);
                 int intReservedMinutes = 0;
                 if (intExchangeCode == (int)MFConstants.Exchange.eExchangeBSE)
-                    intReservedMinutes = FT.GenericBL.MFConfigManager.MF_RESERVED_CUTOFF_DURATION;
+                    intReservedMinutes = LORVETRO.GenericBL.MFConfigManager.MF_RESERVED_CUTOFF_DURATION;
                 else if (intExchangeCode == (int)MFConstants.Exchange.eExchangeAMC)
-                    intReservedMinutes = FT.GenericBL.MFConfigManager.MF_RESERVED_BSE_CUTOFF_DURATION;
+                    intReservedMinutes = LORVETRO.GenericBL.MFConfigManager.MF_RESERVED_BSE_CUTOFF_DURATION;
                 else
-                    intReservedMinutes = FT.GenericBL.MFConfigManager.MF_RESERVED_NSE_CUTOFF_DURATION;
+                    intReservedMinutes = LORVETRO.GenericBL.MFConfigManager.MF_RESERVED_NSE_CUTOFF_DURATION;
 
                 TimeSpan tsReservedMinutes = TimeSpan.FromMinutes(Convert.ToDouble(intReservedMinutes));
                 DateTime dtPostCutOffTime = dtCutOffTime.Subtract(tsReservedMinutes);
@@ -3206,7 +3206,7 @@ namespace LORVETRO.MutualFundBL
                 // Orders count as in time only after the exchange start (9:00 AM by default) and
                 // before the cut-off less the reserved minutes. For example, a 3:00 PM cut-off
                 // with 30 reserved minutes closes at 2:30 PM.
-                TimeSpan tsEndOfDay = Convert.ToDateTime(FT.GenericBL.MFConfigManager.MF_EXCHANGE_START_TIME != "" ? FT.GenericBL.MFConfigManager.MF_EXCHANGE_START_TIME : "09:00 AM").TimeOfDay;
+                TimeSpan tsEndOfDay = Convert.ToDateTime(LORVETRO.GenericBL.MFConfigManager.MF_EXCHANGE_START_TIME != "" ? LORVETRO.GenericBL.MFConfigManager.MF_EXCHANGE_START_TIME : "09:00 AM").TimeOfDay;
                 TimeSpan tsPostCutOffTime = dtPostCutOffTime.TimeOfDay;
 
                 if (tsCurrentTime > tsEndOfDay && tsCurrentTime < tsPostCutOffTime)
@@ -3234,7 +3234,7 @@ namespace LORVETRO.MutualFundBL
             {
                 // Holidays are checked only when export on holidays is OFF. Otherwise this always
                 // returns false.
-                if (FT.GenericBL.MFConfigManager.MF_EXPORT_ON_HOLIDAY == "OFF")
+                if (LORVETRO.GenericBL.MFConfigManager.MF_EXPORT_ON_HOLIDAY == "OFF")
                 {
                     //non business day
                     DataTable dtNonbussiness = new DataTable();
@@ -3292,11 +3292,11 @@ namespace LORVETRO.MutualFundBL
 
                 // Managers set to Kafka read/write mode get the response through the configured
                 // Kafka queue. All others get it by direct TCP MSMQ to their own private queue.
-                if (intReadwrteMode == (int)FT.GenericBL.Constants.MutualFund.Trader_FUND_READWRITEMODE_KAFKA)
+                if (intReadwrteMode == (int)LORVETRO.GenericBL.Constants.MutualFund.Trader_FUND_READWRITEMODE_KAFKA)
                 {
-                    if (!String.IsNullOrWhiteSpace(FT.GenericBL.MFConfigManager.MF_BSE_ORDER_RESPONSE_KAFKA_QUEUE))
+                    if (!String.IsNullOrWhiteSpace(LORVETRO.GenericBL.MFConfigManager.MF_BSE_ORDER_RESPONSE_KAFKA_QUEUE))
                     {
-                        MSMQHandler.QueueWriter objQueueWriterNEW = new MSMQHandler.QueueWriter(FT.GenericBL.MFConfigManager.MF_BSE_ORDER_RESPONSE_KAFKA_QUEUE, MSMQHandler.QueueWriter.MessageFormat.BSEOrder, "MFResponseToManager", 1, intReadwrteMode);
+                        MSMQHandler.QueueWriter objQueueWriterNEW = new MSMQHandler.QueueWriter(LORVETRO.GenericBL.MFConfigManager.MF_BSE_ORDER_RESPONSE_KAFKA_QUEUE, MSMQHandler.QueueWriter.MessageFormat.BSEOrder, "MFResponseToManager", 1, intReadwrteMode);
                         objQueueWriterNEW.WriteQueue(baMessage);
                     }
                     else
@@ -3308,7 +3308,7 @@ namespace LORVETRO.MutualFundBL
                 {
                     if (!string.IsNullOrEmpty(strManagerIP))
                     {
-                        strQueuePath = "FormatName:Direct=TCP:" + strManagerIP + "\\private$\\" + FT.GenericBL.MFConfigManager.MF_BSE_ORDER_RESPONSE_QUEUE_NAME;
+                        strQueuePath = "FormatName:Direct=TCP:" + strManagerIP + "\\private$\\" + LORVETRO.GenericBL.MFConfigManager.MF_BSE_ORDER_RESPONSE_QUEUE_NAME;
                     }
 
                     MessageQueue objMSMQQueue = new MessageQueue(strQueuePath);
@@ -3540,18 +3540,18 @@ namespace LORVETRO.MutualFundBL
                 case 6110:
                 case 6140:
                     {
-                        Mode = ((int)FT.GenericBL.Constants.MutualFund.TransactionMode.Physical).ToString();
+                        Mode = ((int)LORVETRO.GenericBL.Constants.MutualFund.TransactionMode.Physical).ToString();
                         break;
                     }
                 case 6120:
                     {
-                        Mode = ((int)FT.GenericBL.Constants.MutualFund.TransactionMode.OTP).ToString();
+                        Mode = ((int)LORVETRO.GenericBL.Constants.MutualFund.TransactionMode.OTP).ToString();
                         break;
                     }
                 case 6130:
                 case 6150:
                     {
-                        Mode = ((int)FT.GenericBL.Constants.MutualFund.TransactionMode.Electronic).ToString();
+                        Mode = ((int)LORVETRO.GenericBL.Constants.MutualFund.TransactionMode.Electronic).ToString();
                         break;
                     }
             }
@@ -4770,12 +4770,12 @@ namespace LORVETRO.MutualFundBL
             {
                 string strResponse = string.Empty;
 
-                var objBodyINJSON = JObject.FromObject(new { payload = new { request = new { tenantAuthKey = FT.GenericBL.MFConfigManager.MF_TENANT_AUTH_KEY }, requestId = string.Empty } });
+                var objBodyINJSON = JObject.FromObject(new { payload = new { request = new { tenantAuthKey = LORVETRO.GenericBL.MFConfigManager.MF_TENANT_AUTH_KEY }, requestId = string.Empty } });
 
-                HttpWebRequest objWebReq = (HttpWebRequest)WebRequest.Create(FT.GenericBL.MFConfigManager.MF_CDS_URL + "Authenticate");
+                HttpWebRequest objWebReq = (HttpWebRequest)WebRequest.Create(LORVETRO.GenericBL.MFConfigManager.MF_CDS_URL + "Authenticate");
                 objWebReq.ContentType = "application/json";
                 objWebReq.Method = "POST";
-                objWebReq.Headers.Add("jTenantID", FT.GenericBL.MFConfigManager.MF_CDS_jTenantID);
+                objWebReq.Headers.Add("jTenantID", LORVETRO.GenericBL.MFConfigManager.MF_CDS_jTenantID);
 
                 using (var streamWriter = new StreamWriter(objWebReq.GetRequestStream()))
                 {
@@ -4800,8 +4800,8 @@ namespace LORVETRO.MutualFundBL
                         dynamic objTenantToken = JobTSON.ResponseObject.resultset.jTenantToken;
                         if (objTenantToken != null)
                         {
-                            FT.GenericBL.MFConfigManager.MF_CDS_jTenantToken = string.Empty;
-                            FT.GenericBL.MFConfigManager.MF_CDS_jTenantToken = Convert.ToString(objTenantToken);
+                            LORVETRO.GenericBL.MFConfigManager.MF_CDS_jTenantToken = string.Empty;
+                            LORVETRO.GenericBL.MFConfigManager.MF_CDS_jTenantToken = Convert.ToString(objTenantToken);
                             ErrorLog.WriteLog("MFCommonMethods.cs", "GetCDSToken", "Getting CDS Token Succesfully");
                         }
                     }
@@ -4830,16 +4830,16 @@ namespace LORVETRO.MutualFundBL
             {
                 // A token is fetched only when none is cached. The call then goes ahead even if
                 // fetching failed.
-                if (string.IsNullOrEmpty(FT.GenericBL.MFConfigManager.MF_CDS_jTenantToken))
+                if (string.IsNullOrEmpty(LORVETRO.GenericBL.MFConfigManager.MF_CDS_jTenantToken))
                 {
                     GetCDSToken();
                 }
 
-                HttpWebRequest objWebReq = (HttpWebRequest)WebRequest.Create(FT.GenericBL.MFConfigManager.MF_CDS_URL + strFunctionName);
+                HttpWebRequest objWebReq = (HttpWebRequest)WebRequest.Create(LORVETRO.GenericBL.MFConfigManager.MF_CDS_URL + strFunctionName);
                 objWebReq.ContentType = "application/json";
                 objWebReq.Method = "POST";
-                objWebReq.Headers.Add("jTenantID", FT.GenericBL.MFConfigManager.MF_CDS_jTenantID);
-                objWebReq.Headers.Add("jTenantToken", FT.GenericBL.MFConfigManager.MF_CDS_jTenantToken);
+                objWebReq.Headers.Add("jTenantID", LORVETRO.GenericBL.MFConfigManager.MF_CDS_jTenantID);
+                objWebReq.Headers.Add("jTenantToken", LORVETRO.GenericBL.MFConfigManager.MF_CDS_jTenantToken);
                 using (var streamWriter = new StreamWriter(objWebReq.GetRequestStream()))
                 {
                     streamWriter.Write(objBodyINJSON);
@@ -5160,7 +5160,7 @@ namespace LORVETRO.MutualFundBL
                 Dictionary<string, string> dcOCResponse = new Dictionary<string, string>();
                 orderId = string.Empty;
                 OCResponse = string.Empty;
-                bool isRestAPI = FT.TradingBL.CommonMethods.IsRestCall(msmqPath);
+                bool isRestAPI = LORVETRO.TradingBL.CommonMethods.IsRestCall(msmqPath);
 
                 if (isRestAPI)
                 {
@@ -5171,7 +5171,7 @@ namespace LORVETRO.MutualFundBL
                     // key 19 carries an error text, and otherwise key 382 holds the order id.
                     if (dcOCResponse.ContainsKey("64"))
                     {
-                        if (FT.TradingBL.CommonMethods.FindDictionaryVal(dcOCResponse, "64") == "603")
+                        if (LORVETRO.TradingBL.CommonMethods.FindDictionaryVal(dcOCResponse, "64") == "603")
                         {
                             isReqToOCSuccess = false;
                             OCResponse = GenericBL.MsgManager.GetMsgCodeValue("A5") + "." + GenericBL.MsgManager.GetMsgCodeValue("WA361");
@@ -5180,14 +5180,14 @@ namespace LORVETRO.MutualFundBL
                         else if (dcOCResponse.ContainsKey("19"))
                         {
                             isReqToOCSuccess = false;
-                            OCResponse = FT.TradingBL.CommonMethods.FindDictionaryVal(dcOCResponse, "19");
+                            OCResponse = LORVETRO.TradingBL.CommonMethods.FindDictionaryVal(dcOCResponse, "19");
                         }
                         else
                         {
                             isReqToOCSuccess = true;
                             if (dcOCResponse.ContainsKey("382"))
                             {
-                                orderId = FT.TradingBL.CommonMethods.FindDictionaryVal(dcOCResponse, "382").ToString().Trim();
+                                orderId = LORVETRO.TradingBL.CommonMethods.FindDictionaryVal(dcOCResponse, "382").ToString().Trim();
                             }
                         }
                     }

@@ -1,13 +1,13 @@
 using System;
 using System.Linq;
 using System.Data;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using IxtaVel;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 
 namespace LORVETRO.MutualFundBL
 {
-    public class MFDataFetcher
+    public partial class MFDataFetcher
     {
         public static RestGenericResponse GetCurrentDayMFOrderBook(dynamic queryParameters, DataTable dtSchemeMaster)
         {

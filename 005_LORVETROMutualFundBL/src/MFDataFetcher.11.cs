@@ -1,10 +1,10 @@
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System;
 using System.Data;
 using System.Reflection;
 using IxtaVel;
-using FT.TradingBL;
+using LORVETRO.TradingBL;
 using System.Data.SqlClient;
 using System.Messaging;
 
@@ -14,7 +14,7 @@ namespace LORVETRO.MutualFundBL
     /// Static lookups that return a user's mutual fund holdings summary as a RestGenericResponse,
     /// with the detail rows and a totals table in one DataSet.
     /// </summary>
-    public class MFDataFetcher
+    public partial class MFDataFetcher
     {
 
         /// <summary>

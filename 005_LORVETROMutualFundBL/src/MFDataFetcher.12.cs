@@ -4,22 +4,16 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.Web;
-using FT.GenericBL;
-using FT.Constants;
+using LORVETRO.GenericBL;
+using LORVETRO.Constants;
 using System.Messaging;
 using System.Data.SqlClient;
-using FT.MutualFundDataContracts;
 using IxtaVel;
-using FT.WealthAdvisorDataContracts;
 using Newtonsoft.Json;
-using FT.TradeDataContracts;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Data.SqlTypes;
-using FT.TaskProcesser;
-using FT.RMSModel;
 using MSMQHandler;
 using System.Data.OleDb;
-using FT.UserDataContracts;
 
 namespace LORVETRO.MutualFundBL
 {

@@ -1,4 +1,4 @@
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using IxtaVel;
 using System;
@@ -7,7 +7,7 @@ using System.Data.SqlClient;
 
 namespace LORVETRO.MutualFundBL
 {
-    public class MFDataFetcher
+    public partial class MFDataFetcher
     {
         /// <summary>
         /// queryParameters is dynamic, so a missing member fails at run time inside the binder

@@ -8,11 +8,8 @@ namespace LORVETRO.MutualFundBL
     using LORVETRO.GenericBL;
     using Newtonsoft.Json;
     using System.Web;
-    using NSEMF_V2;
-    using NetMetSL;
     using MSMQHandler;
     using System.Messaging;    
-    using RestDataContracts;
     using LORVETRO.UserBL;
     using LORVETRO.TradingBL;
 

@@ -3,14 +3,13 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using Microsoft.Practices.EnterpriseLibrary.Data;
-using RestDataContracts.UtilityDC;
 using Newtonsoft.Json;
 using IxtaVel;
 using LORVETRO.UserBL;
 
 namespace LORVETRO.MutualFundBL
 {
-    public class MFDataFetcher
+    public partial class MFDataFetcher
     {
         public static RestGenericResponse MFSystematicOrderBook(dynamic queryParameters, DataTable dtSchemeMaster)
         {

@@ -6,14 +6,13 @@ using System.Data;
 using System.Linq;
 using LORVETRO.GenericBL;
 using LORVETRO.UserBL;
-using LORVETRO.RestDataContracts;
 
 namespace LORVETRO.MutualFundBL
 {
     /// <summary>
     /// Provides all Mutual Fund related functionality. Holdings, SIP Orders etc.
     /// </summary>
-    public class MFDataFetcher
+    public partial class MFDataFetcher
     {
         /*
  * Method Name  : GetMandateStatus

@@ -5,7 +5,7 @@ using System.Text;
 using System.Data;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Data.Common;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using IxtaVel;
 namespace LORVETRO.MutualFundBL
 {
@@ -68,7 +68,7 @@ namespace LORVETRO.MutualFundBL
                             // Otherwise the extra separator would be counted in the length and
                             // sent with the message.
                             strOCRequest_Proper_Padded = MFCommonMethods.CalculateMessageLength(Convert.ToString(sbOCString).TrimEnd('|'));
-                            if (FT.GenericBL.MFConfigManager.MFAPI_LOG_ENABLED == "Y")
+                            if (LORVETRO.GenericBL.MFConfigManager.MFAPI_LOG_ENABLED == "Y")
                             {
                                 ErrorLog.WriteLog("MFDataFetcher.cs", "MFSIPSWPSTPCancelDetail", strTransactionType + " OC Request:" + strOCRequest_Proper_Padded + "\n");
                             }

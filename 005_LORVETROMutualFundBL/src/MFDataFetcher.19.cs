@@ -3,18 +3,17 @@
 
 using System;
 using Microsoft.Practices.EnterpriseLibrary.Data;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using System.Data;
 using System.Data.SqlClient;
 using Newtonsoft.Json;
 using System.ServiceModel;
-using FT.TradingBL;
+using LORVETRO.TradingBL;
 using System.Xml.Serialization;
 using System.Runtime.Serialization.Json;
 using System.Collections.Generic;
 using MSMQHandler;
 using IxtaVel;
-using RestDataContracts;
 using System.Net.Mail;
 using System.Text;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IxtaVel;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 
 using Microsoft.Practices.EnterpriseLibrary.Data;
 
@@ -13,11 +13,11 @@ using System.Net.Mail;
 using System.ServiceModel;
 
 
-using FT.UserBL;
+using LORVETRO.UserBL;
 
 using System.Web;
 
-using FT.TradingBL;
+using LORVETRO.TradingBL;
 
 using System.Xml.Serialization;
 using Newtonsoft.Json;
@@ -31,7 +31,7 @@ namespace LORVETRO.MutualFundBL
     /// Mutual fund API lookups: a user's folio accounts for one AMC, and checks of requested codes
     /// against the scheme master.
     /// </summary>
-    public class MFDataFetcher
+    public partial class MFDataFetcher
     {
         /// <summary>
         /// queryParameters must carry objUserInfo.UserId, objUserInfo.GroupId and strAMCCode; a

@@ -7,8 +7,8 @@ using Microsoft.Practices.EnterpriseLibrary.Data;
 
 using IxtaVel;
 
-using FT.GenericBL;
-using FT.UserBL;
+using LORVETRO.GenericBL;
+using LORVETRO.UserBL;
 
 namespace LORVETRO.MutualFundBL
 {

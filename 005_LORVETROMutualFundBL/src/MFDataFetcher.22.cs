@@ -1,18 +1,8 @@
-using Constants;
-using FT.CMOrder;
-using FT.MFCOUpdateBL.MFCOUpdateBO;
-using FT.MFCOUpdateBL.MFCOUpdateBO.Response;
-using LORVETRO.MutualFundBL.MFCOUpdateBL.MFCOUpdateBO.Request;
-using LORVETRO.MutualFundBL.MFCOUpdateBL.MFCOUpdateBO.Response;
-using FT.RMSComponent.RMSTransactionHandlers;
-using FT.Tables.FTTransactionDB;
-using FT.Tables.FTTransactionDB.MutualFund;
-using FT.Utilities.Desktop.Import;
-using FT.Utilities.ExtensionMethods;
+using LORVETRO.Constants;
+using LORVETRO.GenericBL;
+using Microsoft.Practices.EnterpriseLibrary.Data;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.FileIO;
-using SocialAlpha.RestCalls.MFCheckSumServices;
-using SocialAlpha.RestCalls.MFCheckSumServices.Response;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,8 +10,6 @@ using System.Data;
 using System.Data.OleDb;
 using System.Data.SqlClient;
 using System.Linq;
-using FT.MFCOUpdateBL;
-using WindowsFormsApp;
 
 namespace LORVETRO.MutualFundBL
 {
@@ -504,6 +492,38 @@ namespace LORVETRO.MutualFundBL
             }
             return objdtFiltered;
 
+        }
+
+        /// <summary>
+        /// Scheme-master rows of a fund house (every fund house when strAMCCode is empty) with the
+        /// columns the filters above read: sAMCCode, nSchemeCode, sSchemeName, sOptionCode,
+        /// sSchemeType, sSchemeCategory, nLastUpdateTime.
+        /// </summary>
+        public DataTable FetchSchemeMaster(string strAMCCode)
+        {
+            return FetchSchemeMasterByVendor(strAMCCode, "");
+        }
+
+        /// <summary>
+        /// As FetchSchemeMaster, for one vendor's scheme list; an empty vendor code gives them all.
+        /// </summary>
+        public DataTable FetchSchemeMasterByVendor(string strAMCCode, string strVendorCode)
+        {
+            return FetchMasterTable("stp_MFFetchSchemeMaster", strAMCCode, strVendorCode);
+        }
+
+        /// <summary>
+        /// Scheme-wise folio rows of a fund house, with the same filter columns.
+        /// </summary>
+        public DataTable FetchSchemeWiseFolios(string strAMCCode)
+        {
+            return FetchMasterTable("stp_MFFetchSchemeWiseFolios", strAMCCode);
+        }
+
+        private static DataTable FetchMasterTable(string strProcName, params object[] arrArgs)
+        {
+            DataSet ds = DatabaseFactory.CreateDatabase(GenericConfigManager.MF_CONN_STRING, true).ExecuteDataSet(strProcName, arrArgs);
+            return ds != null && ds.Tables.Count > 0 ? ds.Tables[0] : null;
         }
     }
 }

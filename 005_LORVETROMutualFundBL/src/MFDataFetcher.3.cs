@@ -1,4 +1,4 @@
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using IxtaVel;
 using System;
 using System.Collections.Generic;

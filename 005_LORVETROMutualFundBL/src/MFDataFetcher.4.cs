@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 
 namespace LORVETRO.MutualFundBL
 {

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using FT.GenericBL;
-using FT.UserManagementBL;
+using LORVETRO.GenericBL;
 
 using Microsoft.Practices.EnterpriseLibrary.Data;
 

@@ -4,8 +4,8 @@ using Newtonsoft.Json;
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using FT.GenericBL;
-using FT.TradingBL;
+using LORVETRO.GenericBL;
+using LORVETRO.TradingBL;
 
 namespace LORVETRO.MutualFundBL
 {
@@ -30,7 +30,7 @@ namespace LORVETRO.MutualFundBL
             int intPageNo = queryParameters.Request.PageNo;
             // When the request has no NoOfRecordPerPage, the configured MF order book page size is
             // used; otherwise the request value is taken as the page size.
-            int intOrderPageSize = queryParameters.Request.NoOfRecordPerPage == null ? FT.GenericBL.MFConfigManager.MF_ORDERBOOK_PAGESIZE : queryParameters.Request.NoOfRecordPerPage;
+            int intOrderPageSize = queryParameters.Request.NoOfRecordPerPage == null ? LORVETRO.GenericBL.MFConfigManager.MF_ORDERBOOK_PAGESIZE : queryParameters.Request.NoOfRecordPerPage;
 
             try
             {
@@ -47,7 +47,7 @@ namespace LORVETRO.MutualFundBL
                         // The values are passed by position, so their order must match the
                         // parameter order of stp_MFAPIGetOrderBook. Adding or moving one shifts
                         // every later argument.
-                        dsResult = DatabaseFactory.CreateDatabase(FT.GenericBL.GenericConfigManager.MF_CONN_STRING, true).ExecuteDataSet("stp_MFAPIGetOrderBook", new object[] { strUserId, strGroupId, intExchCode, strAMCCode, strTransactionType, intOrderStatus, strFromDate, strToDate, strInternalRefNo, blnIsAdminUser, intPageNo, intOrderPageSize });
+                        dsResult = DatabaseFactory.CreateDatabase(LORVETRO.GenericBL.GenericConfigManager.MF_CONN_STRING, true).ExecuteDataSet("stp_MFAPIGetOrderBook", new object[] { strUserId, strGroupId, intExchCode, strAMCCode, strTransactionType, intOrderStatus, strFromDate, strToDate, strInternalRefNo, blnIsAdminUser, intPageNo, intOrderPageSize });
                         
                         // If the procedure returns no tables, the response goes back with no
                         // messages and its status left as constructed.

@@ -1,4 +1,4 @@
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using LORVETRO.MutualFundBL;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using IxtaVel;

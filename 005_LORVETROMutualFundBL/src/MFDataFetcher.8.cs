@@ -248,6 +248,8 @@ namespace LORVETRO.MutualFundBL
         #endregion
 
         #region Member Variables
+        private const string DataElementSeparator = GenericConstants.EQUAL;
+        private const string FieldSeperator = GenericConstants.PIPE;
 
 
         #endregion

@@ -1,12 +1,12 @@
 using System;
 using System.Data;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using IxtaVel;
 using Newtonsoft.Json;
 namespace LORVETRO.MutualFundBL
 {
-    public class MFDataFetcher
+    public partial class MFDataFetcher
     {
         public static RestGenericResponse GetAMCMaster(string strAMCCode, string AMCCodeLike = "", string strRTACode = "")
         {

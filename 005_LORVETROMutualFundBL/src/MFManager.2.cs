@@ -2,14 +2,13 @@ using Microsoft.Practices.EnterpriseLibrary.Data;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using FT.GenericBL;
-using FT.UserBL;
+using LORVETRO.GenericBL;
+using LORVETRO.UserBL;
 using RMSComp;
 using System.Net.Mail;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Constants;
-using Company = Constants.Company;
+using LORVETRO.Constants;
 namespace LORVETRO.MutualFundBL
 {
     public partial class MFManager
@@ -483,7 +482,7 @@ namespace LORVETRO.MutualFundBL
             Database database = DatabaseFactory.CreateDatabase(strMFConnectionString, true);
             response.ResponseDataset = database.ExecuteDataSet("stp_MFGetUserAMCDetails",
                                                                 intExchangeCode, SchemeCode, strUserId, strGroupId,
-                                                                strAMCCode, strFolioNo, FT.GenericBL.GenericMethods.GetXPlazaGroupId(strGroupId), strAllocationMode,
+                                                                strAMCCode, strFolioNo, LORVETRO.GenericBL.GenericMethods.GetXPlazaGroupId(strGroupId), strAllocationMode,
                                                                 strSchemeFlag, strTransactionType);
 
             if (response.ResponseDataset == null)
@@ -505,7 +504,7 @@ namespace LORVETRO.MutualFundBL
             Database database = DatabaseFactory.CreateDatabase(strMFConnectionString, true);
             response.ResponseDataset = database.ExecuteDataSet("stp_MFGetUserAMCDetails",
                                                                 intExchangeCode, SchemeCode, strUserId, strGroupId,
-                                                                strAMCCode, strFolioNo, FT.GenericBL.GenericMethods.GetXPlazaGroupId(strGroupId));
+                                                                strAMCCode, strFolioNo, LORVETRO.GenericBL.GenericMethods.GetXPlazaGroupId(strGroupId));
 
             if (response.ResponseDataset == null)
             {
@@ -526,7 +525,7 @@ namespace LORVETRO.MutualFundBL
             Database database = DatabaseFactory.CreateDatabase(strMFConnectionString, true);
             response.ResponseDataset = database.ExecuteDataSet("stp_MFGetUserAMCDetails",
                                                                 intExchangeCode, SchemeCode, strUserId, strGroupId,
-                                                                strAMCCode, strFolioNo, FT.GenericBL.GenericMethods.GetXPlazaGroupId(strGroupId), strAllocationMode,
+                                                                strAMCCode, strFolioNo, LORVETRO.GenericBL.GenericMethods.GetXPlazaGroupId(strGroupId), strAllocationMode,
                                                                 strSchemeFlag, strTransactionType, strTransactionNo);
 
             if (response.ResponseDataset == null)

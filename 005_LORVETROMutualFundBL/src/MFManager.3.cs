@@ -11,9 +11,8 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Xml;
 using System.Configuration;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using RMSComp;
-using FT.FTConstants;
 
 namespace LORVETRO.MutualFundBL
 {
@@ -838,11 +837,6 @@ namespace LORVETRO.MutualFundBL
             return dvOrderStatus.ToTable();
         }
         #endregion
-        public struct UploadRowTemplate
-        {
-            public string DisplayName { get; set; }
-            public int MaxLength { get; set; }
-        }
         /// <summary>
         /// Keys are nSequence; when several rows share a sequence only the first is kept, and later
         /// duplicates are ignored.

@@ -8,8 +8,8 @@ using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Messaging;
 using System.IO;
 using System.Net.Mail;
-using FT.GenericBL;
-using FT.UserBL;
+using LORVETRO.GenericBL;
+using LORVETRO.UserBL;
 
 
 #endregion
@@ -19,7 +19,7 @@ namespace LORVETRO.MutualFundBL
     /// <summary>
     /// BusinessObject for Mutual Fund External Interface
     /// </summary>
-    public class MFManager
+    public partial class MFManager
     {
         /// <summary>
         /// This function will write Order Details into the msmq

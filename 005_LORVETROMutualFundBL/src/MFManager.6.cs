@@ -9,7 +9,7 @@ using System.Text;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using iTextSharp;
 using iTextSharp.text.pdf;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 
 namespace LORVETRO.MutualFundBL
 {
@@ -99,7 +99,7 @@ namespace LORVETRO.MutualFundBL
                         iTextSharp.text.pdf.PdfReader pdfReader = new iTextSharp.text.pdf.PdfReader(strPath);
                         StringBuilder strFieldName = new StringBuilder();
 
-                        foreach (DictionaryEntry fldItem in pdfReader.AcroFields.Fields)
+                        foreach (var fldItem in pdfReader.AcroFields.Fields)
                         {
                             strFieldName.Append(fldItem.Key.ToString() + System.Environment.NewLine);
                         }
@@ -675,7 +675,7 @@ namespace LORVETRO.MutualFundBL
                         iTextSharp.text.pdf.PdfReader pdfReader = new iTextSharp.text.pdf.PdfReader(strPath);
                         StringBuilder strFieldName = new StringBuilder();
 
-                        foreach (DictionaryEntry fldItem in pdfReader.AcroFields.Fields)
+                        foreach (var fldItem in pdfReader.AcroFields.Fields)
                         {
                             strFieldName.Append(fldItem.Key.ToString() + System.Environment.NewLine);
                         }

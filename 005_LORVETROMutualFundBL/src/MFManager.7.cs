@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Net.NetworkInformation;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using Microsoft.Practices.EnterpriseLibrary.Data;
-using Constants = Utility.Constants;
 
 namespace LORVETRO.MutualFundBL
 {

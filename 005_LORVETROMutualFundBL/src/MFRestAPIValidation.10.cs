@@ -4,7 +4,6 @@ using System.Web;
 using LORVETRO.GenericBL;
 using Newtonsoft.Json;
 using LORVETRO.UserBL;
-using RestDataContracts;
 
 namespace LORVETRO.MutualFundBL
 {

@@ -8,7 +8,6 @@ using System.Web;
 using System.Net.Security;
 using LORVETRO.UserBL;
 using LORVETRO.GenericBL;
-using TradingBL.Models.FundManagement;
 using System.Web.UI.WebControls;
 
 namespace LORVETRO.MutualFundBL

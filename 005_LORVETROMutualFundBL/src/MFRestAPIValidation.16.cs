@@ -7,7 +7,6 @@ using Newtonsoft.Json.Linq;
 using LORVETRO.Constants;
 using LORVETRO.UserBL;
 using LORVETRO.TradingBL;
-using RestDataContracts;
 
 
 namespace LORVETRO.MutualFundBL

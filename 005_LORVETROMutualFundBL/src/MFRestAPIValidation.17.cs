@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
-using Constants;
+using LORVETRO.Constants;
 using System.Web;
 
 namespace LORVETRO.MutualFundBL

@@ -1,11 +1,7 @@
 using LORVETRO.GenericBL;
-using LORVETRO.MutualFundBL.APIFundInformation;
-using LORVETRO.MutualFundBL.MFTransactionSubmission;
-using LORVETRO.RestDataContracts;
 using LORVETRO.UserBL;
 using System.Collections.Generic;
 using System;
-using static LORVETRO.MutualFundBL.APIFundInformation.Response;
 using static System.Net.Mime.MediaTypeNames;
 
 namespace LORVETRO.MutualFundBL

@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using FT.GenericBL;
-using FT.RMSComponent;
+using LORVETRO.GenericBL;
 
-using FT.Constants;
+using LORVETRO.Constants;
 using System.Web.UI;
 using Newtonsoft.Json;
 using System.ServiceModel;
-using RestDataContracts;
-using MutualFundMessageHandler;
 
 
 namespace LORVETRO.MutualFundBL

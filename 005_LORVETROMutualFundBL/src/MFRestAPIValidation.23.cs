@@ -4,14 +4,11 @@ using System.Data;
 using System.Linq;
 using System.Dynamic;
 
-using FT.GenericBL;
-using FT.UserAdmin;
+using LORVETRO.GenericBL;
 
 
-using FT.Constants;
-using FT.RestDataContracts;
+using LORVETRO.Constants;
 using System.Data.SqlClient;
-using FT.Trading;
 
 namespace LORVETRO.MutualFundBL
 {
@@ -137,7 +134,7 @@ namespace LORVETRO.MutualFundBL
                     isValid = false;
                     lstOut.Add("Scheme Code is not provided");
                 }
-                else if (!string.IsNullOrEmpty(strSchemeCode) && !FT.GenericBL.GenericMethods.IsNumeric(strSchemeCode))
+                else if (!string.IsNullOrEmpty(strSchemeCode) && !LORVETRO.GenericBL.GenericMethods.IsNumeric(strSchemeCode))
                 {
                     isValid = false;
                     lstOut.Add("Scheme Code should be numeric");
@@ -151,7 +148,7 @@ namespace LORVETRO.MutualFundBL
                 }
                 else if (!string.IsNullOrEmpty(strTransferSchemeCode))
                 {
-                    if (!FT.GenericBL.GenericMethods.IsNumeric(strTransferSchemeCode))
+                    if (!LORVETRO.GenericBL.GenericMethods.IsNumeric(strTransferSchemeCode))
                     {
                         isValid = false;
                         lstOut.Add("Transfer Scheme Code should be numeric");
@@ -192,7 +189,7 @@ namespace LORVETRO.MutualFundBL
                             isValid = false;
                             lstOut.Add("Folio Number contains more than " + Convert.ToString(16) + " characters.");
                         }
-                        else if (!FT.GenericBL.GenericMethods.IsNumericWithFwdSlash(strFolioNo))
+                        else if (!LORVETRO.GenericBL.GenericMethods.IsNumericWithFwdSlash(strFolioNo))
                         {
                             isValid = false;
                             lstOut.Add("Folio Number should be Numeric");
@@ -208,7 +205,7 @@ namespace LORVETRO.MutualFundBL
                 }
                 else if (!string.IsNullOrEmpty(strClientReferenceNo))
                 {
-                    if (!FT.GenericBL.GenericMethods.IsNumeric(strClientReferenceNo))
+                    if (!LORVETRO.GenericBL.GenericMethods.IsNumeric(strClientReferenceNo))
                     {
                         isValid = false;
                         lstOut.Add("Client Reference Number should be Numeric");
@@ -239,7 +236,7 @@ namespace LORVETRO.MutualFundBL
                 }
                 else if (!string.IsNullOrEmpty(strSTPStartDate))
                 {
-                    if (!FT.GenericBL.GenericMethods.IsNumeric(strSTPStartDate))
+                    if (!LORVETRO.GenericBL.GenericMethods.IsNumeric(strSTPStartDate))
                     {
                         isValid = false;
                         lstOut.Add("SIP Start Date should be numeric");
@@ -257,7 +254,7 @@ namespace LORVETRO.MutualFundBL
                     isValid = false;
                     lstOut.Add("NO. Of Transfer is not provided");
                 }
-                else if (!FT.GenericBL.GenericMethods.IsNumeric(strNoOfTransfers))
+                else if (!LORVETRO.GenericBL.GenericMethods.IsNumeric(strNoOfTransfers))
                 {
                     isValid = false;
                     lstOut.Add("NO. Of Transfer should be numeric");
@@ -271,12 +268,12 @@ namespace LORVETRO.MutualFundBL
                 {
                     // IsPrice runs first so that the Convert calls below only ever see text that
                     // has already passed the format check.
-                    if (!FT.GenericBL.GenericMethods.IsPrice(strAmount, false))
+                    if (!LORVETRO.GenericBL.GenericMethods.IsPrice(strAmount, false))
                     {
                         isValid = false;
                         lstOut.Add("Amount is not valid");
                     }
-                    else if (!FT.GenericBL.GenericMethods.IsMaxDecimalNoWithOutDot(strAmount, 18))
+                    else if (!LORVETRO.GenericBL.GenericMethods.IsMaxDecimalNoWithOutDot(strAmount, 18))
                     {
                         isValid = false;
                         lstOut.Add("Amount contains more than " + Convert.ToString(18) + " Digit.");
@@ -286,7 +283,7 @@ namespace LORVETRO.MutualFundBL
                         isValid = false;
                         lstOut.Add("Amount should be greater than 0");
                     }
-                    else if (!FT.GenericBL.GenericMethods.IsDecimalDigits(Convert.ToDecimal(strAmount), 2))
+                    else if (!LORVETRO.GenericBL.GenericMethods.IsDecimalDigits(Convert.ToDecimal(strAmount), 2))
                     {
                         isValid = false;
                         lstOut.Add("Amount is valid upto 2 decimal");

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 namespace LORVETRO.MutualFundBL
 {
     public partial class MFRestAPIValidation

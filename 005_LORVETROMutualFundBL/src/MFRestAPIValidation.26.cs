@@ -1,4 +1,4 @@
-using Constants;
+using LORVETRO.Constants;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Web;

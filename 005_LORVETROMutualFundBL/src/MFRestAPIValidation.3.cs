@@ -1,4 +1,4 @@
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -23,7 +23,7 @@ namespace LORVETRO.MutualFundBL
             {
                 // The basic-field errors become the starting list, so any fund-house code errors
                 // are added after them.
-                oErrors = MFBasicDataValidation(queryParameters.strAMCCode, queryParameters.strOCToken, queryParameters.strOCTransactionId, queryParameters.strUserId, queryParameters.strGroupId, queryParameters.strUCCUserId, queryParameters.strUCCGroupId, queryParameters.strProductCode);
+                oErrors = MFBasicDataValidation(queryParameters.strOCToken, queryParameters.strOCTransactionId, queryParameters.strUserId, queryParameters.strGroupId, queryParameters.strUCCUserId, queryParameters.strUCCGroupId, queryParameters.strProductCode);
                 // An empty or missing code is not checked here; only a supplied code must be
                 // short, well-formed and known.
                 if (!string.IsNullOrEmpty(AMCCode))

@@ -1,4 +1,3 @@
-using LORVETRO.MutualFundBL.MutualFundDataContracts;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

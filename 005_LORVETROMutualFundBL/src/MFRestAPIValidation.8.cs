@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using MSMQService;
-using TradingBL;
-using FT.GenericBL;
+using LORVETRO.TradingBL;
+using LORVETRO.GenericBL;
 using System.Web.UI.WebControls;
 
 

@@ -1,8 +1,7 @@
-using FT.GenericBL;
-using FT.MsmqHandler;
-using FT.RMSComp;
-using FT.TradingBL;
-using FT.UserBL;
+using LORVETRO.GenericBL;
+using RMSComp;
+using LORVETRO.TradingBL;
+using LORVETRO.UserBL;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

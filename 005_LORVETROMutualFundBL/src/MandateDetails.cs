@@ -1,12 +1,12 @@
 namespace LORVETRO.MutualFundBL
 {
     #region Generic Imports
-    using FT.GenericBL;
+    using LORVETRO.GenericBL;
     using Microsoft.Practices.EnterpriseLibrary.Data;
     using System;
     using System.Data;
     using System.Data.SqlClient;
-    using TradingBL;
+    using LORVETRO.TradingBL;
     #endregion
 
     /// <summary>

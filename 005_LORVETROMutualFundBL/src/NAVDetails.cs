@@ -7,9 +7,9 @@ using System.IO;
 using System.Net;
 using System.Text;
 
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 
-using Constants;
+using LORVETRO.Constants;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Data.SqlClient;
 

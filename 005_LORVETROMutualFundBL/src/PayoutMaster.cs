@@ -7,7 +7,6 @@ using System.Collections;
 using System.Data;
 using System.IO;
 using LORVETRO.GenericBL;
-using LORVETRO.MessageQueue;
 
 namespace LORVETRO.MutualFundBL
 {

@@ -5,7 +5,7 @@ using System.Configuration;
 using System.Collections.Generic;
 using System.Data.OleDb;
 using Microsoft.Practices.EnterpriseLibrary.Data;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 
 
 namespace LORVETRO.MutualFundBL

@@ -4,11 +4,9 @@ using System.Text;
 using System.Data.OleDb;
 using System.Data;
 using System.Globalization;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Configuration;
-using FT.MFCommon;
-using FT.GenericBL.FTXMFBL;
 
 namespace LORVETRO.MutualFundBL
 {

@@ -6,8 +6,8 @@ using System.IO;
 using System.Linq;
 using System.Text;
 
-using FT.Constant;
-using FT.GenericBL;
+using LORVETRO.Constants;
+using LORVETRO.GenericBL;
 using Microsoft.VisualBasic;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Globalization;
@@ -344,12 +344,12 @@ namespace LORVETRO.MutualFundBL
                         string strSIPReason = "";
 
                         string strTerminationDate = Convert.ToDateTime(drow["TerminationDate"].ToString()).ToString("MM/dd/yyyy");
-                        if (drow["417"].ToString() == ((int)FT.Constant.MFConstants.SIPStatus.Completed).ToString())
+                        if (drow["417"].ToString() == ((int)LORVETRO.Constants.MFConstants.SIPStatus.Completed).ToString())
                         {
                             strSIPStatus = "Completed";
                             strSIPReason = "Completed";
                         }
-                        else if (drow["417"].ToString() == ((int)FT.Constant.MFConstants.SIPStatus.Terminated).ToString())
+                        else if (drow["417"].ToString() == ((int)LORVETRO.Constants.MFConstants.SIPStatus.Terminated).ToString())
                         {
                             strSIPStatus = "Terminated";
                             strSIPReason = "Discontinued";
@@ -1076,7 +1076,7 @@ namespace LORVETRO.MutualFundBL
             
             if (ConfigurationManager.AppSettings["ErrorLogging"] == "ON")
             {
-                FT.GenericBL.ErrorLog.WriteLog("RTAKarvy", "InsertTransaction", strInsert.ToString());
+                LORVETRO.GenericBL.ErrorLog.WriteLog("RTAKarvy", "InsertTransaction", strInsert.ToString());
             }
             cmdExportData.CommandText = strInsert.ToString();
             cmdExportData.Connection = conExport;

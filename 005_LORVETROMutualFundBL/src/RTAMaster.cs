@@ -3,7 +3,7 @@ using System.Data;
 using System.Text;
 using System.IO;
 using Microsoft.Practices.EnterpriseLibrary.Data;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using RMSComp;
 using System.ServiceModel;
 

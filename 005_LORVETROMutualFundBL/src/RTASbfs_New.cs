@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using Microsoft.Practices.EnterpriseLibrary.Data;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using System.Configuration;
 using System.Data.OleDb;
 using System.IO;
@@ -596,7 +596,7 @@ namespace LORVETRO.MutualFundBL
 
             //11.Update Mf_orders Table
             if (DatabaseFactory.CreateDatabase(strMFConnectionString, true).ExecuteNonQuery("stp_MFUpdateOrderStatus", drExportTransaction["nTransactionNo"].ToString(),
-                                 (int)FT.UtilityBL.EOrderStatus.E, ExportTrans.AdminId, ExportTrans.ExportId) > 0)
+                                 (int)LORVETRO.UtilityBL.EOrderStatus.E, ExportTrans.AdminId, ExportTrans.ExportId) > 0)
             {
                 //12.Create Fund Query
                 System.Text.StringBuilder sFund = new System.Text.StringBuilder();

@@ -7,10 +7,10 @@ using System.Linq;
 using System.IO;
 using System.Text;
 using Microsoft.Practices.EnterpriseLibrary.Data;
-using FT.UserBL;
-using FT.GenericBL;
+using LORVETRO.UserBL;
+using LORVETRO.GenericBL;
 using System.Net.Mail;
-using FT.TradingBL;
+using LORVETRO.TradingBL;
 namespace LORVETRO.MutualFundBL
 {
     /// <summary>

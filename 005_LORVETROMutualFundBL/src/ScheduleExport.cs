@@ -6,10 +6,10 @@ using System.Data.SqlClient;
 using System.Net.Mail;
 using System.Text;
 
-using FT.Constant;
+using LORVETRO.Constants;
 using System.IO;
 using LORVETRO.MutualFundBL;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using System.Threading;
 
 namespace LORVETRO.MutualFundBL

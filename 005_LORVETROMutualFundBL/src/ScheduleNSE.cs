@@ -6,8 +6,8 @@ using System.Text;
 using System.Data.SqlClient;
 using System.Data;
 using System.IO;
-using FT.GenericBL;
-using FT.UserBL;
+using LORVETRO.GenericBL;
+using LORVETRO.UserBL;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 
 

@@ -1,8 +1,8 @@
 using System;
 using System.Data;
 using System.Text;
-using FT.GenericBL;
-using FT.UserBL;
+using LORVETRO.GenericBL;
+using LORVETRO.UserBL;
 
 namespace LORVETRO.MutualFundBL
 {

@@ -1,5 +1,5 @@
 using System;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 
 namespace LORVETRO.MutualFundBL
 {

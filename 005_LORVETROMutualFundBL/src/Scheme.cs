@@ -4,8 +4,8 @@ using System.Data;
 using System.Text;
 using MSMQHandler;
 using RMSComp;
-using FT.GenericBL;
-using FT.UserBL;
+using LORVETRO.GenericBL;
+using LORVETRO.UserBL;
 using System.Linq;
 using System.Xml.Serialization;
 using Microsoft.Practices.EnterpriseLibrary.Data;
@@ -1455,7 +1455,7 @@ namespace LORVETRO.MutualFundBL
                 objResponse.ResponseStatus = false;
             }
 
-            if (objTransactionDetails.ExchangeCode == 3 && FT.GenericBL.MFConfigManager.MF_BSE_STARMF_ONLINE_MODE == "ON")
+            if (objTransactionDetails.ExchangeCode == 3 && LORVETRO.GenericBL.MFConfigManager.MF_BSE_STARMF_ONLINE_MODE == "ON")
             {
                 if (string.IsNullOrEmpty(objTransactionDetails.MandateId))
                 {
@@ -2605,7 +2605,7 @@ namespace LORVETRO.MutualFundBL
                             if (System.Configuration.ConfigurationManager.AppSettings["BSEOnlineOrderLogging"] == "ON")
                             {
                                 string logmessage = "1. TransactionType " + objTransactionDetails.TransactionType;
-                                FT.GenericBL.ErrorLog.WriteLog("Scheme.cs", "ValidateBasicDetails", logmessage);
+                                LORVETRO.GenericBL.ErrorLog.WriteLog("Scheme.cs", "ValidateBasicDetails", logmessage);
                             }
                             objResponse.ResponseStatus = false;
                             objResponse.Messages.Add(MsgManager.GetMsgCodeValue("MF170"));
@@ -2644,7 +2644,7 @@ namespace LORVETRO.MutualFundBL
                             if (System.Configuration.ConfigurationManager.AppSettings["BSEOnlineOrderLogging"] == "ON")
                             {
                                 string logmessage = "2. TransactionType " + objTransactionDetails.TransactionType;
-                                FT.GenericBL.ErrorLog.WriteLog("Scheme.cs", "ValidateBasicDetails", logmessage);
+                                LORVETRO.GenericBL.ErrorLog.WriteLog("Scheme.cs", "ValidateBasicDetails", logmessage);
                             }
                             objResponse.ResponseStatus = false;
                             objResponse.Messages.Add(MsgManager.GetMsgCodeValue("MF170"));
@@ -2683,7 +2683,7 @@ namespace LORVETRO.MutualFundBL
                             if (System.Configuration.ConfigurationManager.AppSettings["BSEOnlineOrderLogging"] == "ON")
                             {
                                 string logmessage = "3. TransactionType " + objTransactionDetails.TransactionType;
-                                FT.GenericBL.ErrorLog.WriteLog("Scheme.cs", "ValidateBasicDetails", logmessage);
+                                LORVETRO.GenericBL.ErrorLog.WriteLog("Scheme.cs", "ValidateBasicDetails", logmessage);
                             }
                             objResponse.ResponseStatus = false;
                             objResponse.Messages.Add(MsgManager.GetMsgCodeValue("MF170"));

@@ -4,7 +4,7 @@ using System.Data;
 using System.Data.Common;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using Microsoft.VisualBasic;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using System.Text;
 using System.Text.RegularExpressions;
 

@@ -1,8 +1,8 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using FT.UserBL;
-using FT.GenericBL;
+using LORVETRO.UserBL;
+using LORVETRO.GenericBL;
 
 
 namespace LORVETRO.MutualFundBL

@@ -3,8 +3,7 @@ using System.Linq;
 using System.Resources;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Messaging;
-using FT.UtilityBL;
-using FT.MSMQHandlers;
+using LORVETRO.UtilityBL;
 
 namespace LORVETRO.MutualFundBL
 {

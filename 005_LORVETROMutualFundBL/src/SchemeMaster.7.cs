@@ -1,4 +1,4 @@
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System;
 using System.Data;
@@ -185,7 +185,7 @@ namespace LORVETRO.MutualFundBL
         /// reasons, and the totals come back on a GenericResponse. strNodeName and strMFFormatFile
         /// are not read here.
         /// </summary>
-        public FT.GenericBL.GenericResponse ImportSchemeBankDetails(string strFileName, string strNodeName, string strMFFormatFile, string strTimeStamp, string strMFConnectionString)
+        public LORVETRO.GenericBL.GenericResponse ImportSchemeBankDetails(string strFileName, string strNodeName, string strMFFormatFile, string strTimeStamp, string strMFConnectionString)
         {
             GenericResponse objGenericResponse = new GenericResponse();
 
@@ -274,12 +274,12 @@ namespace LORVETRO.MutualFundBL
                     // Scheme code must be 1 to 5 characters after trimming.
                     if (strSchemeCode.Length == 0)
                     {
-                        sbRowDetails.Append("\r\n - " + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF272"));
+                        sbRowDetails.Append("\r\n - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF272"));
                         bValidRow = false;
                     }
                     else if (strSchemeCode.Length > 5)
                     {
-                        sbRowDetails.Append("\r\n - " + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF273"));
+                        sbRowDetails.Append("\r\n - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF273"));
                         bValidRow = false;
                     }
 
@@ -292,7 +292,7 @@ namespace LORVETRO.MutualFundBL
                     if (string.IsNullOrEmpty(strBankAccountNo))
                     {
                         bValidRow = false;
-                        sbRowDetails.Append("\r\n - " + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF136"));
+                        sbRowDetails.Append("\r\n - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF136"));
                     }
                     else
                     {
@@ -301,18 +301,18 @@ namespace LORVETRO.MutualFundBL
                         if (strBankAccountNo.Length > 40)
                         {
                             bValidRow = false;
-                            sbRowDetails.Append("\r\n - " + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF299"));
+                            sbRowDetails.Append("\r\n - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF299"));
                         }
                         if (!MFCommonMethods.IsValidAlphaNumeric(strBankAccountNo))
                         {
-                            sbRowDetails.Append("\r\n - " + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF300"));
+                            sbRowDetails.Append("\r\n - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF300"));
                             bValidRow = false;
                         }
                     }
                     if (string.IsNullOrEmpty(strClientBankName))
                     {
                         bValidRow = false;
-                        sbRowDetails.Append("\r\n - " + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF301"));
+                        sbRowDetails.Append("\r\n - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF301"));
                     }
                     else
                     {
@@ -321,12 +321,12 @@ namespace LORVETRO.MutualFundBL
                         if (strClientBankName.Length > 50)
                         {
                             bValidRow = false;
-                            sbRowDetails.Append("\r\n - " + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF302"));
+                            sbRowDetails.Append("\r\n - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF302"));
                         }
-                        if (!FT.GenericBL.GenericMethods.IsValidBankAccountNo(strClientBankName))
+                        if (!LORVETRO.GenericBL.GenericMethods.IsValidBankAccountNo(strClientBankName))
                         {
                             bValidRow = false;
-                            sbRowDetails.Append("\r\n - " + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF469"));
+                            sbRowDetails.Append("\r\n - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF469"));
                         }
                     }
                     // IFSC is optional. When present it must have at most 11 characters and is
@@ -338,7 +338,7 @@ namespace LORVETRO.MutualFundBL
                             bValidRow = false;
                             sbRowDetails.Append("\r\n - IFSC Code contains more than 11 characters.");
                         }
-                        else if (!FT.GenericBL.GenericMethods.IsValidIFSCCode(strIFSCCode))
+                        else if (!LORVETRO.GenericBL.GenericMethods.IsValidIFSCCode(strIFSCCode))
                         {
                             bValidRow = false;
                             sbRowDetails.Append("\r\n - IFSC Code contains invalid characters or not in proper format.");
@@ -353,7 +353,7 @@ namespace LORVETRO.MutualFundBL
                             bValidRow = false;
                             sbRowDetails.Append("\r\n - Branch Name contains more than 40 characters.");
                         }
-                        else if (!FT.GenericBL.GenericMethods.IsAlphaAndNumericForBankBranchName(strSchemeBankBranch, true))
+                        else if (!LORVETRO.GenericBL.GenericMethods.IsAlphaAndNumericForBankBranchName(strSchemeBankBranch, true))
                         {
                             bValidRow = false;
                             sbRowDetails.Append("\r\n - Branch Name contains invalid characters.");
@@ -396,7 +396,7 @@ namespace LORVETRO.MutualFundBL
                     // Any exception in a row, including a database error, fails only that row. The
                     // loop then goes on to the next line.
                     ErrorLog.WriteLog("SchemeMaster.cs", "ImportSchemeBankDetails", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
-                    sbRowDetails.Append("\r\n - " + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF64"));
+                    sbRowDetails.Append("\r\n - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF64"));
                     ErrorLog.WriteUploadFileLog(strTimeStamp, sbRowDetails.ToString());
                     nFailedRecords++;
                 }
@@ -427,7 +427,7 @@ namespace LORVETRO.MutualFundBL
         /// Imports BSE scheme status (ISIN, scheme name, Active or Inactive) from a CSV loaded
         /// through LoadCsvFile. strSheetName and strColumnMappingXMLPath are not read here.
         /// </summary>
-        public FT.GenericBL.GenericResponse ImportBSESchemeStatusMapping(string strImportFilePath, string strSheetName, string strColumnMappingXMLPath, string strErrorLogFileName, string strConnectionString)
+        public LORVETRO.GenericBL.GenericResponse ImportBSESchemeStatusMapping(string strImportFilePath, string strSheetName, string strColumnMappingXMLPath, string strErrorLogFileName, string strConnectionString)
         {
             GenericResponse objGenericResponse = new GenericResponse();
             int nTotalRecords = 0;
@@ -485,7 +485,7 @@ namespace LORVETRO.MutualFundBL
                             // The exchange is passed as the Exchange enum value. Passing BSE here
                             // and NSE in the twin method is the only difference between the two
                             // imports.
-                            int nResult = InsertUpdateSchemeStatusMapping(strConnectionString, (int)FT.GenericBL.GenericMethods.Exchange.BSE);
+                            int nResult = InsertUpdateSchemeStatusMapping(strConnectionString, (int)LORVETRO.GenericBL.GenericMethods.Exchange.BSE);
                             // For this procedure, 0 is success, -1 is logged with WAMF83, and any
                             // other value is logged as a general failure.
                             if (nResult == 0)
@@ -495,20 +495,20 @@ namespace LORVETRO.MutualFundBL
                             else if (nResult == -1)
                             {
                                 nFailedRecords++;
-                                sbRow.Append("\r\n - " + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF83"));
+                                sbRow.Append("\r\n - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF83"));
                                 ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());
                             }
                             else
                             {
                                 nFailedRecords++;
-                                sbRow.Append("\r\n - " + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF64"));
+                                sbRow.Append("\r\n - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF64"));
                                 ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());
                             }
                         }
                         catch (Exception ex)
                         {
                             ErrorLog.WriteLog("SchemeMaster.cs", "ImportAMFISchemeMapping", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
-                            sbRow.Append("\r\n - " + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF64"));
+                            sbRow.Append("\r\n - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF64"));
                             ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());
                             nFailedRecords++;
                         }
@@ -521,7 +521,7 @@ namespace LORVETRO.MutualFundBL
                 // TotalRecords at 0.
                 nFailedRecords++;
                 sbRow = new StringBuilder();
-                sbRow.Append("\r\n -  - " + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF49"));
+                sbRow.Append("\r\n -  - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF49"));
                 ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());
             }
             // This overwrites whatever status LoadCsvFile returned. Example: 10 rows with 10 saved
@@ -597,7 +597,7 @@ namespace LORVETRO.MutualFundBL
         /// The same flow as the BSE import, but rows are saved under the NSE exchange value. A
         /// change to one method usually has to be made in the other as well.
         /// </summary>
-        public FT.GenericBL.GenericResponse ImportNSESchemeStatusMapping(string strImportFilePath, string strSheetName, string strColumnMappingXMLPath, string strErrorLogFileName, string strConnectionString)
+        public LORVETRO.GenericBL.GenericResponse ImportNSESchemeStatusMapping(string strImportFilePath, string strSheetName, string strColumnMappingXMLPath, string strErrorLogFileName, string strConnectionString)
         {
             GenericResponse objGenericResponse = new GenericResponse();
             int nTotalRecords = 0;
@@ -611,12 +611,12 @@ namespace LORVETRO.MutualFundBL
                 StringBuilder sbFailedRecords = new StringBuilder();
                 sbFailedRecords.Append(System.DateTime.Now.Hour.ToString("00") + ":" + System.DateTime.Now.Minute.ToString("00") + ":" + System.DateTime.Now.Second.ToString("00") + " : ");
                 sbFailedRecords.Append("IMPORT FAILED FOR - " + "IMPORT NSE SCHEME STATUS MAPPING");
-                FT.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbFailedRecords.ToString());
+                LORVETRO.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbFailedRecords.ToString());
                 if (objGenericResponse.ResponseDataset.Tables[0].Columns.Count != 3)
                 {
                     sbRow = new System.Text.StringBuilder();
                     sbRow.Append("\r\n - Please select a valid file to import");
-                    FT.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());
+                    LORVETRO.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());
                     bInvalidRowFormat = true;
                 }
                 if (!bInvalidRowFormat)
@@ -633,12 +633,12 @@ namespace LORVETRO.MutualFundBL
                             sbRow.Append("\r\n====== FOR ROW : " + (nTotalRecords + 1) + "========");
                             if (ValidateSchemeStatusDetails(sbRow))
                             {
-                                FT.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());
+                                LORVETRO.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());
                                 nFailedRecords++;
                                 continue;
                             }
 
-                            int nResult = InsertUpdateSchemeStatusMapping(strConnectionString, (int)FT.GenericBL.GenericMethods.Exchange.NSE);
+                            int nResult = InsertUpdateSchemeStatusMapping(strConnectionString, (int)LORVETRO.GenericBL.GenericMethods.Exchange.NSE);
                             if (nResult == 0)
                             {
                                 nSuccessRecords++;
@@ -646,21 +646,21 @@ namespace LORVETRO.MutualFundBL
                             else if (nResult == -1)
                             {
                                 nFailedRecords++;
-                                sbRow.Append("\r\n - " + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF83"));
-                                FT.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());
+                                sbRow.Append("\r\n - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF83"));
+                                LORVETRO.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());
                             }
                             else
                             {
                                 nFailedRecords++;
-                                sbRow.Append("\r\n - " + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF64"));
-                                FT.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());
+                                sbRow.Append("\r\n - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF64"));
+                                LORVETRO.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());
                             }
                         }
                         catch (Exception ex)
                         {
-                            FT.GenericBL.ErrorLog.WriteLog("SchemeMaster.cs", "ImportAMFISchemeMapping", FT.GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
-                            sbRow.Append("\r\n - " + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF64"));
-                            FT.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());
+                            LORVETRO.GenericBL.ErrorLog.WriteLog("SchemeMaster.cs", "ImportAMFISchemeMapping", LORVETRO.GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+                            sbRow.Append("\r\n - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF64"));
+                            LORVETRO.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());
                             nFailedRecords++;
                         }
                     }
@@ -670,8 +670,8 @@ namespace LORVETRO.MutualFundBL
             {
                 nFailedRecords++;
                 sbRow = new StringBuilder();
-                sbRow.Append("\r\n -  - " + FT.GenericBL.MsgManager.GetMsgCodeValue("WAMF49"));
-                FT.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());
+                sbRow.Append("\r\n -  - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF49"));
+                LORVETRO.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());
             }
             if (nSuccessRecords == nTotalRecords)
             {

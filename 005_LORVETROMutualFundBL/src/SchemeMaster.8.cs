@@ -1,6 +1,6 @@
 using Microsoft.Practices.EnterpriseLibrary.Data;
-using FT.GenericBL;
-using FT.UserBL;
+using LORVETRO.GenericBL;
+using LORVETRO.UserBL;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -11,8 +11,8 @@ using LORVETRO.GenericBL;
 using System.Web.Caching;
 using System.Security.Cryptography;
 using System.Data.SqlClient;
-using Constants;
-using TradingBL;
+using LORVETRO.Constants;
+using LORVETRO.TradingBL;
 
 namespace LORVETRO.MutualFundBL
 {

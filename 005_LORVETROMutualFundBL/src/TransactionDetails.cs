@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Data.Common;
 using System.Text;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 
 namespace LORVETRO.MutualFundBL
 {
@@ -1488,7 +1488,7 @@ namespace LORVETRO.MutualFundBL
             }
             catch (Exception objException)
             {
-                FT.GenericBL.ErrorLog.WriteLog("TransactionDetails.cs", "SetTransactionDetails", FT.GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, objException);
+                LORVETRO.GenericBL.ErrorLog.WriteLog("TransactionDetails.cs", "SetTransactionDetails", LORVETRO.GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, objException);
             }
         }
 
@@ -1693,7 +1693,7 @@ namespace LORVETRO.MutualFundBL
                     // precedence.
                     bool bGatewayStatus = MFManager.CheckGatewayStatus(intExchangeCode);
 
-                    Scheme objScheme = new Scheme(this, FT.GenericBL.GenericConfigManager.MF_CONN_STRING, FT.GenericBL.ConfigManager.XPLAZA_ACTIVE_STATUS);
+                    Scheme objScheme = new Scheme(this, LORVETRO.GenericBL.GenericConfigManager.MF_CONN_STRING, LORVETRO.GenericBL.ConfigManager.XPLAZA_ACTIVE_STATUS);
 
                     bool bValid = true;
                     if (strTransactionType == "SIP")
@@ -1968,7 +1968,7 @@ namespace LORVETRO.MutualFundBL
             catch (Exception objException)
             {
                 bSuccess = false;
-                FT.GenericBL.ErrorLog.WriteLog("TransactionDetails.cs", "CancelOrRejectTransaction()", FT.GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, objException);
+                LORVETRO.GenericBL.ErrorLog.WriteLog("TransactionDetails.cs", "CancelOrRejectTransaction()", LORVETRO.GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, objException);
                 objCancelTransTran.Rollback();
                 objPGWTran.Rollback();
 
@@ -2319,7 +2319,7 @@ namespace LORVETRO.MutualFundBL
                     strImportFailedForTransactions.Append(DateTime.Now.Hour.ToString("00") + ":" + DateTime.Now.Minute.ToString("00") + ":" + DateTime.Now.Second.ToString("00") + " : ");
 
                     strImportFailedForTransactions.Append("IMPORT FAILED FOR - IMPORT TRANSACTION");
-                    FT.GenericBL.ErrorLog.WriteUploadFileLog(strTimeStamp, strImportFailedForTransactions.ToString());
+                    LORVETRO.GenericBL.ErrorLog.WriteUploadFileLog(strTimeStamp, strImportFailedForTransactions.ToString());
 
                     AMCMaster objAMCMaster = new AMCMaster(strMFConnectionString);
                     objAMCMaster.GetAMCMaster(strAMCCode, String.Empty, String.Empty);
@@ -2451,7 +2451,7 @@ namespace LORVETRO.MutualFundBL
                                             StringBuilder strImportFailedForThisRow = new StringBuilder();
                                             strImportFailedForThisRow.Append("\r\n====== FOR ROW : " + objResponse.TotalRecords + " and User Transaction No : " + objImportTransaction.UserTransactionNo + " ========");
                                             strImportFailedForThisRow.Append("\r\n- An Error occurred while processing Import.");
-                                            FT.GenericBL.ErrorLog.WriteUploadFileLog(strTimeStamp, strImportFailedForThisRow.ToString());
+                                            LORVETRO.GenericBL.ErrorLog.WriteUploadFileLog(strTimeStamp, strImportFailedForThisRow.ToString());
                                         }
                                     }
                                 }
@@ -2463,8 +2463,8 @@ namespace LORVETRO.MutualFundBL
                                     StringBuilder strImportFailedForThisRow = new StringBuilder();
                                     strImportFailedForThisRow.Append("\r\n====== FOR ROW : " + objResponse.TotalRecords + " and User Transaction No : " + objImportTransaction.UserTransactionNo + " ========");
                                     strImportFailedForThisRow.Append("\r\n- An Error occurred while processing Import.");
-                                    FT.GenericBL.ErrorLog.WriteUploadFileLog(strTimeStamp, strImportFailedForThisRow.ToString());
-                                    FT.GenericBL.ErrorLog.WriteLog("TransactionDetails.cs", "ImportTransaction", FT.GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, objException);
+                                    LORVETRO.GenericBL.ErrorLog.WriteUploadFileLog(strTimeStamp, strImportFailedForThisRow.ToString());
+                                    LORVETRO.GenericBL.ErrorLog.WriteLog("TransactionDetails.cs", "ImportTransaction", LORVETRO.GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, objException);
                                 }
                             }
                             // The totals cover every row read from the file. Failures logged in
@@ -2481,7 +2481,7 @@ namespace LORVETRO.MutualFundBL
             }
             catch (Exception objException)
             {
-                FT.GenericBL.ErrorLog.WriteLog("TransactionDetails.cs", "ImportTransaction", FT.GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, objException);
+                LORVETRO.GenericBL.ErrorLog.WriteLog("TransactionDetails.cs", "ImportTransaction", LORVETRO.GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, objException);
                 objResponse.ResponseStatus = false;
             }
             return objResponse;
@@ -2696,7 +2696,7 @@ namespace LORVETRO.MutualFundBL
             }
             catch (Exception objException)
             {
-                FT.GenericBL.ErrorLog.WriteLog("TransactionDetails.cs", "SetTransactionDownLoadDetails", FT.GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, objException);
+                LORVETRO.GenericBL.ErrorLog.WriteLog("TransactionDetails.cs", "SetTransactionDownLoadDetails", LORVETRO.GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, objException);
             }
         }
         #endregion

@@ -4,8 +4,8 @@ using System.Data;
 using System.Data.SqlClient;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.IO;
-using FT.UserBL;
-using FT.TradingBL;
+using LORVETRO.UserBL;
+using LORVETRO.TradingBL;
 
 namespace LORVETRO.MutualFundBL
 {

@@ -4,10 +4,10 @@ using System.Data.Common;
 using System.Data.SqlClient;
 using System.Text;
 using Microsoft.Practices.EnterpriseLibrary.Data;
-using FT.UserBL;
-using FT.GenericBL;
+using LORVETRO.UserBL;
+using LORVETRO.GenericBL;
 using System.IO;
-using FT.TradingBL;
+using LORVETRO.TradingBL;
 using LORVETRO.MutualFundBL;
 
 namespace MutualFundBL

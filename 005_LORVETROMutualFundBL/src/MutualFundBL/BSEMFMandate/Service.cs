@@ -1,4 +1,4 @@
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using System;
 using System.CodeDom.Compiler;
 using System.ComponentModel;

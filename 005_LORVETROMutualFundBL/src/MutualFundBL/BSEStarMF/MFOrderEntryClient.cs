@@ -1,7 +1,7 @@
 using System.Diagnostics;
 using System.ServiceModel;
-using FT.UserBL;
-using FT.GenericBL;
+using LORVETRO.UserBL;
+using LORVETRO.GenericBL;
 
 namespace MutualFundBL.BSEStarMF
 {
