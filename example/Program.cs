@@ -21,6 +21,10 @@ namespace Example
                 new FTWebControl.FTWebLabel { Text = "lblSave" }.RenderControl(new System.Web.UI.HtmlTextWriter(html));
                 Console.WriteLine("004 FTWebLabel (" + culture + "): " + html);
             }
+            var holidays = new LORVETRO.MutualFundBL.HolidayMaster(LORVETRO.GenericBL.GenericConfigManager.MF_CONN_STRING) { NonBusinessDate = "25-Dec-2099", DateDescription = "Christmas" };
+            holidays.InsertUpdateHolidayMaster("A");
+            foreach (System.Data.DataRow row in holidays.GetNonBusinessDays().ResponseDataset.Tables[0].Rows)
+                Console.WriteLine("005 GetNonBusinessDays: " + ((DateTime)row["dtNonBusinessDate"]).ToString("dd-MMM-yyyy") + " " + row["sDateDescription"]);
             var branches = new WebAdminComp.BranchMaster(System.Configuration.ConfigurationManager.AppSettings["WEBADMINCon"]);
             branches.UpdateBranchMaster("MUM01", "MUMBAI", '1', '1', '1', "example", "A");
             foreach (System.Data.DataRow row in branches.GetBranchMaster("N", "", "", 0).Rows)
