@@ -1,21 +1,34 @@
 using System;
 using System.Globalization;
+using System.Configuration;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using System.Web.UI;
 using FTWebControl;
 using LORVETRO.GenericBL;
 using Xunit;
 
+// Rendering briefly swaps the process-wide configuration system (see Render): no test runs beside it.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Enterprise.Tests
 {
     public class Part004Tests
     {
+        // Under the test host, Mono's System.Web swaps in a configuration system that no longer reads
+        // this assembly's config on the first render; the original goes back for the other tests.
         static string Render(Control c)
         {
-            var sw = new StringWriter();
-            c.RenderControl(new HtmlTextWriter(sw));
-            return sw.ToString();
+            FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+            object saved = configSystem.GetValue(null);
+            try
+            {
+                var sw = new StringWriter();
+                c.RenderControl(new HtmlTextWriter(sw));
+                return sw.ToString();
+            }
+            finally { configSystem.SetValue(null, saved); }
         }
 
         // Sets each control's text under the given UI culture and renders them as a page does.
