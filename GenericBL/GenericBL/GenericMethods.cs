@@ -4,7 +4,6 @@ using System.Configuration;
 using System.Data;
 using System.Globalization;
 using System.IO;
-using System.IO.Compression;
 using System.Net.Mail;
 using System.Security.Cryptography;
 using System.Text;
@@ -182,8 +181,7 @@ namespace LORVETRO.GenericBL
         /// <summary>The text of GZip-compressed bytes, as stored for contact details.</summary>
         public static string UnCompress(byte[] abyData)
         {
-            using (GZipStream gzStream = new GZipStream(new MemoryStream(abyData), CompressionMode.Decompress))
-            using (StreamReader srReader = new StreamReader(gzStream, Encoding.UTF8))
+            using (StreamReader srReader = new StreamReader(new MemoryStream(new iNetNetAUTH.ClsXceedZip().UnCompressData(abyData)), Encoding.UTF8))
                 return srReader.ReadToEnd();
         }
 
