@@ -5,8 +5,13 @@
 # Convention: db/<database>_<anything>.sql is loaded into database <database>, e.g. db/mf_*.sql
 # into mf (MF_CONN_STRING), db/webadmin_*.sql into webadmin (WEBADMIN_CONN_STRING), db/pg_*.sql
 # into pg (PG_CONN_STRING). Scripts must be re-runnable (DROP ... IF EXISTS, CREATE OR REPLACE).
+# Also starts RabbitMQ, the transport of Mono's System.Messaging (MSMQ queues .\private$\name).
 set -euo pipefail
 cd "$(dirname "$0")/.."
+if ! rabbitmqctl -q status &>/dev/null; then
+  setsid rabbitmq-server -detached >/dev/null 2>&1 < /dev/null || true
+  for i in $(seq 60); do rabbitmqctl -q status &>/dev/null && break; sleep 1; done
+fi
 if ! mysqladmin -uroot ping --silent &>/dev/null; then
   [ -d /var/lib/mysql/mysql ] || mariadb-install-db --user=mysql >/dev/null
   mkdir -p /run/mysqld && chown mysql:mysql /run/mysqld
