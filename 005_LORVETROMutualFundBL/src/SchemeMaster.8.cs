@@ -365,8 +365,8 @@ namespace LORVETRO.MutualFundBL
                 strPurchaseCutOffTime = objDataRowPurDetails["sPurchaseCutOffTime"].ToString();
                 strMinPurchaseAmountForNewInvestors = objDataRowPurDetails["nMinPurchaseAmountForNewInvestors"].ToString();
                 strPurchaseMultiplesAmountForNewInvestors = objDataRowPurDetails["nPurchaseMultiplesAmountForNewInvestors"].ToString();
-                strAddInInvestmentAmountForExistingInvestors = objDataRowPurDetails["nAdditionAllInvestmentMultiplesForExistingInvestors"].ToString();
-                strAdditionAllInvestmentMultiplesForExistingInvestors = objDataRowPurDetails["nAddInInvestmentAmountForExistingInvestors"].ToString();
+                strAddInInvestmentAmountForExistingInvestors = objDataRowPurDetails["nAddInInvestmentAmountForExistingInvestors"].ToString();
+                strAdditionAllInvestmentMultiplesForExistingInvestors = objDataRowPurDetails["nAdditionAllInvestmentMultiplesForExistingInvestors"].ToString();
                 strMaxPurchaseAmount = objDataRowPurDetails["nMaxPurchaseAmount"].ToString();
 
                 DataRow objDataRowRedeemDetails = objGenericResponse.ResponseDataset.Tables[6].Rows[0];
