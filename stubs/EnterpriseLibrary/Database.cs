@@ -1,6 +1,9 @@
 // Stand-in for Microsoft.Practices.EnterpriseLibrary.Data.Database (Enterprise Library Data Access
 // Application Block), which no registry here serves; it hands on to MySqlConnector (MariaDB).
-// A stored procedure with values runs as "CALL name(@p0, @p1, ...)", the values bound in order.
+// A stored procedure with values runs as "CALL name(@p0, @p1, ...)", the values bound in order;
+// where a call passes some values but fewer than the procedure has parameters, NULL is bound for
+// the rest (the procedure treats NULL as not given).
+using System.Collections.Concurrent;
 using System.Data;
 using System.Data.Common;
 using MySqlConnector;
@@ -10,6 +13,9 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
     public class Database
     {
         private readonly string connectionString;
+
+        // Parameter counts of the procedures, read once per connection string and procedure.
+        private static readonly ConcurrentDictionary<string, int> parameterCounts = new ConcurrentDictionary<string, int>();
 
         public Database(string connectionString)
         {
@@ -24,14 +30,28 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
         public DbCommand GetStoredProcCommand(string storedProcedureName, params object[] parameterValues)
         {
             MySqlCommand command = new MySqlCommand();
-            string[] names = new string[parameterValues.Length];
+            int count = parameterValues.Length == 0 ? 0 : System.Math.Max(parameterValues.Length,
+                parameterCounts.GetOrAdd(connectionString + "|" + storedProcedureName, key => CountParameters(storedProcedureName)));
+            string[] names = new string[count];
             for (int i = 0; i < names.Length; i++)
             {
                 names[i] = "@p" + i;
-                command.Parameters.AddWithValue(names[i], parameterValues[i]);
+                command.Parameters.AddWithValue(names[i], i < parameterValues.Length ? parameterValues[i] : System.DBNull.Value);
             }
             command.CommandText = "CALL " + storedProcedureName + "(" + string.Join(", ", names) + ")";
             return command;
+        }
+
+        private int CountParameters(string storedProcedureName)
+        {
+            using (MySqlConnection connection = new MySqlConnection(connectionString))
+            using (MySqlCommand command = new MySqlCommand("SELECT COUNT(*) FROM information_schema.PARAMETERS WHERE SPECIFIC_SCHEMA = DATABASE()"
+                + " AND SPECIFIC_NAME = @name AND ROUTINE_TYPE = 'PROCEDURE'", connection))
+            {
+                command.Parameters.AddWithValue("@name", storedProcedureName);
+                connection.Open();
+                return System.Convert.ToInt32(command.ExecuteScalar());
+            }
         }
 
         public DataSet ExecuteDataSet(string storedProcedureName, params object[] parameterValues)
