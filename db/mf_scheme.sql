@@ -212,16 +212,22 @@ BEGIN
   END IF;
 END //
 
+-- A value not given (NULL) keeps what stands, so the scheme import leaves the bank details as they are.
 CREATE OR REPLACE PROCEDURE stp_MFInsertUpdateSchemeFundDetails(p_SchemeCode INT, p_LaunchDate VARCHAR(40), p_EndDate VARCHAR(40),
   p_FundManagerName VARCHAR(100), p_BenchmarkIndex VARCHAR(100), p_AssetAllocationDetails VARCHAR(800), p_SchemeBankName VARCHAR(50),
   p_SchemeBankAccountNo VARCHAR(40), p_BankTransferInFavourOf VARCHAR(100), p_SchemeBankBranch VARCHAR(40), p_UnitFaceValue VARCHAR(20),
   p_NFOExecutionDate VARCHAR(40), p_NRIAllowed BOOLEAN, p_IFSCCode VARCHAR(11))
 BEGIN
-  UPDATE tbl_MFSchemeMaster SET bNRIAllowed = p_NRIAllowed WHERE nSchemeCode = p_SchemeCode;
-  REPLACE INTO tbl_MFSchemeFundDetails VALUES (p_SchemeCode, fn_MFToDate(p_LaunchDate), fn_MFToDate(p_EndDate), fn_MFToDate(p_NFOExecutionDate),
-    IFNULL(p_FundManagerName, ''), IFNULL(p_BenchmarkIndex, ''), IFNULL(p_AssetAllocationDetails, ''), IFNULL(p_SchemeBankName, ''),
-    IFNULL(p_SchemeBankAccountNo, ''), IFNULL(p_IFSCCode, ''), IFNULL(p_SchemeBankBranch, ''), IFNULL(p_BankTransferInFavourOf, ''),
-    NULLIF(p_UnitFaceValue, ''));
+  UPDATE tbl_MFSchemeMaster SET bNRIAllowed = IFNULL(p_NRIAllowed, bNRIAllowed) WHERE nSchemeCode = p_SchemeCode;
+  INSERT IGNORE INTO tbl_MFSchemeFundDetails (nSchemeCode) VALUES (p_SchemeCode);
+  UPDATE tbl_MFSchemeFundDetails SET dtLaunchDate = IFNULL(fn_MFToDate(p_LaunchDate), dtLaunchDate), dtEndDate = IFNULL(fn_MFToDate(p_EndDate), dtEndDate),
+    dtNFOExecutionDate = IF(p_NFOExecutionDate IS NULL, dtNFOExecutionDate, fn_MFToDate(p_NFOExecutionDate)),
+    sFundManagerName = IFNULL(p_FundManagerName, sFundManagerName), sBenchmarkIndex = IFNULL(p_BenchmarkIndex, sBenchmarkIndex),
+    sAssetAllocationDetails = IFNULL(p_AssetAllocationDetails, sAssetAllocationDetails), sSchemeBankName = IFNULL(p_SchemeBankName, sSchemeBankName),
+    sSchemeBankAccountNo = IFNULL(p_SchemeBankAccountNo, sSchemeBankAccountNo), sIFSCCode = IFNULL(p_IFSCCode, sIFSCCode),
+    sSchemeBankBranch = IFNULL(p_SchemeBankBranch, sSchemeBankBranch), sBankTransferInFavourOf = IFNULL(p_BankTransferInFavourOf, sBankTransferInFavourOf),
+    nUnitFaceValue = IF(p_UnitFaceValue IS NULL, nUnitFaceValue, NULLIF(p_UnitFaceValue, ''))
+    WHERE nSchemeCode = p_SchemeCode;
 END //
 
 CREATE OR REPLACE PROCEDURE stp_MFInsertUpdateSchemeInvestmentDetails(p_SchemeCode INT, p_EntryLoad VARCHAR(50), p_EntryLoadInstruction VARCHAR(255),
@@ -326,6 +332,243 @@ BEGIN
   SELECT nSchemeCode, sFrequency AS sSTPFreq, sStartDates AS sSTPStartDate, sMinAmount AS sSTPMinAmt, sMinInstallments AS sSTPMinPeriod
     FROM tbl_MFSchemeFrequency WHERE nSchemeCode = v_Code AND sTransType = 'STP';
   SELECT w.* FROM tbl_MFSchemeMaster m LEFT JOIN tbl_MFSchemeSwitch w ON w.nSchemeCode = m.nSchemeCode WHERE m.nSchemeCode = v_Code;
+END //
+
+-- The AMC's row (MFCommonMethods.GetAMCAMCCode reads sAMCAMCCode; the RTA export reads sRTACode).
+CREATE OR REPLACE PROCEDURE stp_MFGetAMCViewDetails(p_AMCCode VARCHAR(15))
+BEGIN
+  SELECT a.sAMCCode, a.sAMCName, a.sAMCAMCCode, a.sRTACode, r.sRTAName, a.nDeleteFlag AS Status
+    FROM tbl_MFAMCMaster a LEFT JOIN tbl_MFRTAMaster r ON r.sRTACode = a.sRTACode WHERE a.sAMCCode = p_AMCCode;
+END //
+
+-- The masters lists (MFManager.GetMastersList), read by position: 0 AMCs (those of the group when one
+-- is given), 1 plans, 2 options, 3 schemes, 4 RTAs, 5 the AMCs' exchange codes, 6 sub-options. An
+-- exchange code above 1 (2 NSE, 3 BSE) keeps the AMCs, plans and options mapped on that exchange.
+CREATE OR REPLACE PROCEDURE stp_MFGetSchemeOthers(p_XPlazaGroupId VARCHAR(10), p_ExchangeCode INT)
+BEGIN
+  DECLARE v_Exchange INT DEFAULT IF(p_ExchangeCode > 1, p_ExchangeCode, NULL);
+  SELECT a.sAMCCode, a.sAMCName, a.sAMCAMCCode, a.sRTACode FROM tbl_MFAMCMaster a
+    WHERE (IFNULL(p_XPlazaGroupId, '') = '' OR EXISTS (SELECT 1 FROM tbl_MFAMCGroupMapping g WHERE g.sGroupId = p_XPlazaGroupId AND g.sAMCCode = a.sAMCCode))
+      AND (v_Exchange IS NULL OR EXISTS (SELECT 1 FROM tbl_MFAMCExchangeMapping e WHERE e.sAMCCode = a.sAMCCode AND e.nExchangeCode = v_Exchange))
+    ORDER BY a.sAMCCode;
+  SELECT sPlanCode, sPlanName FROM tbl_MFPlanMaster p WHERE v_Exchange IS NULL
+    OR EXISTS (SELECT 1 FROM tbl_MFPlanExchangeMapping e WHERE e.sPlanCode = p.sPlanCode AND e.nExchangeCode = v_Exchange) ORDER BY sPlanCode;
+  SELECT sOptionCode, sOptionName FROM tbl_MFOptionMaster o WHERE v_Exchange IS NULL
+    OR EXISTS (SELECT 1 FROM tbl_MFOptionExchangeMapping e WHERE e.sOptionCode = o.sOptionCode AND e.nExchangeCode = v_Exchange) ORDER BY sOptionCode;
+  SELECT nSchemeCode, sSchemeName, sAMCCode, sAMCSchemeCode, sOptionCode FROM tbl_MFSchemeMaster ORDER BY nSchemeCode;
+  SELECT sRTACode, sRTAName FROM tbl_MFRTAMaster ORDER BY sRTACode;
+  SELECT sAMCCode, nExchangeCode, sMappingCode FROM tbl_MFAMCExchangeMapping WHERE v_Exchange IS NULL OR nExchangeCode = v_Exchange;
+  SELECT sSubOptionCode, sSubOptionName FROM tbl_MFSubOptionMaster ORDER BY sSubOptionCode;
+END //
+
+-- The whole procedure is here, with i11's branch 3, because branch 2 reads the scheme master: 1 not
+-- written (no job here calls it), 2 the AMC p_Value1's active schemes open to transfer in
+-- (SchemeMaster.GetTransferInSchemeList), 3 the plans that can serve as a mapping plan.
+CREATE OR REPLACE PROCEDURE stp_MFGetMastersDetails(p_Type INT, p_Value1 VARCHAR(100), p_Value2 VARCHAR(100),
+  p_Value3 VARCHAR(100), p_Value4 VARCHAR(100), p_Value5 VARCHAR(100))
+BEGIN
+  IF p_Type = 2 THEN
+    SELECT nSchemeCode, sAMCSchemeCode, sSchemeName, sOptionCode FROM tbl_MFSchemeMaster
+      WHERE sAMCCode = p_Value1 AND bTransferIn AND nDeleteFlag = 1 ORDER BY sSchemeName;
+  ELSEIF p_Type = 3 THEN
+    SELECT sPlanCode, sPlanName FROM tbl_MFPlanMaster WHERE sMappPlanCode = '' ORDER BY sPlanCode;
+  END IF;
+END //
+
+-- One frequency row of an imported scheme, when the file gives its starting dates.
+CREATE OR REPLACE PROCEDURE stp_MFImportSchemeFrequency(p_SchemeCode INT, p_TransType VARCHAR(3), p_Frequency VARCHAR(2),
+  p_StartDates VARCHAR(200), p_MinAmount VARCHAR(20), p_MinInstallments VARCHAR(10))
+BEGIN
+  IF IFNULL(p_StartDates, '') <> '' THEN
+    INSERT INTO tbl_MFSchemeFrequency VALUES (p_SchemeCode, p_TransType, p_Frequency, p_StartDates, IFNULL(p_MinAmount, ''), IFNULL(p_MinInstallments, ''));
+  END IF;
+END //
+
+-- The per-AMC import: adds or changes the scheme that the SchemeDetails XML (one Scheme element whose
+-- attributes hold the fields, SchemeMaster.CreateXML) describes. Its sAMCCode is the AMC's code or
+-- the AMC's own code (sAMCAMCCode). Gives 0 when saved.
+CREATE OR REPLACE PROCEDURE stp_MFImportSchemeDetails(p_Xml MEDIUMTEXT)
+BEGIN
+  DECLARE v_Result INT DEFAULT 0;
+  DECLARE v_AMC VARCHAR(15) DEFAULT ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sAMCCode');
+  DECLARE v_AMCSchemeCode VARCHAR(20) DEFAULT ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sAMCSchemeCode');
+  DECLARE v_Option VARCHAR(30) DEFAULT ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sOptionCode');
+  DECLARE v_Code INT;
+  SET v_AMC = IFNULL((SELECT sAMCCode FROM tbl_MFAMCMaster WHERE sAMCCode = v_AMC OR sAMCAMCCode = v_AMC ORDER BY sAMCCode = v_AMC DESC LIMIT 1), v_AMC);
+  SET v_Code = fn_MFSchemeCode('', v_AMC, v_AMCSchemeCode, v_Option);
+  IF v_Code IS NULL THEN
+    INSERT INTO tbl_MFSchemeMaster (sAMCSchemeCode, sSchemeName, sAMCCode, sOptionCode) VALUES (v_AMCSchemeCode, '', v_AMC, v_Option);
+    SET v_Code = LAST_INSERT_ID();
+  END IF;
+  UPDATE tbl_MFSchemeMaster SET sSchemeName = ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSchemeName'),
+    sRTASchemeCode = ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sRTASchemeCode'), sPlanCode = ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sPlanCode'),
+    sSubOptionCode = ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSubOptionCode'), nDeleteFlag = IFNULL(NULLIF(ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nDeleteFlag'), ''), 1),
+    bNFO = ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nNFOFlag') = '1', bTaxSaving = ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nTaxSavingFlag') = '1',
+    bTransferIn = ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nTransferInFlag') = '1',
+    sBSEUniqueNo = ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sBSEUniqueNo'), sNSETokenNo = ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sNSETokenNo'),
+    sURL = ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sURL')
+    WHERE nSchemeCode = v_Code;
+  CALL stp_MFSaveSchemeTransactionTypes(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nPurchaseFlag'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nRedeemFlag'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nSIPFlag'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nSWPFlag'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nSTPFlag'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nSwitchFlag'));
+  CALL stp_MFInsertUpdateSchemeFundDetails(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtLaunchDate'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtEndDate'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sFundManagerName'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sBenchmarkIndex'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sAssetAllocationDetails'), NULL, NULL, NULL, NULL, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nUnitFaceValue'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtNFOExecDate'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nNRIFlag') = '1', NULL);
+  CALL stp_MFInsertUpdateSchemeInvestmentDetails(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nEntryLoad'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sEntryLoadInstruction'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nExitLoad'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sExitLoadInstruction'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sDividendDeclareDate'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sDividendPolicy'));
+  CALL stp_MFInsertUpdateSchemePurchase(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sPurchaseCutOffTime'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nMinPurchaseAmountForNewInvestors'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nPurchaseMultiplesAmountForNewInvestors'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nAddInInvestmentAmountForExistingInvestors'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nAdditionAllInvestmentMultiplesForExistingInvestors'));
+  CALL stp_MFInsertUpdateSchemeRedeem(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sRedeemCutOffTime'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nMinRedeemAmount'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nRedeemMultiplesAmount'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nMinBalanceAmount'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nMinRedeemUnits'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nRedeemMultiplesUnits'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nMinBalanceUnits'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nMinRedSettlementDays'));
+  CALL stp_MFInsertUpdateSchemeOthers(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sHoldingMode'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sExpenses'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sRemark'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sLockInPeriod'), NULL,
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sBusinessDay'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sRatingAgency'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sRating'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtFMPMaturityDate'));
+  DELETE FROM tbl_MFSchemeFrequency WHERE nSchemeCode = v_Code;
+  CALL stp_MFInsertUpdateSchemeSIP(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSIPFreq'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSIPMinEligibleAmount'), '');
+  CALL stp_MFInsertUpdateSchemeSWP(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPFixedFlag'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPCapAppFlag'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPFreq'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPMinBalanceAmount'), '');
+  CALL stp_MFInsertUpdateSchemeSTP(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSTPOutFixedFlag'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSTPOuCapAppFlag'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSTPInFlag'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSTPFreq'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSTPMinBalanceAmount'), '');
+  CALL stp_MFImportSchemeFrequency(v_Code, 'SIP', 'W', ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSIPWeeklyStartingDate'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSIPMinAmount'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSIPMinDues'));
+  CALL stp_MFImportSchemeFrequency(v_Code, 'SIP', 'F', ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSIPFortnightlyStartingDate'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSIPMinAmount'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSIPMinDues'));
+  CALL stp_MFImportSchemeFrequency(v_Code, 'SIP', 'M', ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSIPMonthlyStartingDate'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSIPMinAmount'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSIPMinDues'));
+  CALL stp_MFImportSchemeFrequency(v_Code, 'SIP', 'Q', ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSIPQuarterlyStartingDate'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSIPMinAmount'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSIPMinDues'));
+  CALL stp_MFImportSchemeFrequency(v_Code, 'SWP', 'W', ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPWeeklyStartingDate'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPAmount'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPMinMonths'));
+  CALL stp_MFImportSchemeFrequency(v_Code, 'SWP', 'F', ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPFortnightlyStartingDate'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPAmount'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPMinMonths'));
+  CALL stp_MFImportSchemeFrequency(v_Code, 'SWP', 'M', ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPMonthlyStartingDate'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPAmount'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPMinMonths'));
+  CALL stp_MFImportSchemeFrequency(v_Code, 'SWP', 'Q', ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPQuarterlyStartingDate'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPAmount'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPMinMonths'));
+  CALL stp_MFImportSchemeFrequency(v_Code, 'STP', 'W', ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSTPWeeklyStartingDate'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSTPWeeklyMinAmt'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSTPWeeklyMinPeriod'));
+  CALL stp_MFImportSchemeFrequency(v_Code, 'STP', 'F', ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSTPFortnightlyStartingDate'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSTPFortnightlyMinAmt'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSTPFortnightlyMinPeriod'));
+  CALL stp_MFImportSchemeFrequency(v_Code, 'STP', 'M', ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSTPMonthlyStartingDate'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSTPMonthlyMinAmt'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSTPMonthlyMinPeriod'));
+  CALL stp_MFImportSchemeFrequency(v_Code, 'STP', 'Q', ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSTPQuarterlyStartingDate'),
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSTPQuarterlyMinAmt'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSTPQuarterlyMinPeriod'));
+  CALL stp_MFInsertUpdateSchemeSwitch(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSwitchIn') = '1', ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSwitchOut') = '1',
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nSwitchSettlementDays'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSwitchCutoff'));
+  SELECT v_Result;
+END //
+
+-- The schemes the filters keep ('' or NULL keeps all; a status or NFO flag below 0 too; a transaction
+-- type keeps the schemes that allow it), in the tables ExportSchemeMaster reads: 0 the schemes with all
+-- their parts, 1 their transaction types, 2 SIP, 3 STP and 4 SWP frequencies.
+CREATE OR REPLACE PROCEDURE stp_MFExportSchemeMaster(p_AMCCode VARCHAR(15), p_PlanCode VARCHAR(15), p_OptionCode VARCHAR(30),
+  p_SubOptionCode VARCHAR(15), p_TransactionType VARCHAR(10), p_SearchText VARCHAR(200), p_Status INT, p_NFO INT)
+BEGIN
+  CREATE OR REPLACE TEMPORARY TABLE tmp_MFExportScheme AS SELECT m.nSchemeCode FROM tbl_MFSchemeMaster m
+    WHERE (IFNULL(p_AMCCode, '') = '' OR m.sAMCCode = p_AMCCode) AND (IFNULL(p_PlanCode, '') = '' OR m.sPlanCode = p_PlanCode)
+      AND (IFNULL(p_OptionCode, '') = '' OR m.sOptionCode = p_OptionCode) AND (IFNULL(p_SubOptionCode, '') = '' OR m.sSubOptionCode = p_SubOptionCode)
+      AND (IFNULL(p_SearchText, '') = '' OR m.sSchemeName LIKE CONCAT('%', p_SearchText, '%'))
+      AND (IFNULL(p_Status, -1) < 0 OR m.nDeleteFlag = p_Status) AND (IFNULL(p_NFO, -1) < 0 OR m.bNFO = p_NFO)
+      AND (IFNULL(p_TransactionType, '') = '' OR EXISTS (SELECT 1 FROM tbl_MFSchemeTransactionType t
+        WHERE t.nSchemeCode = m.nSchemeCode AND t.sTransType = p_TransactionType AND t.nFlag = 1));
+  SELECT m.nSchemeCode, m.sAMCCode, m.sAMCSchemeCode, m.sAMFISchemeCode, m.sSchemeName, m.sPlanCode, m.sOptionCode, m.sSubOptionCode,
+    m.nDeleteFlag, m.sRTASchemeCode, m.sISIN, m.sBSEUniqueNo, m.sNSETokenNo, m.sURL, m.bNFO, m.bTaxSaving, m.bTransferIn, m.bNRIAllowed,
+    f.nUnitFaceValue, f.dtLaunchDate, f.dtEndDate, f.dtNFOExecutionDate, f.sFundManagerName AS sFundManagername, f.sBenchmarkIndex,
+    f.sAssetAllocationDetails, i.nEntryLoad, i.sEntryLoadInstruction, i.nExitLoad, i.sExitLoadInstruction, i.sDividendDeclareDate, i.sDividendPolicy,
+    p.sPurchaseCutOffTime, p.nMinPurchaseAmountForNewInvestors, p.nPurchaseMultiplesAmountForNewInvestors, p.nAddInInvestmentAmountForExistingInvestors,
+    p.nAdditionAllInvestmentMultiplesForExistingInvestors, r.sRedeemCutOffTime, r.nMinRedeemAmount, r.nRedeemMultiplesAmount, r.nMinBalanceAmount,
+    r.nMinRedeemUnits, r.nRedeemMultiplesUnits, r.nMinBalanceUnits, r.nSettlementDays, o.sHoldingMode, o.sExpenses, o.sRemark, o.sLockInPeriod,
+    o.sBusinessDay, o.sRatingAgency, o.nRating, o.dtFMPMaturityDate, s.sSIPFreq, s.sSIPMinEligibleAmount, w.sSWPFixedFlag, w.sSWPCapAppFlag,
+    w.sSWPFreq, w.sSWPMinBalanceAmount, t.sSTPOutFixedFlag, t.sSTPOuCapAppFlag, t.sSTPInFlag, t.sSTPFreq, t.sSTPMinBalanceAmount,
+    x.bSwitchInFlag, x.bSwitchOutFlag, x.nSettlementDays AS nSwitchSettlementDays, x.sSwitchCutoffTime
+    FROM tmp_MFExportScheme e JOIN tbl_MFSchemeMaster m ON m.nSchemeCode = e.nSchemeCode
+    LEFT JOIN tbl_MFSchemeFundDetails f ON f.nSchemeCode = m.nSchemeCode LEFT JOIN tbl_MFSchemeInvestmentDetails i ON i.nSchemeCode = m.nSchemeCode
+    LEFT JOIN tbl_MFSchemePurchase p ON p.nSchemeCode = m.nSchemeCode LEFT JOIN tbl_MFSchemeRedeem r ON r.nSchemeCode = m.nSchemeCode
+    LEFT JOIN tbl_MFSchemeOthers o ON o.nSchemeCode = m.nSchemeCode LEFT JOIN tbl_MFSchemeSIP s ON s.nSchemeCode = m.nSchemeCode
+    LEFT JOIN tbl_MFSchemeSWP w ON w.nSchemeCode = m.nSchemeCode LEFT JOIN tbl_MFSchemeSTP t ON t.nSchemeCode = m.nSchemeCode
+    LEFT JOIN tbl_MFSchemeSwitch x ON x.nSchemeCode = m.nSchemeCode
+    ORDER BY m.sAMCCode, m.sAMCSchemeCode;
+  SELECT t.sTransType, t.nSchemeCode, t.nFlag FROM tbl_MFSchemeTransactionType t JOIN tmp_MFExportScheme e ON e.nSchemeCode = t.nSchemeCode;
+  SELECT q.nSchemeCode, q.sFrequency AS sSIPFreq, q.sStartDates AS sSIPStartDate, q.sMinAmount AS sSIPMinAmount, q.sMinInstallments AS sSIPMinDues
+    FROM tbl_MFSchemeFrequency q JOIN tmp_MFExportScheme e ON e.nSchemeCode = q.nSchemeCode WHERE q.sTransType = 'SIP';
+  SELECT q.nSchemeCode, q.sFrequency AS sSTPFreq, q.sStartDates AS sSTPStartDate, q.sMinAmount AS sSTPMinAmt, q.sMinInstallments AS sSTPMinPeriod
+    FROM tbl_MFSchemeFrequency q JOIN tmp_MFExportScheme e ON e.nSchemeCode = q.nSchemeCode WHERE q.sTransType = 'STP';
+  SELECT q.nSchemeCode, q.sFrequency AS sSWPFreq, q.sStartDates AS sSWPStartDate, q.sMinAmount AS sSWPMinAmount, q.sMinInstallments AS sSWPMinMonths
+    FROM tbl_MFSchemeFrequency q JOIN tmp_MFExportScheme e ON e.nSchemeCode = q.nSchemeCode WHERE q.sTransType = 'SWP';
+  DROP TEMPORARY TABLE tmp_MFExportScheme;
+END //
+
+-- Scheme attribute files: each gives -1 when no scheme matches (AMC, AMC scheme code and option, or
+-- ISIN), else 0.
+CREATE OR REPLACE PROCEDURE stp_MFUpdateSchemeBankDetails(p_AMCCode VARCHAR(15), p_AMCSchemeCode VARCHAR(20), p_OptionCode VARCHAR(30),
+  p_AccountNo VARCHAR(40), p_BankName VARCHAR(50), p_IFSCCode VARCHAR(11), p_Branch VARCHAR(40))
+BEGIN
+  DECLARE v_Code INT DEFAULT fn_MFSchemeCode('', p_AMCCode, p_AMCSchemeCode, p_OptionCode);
+  IF v_Code IS NULL THEN
+    SELECT -1;
+  ELSE
+    CALL stp_MFInsertUpdateSchemeFundDetails(v_Code, NULL, NULL, NULL, NULL, NULL, p_BankName, p_AccountNo, NULL, p_Branch, NULL, NULL, NULL, p_IFSCCode);
+    SELECT 0;
+  END IF;
+END //
+
+-- p_Enabled 1 or 0: whether the scheme may be updated by TPIL.
+CREATE OR REPLACE PROCEDURE stp_MFSchemeUpdateEnabled(p_AMCCode VARCHAR(15), p_AMCSchemeCode VARCHAR(20), p_OptionCode VARCHAR(30), p_Enabled VARCHAR(1))
+BEGIN
+  DECLARE v_Code INT DEFAULT fn_MFSchemeCode('', p_AMCCode, p_AMCSchemeCode, p_OptionCode);
+  UPDATE tbl_MFSchemeMaster SET bTPILEnable = p_Enabled = '1' WHERE nSchemeCode = v_Code;
+  SELECT IF(v_Code IS NULL, -1, 0);
+END //
+
+-- p_Status Active or Inactive, p_Exchange 2 NSE or 3 BSE.
+CREATE OR REPLACE PROCEDURE stp_MFUpdateSchemeStatusMapping(p_ISIN VARCHAR(12), p_SchemeName VARCHAR(200), p_Status VARCHAR(10), p_Exchange INT)
+BEGIN
+  IF NOT EXISTS (SELECT 1 FROM tbl_MFSchemeMaster WHERE sISIN = p_ISIN) THEN
+    SELECT -1;
+  ELSE
+    REPLACE INTO tbl_MFSchemeStatusMapping VALUES (p_Exchange, p_ISIN, IFNULL(p_SchemeName, ''), p_Status);
+    SELECT 0;
+  END IF;
+END //
+
+-- Sets the AMFI scheme code and the ISIN that the file gives (an empty one keeps what stands).
+CREATE OR REPLACE PROCEDURE stp_MFUpdateAMFISchemeMapping(p_AMCCode VARCHAR(15), p_AMCSchemeCode VARCHAR(20), p_OptionCode VARCHAR(30),
+  p_AMFISchemeCode VARCHAR(15), p_ISIN VARCHAR(12))
+BEGIN
+  DECLARE v_Code INT DEFAULT fn_MFSchemeCode('', p_AMCCode, p_AMCSchemeCode, p_OptionCode);
+  UPDATE tbl_MFSchemeMaster SET sAMFISchemeCode = IF(IFNULL(p_AMFISchemeCode, '') = '', sAMFISchemeCode, p_AMFISchemeCode),
+    sISIN = IF(IFNULL(p_ISIN, '') = '', sISIN, p_ISIN) WHERE nSchemeCode = v_Code;
+  SELECT IF(v_Code IS NULL, -1, 0);
+END //
+
+-- The AMC's schemes with their bank details. No caller here says what p_Type and p_Indicator
+-- select; they are taken and every scheme of the AMC is listed.
+CREATE OR REPLACE PROCEDURE stp_MFGetAMCSchemeBankDetails(p_AMCCode VARCHAR(15), p_Type VARCHAR(10), p_Indicator INT)
+BEGIN
+  SELECT m.nSchemeCode, m.sAMCCode, m.sAMCSchemeCode, m.sSchemeName, m.sOptionCode, f.sSchemeBankName, f.sSchemeBankAccountNo,
+    f.sIFSCCode, f.sSchemeBankBranch
+    FROM tbl_MFSchemeMaster m LEFT JOIN tbl_MFSchemeFundDetails f ON f.nSchemeCode = m.nSchemeCode
+    WHERE m.sAMCCode = p_AMCCode ORDER BY m.sAMCSchemeCode, m.sOptionCode;
+END //
+
+-- Schemes with their update-enabled flag (ON/OFF); '' or NULL keeps all, p_Flag 1 or 0 keeps those on or off.
+CREATE OR REPLACE PROCEDURE stp_MFGetSchemeUpdateEnabledReport(p_AMCCode VARCHAR(15), p_Flag VARCHAR(1), p_SchemeName VARCHAR(200))
+BEGIN
+  SELECT m.nSchemeCode, m.sAMCCode, m.sAMCSchemeCode, m.sSchemeName, m.sOptionCode, a.sRTACode, IF(m.bTPILEnable, 'ON', 'OFF') AS sUpdateEnabled
+    FROM tbl_MFSchemeMaster m LEFT JOIN tbl_MFAMCMaster a ON a.sAMCCode = m.sAMCCode
+    WHERE (IFNULL(p_AMCCode, '') = '' OR m.sAMCCode = p_AMCCode) AND (IFNULL(p_Flag, '') = '' OR m.bTPILEnable = (p_Flag = '1'))
+      AND (IFNULL(p_SchemeName, '') = '' OR m.sSchemeName LIKE CONCAT('%', p_SchemeName, '%'))
+    ORDER BY m.sAMCCode, m.sAMCSchemeCode;
 END //
 
 DELIMITER ;

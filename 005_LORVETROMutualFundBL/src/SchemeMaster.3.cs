@@ -180,6 +180,9 @@ namespace LORVETRO.MutualFundBL
             strDividendPolicy = MFCommonMethods.GetColumnValue(drSchemeDetails, Convert.ToInt32(
                                                 htColumnIndexes["DividendPolicy"]));
 
+            strDivReInvestFlag = MFCommonMethods.GetColumnValue(drSchemeDetails, Convert.ToInt32(
+                                                htColumnIndexes["DivReInvestFlag"]));
+
             strLaunchDate = MFCommonMethods.GetColumnValue(drSchemeDetails, Convert.ToInt32(
                                                 htColumnIndexes["LaunchDate"]));
 

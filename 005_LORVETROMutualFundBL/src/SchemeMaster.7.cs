@@ -517,9 +517,10 @@ namespace LORVETRO.MutualFundBL
             }
             else
             {
-                // A file that fails to load or has no rows adds one failed record but leaves
-                // TotalRecords at 0.
+                // A file that fails to load or has no rows adds one failed record, leaves
+                // TotalRecords at 0 and fails the import.
                 nFailedRecords++;
+                bInvalidRowFormat = true;
                 sbRow = new StringBuilder();
                 sbRow.Append("\r\n -  - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF49"));
                 ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());
@@ -534,8 +535,8 @@ namespace LORVETRO.MutualFundBL
             {
                 objGenericResponse.ResponseStatus = false;
             }
-            // A wrong column count always ends with false, even though both counters are 0 and the
-            // check above would have set true.
+            // A wrong column count, or a file that is empty or can't be read, always ends with
+            // false, even though both counters are 0 and the check above would have set true.
             if (bInvalidRowFormat)
             {
                 objGenericResponse.ResponseStatus = false;
@@ -669,6 +670,7 @@ namespace LORVETRO.MutualFundBL
             else
             {
                 nFailedRecords++;
+                bInvalidRowFormat = true;
                 sbRow = new StringBuilder();
                 sbRow.Append("\r\n -  - " + LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("WAMF49"));
                 LORVETRO.GenericBL.ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());

@@ -110,17 +110,16 @@ namespace LORVETRO.MutualFundBL
             else
             {
                 // An unreadable or empty file is counted as one failed record while TotalRecords
-                // stays 0.
+                // stays 0, and fails the import.
                 intFailedRecords++;
+                bValidateStatus = true;
                 sbRow = new StringBuilder();
                 sbRow.Append("\r\n -  - " + MsgManager.GetMsgCodeValue("WAMF49"));
                 ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbRow.ToString());
             }
 
             // Success only when every counted row was saved. A file with no data rows leaves both
-            // counters at 0, but ResponseStatus was already set false here by the failure branch
-            // through intFailedRecords? No, the counters are 0 and 0, so status is true unless the
-            // column check below overrides it.
+            // counters at 0, so status is true unless the check below overrides it.
             if (intSuccessRecords == intSrNo)
             {
                 objGenericResponse.ResponseStatus = true;
@@ -130,8 +129,8 @@ namespace LORVETRO.MutualFundBL
                 objGenericResponse.ResponseStatus = false;
             }
 
-            // A file with the wrong column count reads zero rows, so the equality above would
-            // report success; this forces failure.
+            // A file with the wrong column count, or one that is empty or unreadable, reads zero
+            // rows, so the equality above would report success; this forces failure.
             if (bValidateStatus)
             {
                 objGenericResponse.ResponseStatus = false;
