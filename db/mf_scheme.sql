@@ -361,20 +361,6 @@ BEGIN
   SELECT sSubOptionCode, sSubOptionName FROM tbl_MFSubOptionMaster ORDER BY sSubOptionCode;
 END //
 
--- The whole procedure is here, with i11's branch 3, because branch 2 reads the scheme master: 1 not
--- written (no job here calls it), 2 the AMC p_Value1's active schemes open to transfer in
--- (SchemeMaster.GetTransferInSchemeList), 3 the plans that can serve as a mapping plan.
-CREATE OR REPLACE PROCEDURE stp_MFGetMastersDetails(p_Type INT, p_Value1 VARCHAR(100), p_Value2 VARCHAR(100),
-  p_Value3 VARCHAR(100), p_Value4 VARCHAR(100), p_Value5 VARCHAR(100))
-BEGIN
-  IF p_Type = 2 THEN
-    SELECT nSchemeCode, sAMCSchemeCode, sSchemeName, sOptionCode FROM tbl_MFSchemeMaster
-      WHERE sAMCCode = p_Value1 AND bTransferIn AND nDeleteFlag = 1 ORDER BY sSchemeName;
-  ELSEIF p_Type = 3 THEN
-    SELECT sPlanCode, sPlanName FROM tbl_MFPlanMaster WHERE sMappPlanCode = '' ORDER BY sPlanCode;
-  END IF;
-END //
-
 -- One frequency row of an imported scheme, when the file gives its starting dates.
 CREATE OR REPLACE PROCEDURE stp_MFImportSchemeFrequency(p_SchemeCode INT, p_TransType VARCHAR(3), p_Frequency VARCHAR(2),
   p_StartDates VARCHAR(200), p_MinAmount VARCHAR(20), p_MinInstallments VARCHAR(10))
