@@ -294,18 +294,19 @@ END //
 -- One scheme, by code or by AMC, AMC scheme code and option, in the tables SchemeMaster.GetSchemeDetails
 -- reads by position: 0 the scheme, 1 its transaction types, 2 fund, 3 investment, 4 others, 5 purchase,
 -- 6 redeem, 7 SIP, 8 SIP frequencies, 9 SWP, 10 SWP frequencies, 11 STP, 12 STP frequencies, 13 switch.
--- Tables 2 to 13 (but the frequencies) hold one row even where the part was never saved. The NAV and
--- the scheme's colour (riskometer) are left to the NAV and plan data; none is joined here.
+-- Tables 2 to 13 (but the frequencies) hold one row even where the part was never saved. The NAV is
+-- the scheme's latest (db/mf_nav.sql); the scheme's colour (riskometer) is left to the plan data.
 CREATE OR REPLACE PROCEDURE stp_MFGetSchemeDetails(p_ExchangeCode INT, p_SchemeCode VARCHAR(20), p_AMCCode VARCHAR(15), p_AMCSchemeCode VARCHAR(20),
   p_OptionCode VARCHAR(30), p_TransactionType VARCHAR(10), p_XPlazaGroupId VARCHAR(10), p_Flag INT, p_CopyNSENFODateToBSE VARCHAR(10))
 BEGIN
   DECLARE v_Code INT DEFAULT fn_MFSchemeCode(p_SchemeCode, p_AMCCode, p_AMCSchemeCode, p_OptionCode);
   SELECT m.nSchemeCode, m.sSchemeName, a.sAMCName, m.sAMCCode, p.sPlanName, m.sPlanCode, o.sOptionName, m.sOptionCode,
-    s.sSubOptionName, m.sSubOptionCode, NULL AS sNAV, NULL AS dtNAVDate, m.sAMCSchemeCode, m.nDeleteFlag,
+    s.sSubOptionName, m.sSubOptionCode, n.nNAV AS sNAV, n.dtNAVDate, m.sAMCSchemeCode, m.nDeleteFlag,
     CASE p_ExchangeCode WHEN 2 THEN 'NSE' WHEN 3 THEN 'BSE' ELSE '' END AS sExchangeName, m.sISIN, m.sRTASchemeCode,
     '' AS sTransactionMode, a.sRTACode, m.sBSEUniqueNo, m.sNSETokenNo, m.sURL, a.sTransferFlag, m.bTPILEnable, NULL AS sColorDescription
     FROM tbl_MFSchemeMaster m LEFT JOIN tbl_MFAMCMaster a ON a.sAMCCode = m.sAMCCode LEFT JOIN tbl_MFPlanMaster p ON p.sPlanCode = m.sPlanCode
     LEFT JOIN tbl_MFOptionMaster o ON o.sOptionCode = m.sOptionCode LEFT JOIN tbl_MFSubOptionMaster s ON s.sSubOptionCode = m.sSubOptionCode
+    LEFT JOIN tbl_MFNAVDetails n ON n.nSchemeCode = m.nSchemeCode AND n.dtNAVDate = (SELECT MAX(dtNAVDate) FROM tbl_MFNAVDetails WHERE nSchemeCode = m.nSchemeCode)
     WHERE m.nSchemeCode = v_Code;
   SELECT sTransType, nFlag FROM tbl_MFSchemeTransactionType WHERE nSchemeCode = v_Code;
   SELECT f.dtLaunchDate, f.dtEndDate, f.dtNFOExecutionDate, f.sFundManagerName, f.sBenchmarkIndex, f.sAssetAllocationDetails,
