@@ -294,12 +294,16 @@ END //
 -- One scheme, by code or by AMC, AMC scheme code and option, in the tables SchemeMaster.GetSchemeDetails
 -- reads by position: 0 the scheme, 1 its transaction types, 2 fund, 3 investment, 4 others, 5 purchase,
 -- 6 redeem, 7 SIP, 8 SIP frequencies, 9 SWP, 10 SWP frequencies, 11 STP, 12 STP frequencies, 13 switch.
--- Tables 2 to 13 (but the frequencies) hold one row even where the part was never saved. The NAV is
+-- Tables 2 to 13 (but the frequencies) hold one row even where the part was never saved. A type other
+-- than A (an order's: P, R, SIP, STP, SWP, Switch) gets the order's tables (db/mf_orders.sql). The NAV is
 -- the scheme's latest (db/mf_nav.sql); the scheme's colour (riskometer) is left to the plan data.
 CREATE OR REPLACE PROCEDURE stp_MFGetSchemeDetails(p_ExchangeCode INT, p_SchemeCode VARCHAR(20), p_AMCCode VARCHAR(15), p_AMCSchemeCode VARCHAR(20),
   p_OptionCode VARCHAR(30), p_TransactionType VARCHAR(10), p_XPlazaGroupId VARCHAR(10), p_Flag INT, p_CopyNSENFODateToBSE VARCHAR(10))
 BEGIN
   DECLARE v_Code INT DEFAULT fn_MFSchemeCode(p_SchemeCode, p_AMCCode, p_AMCSchemeCode, p_OptionCode);
+  IF IFNULL(p_TransactionType, 'A') <> 'A' THEN
+    CALL stp_MFGetSchemeOrderDetails(p_ExchangeCode, v_Code, p_TransactionType);
+  ELSE
   SELECT m.nSchemeCode, m.sSchemeName, a.sAMCName, m.sAMCCode, p.sPlanName, m.sPlanCode, o.sOptionName, m.sOptionCode,
     s.sSubOptionName, m.sSubOptionCode, n.nNAV AS sNAV, n.dtNAVDate, m.sAMCSchemeCode, m.nDeleteFlag,
     CASE p_ExchangeCode WHEN 2 THEN 'NSE' WHEN 3 THEN 'BSE' ELSE '' END AS sExchangeName, m.sISIN, m.sRTASchemeCode,
@@ -333,6 +337,7 @@ BEGIN
   SELECT nSchemeCode, sFrequency AS sSTPFreq, sStartDates AS sSTPStartDate, sMinAmount AS sSTPMinAmt, sMinInstallments AS sSTPMinPeriod
     FROM tbl_MFSchemeFrequency WHERE nSchemeCode = v_Code AND sTransType = 'STP';
   SELECT w.* FROM tbl_MFSchemeMaster m LEFT JOIN tbl_MFSchemeSwitch w ON w.nSchemeCode = m.nSchemeCode WHERE m.nSchemeCode = v_Code;
+  END IF;
 END //
 
 -- The AMC's row (MFCommonMethods.GetAMCAMCCode reads sAMCAMCCode; the RTA export reads sRTACode).

@@ -1014,7 +1014,7 @@ namespace LORVETRO.MutualFundBL
                 }
                 else
                 {
-                    objResponse.Messages.Add(MsgManager.GetMsgCodeValue("MF44") + " : " + MFCommonMethods.FormatAmount(dblMinPurchaseAmountNewInvestors));
+                    objResponse.Messages.Add(MsgManager.GetMsgCodeValue("MF44") + " : " + MFCommonMethods.FormatAmount(objTransactionDetails.PurchaseType == "A" ? dblMinPurchaseAmountExistingInvestors : dblMinPurchaseAmountNewInvestors));
                     objResponse.ResponseStatus = false;
                 }
             }
@@ -1616,9 +1616,7 @@ namespace LORVETRO.MutualFundBL
                             }
                             break;
                         }
-                    // This case label ends in a space, and it is compared with the upper-cased
-                    // option.
-                    case "CAPAPP ":
+                    case "CAPAPP":
                         {
                             if (bSTPOutCapAppFlag == false)
                             {
@@ -1667,17 +1665,15 @@ namespace LORVETRO.MutualFundBL
                     objResponse.ResponseStatus = false;
                 }
 
-                // The text of this message and of MF149 below is the reverse of what each check
-                // compares. ValidateSwitch has the pair the other way round.
                 if (objToScheme.AMCCode != objTransactionDetails.AMCCode)
                 {
                     objResponse.ResponseStatus = false;
-                    objResponse.Messages.Add("RTA Code is either invalid or inActive");
+                    objResponse.Messages.Add(MsgManager.GetMsgCodeValue("MF149"));
                 }
                 if (objToScheme.RTACode != objTransactionDetails.RTACode)
                 {
                     objResponse.ResponseStatus = false;
-                    objResponse.Messages.Add(MsgManager.GetMsgCodeValue("MF149"));
+                    objResponse.Messages.Add("RTA Code is either invalid or inActive");
                 }
 
                 if (objToScheme.STPAllowed == false)

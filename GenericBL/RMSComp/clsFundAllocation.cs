@@ -7,11 +7,17 @@ namespace RMSComp
     /// <summary>The client's funds per product (RMS): balances, transfers between products and reference numbers.</summary>
     public class clsFundAllocation
     {
-        /// <summary>The client's balance for a product, read from the RMS database strConnection (0 when none).</summary>
-        public double ProductBalance(string strConnection, string strUserId, int nProductCode, string strGroupId, string strPGConnection = null, string strManagerVersion = null)
+        /// <summary>The client's balance for a product, in paise as the RMS database strConnection keeps it (0 when none).</summary>
+        public double ProductBalance(string strConnection, string strUserId, int nProductCode, string strGroupId)
         {
             object objBalance = DatabaseFactory.CreateDatabase(strConnection, true).ExecuteScalar("stp_RMSGetProductBalance", strUserId, strGroupId, nProductCode);
             return objBalance == null || objBalance == DBNull.Value ? 0 : Convert.ToDouble(objBalance);
+        }
+
+        /// <summary>The client's balance for a product in rupees, as the order amounts are.</summary>
+        public double ProductBalance(string strConnection, string strUserId, int nProductCode, string strGroupId, string strPGConnection, string strManagerVersion)
+        {
+            return ProductBalance(strConnection, strUserId, nProductCode, strGroupId) / 100;
         }
 
         /// <summary>A new reference number for a fund transfer, from the payment gateway database.</summary>
@@ -27,7 +33,7 @@ namespace RMSComp
         }
 
         /// <summary>
-        /// Moves dblAmount from one product to another for the client (a negative amount debits),
+        /// Moves dblAmount rupees from one product to another for the client (a negative amount debits),
         /// under the reference number; ODIN users' funds are kept in the OM database, others' in
         /// the PGW database. Returns "Y" when done, "N" when refused or failed.
         /// </summary>
@@ -37,7 +43,7 @@ namespace RMSComp
             try
             {
                 object objResult = DatabaseFactory.CreateDatabase(bOdinUser ? strOMConnection : strPGWConnection, true).ExecuteScalar("stp_RMSFundAllocation",
-                    strRefNo, strUserId, strGroupId, Convert.ToInt32(strFromProduct), Convert.ToInt32(strToProduct), dblAmount, strDescription, strManagerIP);
+                    strRefNo, strUserId, strGroupId, Convert.ToInt32(strFromProduct), Convert.ToInt32(strToProduct), dblAmount * 100, strDescription, strManagerIP);
                 return Convert.ToString(objResult) == "Y" ? "Y" : "N";
             }
             catch (Exception ex)
