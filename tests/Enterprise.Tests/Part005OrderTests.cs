@@ -21,7 +21,7 @@ namespace Enterprise.Tests
         // client with a bank account, and 100 units of the first scheme in the client's folio.
         static Part005OrderTests()
         {
-            Sql(Mf, "INSERT IGNORE INTO tbl_MFAMCMaster (sAMCCode, sAMCAMCCode, sAMCName, sRTACode) VALUES (@p0, 'I14', 'I14 Mutual Fund', 'CAMS'), (@p1, 'I1B', 'I14 Other Fund', 'CAMS');" +
+            Sql(Mf, "INSERT IGNORE INTO tbl_MFAMCMaster (sAMCCode, sAMCAMCCode, sAMCName, sRTACode) VALUES (@p0, 'J4A', 'I14 Mutual Fund', 'CAMS'), (@p1, 'J4B', 'I14 Other Fund', 'CAMS');" +
                 "INSERT IGNORE INTO tbl_MFAMCBrokerMapping (sAMCCode, sBrokerCode, sUserCode) VALUES (@p0, 'ARN-I14', 'I14U');" +
                 "INSERT IGNORE INTO tbl_MFOptionMaster (sOptionCode, sOptionName) VALUES ('GR', 'Growth');" +
                 "CREATE TEMPORARY TABLE t SELECT nSchemeCode FROM tbl_MFSchemeMaster WHERE sAMCCode IN (@p0, @p1);" +
@@ -107,6 +107,18 @@ namespace Enterprise.Tests
 
         static int OrderCount() { return Convert.ToInt32(SqlScalar(Mf, "SELECT COUNT(*) FROM tbl_MFTransaction WHERE nSchemeCode IN (@p0, @p1)", Fund1, Fund2)); }
 
+        // An order refused with the message given: nothing saved, no funds moved.
+        static GenericResponse Refused(TransactionDetails order, string message)
+        {
+            int orders = OrderCount();
+            double funds = Funds();
+            GenericResponse response = MFManager.SubmitTransaction(order, false);
+            Assert.False(response.ResponseStatus);
+            Assert.Contains(message, response.Messages);
+            Assert.Equal(new[] { orders, funds }, new[] { OrderCount(), Funds() });
+            return response;
+        }
+
         [Fact]
         public void PlacesAPurchaseARedeemASIPAndASwitch()
         {
@@ -117,12 +129,7 @@ namespace Enterprise.Tests
             Assert.Equal(4000, Funds());
             Assert.StartsWith("MFPURCHASE: 1|I14C1|I14GRP|P|I14 Fund One|6000|", NextAlert());
 
-            int before = OrderCount();
-            GenericResponse small = MFManager.SubmitTransaction(Order("P", Fund1, 500), false);
-            Assert.False(small.ResponseStatus);
-            Assert.Contains(MsgManager.GetMsgCodeValue("MF44") + " : " + MFCommonMethods.FormatAmount(1000), small.Messages);
-            Assert.Equal(before, OrderCount());
-            Assert.Equal(4000, Funds());
+            Refused(Order("P", Fund1, 500), MsgManager.GetMsgCodeValue("MF44") + " : " + MFCommonMethods.FormatAmount(1000));
 
             TransactionDetails redeem = Order("R", Fund1);
             redeem.RedeemOption = "1";
@@ -141,9 +148,7 @@ namespace Enterprise.Tests
             sip.EnrolmentPeriod = 12;
             sip.RemainingDues = 11;
             sip.StartingDate = last.ToString("dd/MM/yyyy");
-            GenericResponse onHoliday = MFManager.SubmitTransaction(sip, false);
-            Assert.False(onHoliday.ResponseStatus);
-            Assert.Contains(onHoliday.Messages, m => m.StartsWith(MsgManager.GetMsgCodeValue("MF28")));
+            Refused(sip, MsgManager.GetMsgCodeValue("MF28") + " : " + MFCommonMethods.ConvertSchemeDatesToText("LBD|5"));
             sip.StartingDate = before1.ToString("dd/MM/yyyy");
             TransactionDetails registered = Placed(sip);
             Assert.Equal(new object[] { "M", 12, 11, before1.ToString("dd-MM-yyyy"), before1.AddMonths(1).ToString("dd-MM-yyyy") },
@@ -164,12 +169,117 @@ namespace Enterprise.Tests
         public void RefusesAPurchaseThatTheFundsDoNotCover()
         {
             SetFunds(1000);
+            Refused(Order("P", Fund1, 2000), MsgManager.GetMsgCodeValue("MF39") + " : " + MFCommonMethods.FormatAmount(1000));
+        }
+
+        [Fact]
+        public void UploadsOrdersAndLogsTheRowOfAClientThatDoesNotExist()
+        {
+            SetFunds(10000);
             int before = OrderCount();
-            GenericResponse response = MFManager.SubmitTransaction(Order("P", Fund1, 2000), false);
-            Assert.False(response.ResponseStatus);
-            Assert.Contains(MsgManager.GetMsgCodeValue("MF39") + " : " + MFCommonMethods.FormatAmount(1000), response.Messages);
-            Assert.Equal(before, OrderCount());
-            Assert.Equal(1000, Funds());
+            DataSet details = new DataSet();
+            DataTable clients = details.Tables.Add();
+            foreach (string column in new[] { "sUserId", "sGroupId", "nProductCode", "nStatus" }) clients.Columns.Add(column);
+            clients.Rows.Add(Client, Group, 8, 1);
+            details.Tables.Add().Columns.Add("nExchangeCode", typeof(int));
+            foreach (int exchange in new[] { 1, 2, 3 }) details.Tables[1].Rows.Add(exchange);
+            string name = "i14" + Guid.NewGuid().ToString("N"), file = Path.Combine(Path.GetTempPath(), name + ".csv");
+            string log = Path.Combine(AdminConfigManager.UPLOAD_LOG_PATH, name + ".txt");
+            File.WriteAllLines(file, new[] {
+                "Client,Group,Exchange,AMC,Scheme,Option,Type,PurchaseType,Mode,Folio,RedeemSwitch,Amount,Start,Frequency,Period,STPOption,InScheme,InOption,EUINDeclaration,EUIN",
+                "I14C1,I14GRP,1,I14AMC,I14S1,GR,P,A,P,I14F1,,2000,,,,,,,,",
+                "I14C1,I14GRP,1,I14AMC,I14S1,GR,Switch,,P,I14F1,1,5,,,,,I14S2,GR,,",
+                "I14NOBODY,I14GRP,1,I14AMC,I14S1,GR,P,A,P,I14F1,,2000,,,,,,,," });
+            GenericResponse response = MFManager.ImportFiles("ORDERUPLOAD", file, "", "", name, Mf, "I14ADMIN", details, "", "7", false, "127.0.0.1", "127.0.0.1", "");
+            string text = File.ReadAllText(log);
+            File.Delete(file);
+            File.Delete(log);
+            Assert.Equal(new[] { 3, 2, 1 }, new[] { response.TotalRecords, response.SucessRecords, response.FailedRecords });
+            Assert.Contains("====== FOR ROW : 4 ========\r\n - " + MsgManager.GetMsgCodeValue("WAMF407"), text);
+            Assert.DoesNotContain("FOR ROW : 2", text);
+            Assert.Equal(before + 3, OrderCount());
+            Assert.Equal(8000, Funds());
+        }
+
+        [Fact]
+        public void LoadsCancelsAndRejectsOrders()
+        {
+            SetFunds(10000);
+            DrainAlerts();
+            TransactionDetails purchase = Placed(Order("P", Fund1, 2000));
+            Assert.True(purchase.IsDetailsRetrieved);
+            Assert.Equal(new object[] { Client, Group, Amc, "P", 2000.0, 1 }, new object[] { purchase.UserId, purchase.GroupId, purchase.AMCCode, purchase.TransactionType, purchase.Amount, purchase.OrderStatus });
+            NextAlert();
+            Assert.Equal(8000, Funds());
+            GenericResponse cancel = purchase.CancelOrRejectTransaction(3, "", "", Mf, false, "", "MFI");
+            Assert.Equal(MsgManager.GetMsgCodeValue("MF9"), cancel.Messages.Single());
+            Assert.Equal(4, new TransactionDetails(purchase.TransactionSeqNo, "P", Mf).OrderStatus);
+            Assert.Equal(10000, Funds());
+            Assert.StartsWith("MFPURCHASE: 6|I14C1|I14GRP|P|I14 Fund One|2000|0|", NextAlert());
+            Assert.Equal(MsgManager.GetMsgCodeValue("MF11"), purchase.CancelOrRejectTransaction(5, "7", "Late", Mf, false, "").Messages.Single());
+
+            TransactionDetails exported = Placed(Order("P", Fund1, 3000));
+            NextAlert();
+            Sql(Mf, "UPDATE tbl_MFTransaction SET nOrderStatus = 2 WHERE nTransactionNo = @p0", exported.TransactionSeqNo);
+            exported = new TransactionDetails(exported.TransactionSeqNo, "P", Mf);
+            Assert.Equal(MsgManager.GetMsgCodeValue("MF10"), exported.CancelOrRejectTransaction(5, "7", "Cheque returned", Mf, false, "EX14").Messages.Single());
+            Assert.Equal(5, new TransactionDetails(exported.TransactionSeqNo, "P", Mf).OrderStatus);
+            Assert.Equal("Cheque returned|EX14", SqlScalar(Mf, "SELECT CONCAT(sRejectionReason, '|', sExchOrderNo) FROM tbl_MFTransaction WHERE nTransactionNo = @p0", exported.TransactionSeqNo));
+            Assert.Equal(10000, Funds());
+            Assert.Equal("MFPURCHASE: 4|I14C1|I14GRP|P|I14 Fund One|3000|I14F1|I14 Mutual Fund|Cheque returned|", NextAlert());
+
+            TransactionDetails switchOut = Order("SO", Fund1);
+            switchOut.InSchemeCode = Fund2;
+            switchOut.SwitchOption = "1";
+            switchOut.Units = 10;
+            TransactionDetails placedSwitch = Placed(switchOut);
+            Assert.Equal(MsgManager.GetMsgCodeValue("MF9"), placedSwitch.CancelOrRejectTransaction(3, "7", "", Mf, false, "").Messages.Single());
+            Assert.Equal(new[] { 4, 4 }, new[] { placedSwitch.TransactionSeqNo, placedSwitch.InTransactionSeqNo }.Select(n => new TransactionDetails(n, "", Mf).OrderStatus));
+            Assert.Null(NextAlert(null, 300));
+        }
+
+        [Fact]
+        public void AlertsAModifiedOrderAndNothingWhenItsFlagIsOff()
+        {
+            SetFunds(10000);
+            DrainAlerts();
+            TransactionDetails order = Order("P", Fund1, 2000);
+            Placed(order);
+            NextAlert();
+            order.TransactionMode = "2";
+            order.Amount = 3000;
+            Assert.Equal(3000, Placed(order).Amount);
+            Assert.Equal(7000, Funds());
+            Assert.StartsWith("MFPURCHASE: 5|I14C1|I14GRP|P|I14 Fund One|2000|3000|0|0|", NextAlert());
+            Part005MastersTests.SetSetting("MF_PURCHASE_ORDER_PLACED", "OFF");
+            Part005MastersTests.SetSetting("MF_PURCHASE_ORDER_MODIFIED", "OFF");
+            try
+            {
+                MFManager.SendNewAndModOrdMsgToeBuzz(order);
+                order.TransactionMode = "1";
+                MFManager.SendNewAndModOrdMsgToeBuzz(order);
+                Assert.Null(NextAlert(null, 500));
+            }
+            finally
+            {
+                Part005MastersTests.SetSetting("MF_PURCHASE_ORDER_PLACED", "ON");
+                Part005MastersTests.SetSetting("MF_PURCHASE_ORDER_MODIFIED", "ON");
+            }
+        }
+
+        // An STP of capital appreciation out of a scheme that offers only fixed STPs, into another AMC's scheme.
+        [Fact]
+        public void RefusesAnSTPIntoAnotherAMCAndOneOfCapitalAppreciationWhereOnlyFixedIsOffered()
+        {
+            TransactionDetails stp = Order("TO", Fund1, 1000);
+            stp.InSchemeCode = FundB;
+            stp.Option = OrderUpload.ConvertOption("C");
+            stp.Frequency = "M";
+            stp.EnrolmentPeriod = 12;
+            stp.StartingDate = "05/01/2096";
+            GenericResponse response = Refused(stp, MsgManager.GetMsgCodeValue("MF87"));
+            Assert.Contains(MsgManager.GetMsgCodeValue("MF149"), response.Messages);
+            Assert.DoesNotContain("RTA Code is either invalid or inActive", response.Messages);
         }
     }
 }
