@@ -2,10 +2,12 @@
 // Application Block), which no registry here serves; it hands on to MySqlConnector (MariaDB).
 // A stored procedure with values runs as "CALL name(@p0, @p1, ...)", the values bound in order;
 // where a call passes some values but fewer than the procedure has parameters, NULL is bound for
-// the rest (the procedure treats NULL as not given).
+// the rest (the procedure treats NULL as not given). A command that the caller built itself (a
+// SqlCommand "exec stp_X @a, '', ...") runs as "CALL stp_X(@a, '', ...)", its parameters copied.
 using System.Collections.Concurrent;
 using System.Data;
 using System.Data.Common;
+using System.Text.RegularExpressions;
 using MySqlConnector;
 
 namespace Microsoft.Practices.EnterpriseLibrary.Data
@@ -67,8 +69,20 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
         public DataSet ExecuteDataSet(DbCommand command, DbTransaction transaction)
         {
             DataSet dataSet = new DataSet();
-            Run(command, transaction, () => new MySqlDataAdapter((MySqlCommand)command).Fill(dataSet));
+            MySqlCommand mySqlCommand = command as MySqlCommand ?? FromTSql(command);
+            Run(mySqlCommand, transaction, () => new MySqlDataAdapter(mySqlCommand).Fill(dataSet));
             return dataSet;
+        }
+
+        private static MySqlCommand FromTSql(DbCommand command)
+        {
+            Match m = Regex.Match(command.CommandText, @"^\s*exec\s+(\w+)\s*(.*?)[\s;]*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            MySqlCommand mySqlCommand = new MySqlCommand(m.Success ? "CALL " + m.Groups[1].Value + "(" + m.Groups[2].Value + ")" : command.CommandText);
+            foreach (DbParameter parameter in command.Parameters)
+            {
+                mySqlCommand.Parameters.AddWithValue(parameter.ParameterName, parameter.Value);
+            }
+            return mySqlCommand;
         }
 
         public int ExecuteNonQuery(string storedProcedureName, params object[] parameterValues)
