@@ -217,6 +217,8 @@ namespace LORVETRO.MutualFundBL
                                 // The raw body stream is read instead of the formatter's Body, so
                                 // the packet reaches ProcessOdinMessage as sent.
                                 byte[] ab = new byte[m.BodyStream.Length];
+                                // Mono's formatter reads the body on receipt, leaving the stream at its end.
+                                m.BodyStream.Position = 0;
                                 m.BodyStream.Read(ab, 0, ab.Length);
 
                                 ProcessOdinMessage(ab);

@@ -3168,9 +3168,11 @@ namespace LORVETRO.MutualFundBL
                 }
                 else if (ex is MessageQueueException)
                 {
-                    if (((MessageQueueException)ex).MessageQueueErrorCode != MessageQueueErrorCode.IOTimeout)
+                    // Mono's RabbitMQ transport reports the timeout as a generic error with this text.
+                    bool bTimeout = ((MessageQueueException)ex).MessageQueueErrorCode == MessageQueueErrorCode.IOTimeout || ex.Message == "No Message Available";
+                    if (!bTimeout)
                         ErrorLog.WriteLog("MFCommonMethods.cs", "IsQueueAvailable", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
-                    if (((MessageQueueException)ex).MessageQueueErrorCode == MessageQueueErrorCode.IOTimeout)
+                    if (bTimeout)
                         return true;
                     else
                         return false;
@@ -4494,8 +4496,8 @@ namespace LORVETRO.MutualFundBL
                 string strNodeValue = string.Empty;
                 string strXML = string.Empty;
 
-                // With a packet, only that session is logged off. With none, every session in the
-                // in-memory list is, and the list is cleared at the end in both cases.
+                // With a packet, only that session is logged off and leaves the in-memory list. With
+                // none, every session in the list is, and the list is cleared at the end.
                 if (bdata != null)
                 {
                     // The session id sits at offset 59 for 51 bytes, the same place as in the
@@ -4583,7 +4585,14 @@ namespace LORVETRO.MutualFundBL
                         WriteResponseToManagerQueue(arrByteResponse, row["sManagerIP"].ToString());
                     }
                 }
-                BSEGateway.Sessionlst.Clear();
+                if (bdata != null)
+                {
+                    ((ICollection<KeyValuePair<string, string>>)BSEGateway.Sessionlst).Remove(new KeyValuePair<string, string>(strSessionId.Split('_')[0], strSessionId));
+                }
+                else
+                {
+                    BSEGateway.Sessionlst.Clear();
+                }
             }
             catch (Exception exp)
             {
