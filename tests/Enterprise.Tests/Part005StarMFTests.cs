@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.Common;
 using System.Diagnostics;
 using System.IO;
@@ -97,7 +98,9 @@ namespace Enterprise.Tests
         static void StopGateways()
         {
             GatewayManager.StopGateways();
-            new MessageQueue(MFConfigManager.MF_BSE_ORDER_REQUEST_QUEUE).Send(new Message { BodyStream = new MemoryStream(new byte[2]) });
+            MessageQueue requests = new MessageQueue(MFConfigManager.MF_BSE_ORDER_REQUEST_QUEUE);
+            requests.Send(new Message { BodyStream = new MemoryStream(new byte[2]) });
+            WaitFor(() => { try { requests.Peek(TimeSpan.Zero); return false; } catch (MessageQueueException) { return true; } }, 10);
         }
 
         [Fact]
@@ -258,6 +261,32 @@ namespace Enterprise.Tests
             Assert.Equal("0", MF("SELECT COUNT(*) FROM tbl_MFSession WHERE sLoginUserId = 'I16DEALER'"));
             GatewayManager.ProcessOdinMessage(Session(6104, "I16OTHER", other));
             Assert.Equal(0, BitConverter.ToInt16(Answer(6105), 2));
+        }
+    
+        [Fact]
+        public void SIPCancelIsQueuedInTheLayoutTheGatewayReads()
+        {
+            DataTable cancel = new DataTable();
+            foreach (string column in new[] { "sSIPRegNo", "sBSEUCCMode", "nSchemeCode", "sAMCCode", "nAppUnits", "nAppAmount", "sTransactionMode", "sClientAccountNo",
+                "sClientAccountCode", "dtStartDate", "sFrequency", "nTotalDues", "bSIPFirstOrder", "sMandateId", "nExchOrderNo", "sEUINDeclaration", "sEUINCode",
+                "sManagerIP", "dtTransactionReqTime", "dtModifiedTime", "nExchangeCode", "sMandateType", "nTransactionNo", "IntiatedRemark", "ModifiedFromRemark", "nInSchemeCode" })
+                cancel.Columns.Add(column);
+            cancel.Rows.Add("16000000001", "1", "1601", "I16AMC", "", "2500", "P", "I16FOLIO", "I16ACC01", "10", "M", "12", "0", "I16MANDATE", "16000002", "Y", "E016016",
+                ManagerIP, "1234", "5678", "3", "X", "1616", "C", "C", "0");
+            Assert.True(MFManager.SendSIPCancelRequest(cancel, "I16USER", "I16GROUP", "SIP").ResponseStatus);
+
+            // Read back where BSEGateway.ParseTransactionRequest reads a 396-byte transaction.
+            byte[] packet = (byte[])new MessageQueue(MFConfigManager.MF_BSE_ORDER_REQUEST_QUEUE) { Formatter = new BinaryMessageFormatter() }.Receive(TimeSpan.FromSeconds(30)).Body;
+            Assert.Equal(396, packet.Length);
+            Assert.Equal(new short[] { 6150, 0, 390, 1 }, new[] { BitConverter.ToInt16(packet, 0), BitConverter.ToInt16(packet, 2), BitConverter.ToInt16(packet, 8), BitConverter.ToInt16(packet, 10) });
+            Assert.Equal(new[] { "I16USER", "I16GROUP", "I16AMC", "SIP", "I16FOLIO", "I16ACC01", "I16MANDATE", ManagerIP },
+                new[] { Text(packet, 12, 11), Text(packet, 23, 11), Text(packet, 38, 11), Text(packet, 51, 11), Text(packet, 79, 21), Text(packet, 100, 14), Text(packet, 123, 26), Text(packet, 224, 33) });
+            Assert.Equal(1601, BitConverter.ToInt32(packet, 34));
+            Assert.Equal(2500, BitConverter.ToDouble(packet, 63));
+            Assert.Equal(16000002, BitConverter.ToInt64(packet, 149));
+            Assert.Equal(1616, BitConverter.ToInt32(packet, 265));
+            Assert.Equal(16000000001, BitConverter.ToInt64(packet, 269));
+            Assert.Equal(3, BitConverter.ToInt16(packet, 277));
         }
     }
 }
