@@ -307,7 +307,7 @@ namespace WebAdminComp
                 // as 0 rather than failing.
                 nReturn = Convert.ToInt32(dfFetcher.ExecuteScalar(strQuery, ref nError, ref strErrMsg));
 
-                if (nError != 0 || nError != 1)
+                if (nError != 0 && nError != 1)
                 {
                     LogWriter.WriteLog("DPMaster.cs", "UpdateDPMaster", strErrMsg.Trim());
                 }
@@ -371,7 +371,7 @@ namespace WebAdminComp
 
                 nReturn = Convert.ToInt32(dfFetcher.ExecuteScalar(strQuery, ref nError, ref strErrMsg));
 
-                if (nError != 0 || nError != 1)
+                if (nError != 0 && nError != 1)
                 {
                     LogWriter.WriteLog("DPMaster.cs", "UpdateDPMaster", strErrMsg.Trim());
                 }
@@ -609,7 +609,6 @@ namespace WebAdminComp
 
                 strQuery = "Exec stp_InsertDPMapping '" + EscapeSql(strUserId) + "','" + EscapeSql(strDPId.ToUpper().Trim()) + "','"
                     + EscapeSql(strBeneficiaryId) + "','" + iExchange + "','" + EscapeSql(strEnteredBy) + "'";
-                strQuery += "'" + EscapeSql(strEnteredBy) + "'";
 
                 nReturn = Convert.ToInt32(dfFetcher.ExecuteScalar(strQuery, ref nError, ref strErrMsg));
 

@@ -280,13 +280,13 @@ namespace WebAdminComp
 								if(strH1DOB.Trim() !="" )
 								{
 									strH1DOB = strH1DOB.Replace('/','-');										
-									strH1DOB =  Utils.ConvertToNormalDate(strH1DOB.Substring(0,10).Trim());						
+									strH1DOB =  Utils.ConvertToNormalDate(strH1DOB.Split(' ')[0].Trim());						
 								}					
 							
 								if(strGuardian_DOB.Trim() !="")
 								{
 									strGuardian_DOB = strGuardian_DOB.Replace('/','-');							
-									strGuardian_DOB =  Utils.ConvertToNormalDate(strGuardian_DOB.Substring(0,10).Trim());
+									strGuardian_DOB =  Utils.ConvertToNormalDate(strGuardian_DOB.Split(' ')[0].Trim());
 								}
 								else
 									strGuardian_DOB = "";
@@ -294,7 +294,7 @@ namespace WebAdminComp
 								if(strH2DOB.Trim() !="" )
 								{
 									strH2DOB = strH2DOB.Replace('/','-');								
-									strH2DOB =  Utils.ConvertToNormalDate(strH2DOB.Substring(0,10).Trim());
+									strH2DOB =  Utils.ConvertToNormalDate(strH2DOB.Split(' ')[0].Trim());
 								}
 								else
 									strH2DOB = "";
@@ -302,7 +302,7 @@ namespace WebAdminComp
 								if(strH3DOB.Trim() !="" )
 								{
 									strH3DOB = strH3DOB.Replace('/','-');							
-									strH3DOB =  Utils.ConvertToNormalDate(strH3DOB.Substring(0,10).Trim());
+									strH3DOB =  Utils.ConvertToNormalDate(strH3DOB.Split(' ')[0].Trim());
 								}			
 								else
 									strH3DOB = "";
@@ -976,7 +976,7 @@ namespace WebAdminComp
 			strMsg="";
 			try
 			{
-				if(Utils.IsMinor(strH1DOB.Substring(0,10).Trim()))
+				if(Utils.IsMinor(strH1DOB.Split(' ')[0].Trim()))
 				{
 					if(Validation.IsBlank(strGuardian_Name.Trim()) && Validation.IsBlank(strGuardian_PAN.Trim()) && Validation.IsBlank(strGuardian_DOB.Trim()) )					
 					{
@@ -1043,13 +1043,13 @@ namespace WebAdminComp
 						return false;
 					}
 
-					if(!Validation.IsLessThanCurrentDate(strGuardian_DOB.Substring(0,10).Trim()))
+					if(!Validation.IsLessThanCurrentDate(strGuardian_DOB.Split(' ')[0].Trim()))
 					{
 						strMsg =		"Guardian's Date Of Birth cannot be greater than current date";
 						return false;
 					}
 					
-					if(Utils.IsMinor(strGuardian_DOB.Substring(0,10).Trim()))
+					if(Utils.IsMinor(strGuardian_DOB.Split(' ')[0].Trim()))
 					{
 						strMsg = "Guardian can not be a minor.";
 						return false;
@@ -1125,7 +1125,7 @@ namespace WebAdminComp
 						}
 						else if(strUserId.Trim() == dtExchange.Rows[intCnt]["sUserId"].ToString().Trim())			
 						{
-							if(Convert.ToInt32(dtExchange.Rows[0]["Return"].ToString().Trim()) == -1)
+							if(Convert.ToInt32(dtExchange.Rows[intCnt]["Return"].ToString().Trim()) == -1)
 							{
 								bolCheck = false;
 							}

@@ -265,8 +265,8 @@ namespace WebAdminComp
                             if (intError != 0)
                             {
                                 FailedRecords = FailedRecords + 1;
-                                LogWriter.WriteLogEndUser(TimeStamp, "Import Branch Code", "For Branch Code " + strBranchcode + ": The details are already available", strUserId);
-                                LogWriter.WriteLog("FileParserBranchCode.cs", "stp_UpdateBranchCodeMaster", strSP);
+                                LogWriter.WriteLogEndUser(TimeStamp, "Import Branch Code", "For Branch Code " + strBranchcode + ": " + strErrorMsg, strUserId);
+                                LogWriter.WriteLog("FileParserBranchCode.cs", "stp_UpdateBranchCodeMaster", strErrorMsg);
 
                             }
                             else

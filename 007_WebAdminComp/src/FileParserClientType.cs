@@ -161,7 +161,7 @@ namespace WebAdminComp
                                 {
                                     base.FailedRecords++;
                                     LogWriter.WriteLogEndUser(base.TimeStamp, "Import ClientType Code", "For ClientType Code " + strClientTypeId + ": The details are already available", strUserId);
-                                    LogWriter.WriteLog("FileParserClientTypeCode.cs", "stp_UpdateClientTypeCodeMaster", strLogPath);
+                                    LogWriter.WriteLog("FileParserClientTypeCode.cs", "stp_UpdateClientTypeCodeMaster", base.FileName);
                                 }
                                 else if (result == 2)
                                 {

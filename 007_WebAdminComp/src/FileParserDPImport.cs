@@ -77,7 +77,7 @@ namespace WebAdminComp
                             {
                                 strSubData = "";
                                 
-                                strSubData = strData;
+                                strSubData = strData.PadRight(774);
                                 
                                 //Storing Substrings into Variables
                                 strBranchCode = strSubData.Substring(15, 8).Trim();

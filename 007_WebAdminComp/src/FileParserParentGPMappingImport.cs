@@ -125,19 +125,19 @@ namespace WebAdminComp
                                     {
                                         base.FailedRecords++;
                                         LogWriter.WriteLogEndUser(base.TimeStamp, "Import Parent Group Mapping", "User Id " + strUserId + " does not exist in the System", strEnteredBy);
-                                        LogWriter.WriteLog("FileParserParentGPMappingImport.cs", "stp_InsertUserMappingDetails", strLogPath);
+                                        LogWriter.WriteLog("FileParserParentGPMappingImport.cs", "stp_InsertUserMappingDetails", base.FileName);
                                     }
                                     else if (result == 2)
                                     {
                                         base.FailedRecords++;
                                         LogWriter.WriteLogEndUser(base.TimeStamp, "Import Parent Group Mapping", "For User Id " + strUserId + ":Group Id " + strGroupID.Trim() + " does not exist in the System.", strEnteredBy);
-                                        LogWriter.WriteLog("FileParserUserMappingUpload.cs", "stp_InsertUserMappingDetails", strLogPath);
+                                        LogWriter.WriteLog("FileParserUserMappingUpload.cs", "stp_InsertUserMappingDetails", base.FileName);
                                     }
                                     else if (result == 6)
                                     {
                                         base.FailedRecords++;
                                         LogWriter.WriteLogEndUser(base.TimeStamp, "Import Parent Group Mapping", "For User Id " + strUserId + ": User Id " + strUserId.Trim() + " Is not Active", strEnteredBy);
-                                        LogWriter.WriteLog("FileParserUserMappingUpload.cs", "stp_InsertUserMappingDetails", strLogPath);
+                                        LogWriter.WriteLog("FileParserUserMappingUpload.cs", "stp_InsertUserMappingDetails", base.FileName);
                                     }
                                     else
                                     {

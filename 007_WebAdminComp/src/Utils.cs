@@ -114,7 +114,7 @@ namespace WebAdminComp
             try
             {
                 string strMonth = strInputDate.Substring(0, strInputDate.IndexOf("-"));
-                string strDay = strInputDate.Substring(strInputDate.IndexOf("-") + 1, 2);
+                string strDay = strInputDate.Substring(strInputDate.IndexOf("-") + 1, strInputDate.LastIndexOf("-") - strInputDate.IndexOf("-") - 1);
                 string strYear = strInputDate.Substring(strInputDate.LastIndexOf("-") + 1);
 
                 strReturnValue = strDay.PadLeft(2, '0').Trim() + "-" + strMonth.PadLeft(2, '0').Trim() + "-" +  strYear.Trim(); 
@@ -153,7 +153,7 @@ namespace WebAdminComp
             try
             {
                 string strDay = strInputDate.Substring(0, strInputDate.IndexOf("/"));
-                string strMonth = strInputDate.Substring(strInputDate.IndexOf("/") + 1, 2);
+                string strMonth = strInputDate.Substring(strInputDate.IndexOf("/") + 1, strInputDate.LastIndexOf("/") - strInputDate.IndexOf("/") - 1);
                 string strYear = strInputDate.Substring(strInputDate.LastIndexOf("/") + 1);
 
                 strReturnValue = strMonth.PadLeft(2, '0').Trim() + "-" + strDay.PadLeft(2, '0').Trim() + "-" +  strYear.Trim(); 
@@ -468,7 +468,7 @@ namespace WebAdminComp
 			try
 			{
 				string strDay = strInputDate.Substring(0, strInputDate.IndexOf(chrSeparator));
-				string strMonth = strInputDate.Substring(strInputDate.IndexOf(chrSeparator) + 1, 2);
+				string strMonth = strInputDate.Substring(strInputDate.IndexOf(chrSeparator) + 1, strInputDate.LastIndexOf(chrSeparator) - strInputDate.IndexOf(chrSeparator) - 1);
 				string strYear = strInputDate.Substring(strInputDate.LastIndexOf(chrSeparator) + 1);
 
                 strReturnValue =  strMonth.PadLeft(2, '0').Trim() + "/" + strDay.PadLeft(2, '0').Trim() + "/"  +  strYear.Trim(); 

@@ -757,15 +757,15 @@ namespace WebAdminComp
                 int intRes = 0;
 
 				DataFetcher dfData = new DataFetcher(strConnection);
-				// After enteredBy come the category, a literal 0 and the email, in the order the
-				// procedure expects them. The status argument sent is always 0.
+				// After enteredBy come the category, the status and the email, in the order the
+				// procedure expects them.
 				strQuery = "Exec stp_CreateNewUserByAdmin '" 
 					+ EscapeSql(strUserId) + "', '" 
 					+ EscapeSql(strPassword) + "', " 
 					+ "'', " + intSecretQuestionCode + ", '" 
 					+ EscapeSql(strSecretAnswer) + "', " 
                     + "'" + EscapeSql(strEnteredBy) + "'" + 
-                    ", " + intCategory + ", 0, '" + EscapeSql(strEmail) 
+                    ", " + intCategory + ", " + intStatus + ", '" + EscapeSql(strEmail) 
                     + "' ";
 
                 string strResult = "";

@@ -62,6 +62,9 @@ namespace WebAdminComp
                     {
                         strLog.Append("\r\n- All fields are blank in record.");
                         bRowIsErroneous = false;
+                        LogWriter.WriteLogEndUser(TimeStamp, strLog.ToString(), strEnteredBy);
+                        this.FailedRecords += 1;
+                        continue;
                     }
 
                     arrColumns      = Utils.SplitCsv(strLine);
