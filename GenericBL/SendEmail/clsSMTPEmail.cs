@@ -1,13 +1,20 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Net;
+using System.Net.Configuration;
 using System.Net.Mail;
 using System.Text;
 
 namespace SendEmail
 {
-    /// <summary>Sends an HTML mail through an SMTP server. MailSend returns "" when sent, else the error.</summary>
+    /// <summary>
+    /// Sends an HTML mail through an SMTP server. MailSend returns "" when sent, else the error. As on
+    /// .NET Framework (Mono's SmtpClient does not read it), the host's system.net/mailSettings/smtp
+    /// deliveryMethod="SpecifiedPickupDirectory" writes the mail as an .eml file into its folder, a
+    /// relative folder taken from the current directory.
+    /// </summary>
     public class clsSMTPEmail
     {
         private string strHost, strPort, strUserName, strPassword, strEnableSSL, strDeliMethod_IIS;
@@ -34,6 +41,12 @@ namespace SendEmail
                     foreach (string strFile in Files(strAttachment)) objMail.Attachments.Add(new Attachment(strFile));
                     objClient.EnableSsl = strEnableSSL.Trim().ToUpper() == "Y" || strEnableSSL.Trim().ToUpper() == "TRUE";
                     if (strUserName.Trim() != "") objClient.Credentials = new NetworkCredential(strUserName, strPassword);
+                    SmtpSection objSettings = ConfigurationManager.GetSection("system.net/mailSettings/smtp") as SmtpSection;
+                    if (objSettings != null && objSettings.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+                    {
+                        objClient.DeliveryMethod = SmtpDeliveryMethod.SpecifiedPickupDirectory;
+                        objClient.PickupDirectoryLocation = Path.GetFullPath(objSettings.SpecifiedPickupDirectory.PickupDirectoryLocation);
+                    }
                     if (strDeliMethod_IIS.Trim().ToUpper() == "Y") objClient.DeliveryMethod = SmtpDeliveryMethod.PickupDirectoryFromIis;
                     objClient.Send(objMail);
                 }
