@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Configuration;
 using System.Data;
 using System.Web.Services;
 using System.Web.Services.Protocols;
@@ -11,10 +10,11 @@ namespace WebAdminComp.GenericDBService
     [WebServiceBinding(Name = "GenericDBServiceSoap", Namespace = "http://tempuri.org/")]
     public class GenericDBService : SoapHttpClientProtocol
     {
-        /// <summary>The WebAdmin connection string: on this host, the appSettings key WEBADMINCon.</summary>
+        /// <summary>The WebAdmin connection string that the service holds.</summary>
+        [SoapDocumentMethod("http://tempuri.org/get_WEBADMINCon")]
         public string get_WEBADMINCon()
         {
-            return ConfigurationManager.AppSettings["WEBADMINCon"];
+            return (string)Invoke("get_WEBADMINCon", new object[0])[0];
         }
 
         [SoapDocumentMethod("http://tempuri.org/ExecuteDataTable")]
