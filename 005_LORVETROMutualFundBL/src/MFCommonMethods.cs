@@ -1444,8 +1444,8 @@ namespace LORVETRO.MutualFundBL
         {
             string strUnqTrans = string.Empty;
 
-            Database database = DatabaseFactory.CreateDatabase(strModuleName);
-            database.ExecuteNonQuery("stp_GetNewUniqueId", strModuleName, "AddId", strUnqTrans);
+            Database database = DatabaseFactory.CreateDatabase(strMFConnectionString);
+            strUnqTrans = Convert.ToString(database.ExecuteScalar("stp_GetNewUniqueId", strModuleName, "AddId", strUnqTrans));
 
             return strUnqTrans;
         }

@@ -74,7 +74,7 @@ namespace Enterprise.Tests
 
         // Mono builds AppSettings afresh on each read from the configuration it has loaded: this sets
         // a key (null removes it) in that configuration, for the test that needs it.
-        static void SetSetting(string key, string value)
+        internal static void SetSetting(string key, string value)
         {
             object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             KeyValueConfigurationCollection settings = ((Configuration)system.GetType().GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(system)).AppSettings.Settings;

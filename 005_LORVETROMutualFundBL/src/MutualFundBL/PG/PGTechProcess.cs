@@ -29,14 +29,15 @@ namespace MutualFundBL.PG
         }
 
         /// <summary>
-        /// A reply without ResponseCode reads as 0, a failure.
+        /// The reply must be for the transaction set (SetTransactionDetails): its reference and
+        /// amount. A reply without ResponseCode reads as 0, a failure.
         /// </summary>
         protected override void ProcessBankResponse(NameValueCollection nvcResponse)
         {
-            TransactionRefNo = nvcResponse["TransactionRefNo"];
+            if (nvcResponse["TransactionRefNo"] != TransactionRefNo || Convert.ToDouble(nvcResponse["Amount"]) != Amount)
+                throw new InvalidOperationException("The bank's reply is for another transaction or amount");
             MerchantRefNo = nvcResponse["MerchantRefNo"];
             BankRefNo = nvcResponse["BankRefNo"];
-            Amount = Convert.ToDouble(nvcResponse["Amount"]);
             ResponseCode = Convert.ToInt32(nvcResponse["ResponseCode"]);
             FailureCode = nvcResponse["FailureCode"];
             FailureReason = nvcResponse["FailureReason"];
