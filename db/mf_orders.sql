@@ -121,9 +121,10 @@ END //
 -- A client's folio context for an order (FolioDetails, through MFManager.GetUserAMCDetails), read by
 -- position: 0 the folio given when it is the client's at the AMC; 1 nOrderCount, the client's orders
 -- at the AMC not yet done (placed or exported); 2 the AMC's folio and BSE SIP flags; 3 the client's
--- units of the scheme per folio; 4 the client's folios at the AMC; 9 EUINs, 11 the brokerage, 12 the
--- exchange gateway's status, 13 mandates. 5 to 8 and 10 are not read by the order path; no EUIN,
--- gateway or mandate rows are kept here, so 9, 12 and 13 come back empty.
+-- units of the scheme per folio; 4 the client's folios at the AMC; 9 EUINs (none are kept: empty),
+-- 11 the brokerage, 12 the exchange gateway's status (db/mf_starmf.sql), 13 the client's registered
+-- mandates, nBalAmount what the SIPs not cancelled or rejected leave of each. 5 to 8 and 10 are not
+-- read by the order path.
 CREATE OR REPLACE PROCEDURE stp_MFGetUserAMCDetails(p_ExchangeCode INT, p_SchemeCode VARCHAR(20), p_UserId VARCHAR(50), p_GroupId VARCHAR(50),
   p_AMCCode VARCHAR(15), p_FolioNo VARCHAR(20), p_XPlazaGroupId VARCHAR(10), p_AllocationMode VARCHAR(2), p_SchemeFlag VARCHAR(1),
   p_TransactionType VARCHAR(6), p_TransactionNo VARCHAR(20))
@@ -143,8 +144,10 @@ BEGIN
   SELECT 0 AS nExchangeCode, '' AS sEUINCode, 0 AS nDefault FROM DUAL WHERE FALSE;
   SELECT 1 FROM DUAL WHERE FALSE;
   SELECT nBrokerageType, nFlatValue, nPercentage FROM tbl_MFBrokerage;
-  SELECT 0 AS nGatewayStatus FROM DUAL WHERE FALSE;
-  SELECT '' AS sMandateId, '' AS sMandateType, 0 AS nBalAmount FROM DUAL WHERE FALSE;
+  SELECT nGatewayStatus FROM tbl_MFExchangeGateway WHERE nExchangeCode = p_ExchangeCode ORDER BY nGatewayStatus DESC LIMIT 1;
+  SELECT d.sMandateId, d.sMandateType, d.nAmount - IFNULL((SELECT SUM(nAppAmount) FROM tbl_MFTransaction WHERE sMandateId = d.sMandateId
+      AND sTransactionType = 'SIP' AND nOrderStatus NOT IN (4, 5)), 0) AS nBalAmount
+    FROM tbl_MFMandateDetails d WHERE d.sClientID = p_UserId AND d.sLoginGroupId = p_GroupId AND d.sMandateId <> '';
 END //
 
 -- Mode 2 changes the order p_TransactionSeqNo (a switch's or STP's new target goes to its in-leg, the

@@ -1,6 +1,6 @@
 -- What the MF orders read of a web admin user (LORVETRO.UserBL.User, MFManager): the user's record
 -- with its DP accounts, and its bank accounts. The user tables are those of db/webadmin_users.sql and
--- db/webadmin_dp.sql; the ODIN, BSE, KYC and NRI details of a user are columns added here.
+-- db/webadmin_dp.sql (loaded before this file); the ODIN, BSE, KYC and NRI details of a user are columns added here.
 ALTER TABLE tbl_WAUserMaster ADD COLUMN IF NOT EXISTS bOdinUser BOOLEAN NOT NULL DEFAULT FALSE,
   ADD COLUMN IF NOT EXISTS sManagerIP VARCHAR(50) NOT NULL DEFAULT '', ADD COLUMN IF NOT EXISTS sManagerVersion VARCHAR(20) NOT NULL DEFAULT '',
   ADD COLUMN IF NOT EXISTS sBSEUCC VARCHAR(20) NOT NULL DEFAULT '', ADD COLUMN IF NOT EXISTS nBSEUCCMode INT NOT NULL DEFAULT 0,
