@@ -127,12 +127,11 @@ END //
 CREATE OR REPLACE PROCEDURE stp_MFUpdateSchemeAMFIDetails(p_Xml MEDIUMTEXT)
 BEGIN
   DECLARE i INT DEFAULT 1;
-  CREATE OR REPLACE TEMPORARY TABLE t_AMFIMapping (nSchemeCode INT, sAMFISchemeCode VARCHAR(15));
   WHILE i <= fn_MFXmlCount(p_Xml, 'Scheme') DO
-    INSERT INTO t_AMFIMapping VALUES (fn_MFXmlAttribute(p_Xml, 'Scheme', i, 'nSchemeCode'), fn_MFXmlAttribute(p_Xml, 'Scheme', i, 'sAMFISchemeCode'));
+    UPDATE tbl_MFSchemeMaster SET sAMFISchemeCode = fn_MFXmlAttribute(p_Xml, 'Scheme', i, 'sAMFISchemeCode')
+      WHERE nSchemeCode = fn_MFXmlAttribute(p_Xml, 'Scheme', i, 'nSchemeCode');
     SET i = i + 1;
   END WHILE;
-  UPDATE tbl_MFSchemeMaster m JOIN t_AMFIMapping t ON t.nSchemeCode = m.nSchemeCode SET m.sAMFISchemeCode = t.sAMFISchemeCode;
 END //
 
 -- Active schemes that have no NAV for today.

@@ -4,6 +4,7 @@ using System.Configuration;
 using System.Data;
 using System.Globalization;
 using System.IO;
+using System.Net.Configuration;
 using System.Net.Mail;
 using System.Security.Cryptography;
 using System.Text;
@@ -194,7 +195,10 @@ namespace LORVETRO.GenericBL
 
         /// <summary>
         /// Sends an HTML mail through the host's SMTP settings (system.net/mailSettings); strTo may
-        /// list several addresses (, or ;). The attachment is added when its file exists.
+        /// list several addresses (, or ;). The attachment is added when its file exists. As on .NET
+        /// Framework (Mono's SmtpClient does not read it), deliveryMethod="SpecifiedPickupDirectory"
+        /// writes the mail as an .eml file into its folder, a relative folder taken from the current
+        /// directory; a \ in the attachment's path separates folders here too.
         /// </summary>
         public static void SendMailToUser(string strFrom, string strTo, string strSubject, StringBuilder sbBody, string strAttachment)
         {
@@ -208,8 +212,15 @@ namespace LORVETRO.GenericBL
                     objMail.Subject = strSubject;
                     objMail.Body = sbBody.ToString();
                     objMail.IsBodyHtml = true;
-                    if (!string.IsNullOrEmpty(strAttachment) && File.Exists(strAttachment))
-                        objMail.Attachments.Add(new Attachment(strAttachment));
+                    string strFile = (strAttachment ?? "").Replace('\\', Path.DirectorySeparatorChar);
+                    if (strFile.Length > 0 && File.Exists(strFile))
+                        objMail.Attachments.Add(new Attachment(strFile));
+                    SmtpSection objSettings = ConfigurationManager.GetSection("system.net/mailSettings/smtp") as SmtpSection;
+                    if (objSettings != null && objSettings.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+                    {
+                        objSmtp.DeliveryMethod = SmtpDeliveryMethod.SpecifiedPickupDirectory;
+                        objSmtp.PickupDirectoryLocation = Path.GetFullPath(objSettings.SpecifiedPickupDirectory.PickupDirectoryLocation);
+                    }
                     objSmtp.Send(objMail);
                 }
             }
