@@ -274,4 +274,101 @@ BEGIN
   TRUNCATE TABLE tbl_MFTempHolding;
 END //
 
+-- The checks of one unit-holdings row (UnitHolding.ValidateFolioDetails), in the tables it reads by
+-- position: 0 the client (1, or -1 when the web-admin user master has no such user and group), 1 the
+-- active scheme (by AMC, AMC scheme code and option for exchange 1, else the base scheme of the ISIN)
+-- with its AMC and transaction mode, 2 the folio's status (-4 inactive, -2 online, -3 offline; no
+-- row for a new folio), 3 the folio's holding mode ('' for a new folio), 4 its joint holders, 5 the
+-- beneficiary account (1 when it is one of the client's DP accounts, else -1), 6 the client's user id
+-- ('' when none), 7 the client's holding of the scheme in the folio, 8 the exchanges the client may
+-- use (bit mask 1 AMC, 2 NSE, 4 BSE) and its BSE transaction mode, 9 a holding of the scheme in the
+-- folio already there (-2 through BSE, else -1). Clients and their DP accounts are the web admin's.
+CREATE OR REPLACE PROCEDURE stp_MFValidateHoldings(p_UserId VARCHAR(10), p_GroupId VARCHAR(10), p_ExchCode INT, p_AMCCode VARCHAR(15),
+  p_AMCSchemeCode VARCHAR(20), p_OptionCode VARCHAR(30), p_FolioNo VARCHAR(20), p_ISIN VARCHAR(12))
+BEGIN
+  DECLARE v_Client INT DEFAULT (SELECT COUNT(*) FROM webadmin.tbl_WAUserMaster WHERE sUserId = p_UserId AND sGroupId = p_GroupId);
+  DECLARE v_Scheme INT;
+  DECLARE v_AMCCode VARCHAR(15);
+  SELECT nSchemeCode, sAMCCode INTO v_Scheme, v_AMCCode FROM tbl_MFSchemeMaster WHERE nDeleteFlag = 1
+    AND IF(p_ExchCode = 1, sAMCCode = p_AMCCode AND sAMCSchemeCode = p_AMCSchemeCode AND sOptionCode = p_OptionCode, sISIN = p_ISIN)
+    ORDER BY nSchemeCode LIMIT 1;
+  SELECT IF(v_Client = 0, -1, v_Client) AS nClientCount;
+  SELECT nSchemeCode, sAMCCode, '' AS sTransactionMode FROM tbl_MFSchemeMaster WHERE nSchemeCode = v_Scheme;
+  SELECT CASE WHEN nStatus = 0 THEN -4 WHEN sFolioType = 'ONLINE' THEN -2 ELSE -3 END AS nFolioStatus
+    FROM tbl_MFFolio WHERE sAMCCode = v_AMCCode AND sFolioNo = p_FolioNo;
+  SELECT IFNULL((SELECT sHoldingMode FROM tbl_MFFolio WHERE sAMCCode = v_AMCCode AND sFolioNo = p_FolioNo), '') AS sHoldingMode;
+  SELECT sApplicantCode, sFirstName, sLastName, sPANNo FROM tbl_MFFolioApplicant WHERE sAMCCode = v_AMCCode AND sFolioNo = p_FolioNo;
+  SELECT IF(EXISTS (SELECT 1 FROM webadmin.tbl_DPMapping WHERE sUserId = p_UserId
+    AND p_FolioNo IN (sClientBeneficiaryId, CONCAT(sDPId, sClientBeneficiaryId))), 1, -1) AS nValidFolio;
+  SELECT IFNULL((SELECT sUserId FROM webadmin.tbl_WAUserMaster WHERE sUserId = p_UserId AND sGroupId = p_GroupId), '') AS sUserId;
+  SELECT nUnitId, nBalanceUnits FROM tbl_MFUnitHolding WHERE sUserId = p_UserId AND sGroupId = p_GroupId AND nExchangeCode = p_ExchCode
+    AND nSchemeCode = v_Scheme AND sFolioNo = p_FolioNo;
+  SELECT nExchangeAllowed, nBSEUCCMode AS BSETransactionMode FROM webadmin.tbl_WAUserMaster WHERE sUserId = p_UserId AND sGroupId = p_GroupId;
+  SELECT IF(nExchangeCode = 3, -2, -1) AS nFolioExists FROM tbl_MFUnitHolding WHERE nSchemeCode = v_Scheme AND sFolioNo = p_FolioNo
+    ORDER BY nExchangeCode DESC LIMIT 1;
+END //
+
+-- What DPHolding.ImportDPHoldingsCSVFile checks a DP holdings file against, for the rows that the
+-- caller lists: <Holdings><Holding GrpID=".." UserID=".." BenID=".." ISIN=".."/>...</Holdings> (BenID
+-- as the file gives it). 0 the DP holdings there are (units, pledged units, the exchanges the client
+-- may use, the DP account's exchange), 1 the new ones that may be opened (the client's DP account
+-- and the ISIN's active base scheme: scheme, exchange, AMC, latest NAV as the price), 2 each client's
+-- beneficiary account (1 its own, -1 not), 3 why a row that is in neither 0 nor 1 can't be loaded
+-- (a message code).
+CREATE OR REPLACE PROCEDURE stp_MFGetHoldingsDetailsForUser(p_Xml MEDIUMTEXT)
+BEGIN
+  DECLARE i INT DEFAULT 1;
+  CREATE OR REPLACE TEMPORARY TABLE t_DPUsers (GrpID VARCHAR(10), UserID VARCHAR(10), BenID VARCHAR(16), ISIN VARCHAR(12));
+  WHILE i <= fn_MFXmlCount(p_Xml, 'Holding') DO
+    INSERT INTO t_DPUsers SELECT UPPER(fn_MFXmlAttribute(p_Xml, 'Holding', i, 'GrpID')), UPPER(fn_MFXmlAttribute(p_Xml, 'Holding', i, 'UserID')),
+      IF(LENGTH(@b := fn_MFXmlAttribute(p_Xml, 'Holding', i, 'BenID')) = 16 AND @b LIKE 'IN%', SUBSTRING(@b, 9), @b),
+      fn_MFXmlAttribute(p_Xml, 'Holding', i, 'ISIN');
+    SET i = i + 1;
+  END WHILE;
+  CREATE OR REPLACE TEMPORARY TABLE t_DPAccounts SELECT DISTINCT t.GrpID, t.UserID, t.BenID, u.nExchangeAllowed, p.nExchangeNo
+    FROM t_DPUsers t JOIN webadmin.tbl_WAUserMaster u ON u.sUserId = t.UserID AND u.sGroupId = t.GrpID
+    JOIN webadmin.tbl_DPMapping p ON p.sUserId = t.UserID AND t.BenID IN (p.sClientBeneficiaryId, CONCAT(p.sDPId, p.sClientBeneficiaryId));
+  CREATE OR REPLACE TEMPORARY TABLE t_DPHeld SELECT DISTINCT d.sGroupId AS GrpID, d.sUserId AS UserID, d.sBenId AS BenID, d.sISIN AS ISIN,
+    d.nUnits, d.nPledgedUnits, a.nExchangeAllowed, a.nExchangeCode
+    FROM t_DPUsers t JOIN tbl_MFDPHolding d ON d.sGroupId = t.GrpID AND d.sUserId = t.UserID AND d.sBenId = t.BenID AND d.sISIN = t.ISIN
+    LEFT JOIN (SELECT GrpID, UserID, BenID, MAX(nExchangeAllowed) AS nExchangeAllowed, MIN(nExchangeNo) AS nExchangeCode FROM t_DPAccounts
+      GROUP BY GrpID, UserID, BenID) a ON a.GrpID = t.GrpID AND a.UserID = t.UserID AND a.BenID = t.BenID;
+  CREATE OR REPLACE TEMPORARY TABLE t_DPNew SELECT DISTINCT t.GrpID, t.UserID, t.ISIN, t.BenID, m.nSchemeCode, a.nExchangeNo AS nExchangeCode,
+    m.sAMCCode, (SELECT nNAV FROM tbl_MFNAVDetails WHERE nSchemeCode = m.nSchemeCode ORDER BY dtNAVDate DESC LIMIT 1) AS nAvgPurchasePrice, a.nExchangeAllowed
+    FROM t_DPUsers t JOIN t_DPAccounts a ON a.GrpID = t.GrpID AND a.UserID = t.UserID AND a.BenID = t.BenID
+    JOIN tbl_MFSchemeMaster m ON m.nSchemeCode = (SELECT MIN(nSchemeCode) FROM tbl_MFSchemeMaster WHERE sISIN = t.ISIN AND nDeleteFlag = 1)
+    WHERE NOT EXISTS (SELECT 1 FROM t_DPHeld h WHERE h.GrpID = t.GrpID AND h.UserID = t.UserID AND h.BenID = t.BenID AND h.ISIN = t.ISIN);
+  SELECT * FROM t_DPHeld ORDER BY GrpID, UserID, BenID, ISIN;
+  SELECT * FROM t_DPNew ORDER BY GrpID, UserID, BenID, ISIN;
+  SELECT DISTINCT t.GrpID, t.UserID, IF(EXISTS (SELECT 1 FROM t_DPAccounts a WHERE a.GrpID = t.GrpID AND a.UserID = t.UserID AND a.BenID = t.BenID), 1, -1)
+    AS nStatus, t.BenID FROM t_DPUsers t;
+  SELECT DISTINCT t.UserID AS nWAUserID, t.GrpID AS sGrpID, t.ISIN AS sISIN,
+    CASE WHEN NOT EXISTS (SELECT 1 FROM webadmin.tbl_WAUserMaster u WHERE u.sUserId = t.UserID AND u.sGroupId = t.GrpID) THEN 'WAMF511'
+      WHEN NOT EXISTS (SELECT 1 FROM t_DPAccounts a WHERE a.GrpID = t.GrpID AND a.UserID = t.UserID AND a.BenID = t.BenID) THEN 'MF160'
+      ELSE 'MF238' END AS sErrorMsg
+    FROM t_DPUsers t WHERE NOT EXISTS (SELECT 1 FROM t_DPHeld h WHERE h.GrpID = t.GrpID AND h.UserID = t.UserID AND h.BenID = t.BenID AND h.ISIN = t.ISIN)
+      AND NOT EXISTS (SELECT 1 FROM t_DPNew n WHERE n.GrpID = t.GrpID AND n.UserID = t.UserID AND n.BenID = t.BenID AND n.ISIN = t.ISIN);
+END //
+
+-- Moves a client's orders in an AMC's folio to its new folio number (after
+-- stp_MFUpdateMergeFolioStatus); 1 when done. Orders are those of db/mf_orders.sql.
+CREATE OR REPLACE PROCEDURE stp_MFUpdateMergeFolioTransactions(p_UserId VARCHAR(10), p_GroupId VARCHAR(10), p_NewFolioNo VARCHAR(20),
+  p_OldFolioNo VARCHAR(20), p_AMCCode VARCHAR(15), p_ModifiedBy VARCHAR(20))
+BEGIN
+  UPDATE tbl_MFTransaction t JOIN tbl_MFSchemeMaster m ON m.nSchemeCode = t.nSchemeCode SET t.sClientAccountNo = p_NewFolioNo
+    WHERE t.nUserUniqueId = (SELECT nUserUniqueId FROM webadmin.tbl_WAUserMaster WHERE sUserId = p_UserId AND sGroupId = p_GroupId)
+      AND t.sClientAccountNo = p_OldFolioNo AND m.sAMCCode = p_AMCCode;
+  SELECT 1;
+END //
+
+-- How many of a client's orders in schemes of the ISIN are still in process (placed or exported).
+CREATE OR REPLACE PROCEDURE stp_MFGetInProcessOrderCount(p_UserId VARCHAR(10), p_GroupId VARCHAR(10), p_ISIN VARCHAR(12))
+BEGIN
+  DECLARE v_Count INT;
+  SELECT COUNT(*) INTO v_Count FROM tbl_MFTransaction t JOIN tbl_MFSchemeMaster m ON m.nSchemeCode = t.nSchemeCode
+    WHERE t.nUserUniqueId = (SELECT nUserUniqueId FROM webadmin.tbl_WAUserMaster WHERE sUserId = p_UserId AND sGroupId = p_GroupId)
+      AND m.sISIN = p_ISIN AND t.nOrderStatus IN (1, 2);
+  SELECT v_Count;
+END //
+
 DELIMITER ;

@@ -42,45 +42,34 @@ BEGIN
   SELECT CAST(LAST_INSERT_ID() AS CHAR) AS sUniqueId;
 END //
 
--- Saves (or, for a scheme and date already there, updates) one NAV of each scheme in t_NAVSchemes.
-CREATE OR REPLACE PROCEDURE stp_MFSaveNAV(p_NAV VARCHAR(20), p_RepurchasePrice VARCHAR(20), p_SalePrice VARCHAR(20), p_NAVDate VARCHAR(20))
+-- Saves (or, for a scheme and date already there, updates) the NAV of the scheme that a code names,
+-- or of every scheme of an AMC's own scheme code, or of every scheme mapped to an AMFI scheme code;
+-- 0 when saved, -1 when no scheme is named.
+CREATE OR REPLACE PROCEDURE stp_MFSaveNAV(p_SchemeCode VARCHAR(20), p_AMCCode VARCHAR(15), p_AMCSchemeCode VARCHAR(20), p_AMFISchemeCode VARCHAR(15),
+  p_NAV VARCHAR(20), p_RepurchasePrice VARCHAR(20), p_SalePrice VARCHAR(20), p_NAVDate VARCHAR(20))
 BEGIN
+  CREATE OR REPLACE TEMPORARY TABLE t_NAVSchemes SELECT nSchemeCode FROM tbl_MFSchemeMaster WHERE nSchemeCode = p_SchemeCode
+    OR (sAMCCode = p_AMCCode AND sAMCSchemeCode = p_AMCSchemeCode) OR sAMFISchemeCode = NULLIF(p_AMFISchemeCode, '');
   INSERT INTO tbl_MFNAVDetails (nSchemeCode, dtNAVDate, nNAV, nRepurchasePrice, nSalePrice)
     SELECT nSchemeCode, fn_MFToDate(p_NAVDate), NULLIF(NULLIF(p_NAV, ''), '-1'), NULLIF(NULLIF(p_RepurchasePrice, ''), '-1'),
       NULLIF(NULLIF(p_SalePrice, ''), '-1') FROM t_NAVSchemes
     ON DUPLICATE KEY UPDATE nNAV = VALUES(nNAV), nRepurchasePrice = VALUES(nRepurchasePrice), nSalePrice = VALUES(nSalePrice);
-  DROP TEMPORARY TABLE t_NAVSchemes;
+  SELECT IF(EXISTS (SELECT 1 FROM t_NAVSchemes), 0, -1);
 END //
 
--- 0 when saved, -1 when no such scheme.
 CREATE OR REPLACE PROCEDURE stp_MFInsertUpdateNAV(p_SchemeCode VARCHAR(20), p_SchemeName VARCHAR(300), p_NAV VARCHAR(20),
   p_RepurchasePrice VARCHAR(20), p_SalePrice VARCHAR(20), p_NAVDate VARCHAR(20))
-BEGIN
-  CREATE OR REPLACE TEMPORARY TABLE t_NAVSchemes SELECT nSchemeCode FROM tbl_MFSchemeMaster WHERE nSchemeCode = p_SchemeCode;
-  SELECT IF(COUNT(*) = 0, -1, 0) INTO @nav_result FROM t_NAVSchemes;
-  CALL stp_MFSaveNAV(p_NAV, p_RepurchasePrice, p_SalePrice, p_NAVDate);
-  SELECT @nav_result;
-END //
+CALL stp_MFSaveNAV(p_SchemeCode, NULL, NULL, NULL, p_NAV, p_RepurchasePrice, p_SalePrice, p_NAVDate) //
 
--- A fund house's file names the scheme by the AMC's own scheme code (every option of it).
+-- A fund house's file names the scheme by the AMC's own scheme code.
 CREATE OR REPLACE PROCEDURE stp_MFInsertUpdateAMCNAV(p_AMCCode VARCHAR(15), p_AMCSchemeCode VARCHAR(20), p_SchemeName VARCHAR(300),
   p_NAV VARCHAR(20), p_RepurchasePrice VARCHAR(20), p_SalePrice VARCHAR(20), p_NAVDate VARCHAR(20))
-BEGIN
-  CREATE OR REPLACE TEMPORARY TABLE t_NAVSchemes SELECT nSchemeCode FROM tbl_MFSchemeMaster WHERE sAMCCode = p_AMCCode AND sAMCSchemeCode = p_AMCSchemeCode;
-  SELECT IF(COUNT(*) = 0, -1, 0) INTO @nav_result FROM t_NAVSchemes;
-  CALL stp_MFSaveNAV(p_NAV, p_RepurchasePrice, p_SalePrice, p_NAVDate);
-  SELECT @nav_result;
-END //
+CALL stp_MFSaveNAV(NULL, p_AMCCode, p_AMCSchemeCode, NULL, p_NAV, p_RepurchasePrice, p_SalePrice, p_NAVDate) //
 
--- AMFI's file names the scheme by its AMFI scheme code (every scheme mapped to it).
+-- AMFI's file names the scheme by its AMFI scheme code.
 CREATE OR REPLACE PROCEDURE stp_MFInsertUpdateAMFINAV(p_AMFISchemeCode VARCHAR(15), p_SchemeName VARCHAR(300), p_NAV VARCHAR(20),
   p_RepurchasePrice VARCHAR(20), p_SalePrice VARCHAR(20), p_NAVDate VARCHAR(20), p_ISINDivPayoutGrowth VARCHAR(12), p_ISINDivReinvestment VARCHAR(12))
-BEGIN
-  CREATE OR REPLACE TEMPORARY TABLE t_NAVSchemes SELECT nSchemeCode FROM tbl_MFSchemeMaster WHERE sAMFISchemeCode = p_AMFISchemeCode;
-  SELECT IF(COUNT(*) = 0, -1, 0) INTO @nav_result FROM t_NAVSchemes;
-  CALL stp_MFSaveNAV(p_NAV, p_RepurchasePrice, p_SalePrice, p_NAVDate);
-  SELECT @nav_result;
-END //
+CALL stp_MFSaveNAV(NULL, NULL, NULL, p_AMFISchemeCode, p_NAV, p_RepurchasePrice, p_SalePrice, p_NAVDate) //
 
 -- Saves the NAVs of one staged AMFI batch for the schemes mapped to each AMFI code and returns the
 -- batch's rows that no scheme is mapped to. There is one scheme row for every transaction mode,

@@ -552,8 +552,10 @@ namespace LORVETRO.MutualFundBL
                    
                     if (dsAdditionalDetails.Tables[1].Rows.Count>0)
                     {
-                        strExchangeAllowed = Convert.ToString(dsAdditionalDetails.Tables[1].Rows[0]["nExchangeAllowed"]);
-                        strExchangeCode = Convert.ToString(dsAdditionalDetails.Tables[1].Rows[0]["nExchangeCode"]);
+                        DataRow drMatched = dsAdditionalDetails.Tables[1].AsEnumerable().First(x => x.Field<string>("GrpID") == strGroupId
+                            && x.Field<string>("UserID") == strUserId && x.Field<string>("BenID") == strFolioNo && x.Field<string>("ISIN") == strISIN);
+                        strExchangeAllowed = Convert.ToString(drMatched["nExchangeAllowed"]);
+                        strExchangeCode = Convert.ToString(drMatched["nExchangeCode"]);
                     }
                     
                     string strResponse;

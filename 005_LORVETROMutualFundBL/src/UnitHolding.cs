@@ -179,7 +179,7 @@ namespace LORVETRO.MutualFundBL
             StreamReader sr = new StreamReader(new FileStream(strImportFilePath, FileMode.Open));
             string strLine;
             string[] strValues = null;
-            int nTotalRows = 0, nSuccessRows = 0, nFailedRows = 0;
+            int nTotalRows = 0, nSuccessRows = 0, nFailedRows = 0, nBatchRows = 0;
             StringBuilder sbDate = new StringBuilder();
             sbDate.Append(DateTime.Now.Hour.ToString("00") + ":" + DateTime.Now.Minute.ToString("00") + ":" + DateTime.Now.Second.ToString("00") + " : ");
             sbDate.Append("IMPORT FAILED FOR - IMPORT EDIT HOLDINGS");
@@ -250,11 +250,10 @@ namespace LORVETRO.MutualFundBL
                             continue;
                         }
                         // Only appends to the batch. The database is not changed until the loop
-                        // ends, so a row counted as a success here can still fail later when the
-                        // batch is applied.
+                        // ends; the row is counted when the batch is applied.
                         CreateXMLForEditHoldings();
                         if (strXML != "")
-                            nSuccessRows++;
+                            nBatchRows++;
                         else
                         {
                             nFailedRows++;
@@ -292,12 +291,18 @@ namespace LORVETRO.MutualFundBL
                     nFailedRows++;
                 }
             }
-            // All A and S rows are sent in one call under a single root element. The return value
-            // is not checked, so the counts already gathered stand whatever that call does.
+            // All A and S rows are sent in one call under a single root element, and they all
+            // succeed or fail with that call.
             if (strXML != "")
             {
                 strXML = "<FolioHoldings>" + strXML + "</FolioHoldings>";
-                EditHoldings.UpdateHoldings(strXML, strConnection, strEnteredByWAAdminId);
+                if (Convert.ToBoolean(EditHoldings.UpdateHoldings(strXML, strConnection, strEnteredByWAAdminId).ResponseObject))
+                    nSuccessRows += nBatchRows;
+                else
+                {
+                    nFailedRows += nBatchRows;
+                    ErrorLog.WriteUploadFileLog(strErrorLogFileName, "\r\n - " + MsgManager.GetMsgCodeValue("WAMF64"));
+                }
             }
             if (nSuccessRows == nTotalRows)
                 response.ResponseStatus = true;
