@@ -194,11 +194,24 @@ namespace LORVETRO.GenericBL
         }
 
         /// <summary>
-        /// Sends an HTML mail through the host's SMTP settings (system.net/mailSettings); strTo may
-        /// list several addresses (, or ;). The attachment is added when its file exists. As on .NET
-        /// Framework (Mono's SmtpClient does not read it), deliveryMethod="SpecifiedPickupDirectory"
-        /// writes the mail as an .eml file into its folder, a relative folder taken from the current
-        /// directory; a \ in the attachment's path separates folders here too.
+        /// As on .NET Framework (Mono's SmtpClient does not read it), the host's system.net/mailSettings/smtp
+        /// deliveryMethod="SpecifiedPickupDirectory" writes the mail as an .eml file into its folder, a
+        /// relative folder taken from the current directory.
+        /// </summary>
+        internal static void UseHostPickupDirectory(SmtpClient objClient)
+        {
+            SmtpSection objSettings = ConfigurationManager.GetSection("system.net/mailSettings/smtp") as SmtpSection;
+            if (objSettings != null && objSettings.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+            {
+                objClient.DeliveryMethod = SmtpDeliveryMethod.SpecifiedPickupDirectory;
+                objClient.PickupDirectoryLocation = Path.GetFullPath(objSettings.SpecifiedPickupDirectory.PickupDirectoryLocation);
+            }
+        }
+
+        /// <summary>
+        /// Sends an HTML mail through the host's SMTP settings (system.net/mailSettings, a pickup folder
+        /// as UseHostPickupDirectory says); strTo may list several addresses (, or ;). The attachment
+        /// is added when its file exists; a \ in its path separates folders here too.
         /// </summary>
         public static void SendMailToUser(string strFrom, string strTo, string strSubject, StringBuilder sbBody, string strAttachment)
         {
@@ -215,12 +228,7 @@ namespace LORVETRO.GenericBL
                     string strFile = (strAttachment ?? "").Replace('\\', Path.DirectorySeparatorChar);
                     if (strFile.Length > 0 && File.Exists(strFile))
                         objMail.Attachments.Add(new Attachment(strFile));
-                    SmtpSection objSettings = ConfigurationManager.GetSection("system.net/mailSettings/smtp") as SmtpSection;
-                    if (objSettings != null && objSettings.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
-                    {
-                        objSmtp.DeliveryMethod = SmtpDeliveryMethod.SpecifiedPickupDirectory;
-                        objSmtp.PickupDirectoryLocation = Path.GetFullPath(objSettings.SpecifiedPickupDirectory.PickupDirectoryLocation);
-                    }
+                    UseHostPickupDirectory(objSmtp);
                     objSmtp.Send(objMail);
                 }
             }

@@ -1,19 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.IO;
 using System.Net;
-using System.Net.Configuration;
 using System.Net.Mail;
 using System.Text;
 
 namespace SendEmail
 {
     /// <summary>
-    /// Sends an HTML mail through an SMTP server. MailSend returns "" when sent, else the error. As on
-    /// .NET Framework (Mono's SmtpClient does not read it), the host's system.net/mailSettings/smtp
-    /// deliveryMethod="SpecifiedPickupDirectory" writes the mail as an .eml file into its folder, a
-    /// relative folder taken from the current directory.
+    /// Sends an HTML mail through an SMTP server. MailSend returns "" when sent, else the error. The
+    /// host's pickup folder, when it sets one, takes the mail (GenericMethods.UseHostPickupDirectory).
     /// </summary>
     public class clsSMTPEmail
     {
@@ -41,12 +37,7 @@ namespace SendEmail
                     foreach (string strFile in Files(strAttachment)) objMail.Attachments.Add(new Attachment(strFile));
                     objClient.EnableSsl = strEnableSSL.Trim().ToUpper() == "Y" || strEnableSSL.Trim().ToUpper() == "TRUE";
                     if (strUserName.Trim() != "") objClient.Credentials = new NetworkCredential(strUserName, strPassword);
-                    SmtpSection objSettings = ConfigurationManager.GetSection("system.net/mailSettings/smtp") as SmtpSection;
-                    if (objSettings != null && objSettings.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
-                    {
-                        objClient.DeliveryMethod = SmtpDeliveryMethod.SpecifiedPickupDirectory;
-                        objClient.PickupDirectoryLocation = Path.GetFullPath(objSettings.SpecifiedPickupDirectory.PickupDirectoryLocation);
-                    }
+                    LORVETRO.GenericBL.GenericMethods.UseHostPickupDirectory(objClient);
                     if (strDeliMethod_IIS.Trim().ToUpper() == "Y") objClient.DeliveryMethod = SmtpDeliveryMethod.PickupDirectoryFromIis;
                     objClient.Send(objMail);
                 }
