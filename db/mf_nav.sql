@@ -24,23 +24,12 @@ CREATE TABLE IF NOT EXISTS tbl_MFtmpAMFINAVDetails (
   KEY (sImportBatchId)
 );
 
--- Counters that MFManager.GetUniqueBatchId draws batch ids from (module and counter name).
-CREATE TABLE IF NOT EXISTS tbl_MFUniqueId (
-  sModuleName VARCHAR(50) NOT NULL,
-  sCounterName VARCHAR(50) NOT NULL,
-  nValue BIGINT NOT NULL,
-  PRIMARY KEY (sModuleName, sCounterName)
-);
-
 DELIMITER //
 
--- The next id of a counter, as text.
+-- The next batch id of a counter (MFManager.GetUniqueBatchId), as text: the counters of
+-- stp_GetNewUniqueId (db/mf_backoffice.sql).
 CREATE OR REPLACE PROCEDURE stp_MFGetUniqueId(p_ModuleName VARCHAR(50), p_CounterName VARCHAR(50))
-BEGIN
-  INSERT INTO tbl_MFUniqueId VALUES (p_ModuleName, p_CounterName, LAST_INSERT_ID(1))
-    ON DUPLICATE KEY UPDATE nValue = LAST_INSERT_ID(nValue + 1);
-  SELECT CAST(LAST_INSERT_ID() AS CHAR) AS sUniqueId;
-END //
+CALL stp_GetNewUniqueId(p_ModuleName, p_CounterName, NULL) //
 
 -- Saves (or, for a scheme and date already there, updates) the NAV of the scheme that a code names,
 -- or of every scheme of an AMC's own scheme code, or of every scheme mapped to an AMFI scheme code;
