@@ -24,63 +24,41 @@ CREATE TABLE IF NOT EXISTS tbl_MFtmpAMFINAVDetails (
   KEY (sImportBatchId)
 );
 
--- Counters that MFManager.GetUniqueBatchId draws batch ids from (module and counter name).
-CREATE TABLE IF NOT EXISTS tbl_MFUniqueId (
-  sModuleName VARCHAR(50) NOT NULL,
-  sCounterName VARCHAR(50) NOT NULL,
-  nValue BIGINT NOT NULL,
-  PRIMARY KEY (sModuleName, sCounterName)
-);
-
 DELIMITER //
 
--- The next id of a counter, as text.
+-- The next batch id of a counter (MFManager.GetUniqueBatchId), as text: the counters of
+-- stp_GetNewUniqueId (db/mf_backoffice.sql).
 CREATE OR REPLACE PROCEDURE stp_MFGetUniqueId(p_ModuleName VARCHAR(50), p_CounterName VARCHAR(50))
-BEGIN
-  INSERT INTO tbl_MFUniqueId VALUES (p_ModuleName, p_CounterName, LAST_INSERT_ID(1))
-    ON DUPLICATE KEY UPDATE nValue = LAST_INSERT_ID(nValue + 1);
-  SELECT CAST(LAST_INSERT_ID() AS CHAR) AS sUniqueId;
-END //
+CALL stp_GetNewUniqueId(p_ModuleName, p_CounterName, NULL) //
 
--- Saves (or, for a scheme and date already there, updates) one NAV of each scheme in t_NAVSchemes.
-CREATE OR REPLACE PROCEDURE stp_MFSaveNAV(p_NAV VARCHAR(20), p_RepurchasePrice VARCHAR(20), p_SalePrice VARCHAR(20), p_NAVDate VARCHAR(20))
+-- Saves (or, for a scheme and date already there, updates) the NAV of the scheme that a code names,
+-- or of every scheme of an AMC's own scheme code, or of every scheme mapped to an AMFI scheme code;
+-- 0 when saved, -1 when no scheme is named.
+CREATE OR REPLACE PROCEDURE stp_MFSaveNAV(p_SchemeCode VARCHAR(20), p_AMCCode VARCHAR(15), p_AMCSchemeCode VARCHAR(20), p_AMFISchemeCode VARCHAR(15),
+  p_NAV VARCHAR(20), p_RepurchasePrice VARCHAR(20), p_SalePrice VARCHAR(20), p_NAVDate VARCHAR(20))
 BEGIN
+  CREATE OR REPLACE TEMPORARY TABLE t_NAVSchemes SELECT nSchemeCode FROM tbl_MFSchemeMaster WHERE nSchemeCode = p_SchemeCode
+    OR (sAMCCode = p_AMCCode AND sAMCSchemeCode = p_AMCSchemeCode) OR sAMFISchemeCode = NULLIF(p_AMFISchemeCode, '');
   INSERT INTO tbl_MFNAVDetails (nSchemeCode, dtNAVDate, nNAV, nRepurchasePrice, nSalePrice)
     SELECT nSchemeCode, fn_MFToDate(p_NAVDate), NULLIF(NULLIF(p_NAV, ''), '-1'), NULLIF(NULLIF(p_RepurchasePrice, ''), '-1'),
       NULLIF(NULLIF(p_SalePrice, ''), '-1') FROM t_NAVSchemes
     ON DUPLICATE KEY UPDATE nNAV = VALUES(nNAV), nRepurchasePrice = VALUES(nRepurchasePrice), nSalePrice = VALUES(nSalePrice);
-  DROP TEMPORARY TABLE t_NAVSchemes;
+  SELECT IF(EXISTS (SELECT 1 FROM t_NAVSchemes), 0, -1);
 END //
 
--- 0 when saved, -1 when no such scheme.
 CREATE OR REPLACE PROCEDURE stp_MFInsertUpdateNAV(p_SchemeCode VARCHAR(20), p_SchemeName VARCHAR(300), p_NAV VARCHAR(20),
   p_RepurchasePrice VARCHAR(20), p_SalePrice VARCHAR(20), p_NAVDate VARCHAR(20))
-BEGIN
-  CREATE OR REPLACE TEMPORARY TABLE t_NAVSchemes SELECT nSchemeCode FROM tbl_MFSchemeMaster WHERE nSchemeCode = p_SchemeCode;
-  SELECT IF(COUNT(*) = 0, -1, 0) INTO @nav_result FROM t_NAVSchemes;
-  CALL stp_MFSaveNAV(p_NAV, p_RepurchasePrice, p_SalePrice, p_NAVDate);
-  SELECT @nav_result;
-END //
+CALL stp_MFSaveNAV(p_SchemeCode, NULL, NULL, NULL, p_NAV, p_RepurchasePrice, p_SalePrice, p_NAVDate) //
 
--- A fund house's file names the scheme by the AMC's own scheme code (every option of it).
+-- A fund house's file names the scheme by the AMC's own scheme code.
 CREATE OR REPLACE PROCEDURE stp_MFInsertUpdateAMCNAV(p_AMCCode VARCHAR(15), p_AMCSchemeCode VARCHAR(20), p_SchemeName VARCHAR(300),
   p_NAV VARCHAR(20), p_RepurchasePrice VARCHAR(20), p_SalePrice VARCHAR(20), p_NAVDate VARCHAR(20))
-BEGIN
-  CREATE OR REPLACE TEMPORARY TABLE t_NAVSchemes SELECT nSchemeCode FROM tbl_MFSchemeMaster WHERE sAMCCode = p_AMCCode AND sAMCSchemeCode = p_AMCSchemeCode;
-  SELECT IF(COUNT(*) = 0, -1, 0) INTO @nav_result FROM t_NAVSchemes;
-  CALL stp_MFSaveNAV(p_NAV, p_RepurchasePrice, p_SalePrice, p_NAVDate);
-  SELECT @nav_result;
-END //
+CALL stp_MFSaveNAV(NULL, p_AMCCode, p_AMCSchemeCode, NULL, p_NAV, p_RepurchasePrice, p_SalePrice, p_NAVDate) //
 
--- AMFI's file names the scheme by its AMFI scheme code (every scheme mapped to it).
+-- AMFI's file names the scheme by its AMFI scheme code.
 CREATE OR REPLACE PROCEDURE stp_MFInsertUpdateAMFINAV(p_AMFISchemeCode VARCHAR(15), p_SchemeName VARCHAR(300), p_NAV VARCHAR(20),
   p_RepurchasePrice VARCHAR(20), p_SalePrice VARCHAR(20), p_NAVDate VARCHAR(20), p_ISINDivPayoutGrowth VARCHAR(12), p_ISINDivReinvestment VARCHAR(12))
-BEGIN
-  CREATE OR REPLACE TEMPORARY TABLE t_NAVSchemes SELECT nSchemeCode FROM tbl_MFSchemeMaster WHERE sAMFISchemeCode = p_AMFISchemeCode;
-  SELECT IF(COUNT(*) = 0, -1, 0) INTO @nav_result FROM t_NAVSchemes;
-  CALL stp_MFSaveNAV(p_NAV, p_RepurchasePrice, p_SalePrice, p_NAVDate);
-  SELECT @nav_result;
-END //
+CALL stp_MFSaveNAV(NULL, NULL, NULL, p_AMFISchemeCode, p_NAV, p_RepurchasePrice, p_SalePrice, p_NAVDate) //
 
 -- Saves the NAVs of one staged AMFI batch for the schemes mapped to each AMFI code and returns the
 -- batch's rows that no scheme is mapped to. There is one scheme row for every transaction mode,
@@ -127,12 +105,11 @@ END //
 CREATE OR REPLACE PROCEDURE stp_MFUpdateSchemeAMFIDetails(p_Xml MEDIUMTEXT)
 BEGIN
   DECLARE i INT DEFAULT 1;
-  CREATE OR REPLACE TEMPORARY TABLE t_AMFIMapping (nSchemeCode INT, sAMFISchemeCode VARCHAR(15));
   WHILE i <= fn_MFXmlCount(p_Xml, 'Scheme') DO
-    INSERT INTO t_AMFIMapping VALUES (fn_MFXmlAttribute(p_Xml, 'Scheme', i, 'nSchemeCode'), fn_MFXmlAttribute(p_Xml, 'Scheme', i, 'sAMFISchemeCode'));
+    UPDATE tbl_MFSchemeMaster SET sAMFISchemeCode = fn_MFXmlAttribute(p_Xml, 'Scheme', i, 'sAMFISchemeCode')
+      WHERE nSchemeCode = fn_MFXmlAttribute(p_Xml, 'Scheme', i, 'nSchemeCode');
     SET i = i + 1;
   END WHILE;
-  UPDATE tbl_MFSchemeMaster m JOIN t_AMFIMapping t ON t.nSchemeCode = m.nSchemeCode SET m.sAMFISchemeCode = t.sAMFISchemeCode;
 END //
 
 -- Active schemes that have no NAV for today.
