@@ -215,13 +215,12 @@ namespace LORVETRO.MutualFundBL
                         }
                         else
                         {
-                            // This reads the "ErrorMsg" column, not "ErrorMessage". When it is
-                            // empty, no message is added and the status stays at the default it
-                            // had when the response was created.
-                            if (!string.IsNullOrEmpty(Convert.ToString(dsUser.Tables[0].Rows[0]["ErrorMsg"])))
+                            // When ErrorMessage is empty, no message is added and the status
+                            // stays at the default it had when the response was created.
+                            if (!string.IsNullOrEmpty(Convert.ToString(dsUser.Tables[0].Rows[0]["ErrorMessage"])))
                             {
                                 objRestResponseMF.ResponseStatus = false;
-                                objRestResponseMF.Messages.Add(Convert.ToString(dsUser.Tables[0].Rows[0]["ErrorMsg"]));
+                                objRestResponseMF.Messages.Add(Convert.ToString(dsUser.Tables[0].Rows[0]["ErrorMessage"]));
                             }
                         }                           
                                 

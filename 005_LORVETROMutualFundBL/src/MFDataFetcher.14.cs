@@ -72,7 +72,7 @@ namespace LORVETRO.MutualFundBL
                 oMandateDetails.MICRCode = queryParameters.Request.MICRcode;
                 oMandateDetails.BankAccountType = queryParameters.Request.BankAccountType;
 
-                string strProductCode = MFCommonMethods.GetProductName(Convert.ToInt32(queryParameters.Request.strProductCode));
+                string strProductCode = MFCommonMethods.GetProductName(Convert.ToInt32(queryParameters.strProductCode));
 
                 GenericResponse oGenericResponse = MFManager.SubmitMandate(oMandateDetails, strProductCode);
 

@@ -33,7 +33,7 @@ namespace LORVETRO.MutualFundBL
 
                         // queryParameters is read late-bound, so a missing objSITemplate or
                         // OCProfileDBConString fails only at run time and ends in the catch block.
-                        objSIMapResponse = objMFManager.GetExchangePGUrlfromOC(UserId, GroupId, intClientRefNo, GatewayOrderNo, ((dynamic)queryParameters).objSITemplate.OCProfileDBConString);
+                        objSIMapResponse = objMFManager.GetExchangePGUrlfromOC(UserId, GroupId, intClientRefNo, GatewayOrderNo, Convert.ToString(((dynamic)queryParameters).objSITemplate.OCProfileDBConString));
 
                         if (objSIMapResponse.ResponseDataset.Tables.Count > 0)
                         {

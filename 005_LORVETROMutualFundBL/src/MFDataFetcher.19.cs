@@ -183,10 +183,10 @@ namespace LORVETRO.MutualFundBL
                                 }
                             }
                         }
-                        else if (!string.IsNullOrEmpty(Convert.ToString(ds.Tables[0].Rows[0]["ErrorMsg"])))
+                        else if (!string.IsNullOrEmpty(Convert.ToString(ds.Tables[0].Rows[0]["ErrorMessage"])))
                         {
                             objGenricResponce.ResponseStatus = false;
-                            objGenricResponce.Messages.Add(Convert.ToString(ds.Tables[0].Rows[0]["ErrorMsg"]));
+                            objGenricResponce.Messages.Add(Convert.ToString(ds.Tables[0].Rows[0]["ErrorMessage"]));
                         }
                     }
                     else

@@ -48,7 +48,7 @@ namespace LORVETRO.MutualFundBL
 
                 // The user lookup runs on the admin database before any fund query, so an unknown
                 // user or group never reaches the fund database.
-                DataSet dsUser = oDbAdmin.ExecuteDataSet("stp_WAGetUserGroupIdUsingAPI", queryParameters.objUserInfo.UserId, queryParameters.objUserInfo.GroupId);
+                DataSet dsUser = oDbAdmin.ExecuteDataSet("stp_WAGetUserGroupIdUsingAPI", Convert.ToString(queryParameters.objUserInfo.UserId), Convert.ToString(queryParameters.objUserInfo.GroupId));
 
                 // No table and an empty table both mean the user was not found, and both give the
                 // same message.
@@ -60,9 +60,9 @@ namespace LORVETRO.MutualFundBL
                         DataSet dsMFAPIGetFolioDetails = new DataSet();
                         Database oDbMF = DatabaseFactory.CreateDatabase(GenericConfigManager.MF_CONN_STRING, true);
                         dsMFAPIGetFolioDetails = oDbMF.ExecuteDataSet("stp_MFAPIGetFolioDetails"
-                                                                   , queryParameters.objUserInfo.UserId
-                                                                   , queryParameters.objUserInfo.GroupId
-                                                                   , queryParameters.strAMCCode);
+                                                                   , Convert.ToString(queryParameters.objUserInfo.UserId)
+                                                                   , Convert.ToString(queryParameters.objUserInfo.GroupId)
+                                                                   , Convert.ToString(queryParameters.strAMCCode));
 
                         if (dsMFAPIGetFolioDetails != null && dsMFAPIGetFolioDetails.Tables.Count > 0)
                         {

@@ -205,13 +205,12 @@ namespace LORVETRO.MutualFundBL
                         }
                         else
                         {
-                            // The failure branch reads the column ErrorMsg, not ErrorMessage. If
-                            // that column is empty, no message is added and ResponseStatus keeps
-                            // the value set by the constructor.
-                            if (!string.IsNullOrEmpty(Convert.ToString(dsDetail.Tables[0].Rows[0]["ErrorMsg"])))
+                            // If ErrorMessage is empty, no message is added and ResponseStatus
+                            // keeps the value set by the constructor.
+                            if (!string.IsNullOrEmpty(Convert.ToString(dsDetail.Tables[0].Rows[0]["ErrorMessage"])))
                             {
                                 oRestGenericResponse.ResponseStatus = false;
-                                oRestGenericResponse.Messages.Add(Convert.ToString(dsDetail.Tables[0].Rows[0]["ErrorMsg"]));
+                                oRestGenericResponse.Messages.Add(Convert.ToString(dsDetail.Tables[0].Rows[0]["ErrorMessage"]));
                             }
                         }
                     }

@@ -202,7 +202,7 @@ namespace LORVETRO.MutualFundBL
                 // This call checks that the user and group exist in the web admin database before
                 // the profile database is queried; an empty first table is reported as an unknown
                 // user.
-                DataSet dsUserInfo = objWeb.ExecuteDataSet("stp_WAGetUserGroupIdUsingAPI", queryParameters.objUserInfo.UserId, queryParameters.objUserInfo.GroupId);
+                DataSet dsUserInfo = objWeb.ExecuteDataSet("stp_WAGetUserGroupIdUsingAPI", Convert.ToString(queryParameters.objUserInfo.UserId), Convert.ToString(queryParameters.objUserInfo.GroupId));
                 if (dsUserInfo.Tables.Count > 0)
                 {
                     if (dsUserInfo.Tables[0].Rows.Count > 0)
@@ -210,7 +210,7 @@ namespace LORVETRO.MutualFundBL
                         List<string> ProfileError = new List<string>();
                         DataSet dsResponse = new DataSet();
                         Database objProfile = DatabaseFactory.CreateDatabase(GenericConfigManager.MF_CONN_STRING, true);
-                        dsResponse = objProfile.ExecuteDataSet("stp_MFAPIFetchUserProfiles", queryParameters.objUserInfo.UserId, queryParameters.objUserInfo.GroupId);
+                        dsResponse = objProfile.ExecuteDataSet("stp_MFAPIFetchUserProfiles", Convert.ToString(queryParameters.objUserInfo.UserId), Convert.ToString(queryParameters.objUserInfo.GroupId));
                         if (dsResponse != null && dsResponse.Tables.Count > 0)
                         {
                             if (dsResponse.Tables[0] != null && dsResponse.Tables[0].Rows.Count > 0)

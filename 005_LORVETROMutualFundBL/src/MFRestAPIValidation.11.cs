@@ -224,7 +224,7 @@ namespace LORVETRO.MutualFundBL
                                 }
                                 else if (strOrderType == "R")
                                 {
-                                    if (Convert.ToInt32(string.IsNullOrEmpty(Convert.ToString(dtSchemeMaster.Rows[0]["nPurchaseAllowed"])) ? "0" : Convert.ToString(dtSchemeMaster.Rows[0]["nPurchaseAllowed"])) != 1)
+                                    if (Convert.ToInt32(string.IsNullOrEmpty(Convert.ToString(dtSchemeMaster.Rows[0]["nRedemptionAllowed"])) ? "0" : Convert.ToString(dtSchemeMaster.Rows[0]["nRedemptionAllowed"])) != 1)
                                     {
                                         isValid = false;
                                         lstError.Add("Redeem not allowed to Given Scheme code");

@@ -39,7 +39,7 @@ namespace LORVETRO.MutualFundBL
 
                 // Messages from the basic token, user and product checks come first, and every
                 // check below appends to the same list.
-                clientCodes = MFBasicDataValidation(queryParameters.strOCToken, "", queryParameters.strUserId, queryParameters.strGroupId, "", "", queryParameters.strProductCode);
+                clientCodes = MFBasicDataValidation(Convert.ToString(queryParameters.strOCToken), "", Convert.ToString(queryParameters.strUserId), Convert.ToString(queryParameters.strGroupId), "", "", Convert.ToString(queryParameters.strProductCode));
 
                 #region ExchangeCode
                 // Codes are compared as exact strings, so only "0" to "3" pass. A padded value
@@ -218,7 +218,7 @@ namespace LORVETRO.MutualFundBL
                     FrmDate = Tdate.ToString("dd-MM-yyyy");
                     if (!string.IsNullOrEmpty(FromDate) && !string.IsNullOrEmpty(ToDate))
                     {
-                        if (DateComparision(FromDate, FrmDate))
+                        if (DateComparision(FromDate, ToDate))
                         {
                             isValid = false;
                             clientCodes.Add(("From Date should not be greater than To Date"));

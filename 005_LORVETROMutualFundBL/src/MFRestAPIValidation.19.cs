@@ -23,7 +23,7 @@ namespace LORVETRO.MutualFundBL
 
                 // This replaces the list rather than appending to it, so it must run before any
                 // check below adds a message.
-                message = MFBasicDataValidation(queryParameters.strOCToken, string.Empty, queryParameters.strUserId, queryParameters.strGroupId, string.Empty, string.Empty, queryParameters.strProductCode);
+                message = MFBasicDataValidation(Convert.ToString(queryParameters.strOCToken), string.Empty, Convert.ToString(queryParameters.strUserId), Convert.ToString(queryParameters.strGroupId), string.Empty, string.Empty, Convert.ToString(queryParameters.strProductCode));
                 if (string.IsNullOrEmpty(strSIPRegNo))
                 {
                     isValid = false;

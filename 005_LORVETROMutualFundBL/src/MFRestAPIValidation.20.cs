@@ -23,8 +23,8 @@ namespace LORVETRO.MutualFundBL
              strProductCode = queryParameters.strProductCode;
             // These conversions run outside the try block, so a failure here reaches the caller
             // instead of being logged.
-            strclientReferenceNO = Convert.ToString(queryParameters.ClientRefNo.Request);
-            stgatewayOrder = Convert.ToString(queryParameters.GatewayOrderNumber.Request);
+            strclientReferenceNO = Convert.ToString(queryParameters.Request.ClientRefNo);
+            stgatewayOrder = Convert.ToString(queryParameters.Request.GatewayOrderNumber);
             try
             {
                 // The list from the basic checks becomes the result, and every later message is

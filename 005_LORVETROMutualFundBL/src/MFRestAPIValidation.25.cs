@@ -203,7 +203,7 @@ namespace LORVETRO.MutualFundBL
                     }
                 }
 
-                else if (!string.IsNullOrEmpty(strAmount))
+                if (!string.IsNullOrEmpty(strAmount))
                 {
                     // The checks run in order of format, digit count, sign and then scale, so each
                     // conversion below only sees a string that passed the earlier checks.

@@ -39,6 +39,7 @@ namespace LORVETRO.MutualFundBL
                 }
                 else if (!string.IsNullOrEmpty(profileId) && !GenericMethods.IsNumeric(profileId))
                 {
+                    this.isValid = false;
                     listMFDeleteProfileValidationErrors.Add("Profile Id should be numeric");
                 }
             }
@@ -55,7 +56,7 @@ namespace LORVETRO.MutualFundBL
             try
             {
                 // Passes strOCTransactionId where the delete path passes strJKey.
-                listValidationErrors = MFBasicDataValidation(queryParameters.strOCToken, queryParameters.strOCTransactionId, queryParameters.strUserId, queryParameters.strGroupId, queryParameters.strUCCUserId, queryParameters.strUCCGroupId, queryParameters.strProductCode);
+                listValidationErrors = MFBasicDataValidation(Convert.ToString(queryParameters.strOCToken), Convert.ToString(queryParameters.strOCTransactionId), Convert.ToString(queryParameters.strUserId), Convert.ToString(queryParameters.strGroupId), Convert.ToString(queryParameters.strUCCUserId), Convert.ToString(queryParameters.strUCCGroupId), Convert.ToString(queryParameters.strProductCode));
             }
             catch (Exception ex)
             {

@@ -23,7 +23,7 @@ namespace LORVETRO.MutualFundBL
             {
                 // The basic-field errors become the starting list, so any fund-house code errors
                 // are added after them.
-                oErrors = MFBasicDataValidation(queryParameters.strOCToken, queryParameters.strOCTransactionId, queryParameters.strUserId, queryParameters.strGroupId, queryParameters.strUCCUserId, queryParameters.strUCCGroupId, queryParameters.strProductCode);
+                oErrors = MFBasicDataValidation(Convert.ToString(queryParameters.strOCToken), Convert.ToString(queryParameters.strOCTransactionId), Convert.ToString(queryParameters.strUserId), Convert.ToString(queryParameters.strGroupId), Convert.ToString(queryParameters.strUCCUserId), Convert.ToString(queryParameters.strUCCGroupId), Convert.ToString(queryParameters.strProductCode));
                 // An empty or missing code is not checked here; only a supplied code must be
                 // short, well-formed and known.
                 if (!string.IsNullOrEmpty(AMCCode))

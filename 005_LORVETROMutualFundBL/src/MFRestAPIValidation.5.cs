@@ -53,10 +53,10 @@ namespace LORVETRO.MutualFundBL
             
                 // Trimmed values are written back into queryParameters so the caller sees them. A
                 // whitespace-only value becomes empty.
-                queryParameters.strLastUpdateTime = string.IsNullOrWhiteSpace(queryParameters.strLastUpdateTime) ? string.Empty : queryParameters.strLastUpdateTime.Trim();
-                queryParameters.strSchemeName = string.IsNullOrWhiteSpace(queryParameters.strSchemeName) ? string.Empty : queryParameters.strSchemeName.Trim();
+                queryParameters.strLastUpdateTime = string.IsNullOrWhiteSpace(Convert.ToString(queryParameters.strLastUpdateTime)) ? string.Empty : Convert.ToString(queryParameters.strLastUpdateTime).Trim();
+                queryParameters.strSchemeName = string.IsNullOrWhiteSpace(Convert.ToString(queryParameters.strSchemeName)) ? string.Empty : Convert.ToString(queryParameters.strSchemeName).Trim();
 
-                List<string> schemeErrorMessages = MFAMCSchemeValidation(amcCode, schemeType, schemeCode, optionCode, queryParameters.strLastUpdateTime, schemeName);
+                List<string> schemeErrorMessages = MFAMCSchemeValidation(amcCode, schemeType, schemeCode, optionCode, Convert.ToString(queryParameters.strLastUpdateTime), schemeName);
                 // MFBasicDataValidation may return null or a list. When it is null, the scheme
                 // list is used as it is. When both calls return the same instance, nothing is
                 // appended, so no message is added twice.

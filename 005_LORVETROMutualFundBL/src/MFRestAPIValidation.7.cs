@@ -18,7 +18,7 @@ namespace LORVETRO.MutualFundBL
             {
                 // The basic checks run first and their list is reused, so scheme errors are
                 // appended after any basic errors.
-                lstResponse = MFBasicDataValidation(queryParameters.strOCToken, queryParameters.strOCTransactionId, queryParameters.strUserId, queryParameters.strGroupId, queryParameters.strUCCUserId, queryParameters.strUCCGroupId, queryParameters.strProductCode);
+                lstResponse = MFBasicDataValidation(Convert.ToString(queryParameters.strOCToken), Convert.ToString(queryParameters.strOCTransactionId), Convert.ToString(queryParameters.strUserId), Convert.ToString(queryParameters.strGroupId), Convert.ToString(queryParameters.strUCCUserId), Convert.ToString(queryParameters.strUCCGroupId), Convert.ToString(queryParameters.strProductCode));
                 if(queryParameters.Request["SchemeList"] != null)
                 {
                     dynamic dynCollection = queryParameters.Request.SchemeList;

@@ -41,7 +41,7 @@ namespace LORVETRO.MutualFundBL
                 string strToDate = queryParameters.Request.ToDate == null ? string.Empty : Convert.ToString(queryParameters.Request.ToDate);
                 string strPageNo = queryParameters.Request.PageNo == null ? string.Empty : Convert.ToString(queryParameters.Request.PageNo);
                 string strNoOfRecordPerPage = queryParameters.Request.NoOfRecordPerPage == null ? string.Empty : Convert.ToString(queryParameters.Request.NoOfRecordPerPage);
-                var msgResult = MFBasicDataValidation(queryParameters.strOCToken, string.Empty, queryParameters.strUserId, queryParameters.strGroupId, string.Empty, string.Empty, queryParameters.strProductCode);
+                var msgResult = MFBasicDataValidation(Convert.ToString(queryParameters.strOCToken), string.Empty, Convert.ToString(queryParameters.strUserId), Convert.ToString(queryParameters.strGroupId), string.Empty, string.Empty, Convert.ToString(queryParameters.strProductCode));
                 // The basic caller checks run first. Their list becomes the result, and every
                 // later message is appended after theirs.
                 Messages = msgResult;
