@@ -126,8 +126,8 @@ BEGIN
   DELETE FROM tbl_MFSession WHERE FIND_IN_SET(sSessionId, sIds);
 END //
 
--- A mandate by its number, or those of a client (type, status, group) when the number is blank.
--- The remaining filters (dates, bank, admin view, product) are not given by MandateDetails.
+-- A mandate by its number, or those of a client (type, status, group) when the number is blank or 0
+-- (GetMandateReport). The remaining filters (dates, bank, admin view, product) are not applied.
 CREATE OR REPLACE PROCEDURE stp_MFGetMandateDetails(p_Id VARCHAR(20), p_MandateType VARCHAR(1), p_FromDate VARCHAR(30), p_ToDate VARCHAR(30),
   p_BankName VARCHAR(50), p_ClientId VARCHAR(50), p_GroupId VARCHAR(50), p_MandateStatus VARCHAR(20), p_SelGroupId VARCHAR(50),
   p_AdminUser VARCHAR(5), p_ProductName VARCHAR(50))
@@ -135,7 +135,7 @@ BEGIN
   SELECT nId, sClientID, sLoginGroupId, nAmount, sPGRefNo, sStatus, sBSEStatus, sBSERemarks, nMandateChannel, sIFSCCode, sMICRCode,
          sAccountNo, dtStartDate, dtEndDate, sMandateId, sBSEUCC, sMandateType, sAccountType, nBSEUCCMode, sBankId
     FROM tbl_MFMandateDetails
-   WHERE (IFNULL(p_Id, '') = '' OR nId = p_Id)
+   WHERE (IFNULL(p_Id, '') IN ('', '0') OR nId = p_Id)
      AND (IFNULL(p_MandateType, '') = '' OR sMandateType = p_MandateType)
      AND (IFNULL(p_ClientId, '') IN ('', '0') OR sClientID = p_ClientId)
      AND (IFNULL(p_GroupId, '') IN ('', '0') OR sLoginGroupId = p_GroupId)
