@@ -151,9 +151,10 @@ BEGIN
 END //
 
 -- Mode 2 changes the order p_TransactionSeqNo (a switch's or STP's new target goes to its in-leg, the
--- old one kept in nPrevSchemeCode); any other mode adds an order (an instalment of a registration
--- when a base number is given), with the in-leg of a switch or STP and the registration of a SIP,
--- SWP or STP. Gives the order's number.
+-- old one kept in nPrevSchemeCode); mode 3 cancels it (a StarMF order: db/mf_starmf_orders.sql keeps
+-- what StarMF then answers); any other mode adds an order (an instalment of a registration when a
+-- base number other than 0 is given: a manager's new order carries 0), with the in-leg of a switch or
+-- STP and the registration of a SIP, SWP or STP. Gives the order's number.
 CREATE OR REPLACE PROCEDURE stp_MFInsertUpdateTransaction(p_TransactionMode VARCHAR(2), p_TransactionSeqNo VARCHAR(20), p_BaseTransactionSeqNo VARCHAR(20),
   p_InTransactionSeqNo VARCHAR(20), p_InstallmentId INT, p_SubTransactionId INT, p_PGRefNo VARCHAR(30), p_ExchangeCode INT, p_SchemeCode VARCHAR(20),
   p_UserUniqueId VARCHAR(20), p_TransactionType VARCHAR(6), p_PurchaseType VARCHAR(1), p_AllocationMode VARCHAR(2), p_FolioNo VARCHAR(20),
@@ -179,6 +180,8 @@ BEGIN
         AND IFNULL(p_InSchemeCode, '0') <> '0';
     UPDATE tbl_MFSystematicTransaction SET sFrequency = p_Frequency, nTotalDues = p_EnrolmentPeriod, nRemainingDues = p_RemainingDues,
       nInstallmentAmount = p_InstallmentAmount WHERE nTransactionNo = v_No;
+  ELSEIF p_TransactionMode = '3' THEN
+    CALL stp_MFSetOrderStatus(v_No, NULLIF(p_BaseTransactionSeqNo, ''), 4, p_AdminWAUserId, NULL, NULL);
   ELSE
     INSERT INTO tbl_MFTransaction (nInstallmentId, nSubTransactionId, sPGRefNo, nExchangeCode, nSchemeCode, nUserUniqueId, sTransactionType,
       sSubTransactionType, sPurchaseType, sTransactionMode, sClientAccountNo, nAppAmount, nAppUnits, nAppPrice, sCloseAccount, sOption, nOrderStatus,
@@ -193,7 +196,7 @@ BEGIN
       IFNULL(p_OrderChannel, 0), IFNULL(p_PostCutOffOrder, FALSE), IFNULL(p_ParkOrder, FALSE), IFNULL(p_OrderSource, ''), IFNULL(p_BSEUCCMode, ''),
       IFNULL(p_MandateId, ''), IFNULL(p_SIPFirstOrderToday, FALSE), IFNULL(p_ManagerIP, ''), IFNULL(p_ClientAccountCode, ''),
       IFNULL(p_InitiatedFrom, ''), IFNULL(p_ModifiedFrom, ''));
-    SET v_No = LAST_INSERT_ID(), v_Base = IFNULL(NULLIF(p_BaseTransactionSeqNo, ''), LAST_INSERT_ID());
+    SET v_No = LAST_INSERT_ID(), v_Base = IFNULL(NULLIF(NULLIF(p_BaseTransactionSeqNo, ''), '0'), LAST_INSERT_ID());
     UPDATE tbl_MFTransaction SET nBaseTransactionNo = v_Base WHERE nTransactionNo = v_No;
     IF p_TransactionType IN ('SO', 'TO') AND IFNULL(p_InSchemeCode, '0') <> '0' THEN
       INSERT INTO tbl_MFTransaction (nBaseTransactionNo, nInstallmentId, nSubTransactionId, nExchangeCode, nSchemeCode, nUserUniqueId, sTransactionType,
@@ -215,7 +218,8 @@ BEGIN
   SELECT v_No;
 END //
 
--- An order by number (and type, when given). Flag A: 0 the order, 1 its registration or, for a
+-- An order by number (and type, when given). Flag A: 0 the order (ClientCode its BSE UCC, sAccountNo
+-- its bank account; the exchange's side from db/mf_starmf_orders.sql), 1 its registration or, for a
 -- switch, its in-leg (for SO, nSchemeCode is the in-leg's); P its payment reference; T its status;
 -- O its order time (seconds from 1980).
 CREATE OR REPLACE PROCEDURE stp_MFGetPlacedTransactionDetails(p_TransactionNo VARCHAR(20), p_TransactionType VARCHAR(6), p_Flag VARCHAR(1))
@@ -235,8 +239,9 @@ BEGIN
       t.nSchemeCode, m.sAMCSchemeCode, t.sTransactionType, t.sPGRefNo, t.nOrderStatus, t.sCloseAccount, a.sRTACode, t.sClientAccountNo,
       t.sPurchaseType, t.sTransactionMode, TIMESTAMPDIFF(SECOND, '1980-01-01', t.dtTransactionDateTime) AS nOrderTime, t.sRemarks, m.sSchemeName,
       g.sSchemeName AS TargetScheme, a.sAMCName, t.nAppPrice AS sNAV, t.sEUINCode, t.sEUINDeclaration, '' AS sDPType, IFNULL(u.sKYC = 'Y', FALSE) AS bKYC,
-      t.nOrderChannel, t.sExchOrderNo AS nExchOrderNo, t.sClientAccountCode AS ClientCode, '' AS `Exch Scheme Code`, t.sSubBrokerId AS `Sub Broker ARN Code`,
-      NULL AS `Exch Order Date`, '' AS `Min Redemption Flag`, t.sBSEUCCMode AS `BSE UCC Mode`, t.sMandateId AS `Manedate Id`,
+      t.nOrderChannel, t.sExchOrderNo AS nExchOrderNo, u.sBSEUCC AS ClientCode,
+      (SELECT MIN(sExchSchemeCode) FROM tbl_MFExchangeSchemeMaster WHERE nExchangeCode = t.nExchangeCode AND nSchemeCode = t.nSchemeCode) AS `Exch Scheme Code`,
+      t.sSubBrokerId AS `Sub Broker ARN Code`, t.dtExchOrderDate AS `Exch Order Date`, t.sBankAccountNo AS sAccountNo, '' AS `Min Redemption Flag`, t.sBSEUCCMode AS `BSE UCC Mode`, t.sMandateId AS `Manedate Id`,
       t.sSubTransactionType AS `Sub Transaction Type`, t.bSIPFirstOrderToday AS `SIP First Order`, a.nBSEXSIP AS `BSE XSIP Allowed`,
       a.nBSEISIP AS `BSE ISIP Allowed`, t.bPostCutOffOrder AS `Post CutOff Order`
       FROM t_MFOrder t JOIN tbl_MFSchemeMaster m ON m.nSchemeCode = t.nSchemeCode LEFT JOIN tbl_MFAMCMaster a ON a.sAMCCode = m.sAMCCode
