@@ -478,9 +478,10 @@ namespace LORVETRO.MutualFundBL
                                 strMsgCodeValue = LORVETRO.GenericBL.MsgManager.GetMsgCodeValue("MF230");
 
                             // For BSE online, the order is forwarded here only when it is
-                            // post-cut-off. When the gateway is connected before cut-off, only a
-                            // queue name is chosen in this method. Other exchanges always forward
-                            // after a successful save.
+                            // post-cut-off. When the gateway is connected before cut-off, the order
+                            // is written on the request queue of its UCC mode, its polling
+                            // reference kept with it. Other exchanges always forward after a
+                            // successful save.
                             if (objTransactionDetails.ExchangeCode == (int)ExchangeType.BSE && LORVETRO.GenericBL.MFConfigManager.MF_BSE_STARMF_ONLINE_MODE == "ON")
                             {
                                 if (objFolioDetails.IsExchGatewayConnected && !objTransactionDetails.PostCutOffOrder)
@@ -491,6 +492,8 @@ namespace LORVETRO.MutualFundBL
                                         strQueueMFD = LORVETRO.GenericBL.MFConfigManager.MF_BSE_ORDER_REQUEST_QUEUE;
                                     else
                                         strQueueMFD = LORVETRO.GenericBL.MFConfigManager.MF_BSE_ORDER_REQUEST_QUEUE_MFD;
+                                    MFManager.WriteOrderRequestToQueue(objTransactionDetails, objTransactionDetails.TransactionMode, strQueueMFD, out string strTransPollingRefNo);
+                                    objTransactionDetails.TransPollingRefNo = strTransPollingRefNo;
                                 }
                                 else if (objTransactionDetails.PostCutOffOrder)
                                     MFManager.SendNewAndModOrdMsgToeBuzz(objTransactionDetails);

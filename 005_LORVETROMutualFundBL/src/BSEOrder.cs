@@ -152,7 +152,7 @@ namespace LORVETRO.MutualFundBL
             {
                 if (objTransaction.BSEUCCMode == MFConstants.BSEUCCMODE.MFI)
                 {
-                    objTransaction.SendCancelOrRejectOrdMsgToeBuzz(5, Remarks);
+                    objTransaction.SendCancelOrRejectOrdMsgToeBuzz(5, strRemarks);
                 }
             }
         }
