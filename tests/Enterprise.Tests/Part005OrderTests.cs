@@ -85,13 +85,13 @@ namespace Enterprise.Tests
             return new MessageQueue(path);
         }
 
-        static void DrainAlerts()
+        internal static void DrainAlerts()
         {
             using (MessageQueue queue = Alerts()) while (NextAlert(queue, 100) != null) { }
         }
 
         // The next alert (label: body) within the time given, null when none comes.
-        static string NextAlert(MessageQueue queue = null, int milliseconds = 5000)
+        internal static string NextAlert(MessageQueue queue = null, int milliseconds = 5000)
         {
             using (MessageQueue own = queue == null ? Alerts() : null)
             {

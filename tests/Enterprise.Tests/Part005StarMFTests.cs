@@ -20,7 +20,7 @@ namespace Enterprise.Tests
     // MSMQ queues on RabbitMQ, driven as its host drives GatewayManager. The manager answered is
     // 127.0.16.1, in Kafka read/write mode, so its answers are on MF_BSE_ORDER_RESPONSE_KAFKA_QUEUE.
     // Test rows start with I16.
-    public class Part005StarMFTests
+    public partial class Part005StarMFTests
     {
         const string ManagerIP = "127.0.16.1";
         static readonly StarMFService Bse = new StarMFService(MFConfigManager.MF_BSE_MANDATE_SERVICE_URL);
@@ -60,14 +60,15 @@ namespace Enterprise.Tests
             while (!done() && watch.Elapsed.TotalSeconds < seconds) Thread.Sleep(200);
         }
 
-        // A packet of the manager protocol: offset and value pairs (string ASCII, short, int).
+        // A packet of the manager protocol: offset and value pairs (string ASCII, short, int, long, double).
         static byte[] Packet(int length, params object[] fields)
         {
             byte[] packet = new byte[length];
             for (int i = 0; i < fields.Length; i += 2)
             {
                 object value = fields[i + 1];
-                byte[] bytes = value is string ? Encoding.ASCII.GetBytes((string)value) : value is short ? BitConverter.GetBytes((short)value) : BitConverter.GetBytes((int)value);
+                byte[] bytes = value is string ? Encoding.ASCII.GetBytes((string)value) : value is short ? BitConverter.GetBytes((short)value)
+                    : value is long ? BitConverter.GetBytes((long)value) : value is double ? BitConverter.GetBytes((double)value) : BitConverter.GetBytes((int)value);
                 Buffer.BlockCopy(bytes, 0, packet, (int)fields[i], bytes.Length);
             }
             return packet;
@@ -78,29 +79,45 @@ namespace Enterprise.Tests
         // The next answer to the manager with this message code (others are passed over); null when none comes.
         static byte[] Answer(short code, int seconds = 30)
         {
-            MessageQueue queue = new MessageQueue(MFConfigManager.MF_BSE_ORDER_RESPONSE_KAFKA_QUEUE) { Formatter = new BinaryMessageFormatter() };
+            return Next(MFConfigManager.MF_BSE_ORDER_RESPONSE_KAFKA_QUEUE, packet => BitConverter.ToInt16(packet, 0) == code, seconds);
+        }
+
+        // The next packet on the queue that fits (others are passed over: the queues are shared); null when none comes.
+        static byte[] Next(string path, Func<byte[], bool> fits, int seconds = 30)
+        {
+            MessageQueue queue = new MessageQueue(path) { Formatter = new BinaryMessageFormatter() };
             Stopwatch watch = Stopwatch.StartNew();
             while (watch.Elapsed.TotalSeconds < seconds)
             {
                 try
                 {
-                    byte[] answer = (byte[])queue.Receive(TimeSpan.FromSeconds(1)).Body;
-                    if (BitConverter.ToInt16(answer, 0) == code) return answer;
+                    byte[] answer = queue.Receive(TimeSpan.FromSeconds(1)).Body as byte[];
+                    if (answer != null && answer.Length > 2 && fits(answer)) return answer;
                 }
-                catch (MessageQueueException) { }
+                catch (Exception) { }
             }
             return null;
         }
 
         static int Status(string mode) { return Convert.ToInt32(MF("SELECT nGatewayStatus FROM tbl_MFExchangeGateway WHERE nExchangeCode = 3 AND sBSEUCCMode = '" + mode + "'")); }
 
-        // StopGateways, then a packet of no kind wakes the queue listener, which then sees the stop.
+        // StopGateways, then a packet of no kind wakes the queue listener, which then sees the stop. (Nothing
+        // waits for it: a Peek on RabbitMQ would keep the packet from the listener.)
         static void StopGateways()
         {
             GatewayManager.StopGateways();
-            MessageQueue requests = new MessageQueue(MFConfigManager.MF_BSE_ORDER_REQUEST_QUEUE);
-            requests.Send(new Message { BodyStream = new MemoryStream(new byte[2]) });
-            WaitFor(() => { try { requests.Peek(TimeSpan.Zero); return false; } catch (MessageQueueException) { return true; } }, 10);
+            new MessageQueue(MFConfigManager.MF_BSE_ORDER_REQUEST_QUEUE).Send(new Message { BodyStream = new MemoryStream(new byte[2]) });
+        }
+
+        // The request with this message code that write puts on the order queue, read from a queue of
+        // the test's own (MF_BSE_ORDER_REQUEST_QUEUE pointed there meanwhile), where no gateway listens.
+        static byte[] Request(short code, Action write)
+        {
+            string queue = MFConfigManager.MF_BSE_ORDER_REQUEST_QUEUE, own = queue + "_i16";
+            Part005MastersTests.SetSetting("MF_BSE_ORDER_REQUEST_QUEUE", own);
+            try { write(); }
+            finally { Part005MastersTests.SetSetting("MF_BSE_ORDER_REQUEST_QUEUE", queue); }
+            return Next(own, packet => BitConverter.ToInt16(packet, 0) == code);
         }
 
         [Fact]
@@ -273,10 +290,8 @@ namespace Enterprise.Tests
                 cancel.Columns.Add(column);
             cancel.Rows.Add("16000000001", "1", "1601", "I16AMC", "", "2500", "P", "I16FOLIO", "I16ACC01", "10", "M", "12", "0", "I16MANDATE", "16000002", "Y", "E016016",
                 ManagerIP, "1234", "5678", "3", "X", "1616", "C", "C", "0");
-            Assert.True(MFManager.SendSIPCancelRequest(cancel, "I16USER", "I16GROUP", "SIP").ResponseStatus);
-
             // Read back where BSEGateway.ParseTransactionRequest reads a 396-byte transaction.
-            byte[] packet = (byte[])new MessageQueue(MFConfigManager.MF_BSE_ORDER_REQUEST_QUEUE) { Formatter = new BinaryMessageFormatter() }.Receive(TimeSpan.FromSeconds(30)).Body;
+            byte[] packet = Request(6150, () => Assert.True(MFManager.SendSIPCancelRequest(cancel, "I16USER", "I16GROUP", "SIP").ResponseStatus));
             Assert.Equal(396, packet.Length);
             Assert.Equal(new short[] { 6150, 0, 390, 1 }, new[] { BitConverter.ToInt16(packet, 0), BitConverter.ToInt16(packet, 2), BitConverter.ToInt16(packet, 8), BitConverter.ToInt16(packet, 10) });
             Assert.Equal(new[] { "I16USER", "I16GROUP", "I16AMC", "SIP", "I16FOLIO", "I16ACC01", "I16MANDATE", ManagerIP },
