@@ -29,6 +29,8 @@ namespace Enterprise.Tests
                 "INSERT IGNORE INTO tbl_MFAMCBrokerMapping (sAMCCode, sBrokerCode, sUserCode) VALUES (@p0, 'ARN-I16', 'I16U');" +
                 "INSERT IGNORE INTO tbl_MFOptionMaster (sOptionCode, sOptionName) VALUES ('GR', 'Growth');" +
                 "CREATE TEMPORARY TABLE t SELECT nSchemeCode FROM tbl_MFSchemeMaster WHERE sAMCCode = @p0;" +
+                "DELETE FROM tbl_MFSystematicTransaction WHERE nTransactionNo IN (SELECT nBaseTransactionNo FROM tbl_MFTransaction WHERE nSchemeCode IN (SELECT nSchemeCode FROM t));" +
+                "DELETE FROM tbl_MFTransaction WHERE nSchemeCode IN (SELECT nSchemeCode FROM t);" +
                 string.Concat(new[] { "TransactionType", "FundDetails", "InvestmentDetails", "Purchase", "Redeem", "Others", "SIP", "SWP", "STP", "Frequency", "Switch", "Master" }
                     .Select(t => "DELETE FROM tbl_MFScheme" + t + " WHERE nSchemeCode IN (SELECT nSchemeCode FROM t);")), Amc);
             Fund1 = NewScheme("I16S1", "I16 Fund One");
@@ -36,7 +38,7 @@ namespace Enterprise.Tests
             Part005SchemeTests.Sql(Mf, "REPLACE INTO tbl_MFExchangeSchemeMaster (nExchangeCode, sUniqueCode, sExchSchemeCode, nSchemeCode, sISIN) VALUES" +
                 " (3, 'I16BSE1', 'I16BSE1', @p0, 'INI16A000011'), (3, 'I16BSE2', 'I16BSE2', @p1, 'INI16A000021');" +
                 "INSERT INTO tbl_MFNAVDetails (nSchemeCode, dtNAVDate, nNAV) VALUES (@p0, CURDATE(), 20), (@p1, CURDATE(), 10);" +
-                "DELETE FROM tbl_MFUnitHolding WHERE sUserId LIKE 'I16C_'; DELETE FROM tbl_MFTransaction WHERE nSchemeCode IN (@p0, @p1)", Fund1, Fund2);
+                "DELETE FROM tbl_MFUnitHolding WHERE sUserId LIKE 'I16C_'", Fund1, Fund2);
             foreach (string[] client in new[] { new[] { "I16C1", "I16UCC1", "0" }, new[] { "I16C2", "I16UCC2", "1" }, new[] { "I16C3", "I16UCC3", "0" } })
             {
                 Part005SchemeTests.Sql(GenericConfigManager.WEBADMIN_CONN_STRING, "INSERT INTO tbl_WAUserMaster (sUserId, sGroupId, sApplicantId, sFirstName, sKYC, sBSEUCC," +
