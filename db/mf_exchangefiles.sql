@@ -168,8 +168,16 @@ BEGIN
   DECLARE v_Total INT DEFAULT (SELECT COUNT(*) FROM tbl_MFtempSIPRegistrationBSE);
   DECLARE v_Errors INT DEFAULT (SELECT COUNT(*) FROM tbl_MFtempSIPRegistrationBSE WHERE NOT IFNULL(sRegistrationNo, '') REGEXP '^[0-9]+$');
   REPLACE INTO tbl_MFBSESIPRegistration SELECT * FROM tbl_MFtempSIPRegistrationBSE WHERE sRegistrationNo REGEXP '^[0-9]+$';
+  -- The BSE SIP registration of the client, scheme, amount and start date (dd/MM/yyyy) takes its number.
+  UPDATE tbl_MFSystematicTransaction s JOIN tbl_MFTransaction t ON t.nTransactionNo = s.nTransactionNo
+    JOIN tbl_MFSchemeMaster m ON m.nSchemeCode = t.nSchemeCode LEFT JOIN webadmin.tbl_WAUserMaster u ON u.nUserUniqueId = t.nUserUniqueId
+    JOIN tbl_MFtempSIPRegistrationBSE r ON r.sRegistrationNo REGEXP '^[0-9]+$' AND r.sClientCode = IFNULL(NULLIF(u.sBSEUCC, ''), u.sUserId)
+      AND (r.sSchemeCode = m.sAMCSchemeCode OR r.sSchemeCode IN (SELECT sExchSchemeCode FROM tbl_MFExchangeSchemeMaster WHERE nExchangeCode = 3 AND nSchemeCode = m.nSchemeCode))
+      AND r.sAmount = s.nInstallmentAmount AND STR_TO_DATE(r.sStartDate, '%d/%m/%Y') = DATE(s.dtStartDate)
+    SET s.sSIPRegNo = r.sRegistrationNo
+    WHERE t.nExchangeCode = 3 AND t.sTransactionType = 'SIP' AND t.nOrderStatus IN (1, 2) AND s.sSIPRegNo = '';
   SELECT v_Total AS TotalRecords, v_Total - v_Errors AS InsertedRecords, v_Errors AS ErrorRecords;
-  SELECT sRegistrationNo AS UniqueCode, sSchemeCode AS SchemeCode,
+  SELECT sRegistrationNo AS UniqueCode, sRegistrationNo AS sOrderNo, sSchemeCode AS SchemeCode,
     CONCAT('Registration ', IFNULL(sRegistrationNo, ''), ': registration number is not valid') AS ErrorMessage
     FROM tbl_MFtempSIPRegistrationBSE WHERE NOT IFNULL(sRegistrationNo, '') REGEXP '^[0-9]+$';
 END //

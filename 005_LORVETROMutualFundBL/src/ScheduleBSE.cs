@@ -1616,7 +1616,7 @@ namespace LORVETRO.MutualFundBL
                 // set itself was the cause, this check throws again, out of the catch.
                 if (dsTrans.Tables[1].Rows.Count > 0 && dsTrans.Tables[0].Rows.Count > 0)
                 {
-                    ScheduleExport.UpdateExportStatus(dsTrans.Tables[1].Rows[0].ToString(), Convert.ToInt32("3"), strMFConnection);
+                    ScheduleExport.UpdateExportStatus(dsTrans.Tables[1].Rows[0][0].ToString(), Convert.ToInt32("3"), strMFConnection);
                 }
 
                 objGenericResponse.ResponseStatus = false;
@@ -1880,7 +1880,7 @@ namespace LORVETRO.MutualFundBL
             {
                 if (dsTrans.Tables[1].Rows.Count > 0 && dsTrans.Tables[0].Rows.Count > 0)
                 {
-                    ScheduleExport.UpdateExportStatus(dsTrans.Tables[1].Rows[0].ToString(), Convert.ToInt32("3"), strMFConnection);
+                    ScheduleExport.UpdateExportStatus(dsTrans.Tables[1].Rows[0][0].ToString(), Convert.ToInt32("3"), strMFConnection);
                 }
 
                 objGenericResponse.ResponseStatus = false;

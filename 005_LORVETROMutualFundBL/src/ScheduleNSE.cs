@@ -2245,7 +2245,7 @@ namespace LORVETRO.MutualFundBL
                 // logged.
                 if (dsTrans.Tables[1].Rows.Count > 0 && dsTrans.Tables[0].Rows.Count > 0)
                 {
-                    ScheduleExport.UpdateExportStatus(dsTrans.Tables[1].Rows[0].ToString(), 2, sSQLConnectionString);
+                    ScheduleExport.UpdateExportStatus(dsTrans.Tables[1].Rows[0][0].ToString(), 2, sSQLConnectionString);
                 }
             }
             return objResponse;

@@ -1,7 +1,7 @@
 // Stand-in for Microsoft.Practices.EnterpriseLibrary.Data.Database (Enterprise Library Data Access
 // Application Block), which no registry here serves; it hands on to MySqlConnector (MariaDB).
 // A stored procedure with values runs as "CALL name(@p0, @p1, ...)", the values bound in order;
-// where a call passes some values but fewer than the procedure has parameters, NULL is bound for
+// where a call passes fewer values (none included) than the procedure has parameters, NULL is bound for
 // the rest (the procedure treats NULL as not given). A command that the caller built itself (a
 // SqlCommand "exec stp_X @a, '', ...") runs as "CALL stp_X(@a, '', ...)", its parameters copied.
 using System.Collections.Concurrent;
@@ -32,7 +32,7 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
         public DbCommand GetStoredProcCommand(string storedProcedureName, params object[] parameterValues)
         {
             MySqlCommand command = new MySqlCommand();
-            int count = parameterValues.Length == 0 ? 0 : System.Math.Max(parameterValues.Length,
+            int count = System.Math.Max(parameterValues.Length,
                 parameterCounts.GetOrAdd(connectionString + "|" + storedProcedureName, key => CountParameters(storedProcedureName)));
             string[] names = new string[count];
             for (int i = 0; i < names.Length; i++)

@@ -39,12 +39,12 @@ namespace Enterprise.Tests
                 "INSERT IGNORE INTO tbl_WAUserBankDetails (sApplicantId, sAccountNo, sBankId, sProduct, cDefaultBank) VALUES ('I14A1', '1400001', 'I14BANK', '8', 'Y')", Client, Group);
         }
 
-        static string NewScheme(string amc, string amcSchemeCode, string name)
+        internal static string NewScheme(string amc, string amcSchemeCode, string name, string isin = "")
         {
             var frequencies = new System.Collections.Generic.List<MFManager.SchemeFrequencyTemplate> { new MFManager.SchemeFrequencyTemplate { Frequency = "M", StartDates = "LBD|5", MinAmount = "500", MinInstallments = "6" } };
             SchemeMaster scheme = new SchemeMaster(Mf)
             {
-                AMCSchemeCode = amcSchemeCode, SchemeName = name, AMCCode = amc, OptionCode = "GR", Status = "1", StartDate = "02-Jan-2020 10:00", EndDate = "31-Dec-2097 15:00",
+                AMCSchemeCode = amcSchemeCode, SchemeName = name, AMCCode = amc, OptionCode = "GR", ISIN = isin, Status = "1", StartDate = "02-Jan-2020 10:00", EndDate = "31-Dec-2097 15:00",
                 PurchaseFlag = "1", RedeemFlag = "1", SIPFlag = "1", SWPFlag = "0", STPFlag = "1", SwitchFlag = "1",
                 PurchaseCutOffTime = "15:00", MinPurchaseAmountNewInvestors = "5000", MinPurchaseMulAmountNewInvestors = "1",
                 MinPurchaseAmountExistingInvestors = "1000", MinPurchaseMulAmountExistingInvestors = "100",
@@ -57,20 +57,20 @@ namespace Enterprise.Tests
         }
 
         // The client's MF funds (rupees) set afresh, and what stands.
-        static void SetFunds(double rupees)
+        internal static void SetFunds(double rupees, string client = Client, string group = Group)
         {
-            Sql(Pg, "DELETE FROM tbl_PGFundAllocationRequest WHERE sClientId = @p0; CALL stp_PGInsertFundAllocationRequest(8, @p0, @p1, 'I14OPEN', 'MF', '', @p2)", Client, rupees * 100, Group);
+            Sql(Pg, "DELETE FROM tbl_PGFundAllocationRequest WHERE sClientId = @p0; CALL stp_PGInsertFundAllocationRequest(8, @p0, @p1, 'I14OPEN', 'MF', '', @p2)", client, rupees * 100, group);
         }
 
-        static double Funds() { return new clsFundAllocation().ProductBalance(Pg, Client, 8, Group, Pg, ""); }
+        internal static double Funds(string client = Client, string group = Group) { return new clsFundAllocation().ProductBalance(Pg, client, 8, group, Pg, ""); }
 
-        static TransactionDetails Order(string type, string scheme, double amount = 0)
+        internal static TransactionDetails Order(string type, string scheme, double amount = 0)
         {
             return new TransactionDetails { UserId = Client, GroupId = Group, ExchangeCode = 1, AMCCode = Amc, SchemeCode = scheme, TransactionType = type,
                 TransactionMode = "1", AllocationMode = "P", FolioNo = Folio, Amount = amount, AdminWAUserId = "7", EUINCode = "", EUINDeclaration = "" };
         }
 
-        static TransactionDetails Placed(TransactionDetails order)
+        internal static TransactionDetails Placed(TransactionDetails order)
         {
             GenericResponse response = MFManager.SubmitTransaction(order, false);
             Assert.True(response.ResponseStatus, string.Join("; ", response.Messages));
@@ -85,13 +85,13 @@ namespace Enterprise.Tests
             return new MessageQueue(path);
         }
 
-        static void DrainAlerts()
+        internal static void DrainAlerts()
         {
             using (MessageQueue queue = Alerts()) while (NextAlert(queue, 100) != null) { }
         }
 
         // The next alert (label: body) within the time given, null when none comes.
-        static string NextAlert(MessageQueue queue = null, int milliseconds = 5000)
+        internal static string NextAlert(MessageQueue queue = null, int milliseconds = 5000)
         {
             using (MessageQueue own = queue == null ? Alerts() : null)
             {

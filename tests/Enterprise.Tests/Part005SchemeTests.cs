@@ -240,7 +240,7 @@ namespace Enterprise.Tests
         }
 
         // bcp runs as the program runs it, from the PATH: the stand-in's folder goes first.
-        static void BcpOnPath()
+        internal static void BcpOnPath()
         {
             string folder = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(folder, "stubs", "bcp", "bcp"))) folder = Path.GetDirectoryName(folder.TrimEnd('/'));
