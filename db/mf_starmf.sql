@@ -127,7 +127,8 @@ BEGIN
 END //
 
 -- A mandate by its number, or those of a client (type, status, group) when the number is blank or 0
--- (GetMandateReport). The remaining filters (dates, bank, admin view, product) are not applied.
+-- (GetMandateReport). The remaining filters (dates, bank, admin view, product) are not applied. The
+-- REST API's status is 0 (all), 1 (approved by the bank) or 2 (active: registered on StarMF).
 CREATE OR REPLACE PROCEDURE stp_MFGetMandateDetails(p_Id VARCHAR(20), p_MandateType VARCHAR(1), p_FromDate VARCHAR(30), p_ToDate VARCHAR(30),
   p_BankName VARCHAR(50), p_ClientId VARCHAR(50), p_GroupId VARCHAR(50), p_MandateStatus VARCHAR(20), p_SelGroupId VARCHAR(50),
   p_AdminUser VARCHAR(5), p_ProductName VARCHAR(50))
@@ -139,7 +140,8 @@ BEGIN
      AND (IFNULL(p_MandateType, '') = '' OR sMandateType = p_MandateType)
      AND (IFNULL(p_ClientId, '') IN ('', '0') OR sClientID = p_ClientId)
      AND (IFNULL(p_GroupId, '') IN ('', '0') OR sLoginGroupId = p_GroupId)
-     AND (IFNULL(p_MandateStatus, '') = '' OR sStatus = p_MandateStatus)
+     AND (IFNULL(p_MandateStatus, '') IN ('', '0') OR sStatus = p_MandateStatus OR (p_MandateStatus = '1' AND sBSEStatus = 'APPROVED')
+       OR (p_MandateStatus = '2' AND sStatus = 'ACCEPTED'))
    ORDER BY nId;
 END //
 

@@ -2,7 +2,8 @@
 // an MF order packet ("tag=value|tag=value...") when the OC path is an http address: an HttpListener on
 // 127.0.0.1. A packet without a token (tag 4) is refused with status 603. A new order (tag 22 "1" or
 // none) is kept in the OC profile database (tbl_OCMFOrder, db/oc_api.sql), whose number is the order id;
-// a modification (22 "2") or a cancellation (22 "3") names the user's order in tag 28 and changes it. The
+// a modification (22 "2") or a cancellation (22 "3") names the user's order in tag 28 and changes it (a
+// modification its packet, a cancellation its status only). The
 // answer is "64=<the request's message code>|382=<order id>", or with tag 19 the reason the order was not
 // taken. Started in-process by the tests, which hand its Url over as objSITemplate.OCMsmqpath.
 using System;
@@ -80,7 +81,7 @@ namespace OCGateway
                 if (strEntryType == "2" || strEntryType == "3")
                 {
                     MySqlCommand objChange = Command(objConnection,
-                        "UPDATE tbl_OCMFOrder SET sStatus = @status, sPacket = @packet WHERE CAST(nOrderId AS CHAR) = @order AND sUserId = @user AND sStatus <> 'CANCELLED'",
+                        "UPDATE tbl_OCMFOrder SET sStatus = @status, sPacket = IF(@status = 'CANCELLED', sPacket, @packet) WHERE CAST(nOrderId AS CHAR) = @order AND sUserId = @user AND sStatus <> 'CANCELLED'",
                         "@status", strEntryType == "2" ? "MODIFIED" : "CANCELLED", "@packet", strPacket, "@order", Tag(dictTags, "28"), "@user", Tag(dictTags, "59"));
                     if (objChange.ExecuteNonQuery() == 0)
                         return "64=" + strCode + "|19=Order " + Tag(dictTags, "28") + " not found";
