@@ -45,7 +45,7 @@ namespace LORVETRO.MutualFundBL
                         // Convert.ToInt32 turns a null order status into 0. Non-numeric text
                         // throws and is reported as the generic error. The arguments are passed by
                         // position and must match the procedure's parameter order.
-                        dsOrderBook = ((Database)DatabaseFactory.CreateDatabase(queryParameters.objSITemplate.OCProfileDBConString, true)).ExecuteDataSet("stp_MFOCCurrentDayOrderBook", strSessionId, strClietCode, nOrderBoardRecords, strAMCcode, strTransactionType, Convert.ToInt32(strOrderStatus), nPageNo, nNoOfRecordPerPage);
+                        dsOrderBook = ((Database)DatabaseFactory.CreateDatabase(Convert.ToString(queryParameters.objSITemplate.OCProfileDBConString), true)).ExecuteDataSet("stp_MFOCCurrentDayOrderBook", strSessionId, strClietCode, nOrderBoardRecords, strAMCcode, strTransactionType, Convert.ToInt32(strOrderStatus), nPageNo, nNoOfRecordPerPage);
 
                         // If the procedure returns no tables, the response keeps its default
                         // status and gets no message.

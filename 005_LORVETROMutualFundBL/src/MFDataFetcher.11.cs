@@ -30,7 +30,7 @@ namespace LORVETRO.MutualFundBL
             bool bIsAdminUser = GenericConfigManager.IsAdminUser;
             // A null or empty product code becomes 0. A non-numeric code throws here, outside the
             // try, so the exception reaches the caller instead of being logged.
-            int iProductType = Convert.ToInt32(string.IsNullOrEmpty(queryParameters.strProductCode) ? "0" : queryParameters.strProductCode);
+            int iProductType = Convert.ToInt32(string.IsNullOrEmpty(Convert.ToString(queryParameters.strProductCode)) ? "0" : queryParameters.strProductCode);
 
             try
             {
@@ -112,7 +112,7 @@ namespace LORVETRO.MutualFundBL
             string strMFwuid = queryParameters.objUserInfo.GroupId;
             bool bIsAdminUser = GenericConfigManager.IsAdminUser;
 
-            int iProductType = Convert.ToInt32(string.IsNullOrEmpty(queryParameters.strProductCode) ? "0" : queryParameters.strProductCode);
+            int iProductType = Convert.ToInt32(string.IsNullOrEmpty(Convert.ToString(queryParameters.strProductCode)) ? "0" : queryParameters.strProductCode);
 
             try
             {

@@ -23,7 +23,7 @@ namespace LORVETRO.MutualFundBL
             string StrSchemeType = queryParameters.strSchemeType;
             // A null or empty product code becomes 0 before conversion; a non-numeric string makes
             // Convert.ToInt32 throw, which the catch below only logs.
-            int intProductCode = Convert.ToInt32(!string.IsNullOrEmpty(queryParameters.strProductCode) ? queryParameters.strProductCode : "0");
+            int intProductCode = Convert.ToInt32(!string.IsNullOrEmpty(Convert.ToString(queryParameters.strProductCode)) ? queryParameters.strProductCode : "0");
             try
             {
                 // The user and group must resolve in the web-admin database before the fund

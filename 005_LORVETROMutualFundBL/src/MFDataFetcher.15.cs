@@ -57,7 +57,7 @@ namespace LORVETRO.MutualFundBL
                             // The connection string comes from the caller's objSITemplate, not
                             // from configuration, so each caller picks its own order-collection
                             // database.
-                            Database dbOCProfile = DatabaseFactory.CreateDatabase(queryParameters.objSITemplate.OCProfileDBConString, true);
+                            Database dbOCProfile = DatabaseFactory.CreateDatabase(Convert.ToString(queryParameters.objSITemplate.OCProfileDBConString), true);
                             // This procedure takes no date range, so fromDate and toDate are
                             // ignored on this path. The argument order must match the procedure's
                             // parameter order, because the values are passed positionally.

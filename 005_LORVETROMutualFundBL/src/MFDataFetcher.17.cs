@@ -33,7 +33,7 @@ namespace LORVETRO.MutualFundBL
                 strSIReference = queryParameters.Request.GatewayOrderNumber;
                 // An empty or null product code becomes 0. Text that is not numeric throws, and
                 // the catch block turns that into the generic error response.
-                int intProductCode = Convert.ToInt32(string.IsNullOrEmpty(queryParameters.strProductCode) ? "0" : queryParameters.strProductCode);
+                int intProductCode = Convert.ToInt32(string.IsNullOrEmpty(Convert.ToString(queryParameters.strProductCode)) ? "0" : queryParameters.strProductCode);
                 Database databaseObj = DatabaseFactory.CreateDatabase(GenericConfigManager.WEBADMIN_CONN_STRING);
                 // The caller's UserId and GroupId must resolve to a row here. Otherwise the call
                 // ends with "User Id not exists". When the result holds no table at all, no status
