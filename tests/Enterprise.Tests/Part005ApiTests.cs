@@ -23,7 +23,7 @@ namespace Enterprise.Tests
 {
     // 005's REST API executors (MFDataFetcher) as the host calls them, validator first, on MariaDB, the
     // order gateway stand-in (stubs/OCGateway) and the CDS stand-in (stubs/CDS).
-    public class Part005ApiTests
+    public partial class Part005ApiTests
     {
         static readonly string Mf = GenericConfigManager.MF_CONN_STRING, Wa = GenericConfigManager.WEBADMIN_CONN_STRING;
         static readonly string Oc = ConfigurationManager.AppSettings["OCProfileDBConString"];

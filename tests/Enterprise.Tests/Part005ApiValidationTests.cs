@@ -67,7 +67,7 @@ namespace Enterprise.Tests
             foreach (string error in expected) Assert.Contains(error, errors);
         }
 
-        static string Day(int days) { return DateTime.Today.AddDays(days).ToString("dd-MM-yyyy"); }
+        internal static string Day(int days) { return DateTime.Today.AddDays(days).ToString("dd-MM-yyyy"); }
 
         internal static object Purchase(string scheme, string clientRef)
         {
@@ -81,27 +81,27 @@ namespace Enterprise.Tests
                 Unit = "10", AllUnitRedeemFlag = "N", FolioNumber = "1700011", ClientRefNo = "1702", EUINDecl = "N" };
         }
 
-        static object Sip(string mandateType, string startDate, string frequency)
+        internal static object Sip(string mandateType, string startDate, string frequency, string scheme = "101")
         {
-            return new { MandateType = mandateType, ExchangeCode = "3", AMCCode = Amc, SchemeCode = "101", TransactionMode = "P", FolioNumber = "1700011", ClientRefNo = "1703",
+            return new { MandateType = mandateType, ExchangeCode = "3", AMCCode = Amc, SchemeCode = scheme, TransactionMode = "P", FolioNumber = "1700011", ClientRefNo = "1703",
                 MandateID = "123456", Frequency = frequency, SIPStartDate = startDate, NOOfInstallment = "12", Amount = "1000", FirstOrderToday = "N", EUINDecl = "N" };
         }
 
-        static object Swp(string amount, string unit)
+        internal static object Swp(string amount, string unit, string scheme = "101")
         {
-            return new { ExchangeCode = "3", AMCCode = Amc, SchemeCode = "101", TransactionMode = "P", FolioNumber = "1700011", ClientRefNo = "1704", Frequency = "M",
+            return new { ExchangeCode = "3", AMCCode = Amc, SchemeCode = scheme, TransactionMode = "P", FolioNumber = "1700011", ClientRefNo = "1704", Frequency = "M",
                 SWPStartDate = "5", NOOfInstallment = "6", Amount = amount, Unit = unit, FirstOrderToday = "N", EUINDecl = "N" };
         }
 
-        static object Stp(string amount)
+        internal static object Stp(string amount, string scheme = "101", string target = "103")
         {
-            return new { ExchangeCode = "3", AMCCode = Amc, SchemeCode = "101", TransferSchemeCode = "103", TransactionMode = "P", FolioNumber = "1700011", ClientRefNo = "1705",
+            return new { ExchangeCode = "3", AMCCode = Amc, SchemeCode = scheme, TransferSchemeCode = target, TransactionMode = "P", FolioNumber = "1700011", ClientRefNo = "1705",
                 Frequency = "M", STPStartDate = "5", NoOfTransfers = "6", Amount = amount, FirstOrderToday = "N", EUINDecl = "N" };
         }
 
-        static object Switch(string amount)
+        internal static object Switch(string amount, string scheme = "101", string target = "103")
         {
-            return new { ExchangeCode = "3", AMCCode = Amc, SchemeCode = "101", SwitchSchemeCode = "103", TransactionMode = "P", Amount = amount, Unit = "",
+            return new { ExchangeCode = "3", AMCCode = Amc, SchemeCode = scheme, SwitchSchemeCode = target, TransactionMode = "P", Amount = amount, Unit = "",
                 AllUnitRedeemFlag = "N", FolioNumber = "1700011", ClientRefNo = "1706", EUINDecl = "N" };
         }
 
@@ -236,7 +236,7 @@ namespace Enterprise.Tests
             Bad(v => v.MFGetProfileDetailsValidation(Query(null)), "Profile Id is not provided");
         }
 
-        static object Mandate(string type, string untilCancel, string endDate)
+        internal static object Mandate(string type, string untilCancel, string endDate)
         {
             return new { ExchangeCode = "3", MandateType = type, BankId = "HDFC", BankAccountNo = "1234567890", BankAccountType = "SB", Amount = "10000",
                 IFSCcode = "HDFC0001234", MICRcode = "400240002", UntilCancel = untilCancel, EndDate = endDate };
