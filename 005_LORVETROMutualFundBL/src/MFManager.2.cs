@@ -680,6 +680,7 @@ namespace LORVETRO.MutualFundBL
                     break;
                 case "AMCGROUPMAPPING":
                     AMCBrokerDetails objAMCGroupMapping = new AMCBrokerDetails(strConnectionString);
+                    objResponse = objAMCGroupMapping.ImportAMCGrpMapping(strImportFilePath, strColumnMappingXMLPath, strErrorLogFileName, strEnteredBy, strConnectionString);
                     break;
                 case "SCHEMEMAPPING":
                     AMCBrokerDetails objAMCGroupMapping1 = new AMCBrokerDetails(strConnectionString);

@@ -288,10 +288,9 @@ namespace LORVETRO.MutualFundBL
             // An empty first table leaves ResponseStatus at its default and adds no message.
             if (objDataSet.Tables[0].Rows.Count > 0)
             {
-                DataRow drDataRow = objGenericResponse.ResponseDataset.Tables[0].Rows[0];
-                // Every pass reads the first row, so the status comes from that row only.
                 for (int nLoop = objGenericResponse.ResponseDataset.Tables[0].Rows.Count, i = 0; i < nLoop; i++)
                 {
+                    DataRow drDataRow = objGenericResponse.ResponseDataset.Tables[0].Rows[i];
 
 
                     if (drDataRow["nUnitId"].ToString() == nUnitId.ToString())
@@ -359,10 +358,9 @@ namespace LORVETRO.MutualFundBL
             objGenericResponse.ResponseDataset = objDataSet;
             if (objDataSet.Tables[0].Rows.Count > 0)
             {
-                DataRow drDataRow = objGenericResponse.ResponseDataset.Tables[0].Rows[0];
-                // Every pass reads the first row, so the status comes from that row only.
                 for (int nLoop = objGenericResponse.ResponseDataset.Tables[0].Rows.Count, i = 0; i < nLoop; i++)
                 {
+                    DataRow drDataRow = objGenericResponse.ResponseDataset.Tables[0].Rows[i];
 
 
                     if (drDataRow["nUnitId"].ToString() == nUnitId.ToString())
