@@ -16,7 +16,7 @@ namespace Enterprise.Tests
 {
     // The 005 back office on MariaDB (db/mf_backoffice.sql, db/pg_funds.sql, db/webadmin_pgbank.sql),
     // called as its screens and schedulers would; test rows have keys starting I18 (numbers 918...).
-    public class Part005BackOfficeTests : IDisposable
+    public partial class Part005BackOfficeTests : IDisposable
     {
         static readonly string Conn = GenericConfigManager.MF_CONN_STRING, PGConn = GenericConfigManager.PG_CONN_STRING;
 
@@ -26,6 +26,7 @@ namespace Enterprise.Tests
 
         static void Clean()
         {
+            CleanScreens();
             Sql(Conn, "DELETE FROM tbl_MFTriggerOrderHistory WHERE nTriggerID IN (SELECT nTriggerID FROM tbl_MFTriggerOrders WHERE sClientId LIKE 'I18%');"
                 + " DELETE FROM tbl_MFTriggerOrders WHERE sClientId LIKE 'I18%'; DELETE FROM tbl_MFSchemeMaster WHERE sAMCCode LIKE 'I18%';"
                 + " DELETE FROM tbl_MFIndexInfo WHERE nMarketSegmentId = 918; DELETE FROM tbl_MFScheduledJobs WHERE sScheduleType LIKE 'I18%';"

@@ -13,9 +13,9 @@ namespace Enterprise.Tests
 {
     public class Part005OrderTests
     {
-        const string Amc = "I14AMC", OtherAmc = "I14AMCB", Client = "I14C1", Group = "I14GRP", Folio = "I14F1";
+        internal const string Amc = "I14AMC", OtherAmc = "I14AMCB", Client = "I14C1", Group = "I14GRP", Folio = "I14F1";
         static readonly string Mf = GenericConfigManager.MF_CONN_STRING, Pg = GenericConfigManager.PG_CONN_STRING, Wa = GenericConfigManager.WEBADMIN_CONN_STRING;
-        static readonly string Fund1, Fund2, FundB;
+        internal static readonly string Fund1, Fund2, FundB;
 
         // Two schemes of an AMC whose RTA is licensed (CAMS), one of another AMC, NAVs, a KYC-complete
         // client with a bank account, and 100 units of the first scheme in the client's folio.
@@ -39,7 +39,7 @@ namespace Enterprise.Tests
                 "INSERT IGNORE INTO tbl_WAUserBankDetails (sApplicantId, sAccountNo, sBankId, sProduct, cDefaultBank) VALUES ('I14A1', '1400001', 'I14BANK', '8', 'Y')", Client, Group);
         }
 
-        static string NewScheme(string amc, string amcSchemeCode, string name)
+        internal static string NewScheme(string amc, string amcSchemeCode, string name)
         {
             var frequencies = new System.Collections.Generic.List<MFManager.SchemeFrequencyTemplate> { new MFManager.SchemeFrequencyTemplate { Frequency = "M", StartDates = "LBD|5", MinAmount = "500", MinInstallments = "6" } };
             SchemeMaster scheme = new SchemeMaster(Mf)
@@ -57,20 +57,20 @@ namespace Enterprise.Tests
         }
 
         // The client's MF funds (rupees) set afresh, and what stands.
-        static void SetFunds(double rupees)
+        internal static void SetFunds(double rupees)
         {
             Sql(Pg, "DELETE FROM tbl_PGFundAllocationRequest WHERE sClientId = @p0; CALL stp_PGInsertFundAllocationRequest(8, @p0, @p1, 'I14OPEN', 'MF', '', @p2)", Client, rupees * 100, Group);
         }
 
         static double Funds() { return new clsFundAllocation().ProductBalance(Pg, Client, 8, Group, Pg, ""); }
 
-        static TransactionDetails Order(string type, string scheme, double amount = 0)
+        internal static TransactionDetails Order(string type, string scheme, double amount = 0)
         {
             return new TransactionDetails { UserId = Client, GroupId = Group, ExchangeCode = 1, AMCCode = Amc, SchemeCode = scheme, TransactionType = type,
                 TransactionMode = "1", AllocationMode = "P", FolioNo = Folio, Amount = amount, AdminWAUserId = "7", EUINCode = "", EUINDeclaration = "" };
         }
 
-        static TransactionDetails Placed(TransactionDetails order)
+        internal static TransactionDetails Placed(TransactionDetails order)
         {
             GenericResponse response = MFManager.SubmitTransaction(order, false);
             Assert.True(response.ResponseStatus, string.Join("; ", response.Messages));
