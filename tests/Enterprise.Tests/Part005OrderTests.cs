@@ -13,9 +13,9 @@ namespace Enterprise.Tests
 {
     public class Part005OrderTests
     {
-        const string Amc = "I14AMC", OtherAmc = "I14AMCB", Client = "I14C1", Group = "I14GRP", Folio = "I14F1";
+        internal const string Amc = "I14AMC", OtherAmc = "I14AMCB", Client = "I14C1", Group = "I14GRP", Folio = "I14F1";
         static readonly string Mf = GenericConfigManager.MF_CONN_STRING, Pg = GenericConfigManager.PG_CONN_STRING, Wa = GenericConfigManager.WEBADMIN_CONN_STRING;
-        static readonly string Fund1, Fund2, FundB;
+        internal static readonly string Fund1, Fund2, FundB;
 
         // Two schemes of an AMC whose RTA is licensed (CAMS), one of another AMC, NAVs, a KYC-complete
         // client with a bank account, and 100 units of the first scheme in the client's folio.
