@@ -11,14 +11,12 @@ using static Enterprise.Tests.Part005SchemeTests;
 
 namespace Enterprise.Tests
 {
-    // 005's scheduled jobs (db/mf_schedule.sql) as a scheduler host calls them, on the orders of
-    // Part005OrderTests' client and schemes; the orders these tests place carry remarks I15...
     // 005's scheduled jobs (db/mf_schedule.sql) as a scheduler host calls them, on orders placed as
     // Part005OrderTests places them, for a client, AMC and schemes of their own (I15...); alerts go to
     // an eBuzz queue of these tests.
     public class Part005ScheduleTests : IDisposable
     {
-        const string Amc = "I15AMC", Client = "I15C1", Group = "I15GRP", Folio = "I15F1";
+        const string Amc = "I15AMC", Client = "I15C1", Group = "I15GRP", Folio = "I15F1", Systematic = "tbl_MFSystematicTransaction";
         static readonly string Mf = GenericConfigManager.MF_CONN_STRING, Root = Path.GetFullPath("i15scheduler");
         static readonly string Fund1, Fund2;
         readonly string rootSetting = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER, alertSetting = MFConfigManager.MF_EBUZZ_MSMQ_INBOUND_PATH;
@@ -30,10 +28,8 @@ namespace Enterprise.Tests
             Sql(Mf, "INSERT IGNORE INTO tbl_MFAMCMaster (sAMCCode, sAMCAMCCode, sAMCName, sRTACode) VALUES (@p0, 'J5A', 'I15 Mutual Fund', 'CAMS');"
                 + "INSERT IGNORE INTO tbl_MFAMCBrokerMapping (sAMCCode, sBrokerCode, sUserCode) VALUES (@p0, 'ARN-I15', 'I15U');"
                 + "INSERT IGNORE INTO tbl_MFOptionMaster (sOptionCode, sOptionName) VALUES ('GR', 'Growth')", Amc);
-            Func<string, string, string, string> scheme = (code, name, isin) =>
-                Convert.ToString(SqlScalar(Mf, "SELECT nSchemeCode FROM tbl_MFSchemeMaster WHERE sAMCSchemeCode = @p0", code)) is string s && s != "" ? s : NewScheme(Amc, code, name, isin);
-            Fund1 = scheme("I15S1", "I15 Fund One", "INI15S000011");
-            Fund2 = scheme("I15S2", "I15 Fund Two", "");
+            Fund1 = Scheme("I15S1", "I15 Fund One", "INI15S000011");
+            Fund2 = Scheme("I15S2", "I15 Fund Two", "");
             Sql(Mf, "REPLACE INTO tbl_MFNAVDetails (nSchemeCode, dtNAVDate, nNAV) VALUES (@p0, CURDATE(), 25), (@p1, CURDATE(), 12.5);"
                 + "INSERT IGNORE INTO tbl_MFFolio (sAMCCode, sFolioNo, sUserId, sGroupId) VALUES (@p2, @p3, @p4, @p5);"
                 + "DELETE FROM tbl_MFUnitHolding WHERE sUserId = @p4;"
@@ -42,6 +38,12 @@ namespace Enterprise.Tests
             Sql(GenericConfigManager.WEBADMIN_CONN_STRING, "INSERT INTO tbl_WAUserMaster (sUserId, sGroupId, sApplicantId, sFirstName, sKYC) VALUES (@p0, @p1, 'I15A1', 'I15 Client', 'Y')"
                 + " ON DUPLICATE KEY UPDATE sKYC = 'Y'; INSERT IGNORE INTO tbl_WAUserMaster (sUserId, sGroupId, sFirstName) VALUES ('CHIEF', '', 'Scheduler');"
                 + "INSERT IGNORE INTO tbl_WAUserBankDetails (sApplicantId, sAccountNo, sBankId, sProduct, cDefaultBank) VALUES ('I15A1', '1500001', 'I15BANK', '8', 'Y')", Client, Group);
+        }
+
+        static string Scheme(string code, string name, string isin)
+        {
+            string saved = Convert.ToString(SqlScalar(Mf, "SELECT nSchemeCode FROM tbl_MFSchemeMaster WHERE sAMCSchemeCode = @p0", code));
+            return saved != "" ? saved : NewScheme(Amc, code, name, isin);
         }
 
         // Each test works in a scheduler folder of its own (absolute: Mono opens the code's backslash
@@ -167,7 +169,7 @@ namespace Enterprise.Tests
             File.WriteAllLines(Path.Combine(Root, "BSE", "BSESIPRegistrationReport", "i15registrations.txt"),
                 new[] { "915000001|" + Today + "|I15C1|I15M|I15S2|MONTHLY|05/03/2096|12|1000||ACTIVE|" });
             Assert.True(ScheduleBSE.ImportBSESIPRegistrationReport(Mf).ResponseStatus);
-            Assert.Equal("915000001", Value("sSIPRegNo", sip, "tbl_MFSystematicTransaction"));
+            Assert.Equal("915000001", Value("sSIPRegNo", sip, Systematic));
             Assert.Contains(MsgManager.GetMsgCodeValue("MF9"), new TransactionDetails(sip.ToString(), "SIP", Mf).CancelOrRejectTransaction(4, "7", "", Mf, false, "").Messages);
             file = ScheduleBSE.ExportCancellationsBse(Mf);
             Assert.Contains(Client + "|915000001|", Lines("BSE", "Export Transaction", file.ResponseString));
@@ -229,11 +231,10 @@ namespace Enterprise.Tests
 
             ScheduleSysOrders.ScheduleSystematicOrders(Mf, false);
             // BSE places its SIPs' instalments itself: the due one is only counted off.
-            Assert.Equal(1, Value("nInstallmentId", bse, "tbl_MFSystematicTransaction"));
+            Assert.Equal(1, Value("nInstallmentId", bse, Systematic));
             ScheduleSysOrders.ScheduleBSESystematicOrder(Mf, false);
             Assert.Equal("2|10|1", SqlScalar(Mf, "SELECT CONCAT_WS('|', nInstallmentId, nRemainingDues, nConsFailedAttempts) FROM tbl_MFSystematicTransaction WHERE nTransactionNo = @p0", bse));
 
-            const string Systematic = "tbl_MFSystematicTransaction";
             Assert.Equal(new object[] { 2, 10 }, new[] { Value("nInstallmentId", paid, Systematic), Value("nRemainingDues", paid, Systematic) });
             object chief = SqlScalar(GenericConfigManager.WEBADMIN_CONN_STRING, "SELECT nUserUniqueId FROM tbl_WAUserMaster WHERE sUserId = 'CHIEF'");
             Assert.Equal("2|1|1000.00|" + chief, SqlScalar(Mf, "SELECT CONCAT_WS('|', nInstallmentId, nOrderStatus, nAppAmount, sAdminWAUserId) FROM tbl_MFTransaction"
@@ -266,11 +267,11 @@ namespace Enterprise.Tests
             Assert.Equal("MFSIP: 19|I15C1|I15GRP|SIP|I15 Fund One|1000|" + Today + "|2|", NextAlert());
 
             Assert.Equal(MsgManager.GetMsgCodeValue("MF124"), SystematicOrders.StopSystematicInstallment(Mf, sip.ToString()).Messages.Single());
-            Assert.Equal(6, Value("nSysStatus", sip, "tbl_MFSystematicTransaction"));
+            Assert.Equal(6, Value("nSysStatus", sip, Systematic));
             Assert.Equal("MFSIP: 21|I15C1|I15GRP|SIP|I15 Fund One|" + Today + "|", NextAlert());
 
             Assert.True(SystematicOrders.UpdateSysLastTransactionErrorMessage(Mf, sip.ToString(), new List<string> { "I15 first", "I15 second" }).ResponseStatus);
-            Assert.Equal("I15 first\r\nI15 second\r\n", Value("sLastErrMessage", sip, "tbl_MFSystematicTransaction"));
+            Assert.Equal("I15 first\r\nI15 second\r\n", Value("sLastErrMessage", sip, Systematic));
             Assert.Equal(MsgManager.GetMsgCodeValue("MF126"), SystematicOrders.InsertUpdateFailedInstallment(Mf, "-1", 1, "05-Apr-2096 12:00:00 AM", 7, 1, "SIP", 2, "M", "7", "7").Messages.Single());
         }
 
@@ -286,7 +287,7 @@ namespace Enterprise.Tests
             Assert.NotEqual("", Value("sPGRefNo", paid));
             Assert.Equal(500, Funds(Client, Group));
             Assert.Equal(new object[] { "", "" }, new[] { Value("sPGRefNo", unpaid), Value("sPGRefNo", later) });
-            Assert.StartsWith(MsgManager.GetMsgCodeValue("MF39"), (string)Value("sLastErrMessage", unpaid, "tbl_MFSystematicTransaction"));
+            Assert.StartsWith(MsgManager.GetMsgCodeValue("MF39"), (string)Value("sLastErrMessage", unpaid, Systematic));
         }
 
         [Fact]
