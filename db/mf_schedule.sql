@@ -112,7 +112,7 @@ BEGIN
 END //
 
 -- The SIP registrations of an exchange waiting for its XSIP file, exported in a new batch as above:
--- 0 the registrations, 1 the batch's id.
+-- 0 the registrations (the mandate in the XSIP or ISIP column as its type is), 1 the batch's id.
 CREATE OR REPLACE PROCEDURE stp_MFExportTransactionsXSIP(p_ExchangeCode INT, p_CutoffAmt VARCHAR(20), p_ExchangeCutoff INT, p_CutoffAllowed BOOLEAN,
   p_CutoffRange INT, p_NFOOnly BOOLEAN, p_FromDate VARCHAR(40), p_ToDate VARCHAR(40), p_TransactionType VARCHAR(6), p_OrderStatus VARCHAR(2),
   p_ClientId VARCHAR(50), p_GroupId VARCHAR(50), p_SelGroupId VARCHAR(50), p_AdminUser BOOLEAN, p_FltType VARCHAR(10))
@@ -126,14 +126,16 @@ BEGIN
     t.nTransactionNo, t.sTransactionMode, IF(t.sTransactionMode = 'P', 'P', 'C') AS DPTXNMode, s.dtStartDate,
     CASE s.sFrequency WHEN 'D' THEN 'DAILY' WHEN 'W' THEN 'WEEKLY' WHEN 'F' THEN 'FORTNIGHTLY' WHEN 'Q' THEN 'QUARTERLY' ELSE 'MONTHLY' END AS FrequencyType,
     1 AS FreqAllowed, s.nInstallmentAmount, t.nOrderStatus, e.sMemberId AS MemberCode, t.sClientAccountNo AS FolioNo, t.sRemarks AS SIPRemarks,
-    s.nInstallmentId, 0 AS Brokerage, t.sMandateId AS XSIPMandateId, t.sSubBrokerId AS nSubBrokerId, t.sEUINCode, t.sEUINDeclaration,
-    '' AS DPCFlag, CAST(t.bSIPFirstOrderToday AS SIGNED) AS FOT, '' AS ISIPMandateId, t.sSubBrokerId AS SubBrokerARN
+    s.nInstallmentId, 0 AS Brokerage, IF(d.sMandateType = 'X', t.sMandateId, '') AS XSIPMandateId, t.sSubBrokerId AS nSubBrokerId, t.sEUINCode,
+    t.sEUINDeclaration, '' AS DPCFlag, CAST(t.bSIPFirstOrderToday AS SIGNED) AS FOT, IF(d.sMandateType = 'I', t.sMandateId, '') AS ISIPMandateId,
+    t.sSubBrokerId AS SubBrokerARN
     FROM tbl_MFTransaction t JOIN tbl_MFSystematicTransaction s ON s.nTransactionNo = t.nTransactionNo
     JOIN tbl_MFSchemeMaster m ON m.nSchemeCode = t.nSchemeCode LEFT JOIN tbl_MFAMCMaster a ON a.sAMCCode = m.sAMCCode
     LEFT JOIN (SELECT nSchemeCode, MIN(sExchSchemeCode) AS sExchSchemeCode FROM tbl_MFExchangeSchemeMaster WHERE nExchangeCode = p_ExchangeCode
       GROUP BY nSchemeCode) x ON x.nSchemeCode = t.nSchemeCode
     LEFT JOIN webadmin.tbl_WAUserMaster u ON u.nUserUniqueId = t.nUserUniqueId
     LEFT JOIN tbl_MFExchangeMaster e ON e.nExchangeCode = p_ExchangeCode
+    LEFT JOIN (SELECT sMandateId, MAX(sMandateType) AS sMandateType FROM tbl_MFMandateDetails GROUP BY sMandateId) d ON d.sMandateId = t.sMandateId
     WHERE t.sExportBatchId = v_Batch ORDER BY t.nTransactionNo;
   SELECT v_Batch AS sExportBatchId;
 END //

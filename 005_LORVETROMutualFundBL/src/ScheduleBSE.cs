@@ -1826,12 +1826,16 @@ namespace LORVETRO.MutualFundBL
 
                                 if (!string.IsNullOrEmpty(dsTrans.Tables[0].Rows[dsCount]["FolioNo"].ToString()))
                                     strFolioNo = Convert.ToInt64(dsTrans.Tables[0].Rows[dsCount]["FolioNo"].ToString());
+                                else
+                                    strFolioNo = 0;
 
                                 strremarks = dsTrans.Tables[0].Rows[dsCount]["SIPRemarks"].ToString();
                                 sInstallmentNo = Convert.ToInt32(dsTrans.Tables[0].Rows[dsCount]["nInstallmentId"].ToString());
                                 Brokerage = Convert.ToDecimal(dsTrans.Tables[0].Rows[dsCount]["Brokerage"]);
                                 if (!string.IsNullOrEmpty(dsTrans.Tables[0].Rows[dsCount]["XSIPMandateId"].ToString()))
                                     nMandateId = Convert.ToInt64(dsTrans.Tables[0].Rows[dsCount]["XSIPMandateId"].ToString());
+                                else
+                                    nMandateId = 0;
                                 isSubbrokerA_C_No = dsTrans.Tables[0].Rows[dsCount]["nSubBrokerId"].ToString();
                                 sEUINCode = dsTrans.Tables[0].Rows[dsCount]["sEUINCode"].ToString();
 
@@ -1849,6 +1853,8 @@ namespace LORVETRO.MutualFundBL
                                 {
                                     sISIPMandateId = dsTrans.Tables[0].Rows[dsCount]["ISIPMandateId"].ToString();
                                 }
+                                else
+                                    sISIPMandateId = string.Empty;
 
                                 sSubARNHolder = dsTrans.Tables[0].Rows[dsCount]["SubBrokerARN"].ToString();
 
