@@ -1714,7 +1714,7 @@ namespace LORVETRO.MutualFundBL
             {
                 if (dsTrans.Tables[1].Rows.Count > 0 && dsTrans.Tables[0].Rows.Count > 0)
                 {
-                    ScheduleExport.UpdateExportStatus(dsTrans.Tables[1].Rows[0].ToString(), Convert.ToInt32("3"), strMFConnection);
+                    ScheduleExport.UpdateExportStatus(dsTrans.Tables[1].Rows[0][0].ToString(), Convert.ToInt32("3"), strMFConnection);
                 }
 
                 objGenericResponse.ResponseStatus = false;
