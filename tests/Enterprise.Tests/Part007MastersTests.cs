@@ -119,6 +119,7 @@ namespace Enterprise.Tests
         [Fact]
         public void InactivatesOnlyBranchesNoUserHas()
         {
+            Query("DELETE FROM tbl_BranchMaster WHERE sBranchId LIKE 'TSB%'");
             string used = NewId("TSB"), free = NewId("TSB");
             var master = new BranchMaster(Conn);
             Assert.Equal(0, master.UpdateBranchMaster(used, "Used", '1', '1', '0', "admin", "A"));
