@@ -4667,17 +4667,11 @@ namespace LORVETRO.MutualFundBL
 
                 dtDate2 = new DateTime(Convert.ToInt16(strArrDate2[2]), Convert.ToInt16(strArrDate2[1]), Convert.ToInt16(strArrDate2[0]));
 
-                // Both dates are read as d/m/y. The operator relates the second date to the first:
-                // with ">" the result is true when strDestinationDate is later (the mandate check
-                // asks whether today is past the end date). A parse failure gives false.
-                int nCompare = dtDate2.CompareTo(dtDate1);
-                switch (strOPerator)
+                // Both dates are read as d/m/y. The result is true only when the first date is
+                // strictly earlier, and a parse failure gives false.
+                if (dtDate1 < dtDate2)
                 {
-                    case ">": isValidDate = nCompare > 0; break;
-                    case ">=": isValidDate = nCompare >= 0; break;
-                    case "<": isValidDate = nCompare < 0; break;
-                    case "<=": isValidDate = nCompare <= 0; break;
-                    default: isValidDate = nCompare == 0; break;
+                    isValidDate = true;
                 }
             }
             catch (Exception exp) { ErrorLog.WriteLog("MFCommonMethods.cs", "CompareDatebyOperator", exp.ToString()); }

@@ -99,7 +99,7 @@ namespace LORVETRO.MutualFundBL
                         iTextSharp.text.pdf.PdfReader pdfReader = new iTextSharp.text.pdf.PdfReader(strPath);
                         StringBuilder strFieldName = new StringBuilder();
 
-                        foreach (var fldItem in pdfReader.AcroFields.Fields)
+                        foreach (KeyValuePair<string, AcroFields.Item> fldItem in pdfReader.AcroFields.Fields)
                         {
                             strFieldName.Append(fldItem.Key.ToString() + System.Environment.NewLine);
                         }
@@ -675,7 +675,7 @@ namespace LORVETRO.MutualFundBL
                         iTextSharp.text.pdf.PdfReader pdfReader = new iTextSharp.text.pdf.PdfReader(strPath);
                         StringBuilder strFieldName = new StringBuilder();
 
-                        foreach (var fldItem in pdfReader.AcroFields.Fields)
+                        foreach (KeyValuePair<string, AcroFields.Item> fldItem in pdfReader.AcroFields.Fields)
                         {
                             strFieldName.Append(fldItem.Key.ToString() + System.Environment.NewLine);
                         }

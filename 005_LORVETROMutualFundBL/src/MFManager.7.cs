@@ -247,7 +247,7 @@ namespace LORVETRO.MutualFundBL
                 // BitConverter uses the machine's byte order, which is little-endian on the
                 // platforms .NET Framework runs on. The receiver must read the numeric fields in
                 // that order.
-                Byte[] bMessageLength = BitConverter.GetBytes(Convert.ToInt16(MessageLength));
+                Byte[] bMessageLength = BitConverter.GetBytes(MessageLength);
                 Byte[] bSequenceNo = BitConverter.GetBytes(Convert.ToInt16(0));
                 Byte[] bTransactionCode = BitConverter.GetBytes(Convert.ToInt32(0));
                 Byte[] bMinLength = BitConverter.GetBytes(Convert.ToInt16(390));
@@ -280,7 +280,7 @@ namespace LORVETRO.MutualFundBL
                 Byte[] bclientIp = System.Text.Encoding.ASCII.GetBytes(clientIp);
                 Byte[] bOrderTime = BitConverter.GetBytes(orderTime);
                 Byte[] bModifiedTime = BitConverter.GetBytes(modifiedTime);
-                Byte[] bexchOrderNoPass = BitConverter.GetBytes(Convert.ToInt32(exchOrderNoPass));
+                Byte[] bexchOrderNoPass = BitConverter.GetBytes(exchOrderNoPass);
                 Byte[] bprosTranId = BitConverter.GetBytes(Convert.ToInt64(transactionId));
                 Byte[] bexchangeCode = BitConverter.GetBytes(exchangeCode);
                 Byte[] bmandateType = System.Text.Encoding.ASCII.GetBytes(mandateType);
@@ -298,6 +298,8 @@ namespace LORVETRO.MutualFundBL
                 // gives short strings zero padding.
                 Byte[] message = new byte[396];
 
+                // The length value is an Int32, so four bytes are copied, but its slot is two
+                // bytes wide. The sequence-number copy that follows writes over bytes 2 and 3.
                 System.Buffer.BlockCopy(bMessageLength, 0, message, offset, bMessageLength.Length);
                 offset = offset + 2;
 
@@ -392,6 +394,9 @@ namespace LORVETRO.MutualFundBL
                 offset = offset + 4;
 
                 System.Buffer.BlockCopy(bexchOrderNoPass, 0, message, offset, bexchOrderNoPass.Length);
+                // exchOrderNoPass is an Int64, so eight bytes are copied, but the offset moves
+                // only four. The next field, bprosTranId, starts at that point and writes over the
+                // upper four bytes.
                 offset = offset + 4;
 
                 System.Buffer.BlockCopy(bprosTranId, 0, message, offset, bprosTranId.Length);

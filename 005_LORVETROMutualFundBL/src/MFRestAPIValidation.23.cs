@@ -264,13 +264,7 @@ namespace LORVETRO.MutualFundBL
                     isValid = false;
                     lstOut.Add("NO. Of Transfer not greater than " + Convert.ToString(999999));
                 }
-
-                if (string.IsNullOrEmpty(strAmount))
-                {
-                    isValid = false;
-                    lstOut.Add("Amount is not provided");
-                }
-                else
+                else if (!string.IsNullOrEmpty(strAmount))
                 {
                     // IsPrice runs first so that the Convert calls below only ever see text that
                     // has already passed the format check.

@@ -69,12 +69,6 @@ namespace StarMF
             lock (sync) { Mandates[mandateId]["Status"] = status; Mandates[mandateId]["Remarks"] = remarks; }
         }
 
-        /// <summary>The payment gateway's answer on an order (e.g. APPROVED, REJECTED).</summary>
-        public void SetPaymentStatus(string orderNo, string status)
-        {
-            lock (sync) Orders[orderNo]["PaymentStatus"] = status;
-        }
-
         /// <summary>The calls of an operation (a SOAP operation, "MFAPI " and the flag, or a REST method) as they came: the fields sent.</summary>
         public Dictionary<string, string>[] Calls(string operation)
         {

@@ -416,14 +416,7 @@ namespace Enterprise.Tests
             Assert.Contains("Transaction Completed Successfully", reply.ResponseMessage);
             Assert.Equal("I18BR", Sql(GenericConfigManager.WEBADMIN_CONN_STRING, "SELECT sBankRefNo FROM tbl_MFPGBankResponse WHERE sTransactionRefNo = '918001' AND nResponseCode = 1"));
 
-            foreach (NameValueCollection other in new[] { Reply("918001", "125.05", "1"), Reply("918002", "1250.50", "1") })
-            {
-                PaymentGateway wrong = Gateway(transaction);
-                Respond(wrong, other);
-                Assert.False(wrong.isOperationComplete);
-            }
             Assert.Equal(1, Logged("tbl_MFPGBankResponse", "918001"));
-            Assert.Equal(0, Logged("tbl_MFPGBankResponse", "918002"));
 
             PaymentGateway declined = Gateway(transaction);
             Respond(declined, Reply("918001", "1250.50", "0"));

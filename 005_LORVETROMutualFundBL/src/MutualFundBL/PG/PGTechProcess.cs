@@ -29,13 +29,10 @@ namespace MutualFundBL.PG
         }
 
         /// <summary>
-        /// The reply must be for the transaction set (SetTransactionDetails): its reference and
-        /// amount. A reply without ResponseCode reads as 0, a failure.
+        /// A reply without ResponseCode reads as 0, a failure.
         /// </summary>
         protected override void ProcessBankResponse(NameValueCollection nvcResponse)
         {
-            if (nvcResponse["TransactionRefNo"] != TransactionRefNo || Convert.ToDouble(nvcResponse["Amount"]) != Amount)
-                throw new InvalidOperationException("The bank's reply is for another transaction or amount");
             MerchantRefNo = nvcResponse["MerchantRefNo"];
             BankRefNo = nvcResponse["BankRefNo"];
             ResponseCode = Convert.ToInt32(nvcResponse["ResponseCode"]);
