@@ -303,7 +303,7 @@ BEGIN
   CREATE OR REPLACE TEMPORARY TABLE t_MFSystematic SELECT t.nTransactionNo, u.sUserId, u.sGroupId, t.nExchangeCode, m.sAMCCode, a.sAMCName,
     t.nSchemeCode, m.sSchemeName, t.sTransactionType, t.sTransactionMode, t.sClientAccountNo, s.sFrequency, s.nInstallmentAmount, s.dtStartDate,
     s.dtNextTransactionDate, s.nTotalDues, s.nRemainingDues, s.nInstallmentId, s.nConsFailedAttempts, s.nSysStatus, s.sSIPRegNo, s.sLastErrMessage,
-    t.nOrderStatus, t.dtEntryTime, t.dtTransactionDateTime
+    t.nOrderStatus, t.dtEntryTime, t.dtTransactionDateTime, s.bReqDtExportStatus
     FROM tbl_MFSystematicTransaction s JOIN tbl_MFTransaction t ON t.nTransactionNo = s.nTransactionNo
     JOIN tbl_MFSchemeMaster m ON m.nSchemeCode = t.nSchemeCode LEFT JOIN tbl_MFAMCMaster a ON a.sAMCCode = m.sAMCCode
     LEFT JOIN webadmin.tbl_WAUserMaster u ON u.nUserUniqueId = t.nUserUniqueId;
