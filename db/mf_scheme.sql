@@ -378,7 +378,7 @@ END //
 
 -- The per-AMC import: adds or changes the scheme that the SchemeDetails XML (one Scheme element whose
 -- attributes hold the fields, SchemeMaster.CreateXML) describes. Its sAMCCode is the AMC's code or
--- the AMC's own code (sAMCAMCCode). Gives 0 when saved.
+-- the AMC's own code (sAMCAMCCode). Its dates are dd/MM/yyyy. Gives 0 when saved.
 CREATE OR REPLACE PROCEDURE stp_MFImportSchemeDetails(p_Xml MEDIUMTEXT)
 BEGIN
   DECLARE v_Result INT DEFAULT 0;
@@ -403,10 +403,11 @@ BEGIN
   CALL stp_MFSaveSchemeTransactionTypes(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nPurchaseFlag'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nRedeemFlag'),
     ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nSIPFlag'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nSWPFlag'),
     ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nSTPFlag'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nSwitchFlag'));
-  CALL stp_MFInsertUpdateSchemeFundDetails(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtLaunchDate'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtEndDate'),
+  CALL stp_MFInsertUpdateSchemeFundDetails(v_Code, REGEXP_REPLACE(ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtLaunchDate'), '^([0-9]+)/([0-9]+)/', '\\2/\\1/'),
+    REGEXP_REPLACE(ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtEndDate'), '^([0-9]+)/([0-9]+)/', '\\2/\\1/'),
     ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sFundManagerName'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sBenchmarkIndex'),
     ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sAssetAllocationDetails'), NULL, NULL, NULL, NULL, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nUnitFaceValue'),
-    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtNFOExecDate'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nNRIFlag') = '1', NULL);
+    REGEXP_REPLACE(ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtNFOExecDate'), '^([0-9]+)/([0-9]+)/', '\\2/\\1/'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nNRIFlag') = '1', NULL);
   CALL stp_MFInsertUpdateSchemeInvestmentDetails(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nEntryLoad'),
     ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sEntryLoadInstruction'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nExitLoad'),
     ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sExitLoadInstruction'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sDividendDeclareDate'),
@@ -423,7 +424,7 @@ BEGIN
   CALL stp_MFInsertUpdateSchemeOthers(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sHoldingMode'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sExpenses'),
     ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sRemark'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sLockInPeriod'), NULL,
     ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sBusinessDay'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sRatingAgency'),
-    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sRating'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtFMPMaturityDate'));
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sRating'), REGEXP_REPLACE(ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtFMPMaturityDate'), '^([0-9]+)/([0-9]+)/', '\\2/\\1/'));
   DELETE FROM tbl_MFSchemeFrequency WHERE nSchemeCode = v_Code;
   CALL stp_MFInsertUpdateSchemeSIP(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSIPFreq'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSIPMinEligibleAmount'), '');
   CALL stp_MFInsertUpdateSchemeSWP(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPFixedFlag'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPCapAppFlag'),

@@ -148,7 +148,7 @@ namespace Enterprise.Tests
         {
             var values = new Dictionary<string, string> { { "AMCSchemeCode", amcSchemeCode }, { "SchemeName", name }, { "AMCCode", amcAmcCode },
                 { "PlanCode", "I12PLAN" }, { "OptionCode", "GR" }, { "SchemeType", "I12SUB" }, { "Status", "1" }, { "CreationDateTime", "Y" },
-                { "LaunchDate", "01/01/2097" }, { "EndDate", "12/12/2097" }, { "TaxSavingFlag", "N" } };
+                { "LaunchDate", "01/01/2097" }, { "EndDate", "30/11/2097" }, { "TaxSavingFlag", "N" } };
             foreach (string flag in new[] { "PurchaseFlag", "RedeemFlag", "SIPFlag", "SWPFlag", "STPFlag", "SwitchFlag" }) values[flag] = "N";
             return string.Join(",", SchemeFields.Select(f => values.ContainsKey(f) ? values[f] : ""));
         }
@@ -169,8 +169,9 @@ namespace Enterprise.Tests
             Assert.False(import.ResponseStatus);
             Assert.Contains("====== For Row 4 and Scheme Code : I12U3 ========\r\n - " + MsgManager.GetMsgCodeValue("WAMF278"), log);
             Assert.DoesNotContain("I12U1", log);
-            DataTable saved = MFManager.GetSchemeDetails(2, "0", "UTI", "I12U2", "GR", "A", Mf, "").ResponseDataset.Tables[0];
-            Assert.Equal("I12 UTI Fund Two", saved.Rows[0]["sSchemeName"]);
+            DataSet saved = MFManager.GetSchemeDetails(2, "0", "UTI", "I12U2", "GR", "A", Mf, "").ResponseDataset;
+            Assert.Equal("I12 UTI Fund Two", saved.Tables[0].Rows[0]["sSchemeName"]);
+            Assert.Equal(new DateTime(2097, 11, 30, 15, 0, 0), saved.Tables[2].Rows[0]["dtEndDate"]);
         }
 
         [Fact]
