@@ -6,9 +6,10 @@
 // starmfapi/api/stp/stpregistration). Tests start it in-process on 127.0.0.1 (HttpListener, one
 // prefix for all of them). It keeps what it is sent, hands out a password at each login and
 // checks it, numbers orders, registrations and mandates, and answers in the pipe or JSON formats
-// that the callers parse; a wrong password, an unknown member or client is refused in the reply
-// format of the call. What the exchange learns from banks and payment gateways (a mandate's
-// approval, a payment's status) is set by the test's own call.
+// that the callers parse; a wrong password, an unknown member or client, a new order without its
+// scheme or target scheme is refused in the reply format of the call. What the exchange learns
+// from banks and payment gateways (a mandate's approval, a payment's status) is set by the test's
+// own call.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -214,6 +215,8 @@ namespace StarMF
             if (member == null) remarks = Refused;
             else if (!string.Equals(member, memberId, StringComparison.OrdinalIgnoreCase)) remarks = "FAILED: INVALID MEMBER CODE";
             else if (!IsClient(memberId, client)) remarks = "FAILED: CLIENT NOT REGISTERED";
+            else if (transCode == "NEW" && (F(fields, "SchemeCd", "FromSchemeCd") == string.Empty || F(fields, "ToSchemeCd", "SchemeCd") == string.Empty))
+                remarks = "FAILED: INVALID SCHEME CODE";
             else if (transCode == "NEW")
             {
                 orderNo = Next();
@@ -359,6 +362,8 @@ namespace StarMF
             if (apiKey != ApiKey) remarks = "FAILED: INVALID API KEY";
             else if (member == null || !string.Equals(member, F(values, "MemberCode"), StringComparison.OrdinalIgnoreCase)) remarks = Refused;
             else if (!IsClient(member, client)) remarks = "FAILED: CLIENT NOT REGISTERED";
+            else if (transType == "NEW" && (F(values, "FromBSESchemeCode") == string.Empty || F(values, "ToBSESchemeCode") == string.Empty))
+                remarks = "FAILED: INVALID SCHEME CODE";
             else if (transType == "NEW")
             {
                 regNo = Next();

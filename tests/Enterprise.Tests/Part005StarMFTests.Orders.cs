@@ -195,7 +195,8 @@ namespace Enterprise.Tests
                 object[] tenUnits = { 49, (short)2, 71, 10.0, 292, Fund2 };
                 string switchNo = BitConverter.ToInt64(place("Switch", tenUnits), 24).ToString();
                 Dictionary<string, string> switched = Bse.Orders[switchNo];
-                Assert.Equal(new[] { "SO", "I16BSE1", "10", "I16UCC1" }, new[] { switched["BuySell"], switched["FromSchemeCd"], switched["SwitchUnits"], switched["ClientCode"] });
+                Assert.Equal(new[] { "SO", "I16BSE1", "I16BSE2", "10", "I16UCC1" }, new[] { switched["BuySell"], switched["FromSchemeCd"], switched["ToSchemeCd"],
+                    switched["SwitchUnits"], switched["ClientCode"] });
                 string redeemNo = BitConverter.ToInt64(place("R", tenUnits), 24).ToString();
                 Dictionary<string, string> redeemed = Bse.Orders[redeemNo];
                 Assert.Equal(new[] { "R", "I16BSE1", "10", "1600001" }, new[] { redeemed["BuySell"], redeemed["SchemeCd"], redeemed["Qty"], redeemed["Param3"] });
@@ -207,8 +208,8 @@ namespace Enterprise.Tests
 
                 string stp = BitConverter.ToInt64(place("STP", monthly), 295).ToString();
                 Dictionary<string, string> transfer = Bse.Registrations[stp];
-                Assert.Equal(new[] { "STP", "MFDUSER01", "I16UCC1", "I16BSE1", "1000", "12" }, new[] { transfer["Type"], transfer["LoginId"], transfer["ClientCode"],
-                    transfer["FromBSESchemeCode"], transfer["InstAmount"], transfer["NoOfTransfers"] });
+                Assert.Equal(new[] { "STP", "MFDUSER01", "I16UCC1", "I16BSE1", "I16BSE2", "1000", "12" }, new[] { transfer["Type"], transfer["LoginId"], transfer["ClientCode"],
+                    transfer["FromBSESchemeCode"], transfer["ToBSESchemeCode"], transfer["InstAmount"], transfer["NoOfTransfers"] });
 
                 // Registrations are taken (3, their numbers kept), switch and redeem orders wait for
                 // the exchange's day (2).
