@@ -689,12 +689,14 @@ namespace LORVETRO.MutualFundBL
                 case "NSESMUPLOAD":
                     SchemeMaster objSchemeMaster2 = new SchemeMaster(strConnectionString);
                     // Exchange scheme masters differ only in the exchange tag passed to the
-                    // importer.
-                    objResponse = objSchemeMaster2.UploadExchSchemeMaster(strImportFilePath, strErrorLogFileName, "NSE", "");
+                    // importer, which also names the rewritten file written beside the imported one.
+                    objResponse = objSchemeMaster2.UploadExchSchemeMaster(strImportFilePath, strErrorLogFileName, "NSE",
+                        System.IO.Path.Combine(System.IO.Path.GetDirectoryName(strImportFilePath), "NSE_" + DateTime.Now.ToString("ddMMMyyyy") + "_" + DateTime.Now.ToString("HHmm") + ".txt"));
                     break;
                 case "BSESMUPLOAD":
                     SchemeMaster objSchemeMaster3 = new SchemeMaster(strConnectionString);
-                    objResponse = objSchemeMaster3.UploadExchSchemeMaster(strImportFilePath, strErrorLogFileName, "BSE", "");
+                    objResponse = objSchemeMaster3.UploadExchSchemeMaster(strImportFilePath, strErrorLogFileName, "BSE",
+                        System.IO.Path.Combine(System.IO.Path.GetDirectoryName(strImportFilePath), "BSE_" + DateTime.Now.ToString("ddMMMyyyy") + "_" + DateTime.Now.ToString("HHmm") + ".txt"));
                     break;
                 // These five types share one generic saver, which receives strImportType to choose
                 // its mapping.

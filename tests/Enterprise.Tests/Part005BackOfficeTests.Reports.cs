@@ -298,6 +298,9 @@ namespace Enterprise.Tests
             GenericResponse unknown = ImportFile("I18NOTHING", "Anything");
             Assert.Equal(new[] { 0, 0, 0 }, Counts(unknown));
             Assert.Empty(unknown.Messages);
+            // The exchange scheme master upload: a row whose ISIN no scheme has fails.
+            Part005SchemeTests.BcpOnPath();
+            Assert.Equal(new[] { 1, 0, 1 }, Counts(ImportFile("NSESMUPLOAD", "I18T1|I18SYM1|MF|INI18X999999|Ieighteen Fund|I18AMC|Y|Y|1000|1")));
             // The AMC group mapping reaches its importer, which checks the rows and copies them through
             // SqlBulkCopy: that step can't run here.
             Exception bulkCopy = Assert.ThrowsAny<Exception>(() => ImportFile("AMCGROUPMAPPING", "Group,AMC", "I18G,I18AM1"));
