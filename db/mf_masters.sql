@@ -129,14 +129,16 @@ DELIMITER //
 CREATE OR REPLACE FUNCTION fn_MFMappingXml(p_Xml TEXT, p_Code INT, p_Attribute VARCHAR(20)) RETURNS VARCHAR(100) DETERMINISTIC
   RETURN ExtractValue(p_Xml, CONCAT('/*/*[@Code="', p_Code, '"]/@', p_Attribute)) //
 
--- Shared lookups, by the type in the first value: 2 the AMC p_Value1's active schemes open to transfer
--- in (SchemeMaster.GetTransferInSchemeList), 3 the plans that can serve as a mapping plan
--- (PlanMaster.GetMappPlanCode). 1 (MastersAction.TRANSFER_IN_AMC, AMC.GetTransferInAMCList) belongs to
--- another job: add its branch here.
+-- Shared lookups, by the type in the first value: 1 the active AMCs whose folios can be transferred in
+-- (MastersAction.TRANSFER_IN_AMC, AMC.GetTransferInAMCList), 2 the AMC p_Value1's active schemes open
+-- to transfer in (SchemeMaster.GetTransferInSchemeList), 3 the plans that can serve as a mapping plan
+-- (PlanMaster.GetMappPlanCode).
 CREATE OR REPLACE PROCEDURE stp_MFGetMastersDetails(p_Type INT, p_Value1 VARCHAR(100), p_Value2 VARCHAR(100),
   p_Value3 VARCHAR(100), p_Value4 VARCHAR(100), p_Value5 VARCHAR(100))
 BEGIN
-  IF p_Type = 2 THEN
+  IF p_Type = 1 THEN
+    SELECT sAMCCode, sAMCName FROM tbl_MFAMCMaster WHERE sTransferFlag = 1 AND nDeleteFlag = 1 ORDER BY sAMCName;
+  ELSEIF p_Type = 2 THEN
     SELECT nSchemeCode, sAMCSchemeCode, sSchemeName, sOptionCode FROM tbl_MFSchemeMaster
       WHERE sAMCCode = p_Value1 AND bTransferIn AND nDeleteFlag = 1 ORDER BY sSchemeName;
   ELSEIF p_Type = 3 THEN

@@ -231,6 +231,9 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { "I11AA", "I11AB", "I11AD" }, Column(new AMCMaster(Conn).GetAMCMaster("", "Ieleven").ResponseDataset.Tables[0], "sAMCCode"));
             read.GetAMCMaster("I11AB", "");
             Assert.Equal(new[] { "BSEI11AB", "DDMMYYYY" }, new[] { read.BseAmcCode, read.AMCDateFormat });
+            // Folios come in from the AMCs whose transfer-in flag is on.
+            Sql("UPDATE tbl_MFAMCMaster SET sTransferFlag = 0 WHERE sAMCCode = 'I11AB'");
+            Assert.Equal(new[] { "I11AA", "I11AD" }, Column(AMC.GetTransferInAMCList(Conn).ResponseDataset.Tables[0], "sAMCCode"));
 
             var banks = Import((csv, log) => new AMCMaster(Conn).ImportAMCBankDetails(csv, "AMCBANKDETAILS", "", log, Conn),
                 "AMC Code,Bank Name,Account Type,Account Number,IFSC Code,Branch Name",
