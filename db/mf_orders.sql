@@ -221,7 +221,8 @@ BEGIN
 END //
 
 -- An order by number (and type, when given). Flag A: 0 the order (ClientCode its BSE UCC, sAccountNo
--- its bank account; the exchange's side from db/mf_starmf_orders.sql), 1 its registration or, for a
+-- its bank account; nReinvestFlag its scheme's option as MFCommonMethods.GetDividendReinvestFlag maps
+-- it; the exchange's side from db/mf_starmf_orders.sql), 1 its registration or, for a
 -- switch, its in-leg (for SO, nSchemeCode is the in-leg's); P its payment reference; T its status;
 -- O its order time (seconds from 1980).
 CREATE OR REPLACE PROCEDURE stp_MFGetPlacedTransactionDetails(p_TransactionNo VARCHAR(20), p_TransactionType VARCHAR(6), p_Flag VARCHAR(1))
@@ -245,7 +246,8 @@ BEGIN
       (SELECT MIN(sExchSchemeCode) FROM tbl_MFExchangeSchemeMaster WHERE nExchangeCode = t.nExchangeCode AND nSchemeCode = t.nSchemeCode) AS `Exch Scheme Code`,
       t.sSubBrokerId AS `Sub Broker ARN Code`, t.dtExchOrderDate AS `Exch Order Date`, t.sBankAccountNo AS sAccountNo, '' AS `Min Redemption Flag`, t.sBSEUCCMode AS `BSE UCC Mode`, t.sMandateId AS `Manedate Id`,
       t.sSubTransactionType AS `Sub Transaction Type`, t.bSIPFirstOrderToday AS `SIP First Order`, a.nBSEXSIP AS `BSE XSIP Allowed`,
-      a.nBSEISIP AS `BSE ISIP Allowed`, t.bPostCutOffOrder AS `Post CutOff Order`
+      a.nBSEISIP AS `BSE ISIP Allowed`, t.bPostCutOffOrder AS `Post CutOff Order`,
+      CASE m.sOptionCode WHEN 'DR' THEN 'Y' WHEN 'DP' THEN 'N' WHEN 'GR' THEN 'Z' WHEN 'BO' THEN 'Z' ELSE '' END AS nReinvestFlag
       FROM t_MFOrder t JOIN tbl_MFSchemeMaster m ON m.nSchemeCode = t.nSchemeCode LEFT JOIN tbl_MFAMCMaster a ON a.sAMCCode = m.sAMCCode
       LEFT JOIN webadmin.tbl_WAUserMaster u ON u.nUserUniqueId = t.nUserUniqueId
       LEFT JOIN tbl_MFTransaction l ON l.nTransactionNo = t.nInTransactionNo LEFT JOIN tbl_MFSchemeMaster g ON g.nSchemeCode = l.nSchemeCode;

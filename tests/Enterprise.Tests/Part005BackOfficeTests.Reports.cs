@@ -215,6 +215,7 @@ namespace Enterprise.Tests
             Orders.Placed(order);
             Assert.Equal(3000m, MFManager.GetModifedOrder(Conn, int.Parse(purchase)).ResponseDataset.Tables[0].Rows[0]["nAppAmount"]);
             Assert.Equal(3000m, MFManager.GetTransactionDetails(purchase, "P", Conn).ResponseDataset.Tables[0].Rows[0]["nAppAmount"]);
+            Assert.Equal("Z", MFCommonMethods.GetTransactionMappedDivReinvest(purchase, "P", Conn));
             Assert.Equal("I14 Fund One", MFManager.GetProcessedOrderDetail(Conn, int.Parse(purchase)).ResponseDataset.Tables[0].Rows[0]["sSchemeName"]);
             Assert.Equal("I14 Fund Two", MFManager.GetSwitchTargetSchemeName(Conn, int.Parse(switched)).ResponseDataset.Tables[0].Rows[0]["sSchemeName"]);
             Assert.Equal(new[] { "I14 Fund Two", "I14 Fund Two" }, Column(MFManager.GetModifedTargetScheme(Conn, int.Parse(switched)).ResponseDataset.Tables[0], "sSchemeName"));
