@@ -23,6 +23,8 @@ namespace LORVETRO.GenericBL
         public void RecvData(byte[] abyData, ref uint nLength, byte[] abyLabel, ref uint nMarkPos, uint nTimeout)
         {
             Message objMessage = objQueue.Receive(nTimeout >= int.MaxValue ? MessageQueue.InfiniteTimeout : TimeSpan.FromMilliseconds(nTimeout));
+            // Mono's transport reads the body on receipt, leaving the stream at its end.
+            objMessage.BodyStream.Position = 0;
             nLength = (uint)objMessage.BodyStream.Read(abyData, 0, (int)Math.Min(nLength, (uint)abyData.Length));
             if (abyLabel != null)
             {

@@ -22,7 +22,7 @@ namespace Enterprise.Tests
     // Test rows start with I16.
     public partial class Part005StarMFTests
     {
-        const string ManagerIP = "127.0.16.1";
+        const string ManagerIP = "127.0.16.1", KafkaRequests = @".\private$\mf_bse_order_request_kafka_i16";
         static readonly StarMFService Bse = new StarMFService(MFConfigManager.MF_BSE_MANDATE_SERVICE_URL);
 
         public Part005StarMFTests()
@@ -34,7 +34,7 @@ namespace Enterprise.Tests
                 + " DELETE FROM tbl_MFMandateDetails WHERE sBSEUCC LIKE 'I16%'");
             Sql(GenericConfigManager.WEBADMIN_CONN_STRING, "REPLACE INTO tbl_WAODINManagerDetails VALUES ('" + ManagerIP + "', 2)");
             // Receiving declares a queue on RabbitMQ; what earlier runs left is dropped.
-            foreach (string path in new[] { MFConfigManager.MF_BSE_ORDER_REQUEST_QUEUE, MFConfigManager.MF_BSE_ORDER_RESPONSE_KAFKA_QUEUE })
+            foreach (string path in new[] { MFConfigManager.MF_BSE_ORDER_REQUEST_QUEUE, MFConfigManager.MF_BSE_ORDER_RESPONSE_KAFKA_QUEUE, KafkaRequests })
             {
                 try { while (true) new MessageQueue(path).Receive(TimeSpan.Zero); }
                 catch (MessageQueueException) { }
@@ -157,6 +157,33 @@ namespace Enterprise.Tests
                 StopGateways();
             }
             Assert.Equal(0, Status("MFD"));
+        }
+
+        [Fact]
+        public void ALogonOnTheKafkaModeRequestQueueIsAnswered()
+        {
+            Sql(GenericConfigManager.MF_CONN_STRING, "INSERT INTO tbl_MFServiceUser VALUES ('I16KAFKA', '" + GenericMethods.EncryptPassword("kafka16") + "', 1)");
+            Part005MastersTests.SetSetting("MF_BSE_ORDER_REQUEST_KAFKA_QUEUE", KafkaRequests);
+            GatewayManager.bContinue = true;
+            System.Threading.Tasks.Task listener = System.Threading.Tasks.Task.Factory.StartNew(() => GatewayManager.ListenOnQueue(2));
+            try
+            {
+                // The packet is the message body as it stands (QueueReader's MSMQ4Byte).
+                new MessageQueue(KafkaRequests).Send(new Message { BodyStream = new MemoryStream(Logon("i16kafka", "kafka16")) });
+                byte[] logon = Answer(6101);
+                Assert.Equal(10000, BitConverter.ToInt16(logon, 2));
+                Assert.Equal("I16KAFKA", Text(logon, 10, 16));
+                // The exchange status follows: nothing more is written when the setting is taken back.
+                Assert.NotNull(Answer(6107));
+            }
+            finally
+            {
+                // The listener sees the stop at its next packet, and ends before the next test starts the gateways.
+                GatewayManager.bContinue = false;
+                new MessageQueue(KafkaRequests).Send(new Message { BodyStream = new MemoryStream(new byte[2]) });
+                listener.Wait(30000);
+                Part005MastersTests.SetSetting("MF_BSE_ORDER_REQUEST_KAFKA_QUEUE", null);
+            }
         }
 
         // A mandate of client ucc (UCC mode: 0 MFI, 1 MFD) saved as SubmitMandate saves it; its number.
