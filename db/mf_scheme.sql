@@ -376,6 +376,10 @@ BEGIN
   END IF;
 END //
 
+-- A dd/MM/yyyy date in the MM/dd/yyyy form that fn_MFToDate reads a slash date in.
+CREATE OR REPLACE FUNCTION fn_MFDayFirstDate(p_Date VARCHAR(40)) RETURNS VARCHAR(40) DETERMINISTIC
+RETURN REGEXP_REPLACE(p_Date, '^([0-9]+)/([0-9]+)/', '\\2/\\1/') //
+
 -- The per-AMC import: adds or changes the scheme that the SchemeDetails XML (one Scheme element whose
 -- attributes hold the fields, SchemeMaster.CreateXML) describes. Its sAMCCode is the AMC's code or
 -- the AMC's own code (sAMCAMCCode). Its dates are dd/MM/yyyy. Gives 0 when saved.
@@ -403,11 +407,11 @@ BEGIN
   CALL stp_MFSaveSchemeTransactionTypes(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nPurchaseFlag'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nRedeemFlag'),
     ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nSIPFlag'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nSWPFlag'),
     ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nSTPFlag'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nSwitchFlag'));
-  CALL stp_MFInsertUpdateSchemeFundDetails(v_Code, REGEXP_REPLACE(ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtLaunchDate'), '^([0-9]+)/([0-9]+)/', '\\2/\\1/'),
-    REGEXP_REPLACE(ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtEndDate'), '^([0-9]+)/([0-9]+)/', '\\2/\\1/'),
+  CALL stp_MFInsertUpdateSchemeFundDetails(v_Code, fn_MFDayFirstDate(ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtLaunchDate')),
+    fn_MFDayFirstDate(ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtEndDate')),
     ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sFundManagerName'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sBenchmarkIndex'),
     ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sAssetAllocationDetails'), NULL, NULL, NULL, NULL, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nUnitFaceValue'),
-    REGEXP_REPLACE(ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtNFOExecDate'), '^([0-9]+)/([0-9]+)/', '\\2/\\1/'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nNRIFlag') = '1', NULL);
+    fn_MFDayFirstDate(ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtNFOExecDate')), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nNRIFlag') = '1', NULL);
   CALL stp_MFInsertUpdateSchemeInvestmentDetails(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nEntryLoad'),
     ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sEntryLoadInstruction'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@nExitLoad'),
     ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sExitLoadInstruction'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sDividendDeclareDate'),
@@ -424,7 +428,7 @@ BEGIN
   CALL stp_MFInsertUpdateSchemeOthers(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sHoldingMode'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sExpenses'),
     ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sRemark'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sLockInPeriod'), NULL,
     ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sBusinessDay'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sRatingAgency'),
-    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sRating'), REGEXP_REPLACE(ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtFMPMaturityDate'), '^([0-9]+)/([0-9]+)/', '\\2/\\1/'));
+    ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sRating'), fn_MFDayFirstDate(ExtractValue(p_Xml, '/SchemeDetails/Scheme/@dtFMPMaturityDate')));
   DELETE FROM tbl_MFSchemeFrequency WHERE nSchemeCode = v_Code;
   CALL stp_MFInsertUpdateSchemeSIP(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSIPFreq'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSIPMinEligibleAmount'), '');
   CALL stp_MFInsertUpdateSchemeSWP(v_Code, ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPFixedFlag'), ExtractValue(p_Xml, '/SchemeDetails/Scheme/@sSWPCapAppFlag'),
