@@ -88,12 +88,12 @@ RETURN (SELECT nUserUniqueId FROM webadmin.tbl_WAUserMaster WHERE sUserId = p_Us
 -- InsSchemeCode is the exchange code again: read where the scheme is a switch's or STP's target.
 CREATE OR REPLACE PROCEDURE stp_MFGetSchemeOrderDetails(p_ExchangeCode INT, p_SchemeCode INT, p_TransactionType VARCHAR(10))
 BEGIN
-  SELECT m.nSchemeCode, m.sAMCSchemeCode, (SELECT MIN(sExchSchemeCode) FROM tbl_MFExchangeSchemeMaster WHERE nExchangeCode = p_ExchangeCode
-      AND nSchemeCode = m.nSchemeCode) AS sSchemeCode, m.sSchemeName, m.sAMCCode, a.sAMCName, m.sPlanCode, p.sPlanName, m.sOptionCode,
+  DECLARE v_ExchSchemeCode VARCHAR(30) DEFAULT (SELECT MIN(sExchSchemeCode) FROM tbl_MFExchangeSchemeMaster WHERE nExchangeCode = p_ExchangeCode
+    AND nSchemeCode = p_SchemeCode);
+  SELECT m.nSchemeCode, m.sAMCSchemeCode, v_ExchSchemeCode AS sSchemeCode, m.sSchemeName, m.sAMCCode, a.sAMCName, m.sPlanCode, p.sPlanName, m.sOptionCode,
     o.sOptionName, m.sSubOptionCode, s.sSubOptionName, a.sRTACode, n.nNAV AS sNAV, n.dtNAVDate, f.sSchemeBankName, f.sSchemeBankAccountNo,
     IF(p_ExchangeCode = 1, 'P', 'DP') AS sTransactionMode, f.sIFSCCode, f.sSchemeBankBranch, NULL AS SchemePlan, f.dtLaunchDate, f.dtEndDate,
-    m.nDeleteFlag, m.bNRIAllowed, m.bNFO, m.bTaxSaving, x.sLockInPeriod, (SELECT MIN(sExchSchemeCode) FROM tbl_MFExchangeSchemeMaster
-      WHERE nExchangeCode = p_ExchangeCode AND nSchemeCode = m.nSchemeCode) AS InsSchemeCode
+    m.nDeleteFlag, m.bNRIAllowed, m.bNFO, m.bTaxSaving, x.sLockInPeriod, v_ExchSchemeCode AS InsSchemeCode
     FROM tbl_MFSchemeMaster m LEFT JOIN tbl_MFAMCMaster a ON a.sAMCCode = m.sAMCCode LEFT JOIN tbl_MFPlanMaster p ON p.sPlanCode = m.sPlanCode
     LEFT JOIN tbl_MFOptionMaster o ON o.sOptionCode = m.sOptionCode LEFT JOIN tbl_MFSubOptionMaster s ON s.sSubOptionCode = m.sSubOptionCode
     LEFT JOIN tbl_MFSchemeFundDetails f ON f.nSchemeCode = m.nSchemeCode LEFT JOIN tbl_MFSchemeOthers x ON x.nSchemeCode = m.nSchemeCode
