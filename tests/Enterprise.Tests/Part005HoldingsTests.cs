@@ -186,7 +186,7 @@ namespace Enterprise.Tests
                 DPLine("IN3000131300", bse[1], "5", "A")), "DPHOLDINGUPLOAD", "", log, "I13ADMIN", DPLookup(nse, bse), "1", "0");
             Assert.Equal(new[] { 3, 1, 2 }, new[] { run.TotalRecords, run.SucessRecords, run.FailedRecords });
             string text = File.ReadAllText(Path.Combine(AdminConfigManager.UPLOAD_LOG_PATH, log + ".txt"));
-            Assert.Contains("====== FOR ROW : 1 ========\r\n - " + MsgManager.GetMsgCodeValue("MF208") + " for " + DPUser, text);
+            Assert.Contains("====== FOR ROW : 1 ========\r\n - NSE orders are not allowed for the client for " + DPUser, text);
             Assert.Contains("====== FOR ROW : 3 ========\r\n - Beneficiary id should be of 16 Characters", text);
             Assert.Equal(100m, DPUnits(bse[1]));
             Assert.Equal(100m, Convert.ToDecimal(Part005SchemeTests.SqlScalar(Mf, "SELECT nBalanceUnits FROM tbl_MFUnitHolding WHERE sUserId = @p0 AND nSchemeCode = @p1 AND sFolioNo = '13000001' AND nExchangeCode = 3", DPUser, schemes.Item1)));
