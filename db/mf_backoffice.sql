@@ -365,8 +365,8 @@ END //
 -- caller passes for it.
 CREATE OR REPLACE PROCEDURE stp_GetNewUniqueId(p_ModuleName VARCHAR(50), p_CounterName VARCHAR(50), p_UniqueId VARCHAR(50))
 BEGIN
-  INSERT INTO tbl_MFUniqueIdCounter VALUES (p_ModuleName, p_CounterName, 1) ON DUPLICATE KEY UPDATE nValue = nValue + 1;
-  SELECT CAST(nValue AS CHAR) FROM tbl_MFUniqueIdCounter WHERE sModuleName = p_ModuleName AND sCounterName = p_CounterName;
+  INSERT INTO tbl_MFUniqueIdCounter VALUES (p_ModuleName, p_CounterName, LAST_INSERT_ID(1)) ON DUPLICATE KEY UPDATE nValue = LAST_INSERT_ID(nValue + 1);
+  SELECT CAST(LAST_INSERT_ID() AS CHAR);
 END //
 
 -- The master cache (MFManager.CreateMasterCache) by item: 13 the non-business days.

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using System.Threading.Tasks;
 using LORVETRO.GenericBL;
 using LORVETRO.MutualFundBL;
 using LORVETRO.UserBL;
@@ -171,6 +172,9 @@ namespace Enterprise.Tests
         {
             long first = long.Parse(MFCommonMethods.GetNextTransactionRefNo(Mf));
             Assert.Equal(first + 1, long.Parse(MFCommonMethods.GetNextTransactionRefNo(Mf)));
+            // Callers on several threads at once each get a number of their own.
+            Task<string[]>[] callers = Enumerable.Range(0, 4).Select(t => Task.Run(() => Enumerable.Range(0, 50).Select(i => MFCommonMethods.GetNextTransactionRefNo(Mf)).ToArray())).ToArray();
+            Assert.Equal(200, callers.SelectMany(t => t.Result).Distinct().Count());
         }
 
         // The registration is instalment 1; the second instalment's in-leg stands before its out-leg.
