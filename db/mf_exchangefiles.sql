@@ -9,7 +9,7 @@ CREATE TABLE IF NOT EXISTS tbl_MFtmpMasterSchemeNSE (
   sAMCCode VARCHAR(15), sPurchaseAllowed VARCHAR(1), sRedeemAllowed VARCHAR(1), sMinPurchaseAmount VARCHAR(20), sMinRedeemQty VARCHAR(20)
 );
 
-CREATE TABLE IF NOT EXISTS tbl_MFtmpMasterSchemeBSE (
+CREATE OR REPLACE TABLE tbl_MFtmpMasterSchemeBSE (
   sUniqueNo VARCHAR(20), sSchemeCode VARCHAR(30), sRTASchemeCode VARCHAR(30), sAMCSchemeCode VARCHAR(30), sISIN VARCHAR(12),
   sAMCCode VARCHAR(50), sSchemeType VARCHAR(50), sSchemePlan VARCHAR(50), sSchemeName VARCHAR(200), sPurchaseAllowed VARCHAR(1),
   sPurchaseTransactionMode VARCHAR(10), sMinPurchaseAmount VARCHAR(20), sAdditionalPurchaseAmount VARCHAR(20), sMaxPurchaseAmount VARCHAR(20),
@@ -18,13 +18,12 @@ CREATE TABLE IF NOT EXISTS tbl_MFtmpMasterSchemeBSE (
   sMaxRedemptionAmount VARCHAR(20), sRedemptionAmountMultiple VARCHAR(20), sRedemptionCutoffTime VARCHAR(20), sRTAAgentCode VARCHAR(20),
   sAMCActiveFlag VARCHAR(1), sDividendReinvestmentFlag VARCHAR(1), sSIPFlag VARCHAR(1), sSTPFlag VARCHAR(1), sSWPFlag VARCHAR(1),
   sSwitchFlag VARCHAR(1), sSettlementType VARCHAR(10), sAMCInd VARCHAR(10), sFaceValue VARCHAR(20), sStartDate VARCHAR(20),
-  sEndDate VARCHAR(20), sExitLoadFlag VARCHAR(1), sExitLoad VARCHAR(20), sLockInPeriodFlag VARCHAR(1), sLockInPeriod VARCHAR(20),
-  sChannelPartnerCode VARCHAR(20)
+  sEndDate VARCHAR(20), sExitLoadFlag VARCHAR(1), sExitLoad VARCHAR(20), sLockInPeriodFlag VARCHAR(1), sLockInPeriod VARCHAR(20)
 );
 
--- The newer BSE layout: four fields more.
-CREATE TABLE IF NOT EXISTS tbl_MFtmpMasterSchemeBSE_NEW LIKE tbl_MFtmpMasterSchemeBSE;
-ALTER TABLE tbl_MFtmpMasterSchemeBSE_NEW ADD COLUMN IF NOT EXISTS sReOpeningDate VARCHAR(20), ADD COLUMN IF NOT EXISTS sFiller1 VARCHAR(50),
+-- The newer BSE layout: five fields more.
+CREATE OR REPLACE TABLE tbl_MFtmpMasterSchemeBSE_NEW LIKE tbl_MFtmpMasterSchemeBSE;
+ALTER TABLE tbl_MFtmpMasterSchemeBSE_NEW ADD COLUMN IF NOT EXISTS sChannelPartnerCode VARCHAR(20), ADD COLUMN IF NOT EXISTS sReOpeningDate VARCHAR(20), ADD COLUMN IF NOT EXISTS sFiller1 VARCHAR(50),
   ADD COLUMN IF NOT EXISTS sFiller2 VARCHAR(50), ADD COLUMN IF NOT EXISTS sFiller3 VARCHAR(50);
 
 CREATE TABLE IF NOT EXISTS tbl_MFExchangeSchemeMaster (

@@ -79,8 +79,8 @@ namespace LORVETRO.MutualFundBL
                     if (strLine.EndsWith("|"))
                     {
                         // A 29-field line (28 pipes, trailing pipe included) gets 13 more pipes,
-                        // giving 42 pipes; after the last pipe is cut off below, 41 separators
-                        // remain, so the row carries 42 fields.
+                        // giving 41 pipes; after the last pipe is cut off below, 40 separators
+                        // remain, so the row carries 41 fields.
                         if (iLen == 29)
                         {
                             for (int j = 0; j < 13; j++)

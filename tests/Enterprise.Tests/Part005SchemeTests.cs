@@ -271,6 +271,21 @@ namespace Enterprise.Tests
             Assert.Equal("I12T1", scheme.NSETokenNo);
         }
 
+        // The older BSE layout: 28 fields and a closing pipe, which the code pads to 41 fields.
+        [Fact]
+        public void UploadsTheOlderBseSchemeMasterLayout()
+        {
+            BcpOnPath();
+            FreshAmc(Amc, "I12");
+            string scheme = SaveScheme("I12X1", "INI12S000051");
+            string line = string.Join("|", new[] { "912051", "I12BSE1", "I12R1", "I12X1", "INI12S000051", "I12AMC", "EQUITY", "GROWTH", "I12 Fund X", "Y", "P", "5000" }
+                .Concat(Enumerable.Repeat("", 16))) + "|";
+            GenericResponse upload;
+            Run(new[] { line }, (f, n) => new SchemeMaster(Mf).UploadExchSchemeMaster(f, n, "BSE", Path.Combine(Path.GetTempPath(), "i12bse.txt")), out upload);
+            Assert.Equal(new[] { 1, 1, 0 }, Counts(upload));
+            Assert.Equal(scheme, SqlScalar(Mf, "SELECT nSchemeCode FROM tbl_MFExchangeSchemeMaster WHERE nExchangeCode = 3 AND sUniqueCode = '912051'").ToString());
+        }
+
         [Fact]
         public void UploadsTheBseSipRegistrationFile()
         {
