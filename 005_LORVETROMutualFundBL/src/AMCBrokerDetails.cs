@@ -609,16 +609,16 @@ namespace LORVETRO.MutualFundBL
                     continue;
                 }
                 iRowCount++;
-                // Same as in scheme mapping: the empty line is flagged, but arrSplit[1] is still
-                // read below, and nothing catches an exception here.
+                // Same as in scheme mapping: the empty line is flagged, and missing cells are
+                // read as empty values.
                 if (strLine.Length == 0)
                 {
                     sbErrorList.Append("\r\n" + MsgManager.GetMsgCodeValue("WAMF94"));
                     bFlag = false;
                 }
                 string[] arrSplit = MFCommonMethods.SplitCsv(strLine);
-                strGroupId = arrSplit[0].Trim();
-                strAMCCode = arrSplit[1].Trim().ToUpper();
+                strGroupId = arrSplit.Length > 0 ? arrSplit[0].Trim() : string.Empty;
+                strAMCCode = arrSplit.Length > 1 ? arrSplit[1].Trim().ToUpper() : string.Empty;
                 if (string.IsNullOrEmpty(strGroupId))
                 {
                     sbErrorList.Append("\r\n" + MsgManager.GetMsgCodeValue("WAMF121"));
@@ -655,11 +655,15 @@ namespace LORVETRO.MutualFundBL
             // bulk copy, and rows that did pass are loaded even though others in the same file
             // were rejected.
             UploadAmcGrpMapping(dtAmcGrpMapping, strMFConnStr);
-            // iInserted is never incremented in this method, so whenever at least one data row was
-            // read, ResponseStatus is set to false. SucessRecords is always reported as zero.
+            // iInserted is the number of rows handed to the bulk copy.
+            iInserted = dtAmcGrpMapping.Rows.Count;
             if (iInserted != iRowCount)
             {
                 genRes.ResponseStatus = false;
+            }
+            else
+            {
+                genRes.ResponseStatus = true;
             }
             genRes.TotalRecords = iRowCount;
             genRes.SucessRecords = iInserted;
@@ -718,10 +722,8 @@ namespace LORVETRO.MutualFundBL
                     continue;
                 }
                 iRowCount++;
-                // An empty line is flagged but not skipped. SplitCsv still runs and arrSplit[1] is
-                // still read, so this row must split into at least two cells or the indexer
-                // throws. There is no try/catch in this loop, so that exception ends the whole
-                // import.
+                // An empty line is flagged but not skipped. SplitCsv still runs, and missing cells
+                // are read as empty values.
                 if (strLine.Length == 0)
                 {
                     sbUploadError.Append("\r\n" + MsgManager.GetMsgCodeValue("WAMF94"));
@@ -730,8 +732,8 @@ namespace LORVETRO.MutualFundBL
                 // Columns are positional: group id first, scheme code second. Any extra cells are
                 // ignored.
                 string[] arrSplit = MFCommonMethods.SplitCsv(strLine);
-                strGroupId = arrSplit[0].Trim();
-                strSchemeCode = arrSplit[1].Trim();
+                strGroupId = arrSplit.Length > 0 ? arrSplit[0].Trim() : string.Empty;
+                strSchemeCode = arrSplit.Length > 1 ? arrSplit[1].Trim() : string.Empty;
                 //Validation for GroupId
                 if (string.IsNullOrEmpty(strGroupId))
                 {
@@ -809,9 +811,14 @@ namespace LORVETRO.MutualFundBL
                     ErrorLog.WriteUploadFileLog(strLogFile, (dr[0]).ToString() + " - " + (dr[1]).ToString() + " - " + (dr[2]).ToString());
                 }
             }
+            iInserted = iRowCount - dtUploadResult.Rows.Count;
             if (iInserted != iRowCount)
             {
                 genRes.ResponseStatus = false;
+            }
+            else
+            {
+                genRes.ResponseStatus = true;
             }
             genRes.TotalRecords = iRowCount;
             genRes.SucessRecords = iInserted;

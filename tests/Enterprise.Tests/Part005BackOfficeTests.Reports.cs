@@ -306,6 +306,8 @@ namespace Enterprise.Tests
             // SqlBulkCopy: that step can't run here.
             Exception bulkCopy = Assert.ThrowsAny<Exception>(() => ImportFile("AMCGROUPMAPPING", "Group,AMC", "I18G,I18AM1"));
             Assert.Contains("AMCBrokerDetails.UploadAmcGrpMapping", bulkCopy.StackTrace);
+            // A line of one cell is flagged, not read past its end: the import still gets to the bulk copy.
+            Assert.Contains("AMCBrokerDetails.UploadAmcGrpMapping", Assert.ThrowsAny<Exception>(() => ImportFile("AMCGROUPMAPPING", "Group,AMC", "I18G")).StackTrace);
         }
 
         [Fact]
