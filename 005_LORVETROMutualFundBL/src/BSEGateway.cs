@@ -804,7 +804,7 @@ namespace LORVETRO.MutualFundBL
                         if (objTransDetails.TransactionMode == ((int)MFOrderMode.Modify).ToString())
                         {
                             objTransDetails.BaseTransactionSeqNo = objTransDetails.TransactionSeqNo;
-                            if (objTransDetails.TransactionType == "STP" || objTransDetails.TransactionType == "Switch")
+                            if (objTransDetails.TransactionType == "TO" || objTransDetails.TransactionType == "SO")
                             {
                                 objTransDetails.InTransactionSeqNo = objTransDetails.TransactionSeqNo;
                             }
