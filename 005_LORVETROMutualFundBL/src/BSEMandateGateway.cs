@@ -273,8 +273,8 @@ namespace LORVETRO.MutualFundBL
                     ErrorLog.WriteLog("BSEMandateGateway", "LoginUser", "BSE Mandate MFD Service Login Failed");
                 }
 
-                // When order logging is on, passwords are written only in their re-encrypted form.
-                // If a password is empty, an empty string is logged.
+                // When order logging is on, passwords and the session password in the reply are
+                // masked. If a password is empty, an empty string is logged.
                 if (ConfigurationManager.AppSettings["BSEOnlineOrderLogging"] == "ON")
                 {
                     string strPMFI = string.Empty;
@@ -287,8 +287,8 @@ namespace LORVETRO.MutualFundBL
                     {
                         strPMFD = GenericMethods.EncryptPassword(strMFDPassword);
                     }
-                    ErrorLog.WriteLog("BSEMandateGateway", "LoginUser", "\r\nBSE Login Mandate MFI:" + String.Join("|", new string[] { "UserId:" + strUserId, "Password:" + strPMFI, "LastLoginTime:" + Convert.ToString(dtLastLoginTime) }) + "\r\nBSE Mandate MFI Response:" + strPasskey);
-                    ErrorLog.WriteLog("BSEMandateGateway", "LoginUser", "\r\nBSE Login Mandate MFD:" + String.Join("|", new string[] { "UserId:" + strMFDUserId, "Password:" + strPMFD, "LastLoginTime:" + Convert.ToString(dtLastLoginTimeMFD) }) + "\r\nBSE Mandate MFD Response:" + strMFDPasskey);
+                    ErrorLog.WriteLog("BSEMandateGateway", "LoginUser", "\r\nBSE Login Mandate MFI:" + String.Join("|", new string[] { "UserId:" + strUserId, "Password:" + MaskSecret(strPMFI, strPMFI), "LastLoginTime:" + Convert.ToString(dtLastLoginTime) }) + "\r\nBSE Mandate MFI Response:" + MaskSecret(strPasskey, strMFIEncryptedPassword));
+                    ErrorLog.WriteLog("BSEMandateGateway", "LoginUser", "\r\nBSE Login Mandate MFD:" + String.Join("|", new string[] { "UserId:" + strMFDUserId, "Password:" + MaskSecret(strPMFD, strPMFD), "LastLoginTime:" + Convert.ToString(dtLastLoginTimeMFD) }) + "\r\nBSE Mandate MFD Response:" + MaskSecret(strMFDPasskey, strMFDEncryptedPassword));
                 }
             }
             catch (Exception ex)
@@ -475,10 +475,10 @@ namespace LORVETRO.MutualFundBL
                             }
                             string strRemarks = string.Empty;
                             // The response is expected as "status|remarks". A reply without '|'
-                            // makes index [1] throw. The catch below then ends the whole pass, and
-                            // no row collected so far is saved.
-                            string strStatus = strResponse.Split('|')[0];
-                            strRemarks = strResponse.Split('|')[1].Trim();
+                            // gets blank remarks and is skipped below.
+                            string[] strParts = (strResponse ?? string.Empty).Split('|');
+                            string strStatus = strParts[0];
+                            strRemarks = strParts.Length > 1 ? strParts[1].Trim() : string.Empty;
 
                             // Only status "100" with non-blank remarks becomes a row. Any other
                             // reply is skipped, so that order stays in the procedure's result and
@@ -939,6 +939,7 @@ namespace LORVETRO.MutualFundBL
                 Uri myUri = new Uri(MFConfigManager.MF_BSE_MANDATE_SERVICE_URL);
                 string baseURL = myUri.GetLeftPart(UriPartial.Authority);
                 string strURL = baseURL + "/StarMFWebService/StarMFWebService.svc/OrderStatus";
+                System.Net.ServicePointManager.ServerCertificateValidationCallback -= new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
                 System.Net.ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
                 System.Net.ServicePointManager.Expect100Continue = true;
                 // ServicePointManager settings are process-wide and affect every later HTTP
