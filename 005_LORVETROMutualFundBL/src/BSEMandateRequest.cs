@@ -132,7 +132,7 @@ namespace LORVETRO.MutualFundBL
                     // status request sends it as EncryptedPassword.
                     objMandateStatReq.EncryptedPassword = objMandateTokenResp.ResponseString;
 
-                    strMandateLogString = string.Join("|", "Flag= " + UpdateFlag, "User Id= " + MFDUserID, "Request Params= " + string.Join("|", MFDMemberId, UserCode, MandateId, StartDate, EndDate, objMandateStatReq.EncryptedPassword));
+                    strMandateLogString = string.Join("|", "Flag= " + UpdateFlag, "User Id= " + MFDUserID, "Request Params= " + string.Join("|", MFDMemberId, UserCode, MandateId, StartDate, EndDate, "******"));
 
                     strRequest = JsonConvert.SerializeObject(objMandateStatReq);
 
@@ -156,12 +156,16 @@ namespace LORVETRO.MutualFundBL
         }
 
         /// <summary>
-        /// Expects a JSON collection and reads only the first MandateDetails entry; an empty array,
-        /// a null body or null Remarks/Status throws here.
+        /// Expects a JSON collection and reads only the first MandateDetails entry; an empty array
+        /// or a null body returns a response with an empty success flag, and null Remarks/Status throws here.
         /// </summary>
         private BSEMandateResponse ParseStatusRespose(string strResponse)
         {
             MandateStatusObjCollection responseObj = JsonConvert.DeserializeObject<MandateStatusObjCollection>(strResponse);
+            if (responseObj == null || responseObj.MandateDetails == null || responseObj.MandateDetails.Length == 0)
+            {
+                return new BSEMandateResponse() { SuccessFlag = string.Empty, BSERemarks = responseObj == null ? string.Empty : responseObj.Message };
+            }
             
             return new BSEMandateResponse() { SuccessFlag = responseObj.Status, MandateId = responseObj.MandateDetails[0].MandateId, BSERemarks = responseObj.MandateDetails[0].Remarks.Trim(), MandateRespStatus = responseObj.MandateDetails[0].Status.Trim() };
         }
@@ -200,7 +204,7 @@ namespace LORVETRO.MutualFundBL
                 }
                 if (ConfigurationManager.AppSettings["BSEOnlineOrderLogging"] == BSEMFConst.STR_ON)
                 {
-                    ErrorLog.WriteLog("BSEMandateRequest.cs", "httpRequest", "\r\nBSE Order Request:" + strJson + "\r\nBSE mandate Response  : " + strResponse);
+                    ErrorLog.WriteLog("BSEMandateRequest.cs", "httpRequest", "\r\nBSE Order Request:" + methodName + "\r\nBSE mandate Response  : " + strResponse);
                 }
             }
             catch (Exception ex)
