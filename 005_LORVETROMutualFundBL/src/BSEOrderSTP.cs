@@ -108,7 +108,7 @@ namespace LORVETRO.MutualFundBL
                 DataSet dsMFOrders = new DataSet();
 
                 // Request fields fixed here are sent as they stand: STP type "AMC", buy/sell type
-                // "Fresh", and instalment units, remarks, end date, sub-broker ARN and fillers as
+                // "Fresh", and remarks, end date, sub-broker ARN and fillers as
                 // empty strings.
                 AMCSTPOrderParamJSON objAMCSTPOrderParamJSON = new AMCSTPOrderParamJSON();
                 objAMCSTPOrderParamJSON.TransType = TransCode;
@@ -125,7 +125,7 @@ namespace LORVETRO.MutualFundBL
                 objAMCSTPOrderParamJSON.FrequencyType = Frequency;
                 objAMCSTPOrderParamJSON.NoOfTransfers = EnrollmentPeriod;
                 objAMCSTPOrderParamJSON.InstAmount = Amount;
-                objAMCSTPOrderParamJSON.InstUnit = "";
+                objAMCSTPOrderParamJSON.InstUnit = Qty;
                 objAMCSTPOrderParamJSON.FirstOrderToday = FirstOrderFlag;
                 objAMCSTPOrderParamJSON.SubBrokerCode = SubBrCode;
                 objAMCSTPOrderParamJSON.EUINDeclaration = EUINVal;
