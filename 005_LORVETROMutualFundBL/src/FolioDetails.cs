@@ -87,9 +87,10 @@ namespace LORVETRO.MutualFundBL
                         if (!string.IsNullOrWhiteSpace(objTransactionDetails.MandateId))
                         {
                             // Filter By Mandate ID.
-                            var dt = dsResponse.Tables[13].AsEnumerable().Where(x => x.Field<string>("sMandateId") == objTransactionDetails.MandateId).CopyToDataTable();
-                            var mndId = Convert.ToString(dt.Rows[0]["sMandateId"]);
-                            var mndType = Convert.ToString(dt.Rows[0]["sMandateType"]);
+                            var mandateRows = dsResponse.Tables[13].AsEnumerable().Where(x => x.Field<string>("sMandateId") == objTransactionDetails.MandateId).ToList();
+                            var dt = mandateRows.Count > 0 ? mandateRows.CopyToDataTable() : dsResponse.Tables[13].Clone();
+                            var mndId = dt.Rows.Count > 0 ? Convert.ToString(dt.Rows[0]["sMandateId"]) : string.Empty;
+                            var mndType = dt.Rows.Count > 0 ? Convert.ToString(dt.Rows[0]["sMandateType"]) : string.Empty;
 
                             // The mandate type is compared before SubTransactionType is rewritten
                             // on the next lines, so the comparison uses the caller's raw code.

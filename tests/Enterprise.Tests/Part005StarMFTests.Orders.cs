@@ -282,6 +282,19 @@ namespace Enterprise.Tests
             return int.Parse(order.TransactionSeqNo);
         }
 
+        // A SIP under a mandate id that is not among the client's mandates is refused.
+        [Fact]
+        public void SIPUnderAMandateTheClientLacksIsRefused()
+        {
+            Sql(Mf, "DELETE FROM tbl_MFMandateDetails WHERE sMandateId = 'I16MANDATE2'; INSERT INTO tbl_MFMandateDetails (sClientID, sLoginGroupId, sBSEUCC, nAmount,"
+                + " sMandateType, sAccountNo, sAccountType, sIFSCCode, dtStartDate, dtEndDate, sStatus, sMandateId) VALUES ('I16C1', 'I16GRP', 'I16UCC1', 50000, 'X',"
+                + " '1600001', 'SB', 'HDFC0001600', '01/04/2025', '31/12/2099', 'ACCEPTED', 'I16MANDATE2')");
+            TransactionDetails sip = new TransactionDetails { UserId = "I16C1", GroupId = Group, ExchangeCode = 3, AMCCode = Amc, SchemeCode = Fund1.ToString(),
+                TransactionType = "SIP", TransactionMode = "1", AllocationMode = "P", FolioNo = Folio("I16C1"), Amount = 1000, BSEUCCMode = "0", AdminWAUserId = "7",
+                EUINCode = "", EUINDeclaration = "", MandateId = "I16NOMANDATE", SubTransactionType = "X", Frequency = "M", EnrolmentPeriod = 12, StartingDate = "05-03-2096" };
+            Assert.Contains("Mandate Id Provided is Invalid", MFManager.SubmitTransaction(sip, false).Messages);
+        }
+
         [Fact]
         public void ParkedOrdersArePlacedAtTheGatewaysStartAndPostCutOffOnesAtTheManagersDownload()
         {
