@@ -639,7 +639,7 @@ namespace LORVETRO.MutualFundBL
             else
             {
                 blnValidFolio = true;
-                mblnFeederEligible = true;
+                mblnFeederEligible = blnValidRecord;
             }
 
             // Only these eight file codes pass. Values such as "SIP" or "SWP" are produced later
@@ -655,7 +655,7 @@ namespace LORVETRO.MutualFundBL
             else
             {
                 blnValidTransactionType = true;
-                mblnFeederEligible = true;
+                mblnFeederEligible = blnValidRecord;
             }
 
             if (string.IsNullOrEmpty(strProductCode))
@@ -730,9 +730,9 @@ namespace LORVETRO.MutualFundBL
             }
             #endregion
 
-            // Only the last check that set this flag decides it. The folio and transaction type
-            // branches set it back to true, so an empty user transaction number or AMC code
-            // earlier on does not stop the database lookups by itself.
+            // Any failed check above clears this flag. The folio and transaction type branches
+            // keep an earlier failure, so an empty user transaction number or AMC code stops the
+            // database lookups.
             if (mblnFeederEligible == true)
             {
                 if (strTransactionType == "DR" || strTransactionType == "DP")
