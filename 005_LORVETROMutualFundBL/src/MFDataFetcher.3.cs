@@ -122,18 +122,11 @@ namespace LORVETRO.MutualFundBL
                         newColumn.ColumnName = "nTotalCount";
                         newColumn.DataType = System.Type.GetType("System.Int32");
                         // nTotalCount is a DataColumn default, so every row gets the same value,
-                        // including rows already in the table. A short page reports its own row
-                        // count. A full page reports the number of rows that passed the field
-                        // filters before the name match. For example, with 45 filtered rows and 20
-                        // per page, page 1 reports 45 and page 3 with 5 rows reports 5.
-                        if (dtResult.Rows.Count < intNoOfRecordsPerPage)
-                        {
-                            newColumn.DefaultValue = dtResult.Rows.Count;
-                        }
-                        else
-                        {
-                            newColumn.DefaultValue = dtFilteredSchemeMaster.Rows.Count;
-                        }
+                        // including rows already in the table. Every page reports the number of
+                        // rows that passed both the field filters and the name match, before
+                        // paging. For example, with 45 matching rows and 20 per page, page 1 and
+                        // page 3 with 5 rows both report 45.
+                        newColumn.DefaultValue = dtFilteredSchemeMaster.AsEnumerable().Count(r => temparr.All(key => r.Field<string>("sName").ToUpper().Contains(key)));
                         dtResult.Columns.Add(newColumn);
                         // The mapping lookup runs again here to choose between vendor-shaped
                         // records and the plain table.

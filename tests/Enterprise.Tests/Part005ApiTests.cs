@@ -226,6 +226,8 @@ namespace Enterprise.Tests
             DataTable merged = MFDataFetcher.GetVendorSchemeData(BseSchemes(), vendor);
             DataTable mapping = Table("nProductId:int sVendorCode", new object[] { 21, "" }, new object[] { 2, "I17V" });
 
+            // A full page of a name search counts only the schemes of that name.
+            Assert.Equal(1, ((DataTable)MFDataFetcher.GetMFSchemeMaster(BseSchemes(), mapping, 21, 1, 1, strSchemName: "BSE1").ResponseObject).Rows[0]["nTotalCount"]);
             RestGenericResponse master = MFDataFetcher.GetMFSchemeMaster(merged, mapping, 2, 1, 10);
             Assert.True(master.ResponseStatus, string.Join("; ", master.Messages));
             JObject record = (JObject)JArray.FromObject(master.ResponseObject).Single();
