@@ -86,7 +86,7 @@ namespace LORVETRO.MutualFundBL
                     // The second result set carries error text from the procedure, one message per
                     // row. These messages are added even when the first table succeeded, so a true
                     // status can come with messages.
-                    if (objDS.Tables[1] != null && objDS.Tables[1].Rows.Count > 0)
+                    if (objDS.Tables.Count > 1 && objDS.Tables[1] != null && objDS.Tables[1].Rows.Count > 0)
                     {
                         foreach (DataRow dr in objDS.Tables[1].Rows)
                         {
