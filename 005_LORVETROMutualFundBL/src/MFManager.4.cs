@@ -448,7 +448,7 @@ namespace LORVETRO.MutualFundBL
         public static void WriteRequestToQueue(string request, string msmqPath)
         {
             // Any failure, whether a null request, a bad queue path or a send error, is logged and
-            // swallowed. The caller gets no signal that the message was not queued.
+            // rethrown, so the caller knows the message was not queued.
             try
             {
 
@@ -467,6 +467,7 @@ namespace LORVETRO.MutualFundBL
             {
                 //Write To Native Log
                 ErrorLog.WriteLog("MFManager.cs", "WriteRequestToQueue", Ex.ToString().Trim());
+                throw;
             }
         }
          
