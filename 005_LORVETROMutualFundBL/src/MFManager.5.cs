@@ -466,8 +466,8 @@ namespace LORVETRO.MutualFundBL
                 GenericResponse objResponse = GetProcessedOrderDetail(GenericConfigManager.MF_CONN_STRING, strTransID);
                 string strSubTransType = string.Empty;
                 string strScheme = "";
-                // Unlike the placed path, a missing row does not stop this path. strScheme stays
-                // empty, and the Rows[0] read a few lines below throws instead.
+                // Unlike the placed path, a missing row does not stop this path. strScheme and
+                // the sub-transaction type stay empty instead.
                 if (objResponse.ResponseDataset.Tables[0].Rows.Count > 0)
                 {
                     strScheme = objResponse.ResponseDataset.Tables[0].Rows[0]["sSchemeName"].ToString();
@@ -486,7 +486,7 @@ namespace LORVETRO.MutualFundBL
                 string strUserId = objTransactionDetails.UserId.ToString();
                 string strGroupID = objTransactionDetails.GroupId.ToString();
 
-                if (objResponse.ResponseDataset.Tables[0].Rows[0]["sSubTransactionType"] != null)
+                if (objResponse.ResponseDataset.Tables[0].Rows.Count > 0 && objResponse.ResponseDataset.Tables[0].Rows[0]["sSubTransactionType"] != null)
                 {
                     strSubTransType = Convert.ToString(objResponse.ResponseDataset.Tables[0].Rows[0]["sSubTransactionType"]);
                 }
