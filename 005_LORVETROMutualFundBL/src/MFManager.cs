@@ -55,9 +55,9 @@ namespace LORVETRO.MutualFundBL
 
             }
 
-            // string.Compare returns a sign, so the comparison selects the AMCUti handler only
-            // where the result equals 1. Every other result goes to AMCUniversal.
-            if (string.Compare(objTransactionDetails.AMCCode, "UTI") == 1)
+            // Only an AMC code equal to UTI gets the AMCUti handler. Every other code goes to
+            // AMCUniversal.
+            if (string.Compare(objTransactionDetails.AMCCode, "UTI") == 0)
                 amc = new AMCUti(objTransactionDetails, objUserDetails.UserInfo.MFConString);
             else
             {
@@ -726,16 +726,16 @@ namespace LORVETRO.MutualFundBL
                         {
                             dbBalance = cls.ProductBalance(strOMConnection, strUserId, nProductCode, strGroupId, strPGWConnection, objUserDetails.ManagerVersion);
 
-                            // The total is summed before the reserve is taken off. The sufficiency
-                            // check at 697 therefore uses the unreserved balances, while each
-                            // product's share is capped by its reserved balance.
-                            dblTotalBalance += dbBalance;
-
                             // Codes 7 and 8 keep their full balance. Every other product has the
                             // trading reserve deducted first, so part of its funds is never
                             // offered for the transfer.
                             if (nProductCode != 7 && nProductCode != 8)
                                 dbBalance = Convert.ToDouble(TradingReserveBlockBalance(dbBalance).ResponseObject);
+
+                            // The total is summed after the reserve is taken off, so the
+                            // sufficiency check uses the same balances that cap each product's
+                            // share.
+                            dblTotalBalance += dbBalance;
 
 
                             // Each entry is laid out by position: [0] product code, [1] balance

@@ -77,6 +77,21 @@ namespace Enterprise.Tests
             Assert.Equal("MF - P22 Fund One", SqlScalar(Om, "SELECT MAX(sDescription) FROM tbl_PGFundAllocationRequest WHERE sTxnRefNo = 'P22REF'"));
         }
 
+        // Product 9 (2500) keeps 500 back: with the MF funds (1000) it can't cover 3400.
+        [Fact]
+        public void RefusesAShortfallThatOnlyTheReserveWouldCover()
+        {
+            const string client = "P22C3";
+            Sql(GenericConfigManager.WEBADMIN_CONN_STRING, "INSERT IGNORE INTO tbl_WAUserMaster (sUserId, sGroupId, bOdinUser, sManagerIP) VALUES (@p0, @p1, TRUE, '127.0.0.22')", client, Group);
+            Sql(Om, "DELETE FROM tbl_PGFundAllocationRequest WHERE sClientId = @p0; CALL stp_PGInsertFundAllocationRequest(8, @p0, 100000, 'P22OPEN', 'MF', '', @p1);" +
+                "CALL stp_PGInsertFundAllocationRequest(9, @p0, 250000, 'P22OPEN', 'MF', '', @p1)", client, Group);
+            Sql(Pg, "INSERT IGNORE INTO tbl_PGProductMaster VALUES (9, 'Currency'); INSERT IGNORE INTO tbl_FundAllocConfigAllowedProducts VALUES (@p0, 9)", client);
+            Part005MastersTests.SetSetting("RESERVE_BLOCK_FROM_ALLOCATION_FUND_SETTINGS_ABSOLUTE", "500");
+            Part005MastersTests.SetSetting("RESERVE_BLOCK_FROM_ALLOCATION_FUND_SETTINGS_PERCENTAGE", "");
+            TransactionDetails order = new TransactionDetails { AMCCode = Amc, SchemeCode = Fund1.ToString(), Amount = 3400 };
+            Assert.Equal(MsgManager.GetMsgCodeValue("MF123"), MFManager.PGRMSFundTransfer("P22RES", order, new User(client, Group), "7", false).Messages.Single());
+        }
+
         [Fact]
         public void ListsAProfileTemplatesColumnsInTheirOrder()
         {
