@@ -53,7 +53,7 @@ namespace LORVETRO.MutualFundBL
                         isValid = false;
                         message.Add("Page No should be numeric");
                     }
-                    else if (Convert.ToInt32(strPageNo) <= 0)
+                    else if (Convert.ToInt64(strPageNo) <= 0)
                     {
                         isValid = false;
                         message.Add("Page No should be greater than 0");
@@ -76,7 +76,7 @@ namespace LORVETRO.MutualFundBL
                         isValid = false;
                         message.Add("No.Of record Per Page should be numeric");
                     }
-                    else if (Convert.ToInt32(strNoOfRecordPerPage) <= 0)
+                    else if (Convert.ToInt64(strNoOfRecordPerPage) <= 0)
                     {
                         isValid = false;
                         message.Add("No.Of record Per Page should be greater than 0");
@@ -92,7 +92,7 @@ namespace LORVETRO.MutualFundBL
             }
             catch (Exception ex)
             {
-                // If a conversion throws, such as for a value too large for an int, the error is
+                // If a conversion throws, such as for a value too large for a long, the error is
                 // logged and the messages gathered so far are returned, with isValid left as it
                 // was at that point.
                 ErrorLog.WriteLog("MFRestAPIValidation.cs", "MFSystematicOrderBookValidation", ex.ToString());

@@ -180,6 +180,8 @@ namespace Enterprise.Tests
                 "From Date should not be greater than Current Date", "Page No is not provided");
             Bad(v => v.MFSystematicOrderBookDetailValidation(Query(new { SIPRegNo = "AB", PageNo = "x" }), amcs),
                 "SIP Registration No should be numeric", "Page No should be numeric");
+            Bad(v => v.MFSystematicOrderBookDetailValidation(Query(new { SIPRegNo = "12345", PageNo = "3000000000", NoOfRecordPerPage = "3000000000" }), amcs),
+                "Page No out of Value", "No.Of record Per Page out of Value");
         }
 
         [Fact]
