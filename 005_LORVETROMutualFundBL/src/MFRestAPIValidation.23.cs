@@ -264,7 +264,13 @@ namespace LORVETRO.MutualFundBL
                     isValid = false;
                     lstOut.Add("NO. Of Transfer not greater than " + Convert.ToString(999999));
                 }
-                else if (!string.IsNullOrEmpty(strAmount))
+
+                if (string.IsNullOrEmpty(strAmount))
+                {
+                    isValid = false;
+                    lstOut.Add("Amount is not provided");
+                }
+                else
                 {
                     // IsPrice runs first so that the Convert calls below only ever see text that
                     // has already passed the format check.

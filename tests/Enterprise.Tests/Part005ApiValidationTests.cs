@@ -132,6 +132,7 @@ namespace Enterprise.Tests
                 "Mandate type should be N", "SIP Start Date should be between 1 to 31", "Frequency should be F or W or M or Q or H or A");
             Bad(v => v.MFSWPOrderValidation(Query(Swp("1000", "10")), schemes, amcs), "Either Amount or Unit is Required if order type SWP");
             Bad(v => v.MFSTPOrderValidation(Query(Stp("0")), schemes, amcs), "Amount should be greater than 0");
+            Bad(v => v.MFSTPOrderValidation(Query(Stp("")), schemes, amcs), "Amount is not provided");
             Bad(v => v.MFSwitchOrderEntryValidation(Query(Switch("abc")), schemes, amcs), "Amount should be Numeric");
         }
 
