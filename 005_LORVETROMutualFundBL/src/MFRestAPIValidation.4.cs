@@ -81,16 +81,24 @@ namespace LORVETRO.MutualFundBL
                 // scheme type, option type and scheme code.
                 if (intAMCCode != -1)
                 {
-                    if (strAMCCode.Length > 15)
+                    if (strAMCCode == null)
                     {
                         isValid = false;
-                        errors.Add("AMC Code contains more than " + 15 + " characters.");
+                        errors.Add("AMC Code is not provided.");
                     }
-
-                    if (!MFCommonMethods.ContainSpecialCharacters(strAMCCode, "N"))
+                    else
                     {
-                        isValid = false;
-                        errors.Add("AMC Code contains invalid characters.");
+                        if (strAMCCode.Length > 15)
+                        {
+                            isValid = false;
+                            errors.Add("AMC Code contains more than " + 15 + " characters.");
+                        }
+
+                        if (!MFCommonMethods.ContainSpecialCharacters(strAMCCode, "N"))
+                        {
+                            isValid = false;
+                            errors.Add("AMC Code contains invalid characters.");
+                        }
                     }
                 }
 
