@@ -184,7 +184,7 @@ namespace LORVETRO.MutualFundBL
                         isValid = false;
                         Messages.Add("Page No should be numeric");
                     }
-                    else if (Convert.ToInt32(strPageNo) <= 0)
+                    else if (Convert.ToInt64(strPageNo) <= 0)
                     {
                         isValid = false;
                         Messages.Add("Page No should be greater than 0");
@@ -205,7 +205,7 @@ namespace LORVETRO.MutualFundBL
                         isValid = false;
                         Messages.Add("No.Of record Per Page should be numeric");
                     }
-                    else if (Convert.ToInt32(strNoOfRecordPerPage) <= 0)
+                    else if (Convert.ToInt64(strNoOfRecordPerPage) <= 0)
                     {
                         isValid = false;
                         Messages.Add("No.Of record Per Page should be greater than 0");

@@ -183,6 +183,8 @@ namespace Enterprise.Tests
                 "SIP Registration No should be numeric", "Page No should be numeric");
             Bad(v => v.MFSystematicOrderBookDetailValidation(Query(new { SIPRegNo = "12345", PageNo = "3000000000", NoOfRecordPerPage = "3000000000" }), amcs),
                 "Page No out of Value", "No.Of record Per Page out of Value");
+            Bad(v => v.MFGetOrderBookValidation(Query(new { ExchangeCode = "0", AMCCode = "0", TransactionType = "P", OrderStatus = "0", FromDate = Day(-10), ToDate = Day(-1),
+                PageNo = "3000000000" }), amcs, "HISTORIC"), "Page No out of Value");
         }
 
         [Fact]
