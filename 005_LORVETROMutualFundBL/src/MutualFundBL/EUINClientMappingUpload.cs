@@ -270,9 +270,19 @@ namespace MutualFundBL
                 }
                 catch (Exception Ex)
                 {
-                    // The exception is only logged. dsResponse stays empty, so the caller counts
-                    // no failures from this step.
+                    // The exception is logged and every row sent to the procedure is added to
+                    // dtUploadResult, so the caller counts them as failures.
                     ErrorLog.WriteLog("EUINClientMappingUpload.cs", "EUINClientMapping", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, Ex);
+                    foreach (DataRow drFailed in dtTest.Rows)
+                    {
+                        DataRow drResult = dtUploadResult.NewRow();
+                        for (int i = 0; i < 7; i++)
+                        {
+                            drResult[i] = drFailed[i];
+                        }
+                        drResult["ErrorMessage"] = MsgManager.GetMsgCodeValue("WAMF64");
+                        dtUploadResult.Rows.Add(drResult);
+                    }
                 }
             }
             return dsResponse;
