@@ -104,7 +104,7 @@ namespace LORVETRO.MutualFundBL
             // The auto-increment ID (1, 2, 3...) gives each parsed row a key, so an invalid row
             // can be found and removed from the copy in dtImportData. It comes after TransactionId
             // and is neither length-checked nor bulk-copied.
-            DataColumn colID = new DataColumn("ID", System.Type.GetType("System.Int16"));
+            DataColumn colID = new DataColumn("ID", System.Type.GetType("System.Int32"));
             colID.AutoIncrement = true;
             colID.AutoIncrementSeed = 1;
             dtBSEColumns.Columns.Add(colID);
@@ -231,7 +231,7 @@ namespace LORVETRO.MutualFundBL
                 // scheme master. Each one is logged and counted as failed.
                 DataSet dsData = dbWebAdmin.ExecuteDataSet("stp_MFImportNAVBSE", strIDForImport);
 
-                objGenRes.TotalRecords = intRowNo;
+                objGenRes.TotalRecords = intRowNo - intInvbalidEntries;
                 if (dsData != null && dsData.Tables.Count > 0)
                 {
                     foreach (DataRow drDetails in dsData.Tables[0].Rows)
@@ -253,7 +253,7 @@ namespace LORVETRO.MutualFundBL
             }
 
             // Rows rejected for length are added to both totals. For example, 100 counted lines, 3
-            // rejected rows and 2 unmatched rows give Total 103, Failed 5 and Success 98.
+            // rejected rows and 2 unmatched rows give Total 100, Failed 5 and Success 95.
             objGenRes.TotalRecords = objGenRes.TotalRecords + intInvbalidEntries;
             objGenRes.FailedRecords = objGenRes.FailedRecords + intInvbalidEntries;
             objGenRes.SucessRecords = objGenRes.TotalRecords - objGenRes.FailedRecords;
@@ -285,7 +285,7 @@ namespace LORVETRO.MutualFundBL
             dtNSEColumns.Columns.Add("NAVvalue", typeof(String));
             dtNSEColumns.Columns.Add("TransactionId", typeof(String));
 
-            DataColumn colID = new DataColumn("ID", System.Type.GetType("System.Int16"));
+            DataColumn colID = new DataColumn("ID", System.Type.GetType("System.Int32"));
             colID.AutoIncrement = true;
             colID.AutoIncrementSeed = 1;
             dtNSEColumns.Columns.Add(colID);
@@ -394,7 +394,7 @@ namespace LORVETRO.MutualFundBL
                 // the scheme master. They are logged and counted as failed.
                 DataSet dsData = dbWebAdmin.ExecuteDataSet("stp_MFImportNAVNSE", strIDForImport);
 
-                objGenRes.TotalRecords = intRowNo;
+                objGenRes.TotalRecords = intRowNo - intInvbalidEntries;
                 if (dsData != null && dsData.Tables.Count > 0)
                 {
                     foreach (DataRow drDetails in dsData.Tables[0].Rows)
@@ -1032,7 +1032,7 @@ namespace LORVETRO.MutualFundBL
                 sbImportLog.Append("\r\n -  - " + MsgManager.GetMsgCodeValue("WAMF84"));
                 ErrorLog.WriteUploadFileLog(strErrorLogFileName, sbImportLog.ToString());
             }
-            if (intSuccessRows == intTotalRows)
+            if (intSuccessRows == intTotalRows && intFailedRows == 0)
             {
                 objGenRes.ResponseStatus = true;
             }
