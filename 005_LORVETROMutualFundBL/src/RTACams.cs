@@ -105,7 +105,7 @@ namespace LORVETRO.MutualFundBL
             string strUnicodeRemark = string.Empty;
             if (!string.IsNullOrEmpty(ExportTrans.DOB))
                 ExportTrans.DOB = MFCommonMethods.ConvertToDateTime(ExportTrans.DOB).ToString("dd/MM/yyyy");
-            if (ExportTrans.DOB == "01011900")
+            if (ExportTrans.DOB == "01/01/1900")
                 ExportTrans.DOB = "";
             // When the setting is ON, the order's own timestamp is used. Otherwise the export time
             // is used. The dBase date goes out as MM/dd/yyyy, while the remark uses ddMMyyyy.
@@ -436,7 +436,7 @@ namespace LORVETRO.MutualFundBL
             if (ExportTrans.ECSNO.Length > 0)
                 strSQL.Append(" " + AddValues(cmdExportData, ExportTrans.ECSNO) + ",");
             strSQL.Append(" " + AddValues(cmdExportData, ExportTrans.BANKCODE) + ",");
-            if (ExportTrans.AltFolio.Trim().Length > 0)
+            if (ExportTrans.AltFolio.Length > 0)
             {
                 strSQL.Append(" " + AddValues(cmdExportData, ExportTrans.AltFolio) + ",");
             }
