@@ -275,19 +275,19 @@ namespace LORVETRO.MutualFundBL
             {
                 strInsertExportTransaction.Append(",REG_DATE");
             }
-            if (ExportTrans.FirstHolderMIN.Length > 0)
+            if (ExportTrans.FirstHolderMIN.Trim().Length > 0)
             {
                 strInsertExportTransaction.Append(",FH_MIN");
             }
-            if (ExportTrans.SecondHolderMIN.Length > 0)
+            if (ExportTrans.SecondHolderMIN.Trim().Length > 0)
             {
                 strInsertExportTransaction.Append(",JH1_MIN");
             }
-            if (ExportTrans.ThirdHolderMIN.Length > 0)
+            if (ExportTrans.ThirdHolderMIN.Trim().Length > 0)
             {
                 strInsertExportTransaction.Append(",JH2_MIN");
             }
-            if (ExportTrans.GuradianMIN.Length > 0)
+            if (ExportTrans.GuradianMIN.Trim().Length > 0)
             {
                 strInsertExportTransaction.Append(",GH_MIN");
             }
@@ -402,7 +402,7 @@ namespace LORVETRO.MutualFundBL
                 strInsertExportTransaction.Append("" + FormatSqlNumber(ExportTrans.ECSNO) + ",");
             }
             strInsertExportTransaction.Append("'" + EscapeSqlValue(ExportTrans.BANKCODE) + "',");
-            if (ExportTrans.AltFolio.Length > 0)
+            if (ExportTrans.AltFolio.Trim().Length > 0)
             {
                 strInsertExportTransaction.Append("'" + EscapeSqlValue(ExportTrans.AltFolio) + "',");
             }
