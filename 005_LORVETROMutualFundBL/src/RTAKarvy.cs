@@ -410,7 +410,7 @@ namespace LORVETRO.MutualFundBL
                 ExportTrans.DOB = MFCommonMethods.ConvertToDateTime(ExportTrans.DOB).ToString("MM/dd/yyyy");
             }
 
-            if (ExportTrans.DOB == "01011900")
+            if (ExportTrans.DOB == "01/01/1900")
             {
                 ExportTrans.DOB = "";
             }
@@ -861,7 +861,7 @@ namespace LORVETRO.MutualFundBL
                 strNomineeName = ExportTrans.NomineeName;
             }
             strInsert.Append(" '" + EscapeLiteral(strNomineeName) + "'," + "'" + EscapeLiteral(ExportTrans.NomineeRelation) + "'," +
- "'" + drExportTransaction["sKYC"].ToString() + "',");
+ "'" + ExportTrans.KYCFlag.ToUpper() + "',");
 
             ExportTrans.LOG_PE = string.Empty;
 
@@ -1197,7 +1197,7 @@ namespace LORVETRO.MutualFundBL
  "'" + strSIPStartdate + "'," +
  "'" + ExportTrans.EndDate + "'," +
                         ExportTrans.NoOfInstalments + "," +
- "" + ExportTrans.sAmount + "," + "'" + ExportTrans.BrokerCode + "',");
+ "" + (ExportTrans.sAmount.Length > 0 ? ExportTrans.sAmount : "NULL") + "," + "'" + ExportTrans.BrokerCode + "',");
                         sbTempMIS.Append(" '" + ExportTrans.SIPRefNo + "'," + "'" + ExportTrans.ApplicationNo + "'," + "'" + EscapeLiteral(ExportTrans.DEPTBank) + "'," + "'" + ExportTrans.TransDate + "'," + "'" + MFCommonMethods.GetOptionExportValue(ExportTrans.Option) + "')");
                     }
                     else if (strExportTransactionType == "STP" && ExportTrans.TransactionType == "SO")
@@ -1214,7 +1214,7 @@ namespace LORVETRO.MutualFundBL
  "'" + strSIPStartdate + "'," +
  "'" + ExportTrans.EndDate + "'," +
                         ExportTrans.NoOfInstalments + "," +
- "" + ExportTrans.sAmount + "," + "'" + ExportTrans.BrokerCode + "',");
+ "" + (ExportTrans.sAmount.Length > 0 ? ExportTrans.sAmount : "NULL") + "," + "'" + ExportTrans.BrokerCode + "',");
                         sbTempMIS.Append(" '" + ExportTrans.SIPRefNo + "'," + "'" + ExportTrans.ApplicationNo + "'," + "'" + EscapeLiteral(ExportTrans.DEPTBank) + "'," + "'" + ExportTrans.TransDate + "'," + "'" + MFCommonMethods.GetOptionExportValue(ExportTrans.Option) + "')");
                     }
 
