@@ -127,8 +127,8 @@ namespace LORVETRO.MutualFundBL
                 ExportTrans.DOB = MFCommonMethods.ConvertToDateTime(ExportTrans.DOB).ToString("dd/MM/yyyy");
             }
 
-            // A DOB of 01011900 is treated as no date and written as blank.
-            if (ExportTrans.DOB == "01011900")
+            // A DOB of 01/01/1900 is treated as no date and written as blank.
+            if (ExportTrans.DOB == "01/01/1900")
             {
                 ExportTrans.DOB = "";
             }
@@ -297,19 +297,19 @@ namespace LORVETRO.MutualFundBL
                 sbFile.Append(",REG_DATE");
             }
 
-            if (ExportTrans.FirstHolderMIN.Length > 0)
+            if (ExportTrans.FirstHolderMIN.Trim().Length > 0)
             {
                 sbFile.Append(",FH_MIN");
             }
-            if (ExportTrans.SecondHolderMIN.Length > 0)
+            if (ExportTrans.SecondHolderMIN.Trim().Length > 0)
             {
                 sbFile.Append(",JH1_MIN");
             }
-            if (ExportTrans.ThirdHolderMIN.Length > 0)
+            if (ExportTrans.ThirdHolderMIN.Trim().Length > 0)
             {
                 sbFile.Append(",JH2_MIN");
             }
-            if (ExportTrans.GuradianMIN.Length > 0)
+            if (ExportTrans.GuradianMIN.Trim().Length > 0)
             {
                 sbFile.Append(",GH_MIN");
             }
@@ -466,7 +466,7 @@ namespace LORVETRO.MutualFundBL
 
             sbFile.Append(" '" + EscapeValue(ExportTrans.BANKCODE) + "',");
 
-            if (ExportTrans.AltFolio.Length > 0)
+            if (ExportTrans.AltFolio.Trim().Length > 0)
             {
                 sbFile.Append(" '" + EscapeValue(ExportTrans.AltFolio) + "',");
             }
@@ -548,7 +548,7 @@ namespace LORVETRO.MutualFundBL
             }
 
             // The IFSC fills both NEFT_CD and RTGS_CD. DP_ID is always blank.
-            sbFile.Append(",'" + EscapeValue(ExportTrans.IFSC) + "','" + EscapeValue(ExportTrans.IFSC) + "','" + EscapeValue(mobileNo) + "', '', '" + EscapeValue(ExportTrans.ClientId) + "','" + EscapeValue(drExportTransaction["sKYC"].ToString()) + "'");
+            sbFile.Append(",'" + EscapeValue(ExportTrans.IFSC) + "','" + EscapeValue(ExportTrans.IFSC) + "','" + EscapeValue(mobileNo) + "', '', '" + EscapeValue(ExportTrans.ClientId) + "','" + EscapeValue(ExportTrans.KYCFlag.ToUpper().Trim()) + "'");
 
 
             sbFile.Append(")");
