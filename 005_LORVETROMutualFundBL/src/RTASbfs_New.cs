@@ -95,9 +95,8 @@ namespace LORVETRO.MutualFundBL
                 ExportTrans.DOB = MFCommonMethods.ConvertToDateTime(ExportTrans.DOB).ToString("dd/MM/yyyy");
             }
 
-            // Compared against "01011900", but the conversion above produces "dd/MM/yyyy" text
-            // with slashes, so a converted 1900 date stays "01/01/1900".
-            if (ExportTrans.DOB == "01011900")
+            // A DOB of 01/01/1900 is treated as no date and written as blank.
+            if (ExportTrans.DOB == "01/01/1900")
             {
                 ExportTrans.DOB = "";
             }
@@ -277,7 +276,7 @@ namespace LORVETRO.MutualFundBL
 
             sb.Append("BANK_CODE,");
 
-            if (ExportTrans.AltFolio.Length > 0)
+            if (ExportTrans.AltFolio.Trim().Length > 0)
             {
                 sb.Append("ALT_FOLIO,");
             }
