@@ -32,9 +32,10 @@ namespace LORVETRO.MutualFundBL
                     string strSourcePath = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                     string strDestPath = string.Empty;
                     if (MFConfigManager.MF_SCHEDULER_ROOT_FOLDER.EndsWith("\\") == false) { strSourcePath = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER + "\\"; }
+                    strDestPath = strSourcePath;
                     strSourcePath = strSourcePath + "Import\\";
-                    // strDestPath starts empty, so the working copies land under a Temp folder
-                    // relative to the process's current directory, not under the scheduler root.
+                    // strDestPath starts at the scheduler root, so the working copies land under a
+                    // Temp folder there.
                     strDestPath = strDestPath + "Temp\\";
                     
 
