@@ -82,10 +82,9 @@ namespace LORVETRO.MutualFundBL
                                     // check and the filters index all five.
                                     if (dsFilterNCT.Tables[0].Rows.Count > 0 || dsFilterNCT.Tables[1].Rows.Count > 0 || dsFilterNCT.Tables[2].Rows.Count > 0 || dsFilterNCT.Tables[3].Rows.Count > 0 || dsFilterNCT.Tables[4].Rows.Count > 0)
                                     {
-                                        // The format check runs against the unfiltered dataset, so
-                                        // for CAMS another fund house's dividend or bank rows can
-                                        // let this one through.
-                                        if (CheckFormatAvailability(strRTACode, dsExportNCT) == true)
+                                        // The format check runs against this fund house's filtered
+                                        // rows only.
+                                        if (CheckFormatAvailability(strRTACode, dsFilterNCT) == true)
                                         {
                                             strExcelFilePath = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                                             if (MFConfigManager.MF_SCHEDULER_ROOT_FOLDER.EndsWith("\\") == false)
@@ -274,11 +273,10 @@ namespace LORVETRO.MutualFundBL
             GenericResponse objGenericResponse = new GenericResponse();
             //Create the RTA object
             RTA objRTA = RTA.CreateRTAObject(strRTACode);
-            // This dereferences objRTA before the null check below, so a null from CreateRTAObject
-            // throws here and the else branch is never reached.
-            objRTA.RTACode = strRTACode;
+            // The RTA code is set only once the object has been created.
             if (objRTA != null)
             {
+                objRTA.RTACode = strRTACode;
                 objRTA.NCTFileName = strExcelFileName;
                 objRTA.NCTFilePath = strExcelFilePath;
                 // The strExcelFilePath argument is the full .xls path and strReportFile is the log
