@@ -147,6 +147,10 @@ namespace LORVETRO.MutualFundBL
                 {
                     strNSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER + "\\";
                 }
+                else
+                {
+                    strNSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
+                }
 
                 strNSEFolder += "NSE\\";
                 strPathSchemeMaster = strNSEFolder + "SchemeMaster\\";
@@ -274,7 +278,7 @@ namespace LORVETRO.MutualFundBL
             string[] strFiles = null;
             try
             {
-                string strNSEFolder = string.Empty;
+                string strNSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 string strNSEFilesFolder = string.Empty;
 
                 if (!MFConfigManager.MF_SCHEDULER_ROOT_FOLDER.EndsWith("\\"))
@@ -424,7 +428,7 @@ namespace LORVETRO.MutualFundBL
             GenericResponse objResponse = null;
             try
             {
-                string strNSEFolder = string.Empty;
+                string strNSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 string strNSEFilesFolder = string.Empty;                
                 string strTimestamp = string.Empty;
                 // Rows rejected by the length check are counted here and later added to both the
@@ -465,10 +469,9 @@ namespace LORVETRO.MutualFundBL
                             intInvalidRecords = 0;
                             sbErrors = new StringBuilder();
 
-                            // The reader is closed only on the normal path. If parsing throws, the
-                            // file stays open until collected, and the later File.Move can fail on
-                            // it.
-                            StreamReader strFilereader = new StreamReader(strFilePath);
+                            // The file is read into memory first, so it is not held open while
+                            // parsing and the later File.Move is not blocked by it.
+                            StreamReader strFilereader = new StreamReader(new MemoryStream(File.ReadAllBytes(strFilePath)));
                             strTimestamp = DateTime.Now.ToString("ddMMMyyyy") + DateTime.Now.ToString("HHmmss");
 
                             DataRow dtrow = null;
@@ -507,11 +510,10 @@ namespace LORVETRO.MutualFundBL
                                         dtRedemption.Columns.Add(new DataColumn("SIPTrancheNumber", typeof(string)));
                                         dtRedemption.Columns.Add(new DataColumn("sTransactionType", typeof(string)));
                                         dtRedemption.Columns.Add(new DataColumn("sTransactionNo", typeof(string)));
-                                        // The ID column is Int16 and auto-numbered from 1. It
+                                        // The ID column is Int32 and auto-numbered from 1. It
                                         // identifies each row in the copy so that invalid rows can
-                                        // be removed. A file with more than 32767 data rows
-                                        // overflows it and throws.
-                                        DataColumn column = new DataColumn("ID", System.Type.GetType("System.Int16"));
+                                        // be removed.
+                                        DataColumn column = new DataColumn("ID", System.Type.GetType("System.Int32"));
                                         column.AutoIncrement = true;
                                         column.AutoIncrementSeed = 1;
                                         dtRedemption.Columns.Add(column);
@@ -631,11 +633,11 @@ namespace LORVETRO.MutualFundBL
                                 bulkCopy.ColumnMappings.Add(32, "NAV");
                                 bulkCopy.ColumnMappings.Add(33, "Quantity");
                                 bulkCopy.ColumnMappings.Add(34, "Amount");
-                                bulkCopy.ColumnMappings.Add(35, "SIPRegistrationNunber");
-                                bulkCopy.ColumnMappings.Add(36, "SIPTrancheNumber");
-                                bulkCopy.ColumnMappings.Add(37, "EntryExitload");
-                                bulkCopy.ColumnMappings.Add(38, "SecurityTransactionTax");
-                                bulkCopy.ColumnMappings.Add(39, "TDS");
+                                bulkCopy.ColumnMappings.Add(35, "EntryExitload");
+                                bulkCopy.ColumnMappings.Add(36, "SecurityTransactionTax");
+                                bulkCopy.ColumnMappings.Add(37, "TDS");
+                                bulkCopy.ColumnMappings.Add(38, "SIPRegistrationNunber");
+                                bulkCopy.ColumnMappings.Add(39, "SIPTrancheNumber");
                                 bulkCopy.ColumnMappings.Add(40, "sTransactionType");
                                 bulkCopy.ColumnMappings.Add(41, "sTransactionNo");
 
@@ -761,7 +763,7 @@ namespace LORVETRO.MutualFundBL
             GenericResponse objResponse = null;
             try
             {
-                string strNSEFolder = string.Empty;
+                string strNSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 string strNSEFilesFolder = string.Empty;
                 string strTimestamp = string.Empty;
                 int intInvalidRecords = 0;
@@ -797,7 +799,7 @@ namespace LORVETRO.MutualFundBL
 
                             // The same header-then-rows parsing as the redemption success import,
                             // with 30 fields per line.
-                            StreamReader strFilereader = new StreamReader(strFilePath);
+                            StreamReader strFilereader = new StreamReader(new MemoryStream(File.ReadAllBytes(strFilePath)));
                             strTimestamp = DateTime.Now.ToString("ddMMMyyyy") + DateTime.Now.ToString("HHmmss");
 
                             DataRow dtrow = null;
@@ -824,7 +826,7 @@ namespace LORVETRO.MutualFundBL
                                         // ordinals 30 to 32. ID is not mapped below.
                                         dtRedemption.Columns.Add(new DataColumn("TransactionType", typeof(string)));
                                         dtRedemption.Columns.Add(new DataColumn("TransactionNo", typeof(string)));
-                                        DataColumn column = new DataColumn("ID", System.Type.GetType("System.Int16"));
+                                        DataColumn column = new DataColumn("ID", System.Type.GetType("System.Int32"));
                                         column.AutoIncrement = true;
                                         column.AutoIncrementSeed = 1;
                                         dtRedemption.Columns.Add(column);
@@ -1026,7 +1028,7 @@ namespace LORVETRO.MutualFundBL
             GenericResponse objResponse = null;
             try
             {
-                string strNSEFolder = string.Empty;
+                string strNSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 string strNSEFilesFolder = string.Empty;                
                 string strTimestamp = string.Empty;
                 int intInvalidRecords = 0;
@@ -1060,7 +1062,7 @@ namespace LORVETRO.MutualFundBL
                             intInvalidRecords = 0;
                             sbErrors = new StringBuilder();
 
-                            StreamReader strFilereader = new StreamReader(strFilePath);
+                            StreamReader strFilereader = new StreamReader(new MemoryStream(File.ReadAllBytes(strFilePath)));
                             strTimestamp = DateTime.Now.ToString("ddMMMyyyy") + DateTime.Now.ToString("HHmmss");
 
                             DataRow dtrow = null;
@@ -1088,7 +1090,7 @@ namespace LORVETRO.MutualFundBL
 
                                         dtAllotment.Columns.Add(new DataColumn("sTransactionType", typeof(string)));
                                         dtAllotment.Columns.Add(new DataColumn("sTransactionNo", typeof(string)));
-                                        DataColumn column = new DataColumn("ID", System.Type.GetType("System.Int16"));
+                                        DataColumn column = new DataColumn("ID", System.Type.GetType("System.Int32"));
                                         column.AutoIncrement = true;
                                         column.AutoIncrementSeed = 1;
                                         dtAllotment.Columns.Add(column);
@@ -1301,7 +1303,7 @@ namespace LORVETRO.MutualFundBL
             GenericResponse objResponse = null;
             try
             {
-                string strNSEFolder = string.Empty;
+                string strNSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 string strNSEFilesFolder = string.Empty;
                 string strTimestamp = string.Empty;
                 int intInvalidRecords = 0;
@@ -1338,7 +1340,7 @@ namespace LORVETRO.MutualFundBL
                             intInvalidRecords = 0;
                             sbErrors = new StringBuilder();
 
-                            StreamReader strFilereader = new StreamReader(strFilePath);
+                            StreamReader strFilereader = new StreamReader(new MemoryStream(File.ReadAllBytes(strFilePath)));
                             strTimestamp = DateTime.Now.ToString("ddMMMyyyy") + DateTime.Now.ToString("HHmmss");
 
                             DataRow dtrow = null;
@@ -1364,7 +1366,7 @@ namespace LORVETRO.MutualFundBL
                                     {
                                         for (int intCol = 0; intCol < intTotalCols; intCol++)
                                             dtAllotment.Columns.Add(new DataColumn(strNewColumns[intCol].ToString(), typeof(string)));
-                                        DataColumn column = new DataColumn("ID", System.Type.GetType("System.Int16"));
+                                        DataColumn column = new DataColumn("ID", System.Type.GetType("System.Int32"));
                                         column.AutoIncrement = true;
                                         column.AutoIncrementSeed = 1;
                                         dtAllotment.Columns.Add(column);
@@ -1682,7 +1684,7 @@ namespace LORVETRO.MutualFundBL
             GenericResponse objResponseReject = null;
             try
             {
-                string strNSEFolder = string.Empty;
+                string strNSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 string strNSEFilesFolder = string.Empty;
                 string strTimestamp = string.Empty;
                 int intInvalidRecords =0;                
@@ -1715,7 +1717,7 @@ namespace LORVETRO.MutualFundBL
                             intInvalidRecords = 0;                            
                             sbErrors = new StringBuilder();
 
-                            StreamReader strFilereader = new StreamReader(strFilePath);
+                            StreamReader strFilereader = new StreamReader(new MemoryStream(File.ReadAllBytes(strFilePath)));
                             strTimestamp = DateTime.Now.ToString("ddMMMyyyy") + DateTime.Now.ToString("HHmmss");
 
                             DataRow dtrow = null;
@@ -1742,7 +1744,7 @@ namespace LORVETRO.MutualFundBL
                                         for (int intCol = 0; intCol < strNewColumns.Length; intCol++)
                                             dtImportTrans.Columns.Add(new DataColumn(intCol.ToString(), typeof(string)));
                                         dtImportTrans.Columns.Add(new DataColumn("sTransactionNo", typeof(string)));
-                                        DataColumn column = new DataColumn("ID", System.Type.GetType("System.Int16"));
+                                        DataColumn column = new DataColumn("ID", System.Type.GetType("System.Int32"));
                                         column.AutoIncrement = true;
                                         column.AutoIncrementSeed = 1;
                                         dtImportTrans.Columns.Add(column);
@@ -2178,6 +2180,10 @@ namespace LORVETRO.MutualFundBL
                         if (!MFConfigManager.MF_SCHEDULER_ROOT_FOLDER.EndsWith("\\"))
                         {
                             strPath = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER + "\\";
+                        }
+                        else
+                        {
+                            strPath = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                         }
                         strPath += "NSE\\";
                         strPath += "Export Transaction" + "\\";

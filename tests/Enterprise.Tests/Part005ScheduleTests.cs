@@ -176,6 +176,16 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void ExportsNseOrdersUnderASchedulerRootThatEndsWithABackslash()
+        {
+            SetFunds(100000, Client, Group);
+            int nse = Place(NewOrder("P", Fund2, 7000, 2), "I15 NSE root");
+            Part005MastersTests.SetSetting("MF_SCHEDULER_ROOT_FOLDER", Root + "\\");
+            GenericResponse file = ScheduleNSE.ExportNSETransaction(Mf, "", false, 0, false);
+            Assert.Contains(Lines("NSE", "Export Transaction", file.ResponseString), l => l.StartsWith(nse + ","));
+        }
+
+        [Fact]
         public void ImportsABseSchemeFileDroppedInItsFolderAndMailsTheResult()
         {
             BcpOnPath();
