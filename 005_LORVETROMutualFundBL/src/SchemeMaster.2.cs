@@ -76,8 +76,8 @@ namespace LORVETRO.MutualFundBL
                                 dtUploadFile.Columns.Add(batchId);
 
                                 //Add Autoincrement column
-                                DataColumn IdColumn = new DataColumn("ID", System.Type.GetType("System.Int16"));
-                                // ID is Int16, so it can number at most 32767 rows. Validation
+                                DataColumn IdColumn = new DataColumn("ID", System.Type.GetType("System.Int32"));
+                                // ID is Int32, so it can number at most 2147483647 rows. Validation
                                 // uses it to find a rejected row in the copied table.
                                 IdColumn.AutoIncrement = true;//Set Autoincrement true
                                 IdColumn.AutoIncrementSeed = 1;//Set Begining value
@@ -163,7 +163,7 @@ namespace LORVETRO.MutualFundBL
                                 dtUploadFile.Columns.Add(batchId);
 
                                 //Add Autoincrement column
-                                DataColumn IdColumn = new DataColumn("ID", System.Type.GetType("System.Int16"));
+                                DataColumn IdColumn = new DataColumn("ID", System.Type.GetType("System.Int32"));
                                 IdColumn.AutoIncrement = true;//Set Autoincrement true
                                 IdColumn.AutoIncrementSeed = 1;//Set Begining value
                                 dtUploadFile.Columns.Add(IdColumn);
