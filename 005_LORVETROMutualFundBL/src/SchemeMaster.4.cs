@@ -212,13 +212,21 @@ namespace LORVETRO.MutualFundBL
             DateTime dtLaunchDate = System.DateTime.Now;
             DateTime dtEndDate = System.DateTime.Now;
 
-            // The dates are converted from dd/MM/yyyy before Convert.ToDateTime reads them, and
+            // The dates are converted from dd/MM/yyyy before they are parsed, and
             // each is joined to its time with a space. The result is read with the current
             // culture, so the text from ConvertToNormalDate must suit the server culture.
             if (checkDate == true)
             {
-                dtLaunchDate = Convert.ToDateTime(MFCommonMethods.ConvertToNormalDate(strLaunchDate) + ' ' + strLaunchTime);
-                dtEndDate = Convert.ToDateTime(MFCommonMethods.ConvertToNormalDate(strEndDate) + ' ' + strEndTime);
+                if (!DateTime.TryParse(MFCommonMethods.ConvertToNormalDate(strLaunchDate) + ' ' + strLaunchTime, out dtLaunchDate))
+                {
+                    sbRowDetails.Append("\r\n - " + "Please Enter Start Time in HH:mm format");
+                    isValid = false; checkDate = false;
+                }
+                if (!DateTime.TryParse(MFCommonMethods.ConvertToNormalDate(strEndDate) + ' ' + strEndTime, out dtEndDate))
+                {
+                    sbRowDetails.Append("\r\n - " + "Please Enter End Time in HH:mm format");
+                    isValid = false; checkDate = false;
+                }
             }
 
             // CompareTo(...) < 1 means the end is earlier than or equal to the launch, so the end
@@ -274,7 +282,12 @@ namespace LORVETRO.MutualFundBL
                     // result.
                     if (checkDate == true && strNFOExecDate.Length != 0)
                     {
-                        DateTime dtNFOExecDate = Convert.ToDateTime(MFCommonMethods.ConvertToNormalDate(strNFOExecDate) + ' ' + strNFOExecTime);
+                        DateTime dtNFOExecDate;
+                        if (!DateTime.TryParse(MFCommonMethods.ConvertToNormalDate(strNFOExecDate) + ' ' + strNFOExecTime, out dtNFOExecDate))
+                        {
+                            sbRowDetails.Append("\r\n - " + "Please Enter NFO Execution Time in HH:mm format");
+                            isValid = false; checkDate = false;
+                        }
 
                         // The execution must be strictly after the scheme end date and time; an
                         // equal value is rejected.

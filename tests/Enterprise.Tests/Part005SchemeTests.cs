@@ -144,12 +144,13 @@ namespace Enterprise.Tests
             "SwitchOutFlag SwitchCutoffTime").Split(' ');
 
         // A UTI-format row: the dividend-reinvest flag stands where the creation time would.
-        static string UtiRow(string amcSchemeCode, string name, string amcAmcCode)
+        static string UtiRow(string amcSchemeCode, string name, string amcAmcCode, params string[] more)
         {
             var values = new Dictionary<string, string> { { "AMCSchemeCode", amcSchemeCode }, { "SchemeName", name }, { "AMCCode", amcAmcCode },
                 { "PlanCode", "I12PLAN" }, { "OptionCode", "GR" }, { "SchemeType", "I12SUB" }, { "Status", "1" }, { "CreationDateTime", "Y" },
                 { "LaunchDate", "01/01/2097" }, { "EndDate", "30/11/2097" }, { "TaxSavingFlag", "N" } };
             foreach (string flag in new[] { "PurchaseFlag", "RedeemFlag", "SIPFlag", "SWPFlag", "STPFlag", "SwitchFlag" }) values[flag] = "N";
+            for (int i = 0; i < more.Length; i += 2) values[more[i]] = more[i + 1];
             return string.Join(",", SchemeFields.Select(f => values.ContainsKey(f) ? values[f] : ""));
         }
 
@@ -172,6 +173,13 @@ namespace Enterprise.Tests
             DataSet saved = MFManager.GetSchemeDetails(2, "0", "UTI", "I12U2", "GR", "A", Mf, "").ResponseDataset;
             Assert.Equal("I12 UTI Fund Two", saved.Tables[0].Rows[0]["sSchemeName"]);
             Assert.Equal(new DateTime(2097, 11, 30, 15, 0, 0), saved.Tables[2].Rows[0]["dtEndDate"]);
+            // A time that holds a date too is a row error, not the end of the import.
+            log = Run(new[] { string.Join(",", SchemeFields), UtiRow("I12U4", "I12 UTI Fund Four", utiCode, "StartTime", "01/01/2097 09:00"),
+                UtiRow("I12U5", "I12 UTI Fund Five", utiCode, "NFOFlag", "Y", "NFOExecutionDate", "01/12/2097", "NFOExecutionTime", "01/12/2097 10:00") },
+                (file, name) => new SchemeMaster(Mf).ImportSchemeMaster("UTI", file, "", format, name, Mf, ""), out import);
+            Assert.Equal(new[] { 2, 0, 2 }, Counts(import));
+            Assert.Contains("Please Enter Start Time in HH:mm format", log);
+            Assert.Contains("Please Enter NFO Execution Time in HH:mm format", log);
         }
 
         [Fact]
