@@ -14,8 +14,9 @@ namespace LORVETRO.MutualFundBL
         /// allow flags, frequency lists and dates reach storage in one shared form. strAMCCode
         /// chooses the mapping branch. A code that matches no case leaves all fields as they are,
         /// apart from the scheme code prefix and the dividend declare date reformat done before the
-        /// switch. Each branch expects the string fields it reads to be non-null, because it calls
-        /// ToUpper, Contains, Replace or Length on them directly.
+        /// switch, and the STP starting dates put in their stored form after it. Each branch
+        /// expects the string fields it reads to be non-null, because it calls ToUpper, Contains,
+        /// Replace or Length on them directly.
         /// </summary>
         private void ProcessAMCData(string strAMCCode, string strAMCAMCCode)
         {
@@ -1732,6 +1733,17 @@ namespace LORVETRO.MutualFundBL
 
                     break;
             }
+
+            // Whatever the house, the STP starting dates are stored in the form that ProcessData
+            // gives SIP and SWP dates. Dates a branch has already put in that form stay as they are.
+            if (strSTPMonthlyStartingDate.Length > 0)
+                strSTPMonthlyStartingDate = MFCommonMethods.ExtractDates(strSTPMonthlyStartingDate);
+            if (strSTPQuarterlyStartingDate.Length > 0)
+                strSTPQuarterlyStartingDate = MFCommonMethods.ExtractDates(strSTPQuarterlyStartingDate);
+            if (strSTPWeeklyStartingDate.Length > 0)
+                strSTPWeeklyStartingDate = MFCommonMethods.ExtractDates(strSTPWeeklyStartingDate);
+            if (strSTPFortnightlyStartingDate.Length > 0)
+                strSTPFortnightlyStartingDate = MFCommonMethods.ExtractDates(strSTPFortnightlyStartingDate);
         }
     }
 }

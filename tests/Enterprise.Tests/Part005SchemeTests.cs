@@ -180,6 +180,14 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { 2, 0, 2 }, Counts(import));
             Assert.Contains("Please Enter Start Time in HH:mm format", log);
             Assert.Contains("Please Enter NFO Execution Time in HH:mm format", log);
+            // STP start dates are stored in the form that SIP and SWP dates are, also for a house whose branch leaves them.
+            FreshAmc("TATA", "TATA");
+            File.WriteAllText(format, File.ReadAllText(format).Replace("<C14>-1</C14><UTI>", "<C14>").Replace("</UTI>", "</C14>"));
+            Run(new[] { string.Join(",", SchemeFields), UtiRow("I12T1", "I12 Tata Fund", MFCommonMethods.GetAMCAMCCode("TATA", Mf), "STPFlag", "Y", "STPOutFixAppFlag", "Y", "STPOutCapAppFlag", "N",
+                "STPInFlag", "N", "STPFreq", "M", "STPMonthlyStartingDate", "5 and 20", "STPMonthlyMinAmt", "1000", "STPMonthlyMinPeriod", "6", "STPMinBalAmt", "0") },
+                (file, name) => new SchemeMaster(Mf).ImportSchemeMaster("TATA", file, "", format, name, Mf, ""), out import);
+            Assert.Equal("5|20", SqlScalar(Mf, "SELECT f.sStartDates FROM tbl_MFSchemeFrequency f JOIN tbl_MFSchemeMaster m ON m.nSchemeCode = f.nSchemeCode" +
+                " WHERE m.sAMCCode = 'TATA' AND m.sAMCSchemeCode = 'I12T1' AND f.sTransType = 'STP'"));
         }
 
         [Fact]
