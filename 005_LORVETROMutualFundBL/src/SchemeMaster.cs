@@ -1582,8 +1582,8 @@ namespace LORVETRO.MutualFundBL
 
         /// <summary>
         /// Reads lines from the stream and joins them, with no separator, until the text ends with
-        /// "&lt;/row&gt;". Each extra line adds one level of recursion, so a record that spans many
-        /// lines uses stack in proportion to its line count.
+        /// "&lt;/row&gt;" or the stream ends. Each extra line adds one level of recursion, so a
+        /// record that spans many lines uses stack in proportion to its line count.
         /// </summary>
         private static string ReadStream(string strData, StreamReader srData)
         {
@@ -1595,7 +1595,8 @@ namespace LORVETRO.MutualFundBL
                 // The line ending is dropped by ReadLine and is not put back, so two lines such as
                 // "<row>a" and "b</row>" join as "<row>ab</row>".
                 string data = srData.ReadLine();
-                xmlString = ReadStream(strData + data, srData);
+                if (data != null)
+                    xmlString = ReadStream(strData + data, srData);
             }
             return xmlString;
         }
