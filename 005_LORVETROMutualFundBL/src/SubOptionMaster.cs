@@ -190,11 +190,15 @@ namespace LORVETRO.MutualFundBL
                     continue;
                 }
                 // Only fields 0 to 2 are read; a non-blank line that splits into fewer than three
-                // fields makes the indexing below throw rather than log a row error.
+                // fields has the missing fields treated as empty, so they are logged as row errors.
                 strSplitValues = MFCommonMethods.SplitCsv(strInputLine);
-                strSubOptionCode = strSplitValues[0].Trim();
-                strSubOptionName = strSplitValues[1].Trim();
-                strStatus = strSplitValues[2].Trim();
+                if (strSplitValues.Length < 3)
+                {
+                    Array.Resize(ref strSplitValues, 3);
+                }
+                strSubOptionCode = (strSplitValues[0] ?? string.Empty).Trim();
+                strSubOptionName = (strSplitValues[1] ?? string.Empty).Trim();
+                strStatus = (strSplitValues[2] ?? string.Empty).Trim();
 
                 // All checks on a row run before deciding, so one log entry can list several
                 // problems for the same row.

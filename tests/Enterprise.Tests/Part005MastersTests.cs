@@ -181,6 +181,10 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { 3, 2, 1 }, Counts(import.Item1));
             Assert.Contains(RowFault(3, Msg("WAMF43")), import.Item2);
             Assert.Equal(new[] { "I11SA", "I11SB", "I11SD" }, Column(new SubOptionMaster(Conn).GetSubOptionDetails("", "").ResponseDataset.Tables[0], "sSubOptionCode"));
+            // A line of one field is a row error, not the end of the import.
+            var oneField = Import((csv, log) => new SubOptionMaster(Conn).ImportSubOptionMaster(csv, "SUBOPTION", "", log), "Sub Option Code,Sub Option Name,Status", "I11SE");
+            Assert.Equal(new[] { 1, 0, 1 }, Counts(oneField.Item1));
+            Assert.Contains(RowFault(2, Msg("WAMF46")), oneField.Item2);
         }
 
         [Fact]
