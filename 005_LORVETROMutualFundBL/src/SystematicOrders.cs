@@ -900,29 +900,27 @@ namespace LORVETRO.MutualFundBL
 
                             if (!clsGenericResponse.ResponseStatus)
                             {
-                                // These breaks leave the whole foreach, not one order. A write
-                                // failure, a finished order or any order that is not yet due stops
-                                // processing of every remaining row in this call.
+                                // This break leaves the whole foreach, not one order. A write
+                                // failure stops processing of every remaining row in this call.
                                 break;
                             }
 
                             if (nNoOfRemInstallments == 0)
                             {
-                                break;
+                                continue;
                             }
                         }
                         else
                         {
-                            break;
+                            continue;
                         }
 
                     }
                 }
 
                 clsGenericResponse = new GenericResponse();
-                // The list is read again without the BSE exchange code, so it uses the default
-                // filter, not the BSE one.
-                clsGenericResponse = GetSysInstallmentOrders(strAdminId, strAdminGroupId, strConnectionString);
+                // The list is read again with the BSE exchange code, so it uses the BSE filter.
+                clsGenericResponse = GetSysInstallmentOrders(strAdminId, strAdminGroupId, strConnectionString, (int)Exchange.BSE);
 
             }
 

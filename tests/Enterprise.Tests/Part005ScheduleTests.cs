@@ -258,6 +258,18 @@ namespace Enterprise.Tests
             Assert.Contains("MFSIP: 20|I15C1|I15GRP|SIP|I15 Fund Two|" + DateTime.Today.AddDays(2).ToString("dd/MM/yyyy") + "|", Alerts());
         }
 
+        // A BSE SIP's last instalment doesn't hold up the next SIP's due one.
+        [Fact]
+        public void CountsOffTheBseInstalmentsDueAfterASipsLastOne()
+        {
+            SetFunds(100000, Client, Group);
+            int ending = Offline(() => Sip(Fund1, "I15 BSE ending", 3, "")), next = Offline(() => Sip(Fund1, "I15 BSE next", 3, ""));
+            Sql(Mf, "UPDATE tbl_MFSystematicTransaction SET dtNextTransactionDate = CURDATE(), nRemainingDues = IF(nTransactionNo = @p0, 1, 11)"
+                + " WHERE nTransactionNo IN (@p0, @p1)", ending, next);
+            ScheduleSysOrders.ScheduleBSESystematicOrder(Mf, false);
+            Assert.Equal(new object[] { 0, 10 }, new[] { Value("nRemainingDues", ending, Systematic), Value("nRemainingDues", next, Systematic) });
+        }
+
         [Fact]
         public void ShowsARegisteredSipCancelsOneInstalmentAndStopsIt()
         {
