@@ -1772,8 +1772,8 @@ namespace LORVETRO.MutualFundBL
         /// <summary>
         /// This method reverses an order that was paid through the gateway. It cancels or rejects
         /// the order, then writes refund requests for the amount the client paid. All writes inside
-        /// the try block run under per-database transactions. On any exception they are rolled
-        /// back, the error is logged and false is returned.
+        /// the try block run under per-database transactions. On any exception those not yet
+        /// committed are rolled back, the error is logged and false is returned.
         /// </summary>
         public bool CancelPurchaseOrSIPTransaction(int intMode, string strAdminWAUserId, string strRejectionReason, bool bXPlazaEnabled, string strExchOrderNo, string strBSEUCCMode)
         {
@@ -1931,11 +1931,14 @@ namespace LORVETRO.MutualFundBL
                 // broker clients. The refund rows become visible only after the order itself has
                 // been cancelled or rejected.
                 objCancelTransTran.Commit();
+                objCancelTransTran = null;
                 objPGWTran.Commit();
+                objPGWTran = null;
 
                 if (bBrokerClient)
                 {
                     objBrokingTran.Commit();
+                    objBrokingTran = null;
                 }
 
                 // This runs after all commits and outside any transaction. It only labels the
@@ -1969,10 +1972,12 @@ namespace LORVETRO.MutualFundBL
             {
                 bSuccess = false;
                 LORVETRO.GenericBL.ErrorLog.WriteLog("TransactionDetails.cs", "CancelOrRejectTransaction()", LORVETRO.GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, objException);
-                objCancelTransTran.Rollback();
-                objPGWTran.Rollback();
+                if (objCancelTransTran != null)
+                    objCancelTransTran.Rollback();
+                if (objPGWTran != null)
+                    objPGWTran.Rollback();
 
-                if (bBrokerClient)
+                if (bBrokerClient && objBrokingTran != null)
                 {
                     objBrokingTran.Rollback();
                 }
@@ -2229,9 +2234,9 @@ namespace LORVETRO.MutualFundBL
             {
                 // The registrar code picks which file layout RTA builds.
                 RTA objRTA = RTA.CreateRTAObject(strRTACode);
-                objRTA.RTACode = strRTACode;
                 if (objRTA != null)
                 {
+                    objRTA.RTACode = strRTACode;
                     objRTA.DBFFileName = strDBFFileName;
                     objRTA.DBFFilePath = strDBFFilepath;
                     objRTA.FundFileName = strFundFileName;

@@ -281,5 +281,15 @@ namespace Enterprise.Tests
             Assert.Contains(MsgManager.GetMsgCodeValue("MF149"), response.Messages);
             Assert.DoesNotContain("RTA Code is either invalid or inActive", response.Messages);
         }
+
+        // Orders of a registrar that has no export file layout are not exported.
+        [Fact]
+        public void ExportForARegistrarWithoutAFileLayoutFails()
+        {
+            DataTable orders = new DataTable();
+            orders.Columns.Add("nTransactionNo");
+            orders.Rows.Add("1");
+            Assert.False(new TransactionDetails().ExportTransaction("I14RTA", "", "I14EXPORT", "", "", "", "", "", 0, "7", "", orders, true, "", Mf, "", "", "", "", "", "").ResponseStatus);
+        }
     }
 }
