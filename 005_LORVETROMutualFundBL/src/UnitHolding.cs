@@ -1091,9 +1091,8 @@ namespace LORVETRO.MutualFundBL
                     }
 
 
-                    // This reads row 0 of table 3 before its count is checked, so an empty table 3
-                    // throws for OFFLINE folios too. The value read here is not used afterwards.
-                    string strOnlineValidHoldingMode = dsFolioDetails.Tables[3].Rows[0]["sHoldingMode"].ToString().Trim();
+                    // An empty table 3 gives an empty value here. The value read here is not used afterwards.
+                    string strOnlineValidHoldingMode = dsFolioDetails.Tables[3].Rows.Count > 0 ? dsFolioDetails.Tables[3].Rows[0]["sHoldingMode"].ToString().Trim() : string.Empty;
                     if (strFolioType == "ONLINE")
                     {
                         string strHoldingMode = string.Empty;
