@@ -125,7 +125,7 @@ namespace LORVETRO.MutualFundBL
             StringBuilder strIds = new StringBuilder(string.Empty);
 
 
-            Database dbWebAdmin = DatabaseFactory.CreateDatabase(strConnectionString);
+            Database dbWebAdmin = DatabaseFactory.CreateDatabase(strConnectionString, true);
             DataTable dtUploadResult = new DataTable();
 
 
@@ -241,7 +241,7 @@ namespace LORVETRO.MutualFundBL
             }
 
             // This path covers the case where no database result came back: every row failed
-            // validation so nothing was staged, or the procedure call threw and was only logged.
+            // validation so nothing was staged, or the procedure returned no result set.
             // Only the locally rejected rows are then reported.
             if ((dsResult == null || dsResult.Tables.Count == 0) && (dtUploadResult.Rows.Count > 0))
             {
@@ -366,6 +366,7 @@ namespace LORVETRO.MutualFundBL
                 catch (Exception ex)
                 {
                     GenericBL.ErrorLog.WriteLog("UploadMapping.cs", "UploadTaxStatusMaster", GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+                    throw;
                 }
                 finally
                 {
@@ -461,6 +462,7 @@ namespace LORVETRO.MutualFundBL
                 catch (Exception ex)
                 {
                     GenericBL.ErrorLog.WriteLog("Upload.cs", "UploadTaxStatusMaster", GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+                    throw;
                 }
                 finally
                 {
@@ -557,6 +559,7 @@ namespace LORVETRO.MutualFundBL
                 catch (Exception ex)
                 {
                     GenericBL.ErrorLog.WriteLog("Upload.cs", "UploadTaxStatusMaster", GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+                    throw;
                 }
                 finally
                 {
@@ -650,6 +653,7 @@ namespace LORVETRO.MutualFundBL
                 catch (Exception ex)
                 {
                     GenericBL.ErrorLog.WriteLog("Upload.cs", "UploadTaxStatusMaster", GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+                    throw;
                 }
                 finally
                 {
@@ -743,6 +747,7 @@ namespace LORVETRO.MutualFundBL
                 catch (Exception ex)
                 {
                     GenericBL.ErrorLog.WriteLog("Upload.cs", "UploadTaxStatusMaster", GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+                    throw;
                 }
                 finally
                 {
