@@ -42,6 +42,7 @@ namespace Enterprise.Tests
 
             Assert.True(profiles.ValidateUserProfileName(User, "I12 Growth", "N").ResponseStatus);
             string schemes = profiles.CreateProfileSchemesXML(profiles.GetSchemeList("912101$NSE|912102$BSE|"));
+            Assert.Equal("", profiles.CreateProfileSchemesXML(profiles.GetSchemeList("912101|")));
             Assert.True(profiles.SaveUserProfile(User, "I12 Growth", 'Y', 'N', schemes, 0).ResponseStatus);
             Assert.True(profiles.SaveUserProfile(User, "I12 Debt", 'N', 'N', "", 0).ResponseStatus);
             Assert.False(profiles.ValidateUserProfileName(User, "I12 Growth", "N").ResponseStatus);
