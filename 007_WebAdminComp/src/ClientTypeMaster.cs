@@ -112,6 +112,7 @@ namespace WebAdminComp
 				if (intReturn!=0)
 				{
 					LogWriter.WriteLog("ClientTypeMaster.cs","StrQuery ", strMsg.Trim());
+					return -1;
 				}
 				
 				return flgFlag;
