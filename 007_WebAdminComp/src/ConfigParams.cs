@@ -14,7 +14,7 @@ namespace WebAdminComp
                 _LEGACY_LOGGING = true;
                 try
                 {
-                    _ERRORLOG_PATH = ConfigurationManager.AppSettings["CONST_STR_INETNETLOG"];
+                    _ERRORLOG_PATH = ConfigurationManager.AppSettings["CONST_STR_INETNETLOG"] ?? ConfigurationManager.AppSettings["CONST_STR_LOG"];
                 }
                 catch
                 {
