@@ -42,12 +42,13 @@ namespace WebAdminComp
 
 		public void ParseDPUpload(string strEnteredBy)
 		{
+			StreamReader sr = null;
 			try
 			{
 				htFileFormatData = LoadFormatData();
 				
 				FileStream fr = new FileStream(this.FileName,FileMode.Open);
-				StreamReader sr = new StreamReader(fr);
+				sr = new StreamReader(fr);
 
 				string strLine;
 				string[] strValue = null;
@@ -110,7 +111,7 @@ namespace WebAdminComp
 					
 					// check if row belongs to clients details
 					string st = strValue[Convert.ToInt32(htFileFormatData["DPType"].ToString())-1].Trim();
-					if ((st != strCsvDptypeHeader || st.ToUpper() != strCsvDptypeHeader.ToUpper() || st.ToLower() != strCsvDptypeHeader.ToLower()) && (blnCheck1 == false || blnCheck == false) )
+					if ((st != strCsvDptypeHeader && st.ToUpper() != strCsvDptypeHeader.ToUpper() && st.ToLower() != strCsvDptypeHeader.ToLower()) && (blnCheck1 == false || blnCheck == false) )
 					{
 						blnCheck1 = false;
 						continue;
@@ -458,9 +459,12 @@ namespace WebAdminComp
 			catch(Exception ex)
 			{
 				LogWriter.WriteLog("DPUploadCSV.cs", "Parse DP Upload", ex.Message);
+				LogWriter.WriteLogEndUser(TimeStamp, "Parse DP Upload", "Import stopped: " + ex.Message, strEnteredBy.Trim());
 			}
 			finally
 			{
+				if(sr != null)
+					sr.Close();
 				if(df != null && df.IsConnected )
 					df.CloseConnection();				
 			}

@@ -93,6 +93,19 @@ namespace Enterprise.Tests
             Assert.False(upload.CheckDefaultDP(u3, 1, "Y"));
         }
 
+        [Fact]
+        public void UploadsDPAccountsUnderAHeaderInOtherCase()
+        {
+            string dp = "IN" + Digits(6), ben = Digits(8), admin = NewId("T19A"), u1 = NewId("T19U");
+            User(u1, 'Y', 3);
+            string map = "<DP>" + string.Concat(DPColumns.Select((c, i) => "<" + c + " INDEX=\"" + (i + 1) + "\"/>")) + "</DP>";
+            string file = Files(map, "Dp Type,Dp Id,Dp Name,Exchange,Beneficiary,Client,H1,PAN1,DOB1,G,GPAN,GDOB,H2,PAN2,DOB2,H3,PAN3,DOB3,Status,Default",
+                "NSDL," + dp + ",Upload DP,NSE," + ben + "," + u1 + ",Ravi Kumar,ABCDE1234F,01/02/1980,,,,,,,,,,A,N");
+            var upload = new DPUploadCSV(Conn, file, MapOf(file), "T1");
+            upload.ParseDPUpload(admin);
+            Assert.Equal(new[] { 1, 1, 0 }, Counts(upload));
+        }
+
         static string NsdlLine(string ben, string client, string name, string pan)
         {
             char[] line = new string(' ', 774).ToCharArray();
