@@ -120,6 +120,7 @@ namespace WebAdminComp
                         }
                         else
                         {
+                            intExchgNo = 0;
                             if (strExchange.ToUpper().Trim() == "NSE")
                                 intExchgNo = 1;
                             else if (strExchange.ToUpper().Trim() == "BSE")
