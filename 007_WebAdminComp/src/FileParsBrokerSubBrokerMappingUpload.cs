@@ -35,11 +35,12 @@ namespace WebAdminComp
 
 		public void ParseData(string strEnteredBy)
 		{
+			StreamReader objReader = null;
 			try
 			{
 				htFileFormatData	=	LoadFormatData();
 				FileStream	objFileStream	=	new FileStream(FileName, FileMode.Open);
-				StreamReader objReader		=	new StreamReader(objFileStream);
+				objReader		=	new StreamReader(objFileStream);
 				string strData;
 				string[] strTerminalData=null;
 				bool blFlag=false, blnIsFormatInMemeory=false;
@@ -191,6 +192,12 @@ namespace WebAdminComp
 										SucessRecords=SucessRecords+1;
 									}
 								}
+								else
+								{
+									FailedRecords++;
+									LogWriter.WriteLogEndUser(TimeStamp, "Import Broker/SubBroker Mapping Upload", "For User Id "+strUserId+": Import Failed", strEnteredBy);
+									LogWriter.WriteLog("FileParsBrokerSubBrokerMappingUpload.cs", "stp_InsertUserMappingDetails", strMsgString);
+								}
 							}
 
 						}
@@ -207,6 +214,12 @@ namespace WebAdminComp
 			catch(Exception e)
 			{
 				LogWriter.WriteLog("FileParsBrokerSubBrokerMappingUpload.cs","ParseData",e.Message);
+				LogWriter.WriteLogEndUser(TimeStamp, "Import Broker/SubBroker Mapping Upload", "Import stopped: " + e.Message, strEnteredBy);
+			}
+			finally
+			{
+				if(objReader!=null)
+					objReader.Close();
 			}
 		}
 
