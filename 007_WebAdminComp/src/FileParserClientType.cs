@@ -25,11 +25,13 @@ namespace WebAdminComp
 
         public void ParseData(string strUserId)
         {
+            FileStream stream = null;
+            StreamReader reader = null;
             try
             {
                 this.htFileFormatData = base.LoadFormatData();
-                FileStream stream = new FileStream(base.FileName, FileMode.Open);
-                StreamReader reader = new StreamReader(stream);
+                stream = new FileStream(base.FileName, FileMode.Open);
+                reader = new StreamReader(stream);
                 string strSource = null;
                 string[] strSplittedRecord = null;
                 bool blnNextRecord = false;
@@ -157,6 +159,11 @@ namespace WebAdminComp
                                         LogWriter.WriteLogEndUser(base.TimeStamp, "Import ClientType", "For ClientType Code : Record for this ClientType code already exists.Import Failed", strUserId);
                                     }
                                 }
+                                else
+                                {
+                                    base.FailedRecords++;
+                                    LogWriter.WriteLogEndUser(base.TimeStamp, "Import ClientType", "For ClientType Code " + strClientTypeId + " : " + strCatchMessage + ".Import Failed", strUserId);
+                                }
                                 if (result == 1)
                                 {
                                     base.FailedRecords++;
@@ -183,6 +190,18 @@ namespace WebAdminComp
             catch (Exception ex)
             {
                 LogWriter.WriteLog("FileParserClientTypeCode.cs", "ParseData", ex.Message);
+                LogWriter.WriteLogEndUser(base.TimeStamp, "Import ClientType Master", "Import stopped: " + ex.Message, strUserId);
+            }
+            finally
+            {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
+                else if (stream != null)
+                {
+                    stream.Close();
+                }
             }
         }
     }
