@@ -25,11 +25,12 @@ namespace WebAdminComp
 
         public void ParseData(string strEnteredBy)
         {
+            StreamReader reader = null;
             try
             {
                 this.htFileFormatData = base.LoadFormatData();
                 FileStream stream = new FileStream(base.FileName, FileMode.Open);
-                StreamReader reader = new StreamReader(stream);
+                reader = new StreamReader(stream);
                 string strSource = null;
                 string[] strSplittedRecord = null;
                 bool blnNextRecord = false;
@@ -144,6 +145,12 @@ namespace WebAdminComp
                                         base.SucessRecords++;
                                     }
                                 }
+                                else
+                                {
+                                    base.FailedRecords++;
+                                    LogWriter.WriteLogEndUser(base.TimeStamp, "Import Parent Group Mapping", "For User Id " + strUserId + ": Import Failed", strEnteredBy);
+                                    LogWriter.WriteLog("FileParserParentGPMappingImport.cs", "stp_ImportParentGroupMapping", strCatchMessage);
+                                }
                             }
                         }
                     }
@@ -160,6 +167,14 @@ namespace WebAdminComp
             catch (Exception ex)
             {
                 LogWriter.WriteLog("FileParserParentGPMappingImport.cs", "ParseData", ex.Message);
+                LogWriter.WriteLogEndUser(base.TimeStamp, "Import Parent Group Mapping", "Import stopped: " + ex.Message, strEnteredBy);
+            }
+            finally
+            {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
             }
         }
     }
