@@ -83,8 +83,9 @@ namespace WebAdminComp
                     {
                         // Each source row holds its password as a compressed byte array in "Info".
                         // It is uncompressed, then encrypted into "sPassword". A row whose "Info"
-                        // is DBNull fails the cast, and the whole run goes to the catch block.
-                        row["sPassword"] = Utils.Encryption(Utils.GetUncompressedPassword((Byte[])row["Info"]));
+                        // is DBNull is left with no value in "sPassword".
+                        if (row["Info"] != DBNull.Value)
+                            row["sPassword"] = Utils.Encryption(Utils.GetUncompressedPassword((Byte[])row["Info"]));
                     }
 
                     // "Info" is dropped after the passwords are converted, so the raw bytes are
