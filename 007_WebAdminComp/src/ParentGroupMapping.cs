@@ -201,7 +201,7 @@ namespace WebAdminComp
                         DataRow[] dtrows;
                         foreach (DataRow dr in dtblRetail.Rows)
                         {
-                            dtrows = dtblMapped.Select("sUserId= '" + dr["sUserId"] + "'");
+                            dtrows = dtblMapped.Select("sUserId= '" + SqlText(dr["sUserId"].ToString()) + "'");
 
                             for (int intCount = 0; intCount < dtrows.Length; intCount++)
                             {
