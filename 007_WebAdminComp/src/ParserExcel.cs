@@ -120,10 +120,10 @@ namespace WebAdminComp
             OleDbCommand objCommand = new OleDbCommand();
             string strProvider = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + strFilepath + ";Extended Properties=\"Excel 8.0;HDR=YES;\"";
             objConnection.ConnectionString = strProvider;
-            objConnection.Open();
             string strName = "SELECT * FROM [" + strSheetName + "$]";
             try
             {
+                objConnection.Open();
                 if (strSheetName != null && strSheetName.IndexOf(']') >= 0)
                 {
                     throw new ArgumentException("Invalid sheet name.", "strSheetName");
@@ -134,7 +134,7 @@ namespace WebAdminComp
                 DataSet objDataset1 = new DataSet();
                 objAdapter.Fill(objDataset1);
                 dsExcelData = DeleteBlankRows(objDataset1, strFileFormat, strFileName);
-                return true;
+                return dsExcelData != null;
             }
             catch (Exception objException)
             {
