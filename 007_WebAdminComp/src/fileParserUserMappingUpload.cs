@@ -26,13 +26,13 @@ namespace WebAdminComp
 
         public void ParseData(string strEnteredBy)
         {
-
+            StreamReader objStreamReader = null;
             try
             {
                 htFileFormatData = this.LoadFormatData();
                 
                 FileStream objFileStream       = new FileStream(FileName, FileMode.Open);
-                StreamReader objStreamReader   = new StreamReader(objFileStream);
+                objStreamReader                = new StreamReader(objFileStream);
 
                 string strLine;
                 string[] arrColumns = null;
@@ -69,6 +69,19 @@ namespace WebAdminComp
 
                     arrColumns      = Utils.SplitCsv(strLine);
                     htFileData      = new Hashtable();
+
+                    int nRequiredColumns = Math.Max(int.Parse(htFileFormatData["USERID"].ToString()), int.Parse(htFileFormatData["MAPPEDADMINID"].ToString()));
+                    if (arrColumns.Length < nRequiredColumns)
+                    {
+                        if (bToken)
+                        {
+                            this.TotalRecords += 1;
+                            strLog.Append("\r\n- Record does not contain all the required fields.");
+                            LogWriter.WriteLogEndUser(TimeStamp, strLog.ToString(), strEnteredBy);
+                            this.FailedRecords += 1;
+                        }
+                        continue;
+                    }
                     
                     string temp = arrColumns[int.Parse(htFileFormatData["USERID"].ToString()) - 1].Trim();
 
@@ -230,7 +243,11 @@ namespace WebAdminComp
             {
                 LogWriter.WriteLog("FileParserUserMappingUpload.cs", "ParseData", ex.Message);
             }
-
+            finally
+            {
+                if (objStreamReader != null)
+                    objStreamReader.Close();
+            }
         }
 
         private static string SqlText(string value)

@@ -36,6 +36,19 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void UploadsTheRowsAfterAShortRow()
+        {
+            string admin = NewId("T19A"), u1 = NewId("T19U"), chief = NewId("T19C");
+            User(admin, 'A', 1); User(u1, 'Y', 3);
+            string file = Files("<USERMAPPING><USERID INDEX=\"1\"/><MAPPEDADMINID INDEX=\"2\"/></USERMAPPING>",
+                "User Id,Mapped Admin Id", u1, u1 + "," + admin);
+            var upload = new FileParserUserMappingUpload(Conn, file, MapOf(file), "T1");
+            upload.ParseData(chief);
+            Assert.Equal(new[] { 2, 1, 1 }, Counts(upload));
+            Assert.Contains("====== FOR ROW : 1 ========\r\n- Record does not contain all the required fields.", EndUserLog(chief));
+        }
+
+        [Fact]
         public void ResetsPasswordsAndMailsThem()
         {
             string admin = NewId("T19A"), user = NewId("T19U");
