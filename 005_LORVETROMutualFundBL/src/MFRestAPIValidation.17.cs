@@ -261,7 +261,7 @@ namespace LORVETRO.MutualFundBL
                         isValid = false;
                         clientCodes.Add(("Page No should be numeric"));
                     }
-                    else if (Convert.ToInt32(PageNo) <= 0)
+                    else if (Convert.ToInt64(PageNo) <= 0)
                     {
                         isValid = false;
                         clientCodes.Add(("Page No should be greater than 0"));
@@ -282,7 +282,7 @@ namespace LORVETRO.MutualFundBL
                         isValid = false;
                         clientCodes.Add(("No.Of record Per Page should be numeric"));
                     }
-                    else if (Convert.ToInt32(NoOfRecordPerPage) <= 0)
+                    else if (Convert.ToInt64(NoOfRecordPerPage) <= 0)
                     {
                         isValid = false;
                         clientCodes.Add(("No.Of record Per Page should be greater than 0"));

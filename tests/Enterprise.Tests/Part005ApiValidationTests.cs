@@ -185,6 +185,8 @@ namespace Enterprise.Tests
                 "Page No out of Value", "No.Of record Per Page out of Value");
             Bad(v => v.MFGetOrderBookValidation(Query(new { ExchangeCode = "0", AMCCode = "0", TransactionType = "P", OrderStatus = "0", FromDate = Day(-10), ToDate = Day(-1),
                 PageNo = "3000000000" }), amcs, "HISTORIC"), "Page No out of Value");
+            Bad(v => v.MFSystematicOrderBookValidation(Query(new { ExchangeCode = "3", TransactionType = "SIP", FromDate = Day(5), OrderBookType = "H", PageNo = "3000000000" }), amcs),
+                "Page No out of Value");
         }
 
         [Fact]
