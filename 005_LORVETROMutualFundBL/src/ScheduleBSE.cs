@@ -47,6 +47,10 @@ namespace LORVETRO.MutualFundBL
                     schedulerBSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER + "\\BSE\\";
 
                 }
+                else
+                {
+                    schedulerBSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER + "BSE\\";
+                }
 
                 schemeFolder = schedulerBSEFolder + "SchemeMaster\\";
                 navFolder = schedulerBSEFolder + "NAV\\";
@@ -85,7 +89,7 @@ namespace LORVETRO.MutualFundBL
             string[] fileNames = null;
             try
             {
-                string schedulerBSEFolder = string.Empty;
+                string schedulerBSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 string schemeFolder = string.Empty;
                 // The root gets a backslash before "BSE\". For example, a root of D:\Sched becomes
                 // D:\Sched\BSE\.
@@ -204,7 +208,7 @@ namespace LORVETRO.MutualFundBL
             string[] fileNames = null;
             try
             {
-                string schedulerBSEFolder = string.Empty;
+                string schedulerBSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 string schemeFolder = string.Empty;
                 if (!MFConfigManager.MF_SCHEDULER_ROOT_FOLDER.EndsWith("\\"))
                 {
@@ -310,7 +314,7 @@ namespace LORVETRO.MutualFundBL
             string[] fileNames = null;
             try
             {
-                string schedulerBSEFolder = string.Empty;
+                string schedulerBSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 string schemeFolder = string.Empty;
                 if (!MFConfigManager.MF_SCHEDULER_ROOT_FOLDER.EndsWith("\\"))
                 {
@@ -416,7 +420,7 @@ namespace LORVETRO.MutualFundBL
             string[] fileNames = null;
             try
             {
-                string schedulerBSEFolder = string.Empty;
+                string schedulerBSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 string schemeFolder = string.Empty;
                 if (!MFConfigManager.MF_SCHEDULER_ROOT_FOLDER.EndsWith("\\"))
                 {
@@ -522,7 +526,7 @@ namespace LORVETRO.MutualFundBL
             string[] fileNames = null;
             try
             {
-                string schedulerBSEFolder = string.Empty;
+                string schedulerBSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 string navFolder = string.Empty;
                 if (!MFConfigManager.MF_SCHEDULER_ROOT_FOLDER.EndsWith("\\"))
                 {
@@ -718,7 +722,7 @@ namespace LORVETRO.MutualFundBL
             string[] fileNames = null;
             string strUploadFileName = string.Empty;
 
-            string schedulerBSEFolder = string.Empty;
+            string schedulerBSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
             string redemptionFolder = string.Empty;
             int totalCount = 0;
             StringBuilder strErrorMsg = null;
@@ -799,9 +803,8 @@ namespace LORVETRO.MutualFundBL
                                     dtUpload.Columns.Add(new DataColumn("sTransactionNo", typeof(string)));
                                     // The auto-increment ID is the only stable key that ties a row
                                     // in dtUpload to the same row in the copy dtTemp once removals
-                                    // have shifted the copy's indexes. It is an Int16, so a file
-                                    // of more than 32767 rows overflows it.
-                                    DataColumn Col = new DataColumn("ID", System.Type.GetType("System.Int16"));
+                                    // have shifted the copy's indexes.
+                                    DataColumn Col = new DataColumn("ID", System.Type.GetType("System.Int32"));
                                     Col.AutoIncrement = true;
                                     Col.AutoIncrementSeed = 1;
                                     dtUpload.Columns.Add(Col);
@@ -1016,7 +1019,7 @@ namespace LORVETRO.MutualFundBL
 
             string[] fileNames = null;
 
-            string schedulerBSEFolder = string.Empty;
+            string schedulerBSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
             string allotmentFolder = string.Empty;
             if (!MFConfigManager.MF_SCHEDULER_ROOT_FOLDER.EndsWith("\\"))
             {
@@ -1097,7 +1100,7 @@ namespace LORVETRO.MutualFundBL
                                         ncount = nFieldLength + 1;
                                         dtUpload.Columns.Add(new DataColumn("sTransactionType", typeof(string)));
                                         dtUpload.Columns.Add(new DataColumn("sTransactionNo", typeof(string)));
-                                        DataColumn Col = new DataColumn("ID", System.Type.GetType("System.Int16"));
+                                        DataColumn Col = new DataColumn("ID", System.Type.GetType("System.Int32"));
                                         Col.AutoIncrement = true;
                                         Col.AutoIncrementSeed = 1;
                                         dtUpload.Columns.Add(Col);
@@ -1503,7 +1506,7 @@ namespace LORVETRO.MutualFundBL
                 string strEUINDeclaration = string.Empty;
                 string strMinRedeemFlag = string.Empty;
                 string strFileName = string.Empty;
-                string strFolder = string.Empty;
+                string strFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 string strDPCFlag = string.Empty;
                 strDPCFlag = MFConfigManager.MF_DPC_FLAG;
 
@@ -1650,7 +1653,7 @@ namespace LORVETRO.MutualFundBL
                 string strStartDate = string.Empty;
                 string strEndDate = string.Empty;
                 string strFileName = string.Empty;
-                string strFolder = string.Empty;
+                string strFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 strFileName = "BSEMandate_" + DateTime.Now.ToString("ddMMMyyyy") + DateTime.Now.ToString("HHmmss") + ".txt";
 
                 // Only table 0 is needed to write the file, but the catch reads table 1, so the
@@ -1769,7 +1772,7 @@ namespace LORVETRO.MutualFundBL
                 string sIsPanPurchaseAllowed = string.Empty;
                 sIsPanPurchaseAllowed = MFConfigManager.MF_ALLUNITS;
                 string strFileName = string.Empty;
-                string strFolder = string.Empty;
+                string strFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 strFileName = "BSESIP_" + DateTime.Now.ToString("ddMMMyyyy") + DateTime.Now.ToString("HHmmss") + ".txt";
           
                 if (dsTrans.Tables[1].Rows.Count > 0 && dsTrans.Tables[0].Rows.Count > 0)
@@ -1913,7 +1916,7 @@ namespace LORVETRO.MutualFundBL
             string[] fileNames = null;
             try
             {
-                string schedulerBSEFolder = string.Empty;
+                string schedulerBSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 string schemeFolder = string.Empty;
                 if (!MFConfigManager.MF_SCHEDULER_ROOT_FOLDER.EndsWith("\\"))
                 {
@@ -2048,7 +2051,7 @@ namespace LORVETRO.MutualFundBL
             string[] fileNames = null;
             try
             {
-                string schedulerBSEFolder = string.Empty;
+                string schedulerBSEFolder = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 string schemeFolder = string.Empty;
                 int ncount = 0;
                 if (!MFConfigManager.MF_SCHEDULER_ROOT_FOLDER.EndsWith("\\"))
