@@ -43,7 +43,7 @@ namespace LORVETRO.MutualFundBL
             {
                 GenericMethods.SetSpecialPANs();
 
-                string strExportRelativePath = string.Empty;
+                string strExportRelativePath = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 if (!MFConfigManager.MF_SCHEDULER_ROOT_FOLDER.EndsWith(@"\"))
                 {
                     strExportRelativePath = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER + @"\";
@@ -304,7 +304,7 @@ namespace LORVETRO.MutualFundBL
             {
                 GenericMethods.SetSpecialPANs();
 
-                string strExportRelativePath = string.Empty;
+                string strExportRelativePath = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 if (!MFConfigManager.MF_SCHEDULER_ROOT_FOLDER.EndsWith(@"\"))
                 {
                     strExportRelativePath = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER + @"\";
@@ -497,7 +497,7 @@ namespace LORVETRO.MutualFundBL
             // always "CHIEF".
             GenericMethods.SetSpecialPANs();
             
-            string strExportRelativePath = string.Empty;
+            string strExportRelativePath = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
             if (!MFConfigManager.MF_SCHEDULER_ROOT_FOLDER.EndsWith(@"\"))
             {
                 strExportRelativePath = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER + @"\";
@@ -829,7 +829,7 @@ namespace LORVETRO.MutualFundBL
                 string strClientCode = string.Empty;
                 string strSipRegNo = string.Empty;
                 string strRemarks = string.Empty;
-                string strfullPAth = string.Empty;
+                string strfullPAth = MFConfigManager.MF_SCHEDULER_ROOT_FOLDER;
                 string strfilename = string.Empty;
                 // The name looks like BSECancellation_ddMMMyyyyHHmmss.txt, so two calls in the
                 // same second write to the same name.
