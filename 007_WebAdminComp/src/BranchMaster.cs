@@ -152,6 +152,7 @@ namespace WebAdminComp
                 if (intErrNo != 0)
                 {
                     LogWriter.WriteLog("BranchMaster.aspx", "StrQuery", strErrMsg.Trim());
+                    return -1;
                 }
                 return result;
             }
@@ -188,6 +189,7 @@ namespace WebAdminComp
                 if (intErrNo != 0)
                 {
                     LogWriter.WriteLog("BranchMaster.cs", "StrQuery", strErrMsg.Trim());
+                    return -1;
                 }
                 return result;
             }
