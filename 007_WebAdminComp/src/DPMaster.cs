@@ -398,8 +398,8 @@ namespace WebAdminComp
 
         /// <summary>
         /// Deactivates a depository account through stp_CheckAndInactive rather than deleting rows.
-        /// strDPId is accepted but not sent. Returns the procedure's return value, or -1 if an
-        /// exception is thrown.
+        /// strDPId is accepted but not sent. Returns the procedure's return value, or -1 on a
+        /// database error or exception.
         /// </summary>
         public int DeleteFromIPODPMaster(string strDPId, string strBeneId, string strEnteredBy)
         {
@@ -432,6 +432,7 @@ namespace WebAdminComp
                 if (iErr != 0)
                 {
                     LogWriter.WriteLog("IPOError.aspx", "StrQuery ", strErrMsg.Trim());
+                    return -1;
                 }
 
                 return iRetVal;
