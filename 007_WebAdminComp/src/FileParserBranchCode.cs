@@ -25,12 +25,13 @@ namespace WebAdminComp
 
         public void ParseData(string strUserId)
         {
+            System.IO.StreamReader sr = null;
             try
             {
                 htFileFormatData = LoadFormatData();
 
                 System.IO.FileStream BranchCodeFile = new System.IO.FileStream(FileName, System.IO.FileMode.Open);
-                System.IO.StreamReader sr = new System.IO.StreamReader(BranchCodeFile);
+                sr = new System.IO.StreamReader(BranchCodeFile);
                 String strLine;
                 string[] strArrFields = null;
 
@@ -296,6 +297,12 @@ namespace WebAdminComp
             catch (Exception err)
             {
                 LogWriter.WriteLog("FileParserBranchCode.cs", "ParseData", err.Message);
+                LogWriter.WriteLogEndUser(TimeStamp, "Import Branch Master", "Import stopped: " + err.Message, strUserId);
+            }
+            finally
+            {
+                if (sr != null)
+                    sr.Close();
             }
         }
     }
