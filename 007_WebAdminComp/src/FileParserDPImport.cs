@@ -52,10 +52,11 @@ namespace WebAdminComp
             string strSqlCommand = string.Empty;
             int intRetValue = 0;
 
+            StreamReader sr = null;
             try
             {
                 FileStream fs = new FileStream(base.FileName, FileMode.Open);
-                StreamReader sr = new StreamReader(fs);
+                sr = new StreamReader(fs);
                 while ((strData = sr.ReadLine()) != null)
                 {
                     //Validate the First Character in FileName. If it 
@@ -203,6 +204,8 @@ namespace WebAdminComp
             }
             finally
             {
+                if (sr != null)
+                    sr.Close();
                 if (df != null)
                     if (df.IsConnected)
                         df.CloseConnection();
@@ -237,7 +240,7 @@ namespace WebAdminComp
             string strMessages = string.Empty;
             string str = string.Empty;
 
-            
+            StreamReader sr = null;
             try
             {
                 AdminFileFormatName = strXMLPath;
@@ -246,7 +249,7 @@ namespace WebAdminComp
                 htFileFormatData = LoadFormatData();
 
                 FileStream fs = new FileStream(base.FileName, FileMode.Open);
-                StreamReader sr = new StreamReader(fs);
+                sr = new StreamReader(fs);
 
                
                 string[] strFileData = null;
@@ -520,6 +523,8 @@ namespace WebAdminComp
             }
             finally
             {
+                if (sr != null)
+                    sr.Close();
                 if (df != null)
                     if (df.IsConnected)
                         df.CloseConnection();
