@@ -1,4 +1,4 @@
--- BSE StarMF online, part B: mandates saved from the back office or the REST API (MFManager.SubmitMandate)
+-- BSE StarMF online: mandates saved from the back office or the REST API (MFManager.SubmitMandate)
 -- and how their answer is polled; orders placed on StarMF by the gateways (BSEGateway, the BSEOrder
 -- classes), parked after the cutoff, and their order and payment status polls. Loads after
 -- db/mf_orders.sql and db/mf_starmf.sql, whose tables it extends.
