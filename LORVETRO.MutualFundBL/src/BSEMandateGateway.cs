@@ -939,8 +939,8 @@ namespace LORVETRO.MutualFundBL
                 Uri myUri = new Uri(MFConfigManager.MF_BSE_MANDATE_SERVICE_URL);
                 string baseURL = myUri.GetLeftPart(UriPartial.Authority);
                 string strURL = baseURL + "/StarMFWebService/StarMFWebService.svc/OrderStatus";
-                System.Net.ServicePointManager.ServerCertificateValidationCallback -= new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
-                System.Net.ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
+                System.Net.ServicePointManager.ServerCertificateValidationCallback -= new System.Net.Security.RemoteCertificateValidationCallback(ValidateServerCertificate);
+                System.Net.ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(ValidateServerCertificate);
                 System.Net.ServicePointManager.Expect100Continue = true;
                 // ServicePointManager settings are process-wide and affect every later HTTP
                 // request in the application, not just this one.
@@ -992,7 +992,7 @@ namespace LORVETRO.MutualFundBL
         }
 
         //method for certification
-        private static bool customXertificateValidation(Object sender,
+        private static bool ValidateServerCertificate(Object sender,
                 System.Security.Cryptography.X509Certificates.X509Certificate cert,
                 System.Security.Cryptography.X509Certificates.X509Chain chain,
                 System.Net.Security.SslPolicyErrors error)
