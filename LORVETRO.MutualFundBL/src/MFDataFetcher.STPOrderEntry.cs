@@ -38,17 +38,16 @@ namespace LORVETRO.MutualFundBL
 
                 string sUserId = queryParameters.objUserInfo.UserId;
 
-                // The group id is passed to the lookup procedure in the position used for order
-                // type.
-                string sOrderType = queryParameters.objUserInfo.GroupId;
+                // The group id is passed to the lookup procedure as its second argument.
+                string sGroupId = queryParameters.objUserInfo.GroupId;
 
                 string sExchangeCode = queryParameters.Request.ExchangeCode;
 
-                string sOrderCode = queryParameters.Request.AMCCode;
+                string sAMCCode = queryParameters.Request.AMCCode;
 
-                string sPurchaseMode = string.Empty;
+                string sSchemeCode = string.Empty;
 
-                sPurchaseMode = queryParameters.Request.SchemeCode;
+                sSchemeCode = queryParameters.Request.SchemeCode;
                 sTransferSchemeCode = queryParameters.Request.TransferSchemeCode;
                 sTransactionMode = queryParameters.Request.TransactionMode;
                 sFolioNumber = queryParameters.Request.FolioNumber;
@@ -64,7 +63,7 @@ namespace LORVETRO.MutualFundBL
                 // Every caller-supplied value goes into a message where '|' separates fields and
                 // '=' separates tag from value, so one stray delimiter would shift or forge
                 // fields. sFirstOrderToday is left out because it is written only as "1" or "0".
-                if (ContainsMessageDelimiter(sExchangeCode, sOrderCode, sPurchaseMode, sTransferSchemeCode, sTransactionMode,
+                if (ContainsMessageDelimiter(sExchangeCode, sAMCCode, sSchemeCode, sTransferSchemeCode, sTransactionMode,
                                              sFolioNumber, sClientRefNo, sFrequency, sSTPStartDate, sNoOfTransfers,
                                              sAmount, sEUINDecl, StrEUINNo, sClientCode, sUserId))
                 {
@@ -82,7 +81,7 @@ namespace LORVETRO.MutualFundBL
                 // code throws FormatException, which the outer catch turns into the generic
                 // administrator message.
                 DataSet dsDetail = DatabaseFactory.CreateDatabase(GenericConfigManager.WEBADMIN_CONN_STRING, true).
-                                    ExecuteDataSet(sSQL, sUserId, sOrderType, Convert.ToInt32(sPurchaseMode));
+                                    ExecuteDataSet(sSQL, sUserId, sGroupId, Convert.ToInt32(sSchemeCode));
 
                 if (dsDetail.Tables.Count > 0)
                 {
@@ -138,8 +137,8 @@ namespace LORVETRO.MutualFundBL
                             sbSIOrderEntryJSON.Append(11).Append(GenericConstants.EQUAL).Append(sReqSTPEntry).Append(GenericConstants.PIPE);
                             sbSIOrderEntryJSON.Append(22).Append(GenericConstants.EQUAL).Append(sRequestMode).Append(GenericConstants.PIPE);
                             sbSIOrderEntryJSON.Append(584).Append(GenericConstants.EQUAL).Append(sExchangeCode).Append(GenericConstants.PIPE);
-                            sbSIOrderEntryJSON.Append(588).Append(GenericConstants.EQUAL).Append(sOrderCode).Append(GenericConstants.PIPE);
-                            sbSIOrderEntryJSON.Append(563).Append(GenericConstants.EQUAL).Append(sPurchaseMode).Append(GenericConstants.PIPE);
+                            sbSIOrderEntryJSON.Append(588).Append(GenericConstants.EQUAL).Append(sAMCCode).Append(GenericConstants.PIPE);
+                            sbSIOrderEntryJSON.Append(563).Append(GenericConstants.EQUAL).Append(sSchemeCode).Append(GenericConstants.PIPE);
                             sbSIOrderEntryJSON.Append(596).Append(GenericConstants.EQUAL).Append(sTransferSchemeCode).Append(GenericConstants.PIPE);
                             sbSIOrderEntryJSON.Append(564).Append(GenericConstants.EQUAL).Append(sTransactionMode).Append(GenericConstants.PIPE);
                             sbSIOrderEntryJSON.Append(569).Append(GenericConstants.EQUAL).Append(sFrequency).Append(GenericConstants.PIPE);
