@@ -27,42 +27,42 @@ namespace LORVETRO.MutualFundBL
             {
 
 
-                string UserReferenceCode = string.Empty;
+                string OCToken = string.Empty;
                 string eUINNo = string.Empty;
                 string UCC = string.Empty;
                 string GroupCode = string.Empty;
-                string Buy_Sell = string.Empty;
-                string DPC = string.Empty;
-                string AMC = string.Empty;
+                string ExchangeCode = string.Empty;
+                string AMCCode = string.Empty;
+                string SchemeCode = string.Empty;
                 string Scheme = string.Empty;
                 string EUINDecl = string.Empty;
-                string EntryBy = string.Empty;
+                string ClientRefNo = string.Empty;
                 string FirstOrderFlag = string.Empty;
+                string NoOfInstallment = string.Empty;
                 string Frequency = string.Empty;
-                string FrequencyType = string.Empty;
                 string StartDate = string.Empty;
                 string TransactionAmt = string.Empty;
-                string TransactionType = string.Empty;
+                string TransactionMode = string.Empty;
                 string FolioNumber = string.Empty;
                 string SchemeOptionCode = string.Empty;
                 string SchemeSchemeType = string.Empty;
                 string BSEUSERMode = string.Empty;
                 string BrokerTypeValue = "2";
                 #region A. read request
-                UserReferenceCode = Convert.ToString(queryParameters.strOCToken);
+                OCToken = Convert.ToString(queryParameters.strOCToken);
                 UCC = Convert.ToString(queryParameters.objUserInfo.UserId);
                 GroupCode = Convert.ToString(queryParameters.objUserInfo.GroupId);
                 string MandateType = Convert.ToString(queryParameters.Request.MandateType);
-                Buy_Sell = Convert.ToString(queryParameters.Request.ExchangeCode);
-                DPC = Convert.ToString(queryParameters.Request.AMCCode);
-                AMC = Convert.ToString(queryParameters.Request.SchemeCode);
-                TransactionType = Convert.ToString(queryParameters.Request.TransactionMode);
+                ExchangeCode = Convert.ToString(queryParameters.Request.ExchangeCode);
+                AMCCode = Convert.ToString(queryParameters.Request.AMCCode);
+                SchemeCode = Convert.ToString(queryParameters.Request.SchemeCode);
+                TransactionMode = Convert.ToString(queryParameters.Request.TransactionMode);
                 FolioNumber = Convert.ToString(queryParameters.Request.FolioNumber);
-                EntryBy = Convert.ToString(queryParameters.Request.ClientRefNo);
+                ClientRefNo = Convert.ToString(queryParameters.Request.ClientRefNo);
                 string MandateId = Convert.ToString(queryParameters.Request.MandateID);
-                FrequencyType = Convert.ToString(queryParameters.Request.Frequency);
+                Frequency = Convert.ToString(queryParameters.Request.Frequency);
                 StartDate = Convert.ToString(queryParameters.Request.SIPStartDate);
-                Frequency = Convert.ToString(queryParameters.Request.NOOfInstallment);
+                NoOfInstallment = Convert.ToString(queryParameters.Request.NOOfInstallment);
                 TransactionAmt = Convert.ToString(queryParameters.Request.Amount);
                 FirstOrderFlag = Convert.ToString(queryParameters.Request.FirstOrderToday);
                 EUINDecl = Convert.ToString(queryParameters.Request.EUINDecl);
@@ -70,7 +70,7 @@ namespace LORVETRO.MutualFundBL
                 #endregion
                 // This runs before any database or queue call, so a rejected request costs
                 // neither.
-                if (HasPacketDelimiter(UserReferenceCode, UCC, GroupCode, Buy_Sell, DPC, AMC, TransactionType, FolioNumber, EntryBy, MandateId, FrequencyType, StartDate, Frequency, TransactionAmt, EUINDecl, eUINNo))
+                if (HasPacketDelimiter(OCToken, UCC, GroupCode, ExchangeCode, AMCCode, SchemeCode, TransactionMode, FolioNumber, ClientRefNo, MandateId, Frequency, StartDate, NoOfInstallment, TransactionAmt, EUINDecl, eUINNo))
                 {
                     objRestResponseMF.ResponseStatus = false;
                     objRestResponseMF.Messages.Add("Invalid order details");
@@ -82,7 +82,7 @@ namespace LORVETRO.MutualFundBL
                 // Convert.ToInt32 throws on a non-numeric or empty SchemeCode. The catch below
                 // then returns the generic contact-administrator message, not a validation
                 // message.
-                dsUser = DatabaseFactory.CreateDatabase(GenericConfigManager.WEBADMIN_CONN_STRING, true).ExecuteDataSet("stp_WAGetUserUCCDetail", UCC, GroupCode, Convert.ToInt32(AMC));
+                dsUser = DatabaseFactory.CreateDatabase(GenericConfigManager.WEBADMIN_CONN_STRING, true).ExecuteDataSet("stp_WAGetUserUCCDetail", UCC, GroupCode, Convert.ToInt32(SchemeCode));
                 if (dsUser.Tables.Count > 0)
                 {
                     if (dsUser.Tables[0].Rows.Count > 0)
@@ -135,23 +135,23 @@ namespace LORVETRO.MutualFundBL
                             sbRequest.Append("64").Append("=").Append("641").Append("|");
                             sbRequest.Append("65").Append("=").Append(packetLength).Append("|");
 
-                            sbRequest.Append("4").Append("=").Append(UserReferenceCode).Append("|");
+                            sbRequest.Append("4").Append("=").Append(OCToken).Append("|");
                             sbRequest.Append("1").Append("=").Append(Convert.ToString(41)).Append("|");
-                            sbRequest.Append("10").Append("=").Append(EntryBy).Append("|");
+                            sbRequest.Append("10").Append("=").Append(ClientRefNo).Append("|");
                             sbRequest.Append("59").Append("=").Append(UCC).Append("|");
                             sbRequest.Append("368").Append("=").Append(BrokerTypeValue).Append("|");
                             // These are fixed values here, not computed from the packet: checksum
                             // "3" and token sequence "1".
                             sbRequest.Append("11").Append("=").Append(checkSum).Append("|");
                             sbRequest.Append("22").Append("=").Append(TokenSequence).Append("|");
-                            sbRequest.Append("584").Append("=").Append(Buy_Sell).Append("|");
-                            sbRequest.Append("588").Append("=").Append(DPC).Append("|");
-                            sbRequest.Append("563").Append("=").Append(AMC).Append("|");
-                            sbRequest.Append("564").Append("=").Append(TransactionType).Append("|");
+                            sbRequest.Append("584").Append("=").Append(ExchangeCode).Append("|");
+                            sbRequest.Append("588").Append("=").Append(AMCCode).Append("|");
+                            sbRequest.Append("563").Append("=").Append(SchemeCode).Append("|");
+                            sbRequest.Append("564").Append("=").Append(TransactionMode).Append("|");
                             sbRequest.Append("572").Append("=").Append(MandateId).Append("|");
-                            sbRequest.Append("569").Append("=").Append(FrequencyType).Append("|");
+                            sbRequest.Append("569").Append("=").Append(Frequency).Append("|");
                             sbRequest.Append("568").Append("=").Append(StartDate).Append("|");
-                            sbRequest.Append("570").Append("=").Append(Frequency).Append("|");
+                            sbRequest.Append("570").Append("=").Append(NoOfInstallment).Append("|");
                             sbRequest.Append("565").Append("=").Append(TransactionAmt).Append("|");
                             // Only an exact "Y" maps to 1. "y", "N", null or anything else maps to
                             // 0.
