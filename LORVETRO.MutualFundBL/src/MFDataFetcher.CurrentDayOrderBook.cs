@@ -13,12 +13,12 @@ namespace LORVETRO.MutualFundBL
         {
             RestGenericResponse objRestResponce = new RestGenericResponse();
            
-            string strSessionId = queryParameters.objUserInfo.UserId;
-            string strClietCode = queryParameters.objUserInfo.GroupId;
+            string strUserId = queryParameters.objUserInfo.UserId;
+            string strGroupId = queryParameters.objUserInfo.GroupId;
             
-            // The record-count argument for the order board is read from strExchCode. A null
+            // The exchange code argument is read from strExchCode. A null
             // string converts to 0, and non-numeric text throws into the catch.
-            int nOrderBoardRecords = Convert.ToInt32(queryParameters.strExchCode);
+            int nExchangeCode = Convert.ToInt32(queryParameters.strExchCode);
 
             string strAMCcode = queryParameters.strAMCCode;
             string strTransactionType = queryParameters.Request.TransactionType;
@@ -30,9 +30,9 @@ namespace LORVETRO.MutualFundBL
 
             try
             {
-                // The user must resolve from both the session id and the group id before any order
+                // The user must resolve from both the user id and the group id before any order
                 // data is read.
-                DataSet dsUserDetails = DatabaseFactory.CreateDatabase(GenericConfigManager.WEBADMIN_CONN_STRING, true).ExecuteDataSet("stp_WAGetUserGroupIdUsingAPI", strSessionId, strClietCode);
+                DataSet dsUserDetails = DatabaseFactory.CreateDatabase(GenericConfigManager.WEBADMIN_CONN_STRING, true).ExecuteDataSet("stp_WAGetUserGroupIdUsingAPI", strUserId, strGroupId);
 
                 // A missing table and an empty table both give the same "User Id not exists"
                 // message.
@@ -45,7 +45,7 @@ namespace LORVETRO.MutualFundBL
                         // Convert.ToInt32 turns a null order status into 0. Non-numeric text
                         // throws and is reported as the generic error. The arguments are passed by
                         // position and must match the procedure's parameter order.
-                        dsOrderBook = ((Database)DatabaseFactory.CreateDatabase(Convert.ToString(queryParameters.objSITemplate.OCProfileDBConString), true)).ExecuteDataSet("stp_MFOCCurrentDayOrderBook", strSessionId, strClietCode, nOrderBoardRecords, strAMCcode, strTransactionType, Convert.ToInt32(strOrderStatus), nPageNo, nNoOfRecordPerPage);
+                        dsOrderBook = ((Database)DatabaseFactory.CreateDatabase(Convert.ToString(queryParameters.objSITemplate.OCProfileDBConString), true)).ExecuteDataSet("stp_MFOCCurrentDayOrderBook", strUserId, strGroupId, nExchangeCode, strAMCcode, strTransactionType, Convert.ToInt32(strOrderStatus), nPageNo, nNoOfRecordPerPage);
 
                         // If the procedure returns no tables, the response keeps its default
                         // status and gets no message.
