@@ -23,8 +23,8 @@ namespace LORVETRO.MutualFundBL
             {
                 string strUserId = string.Empty;
                 string strGroupId = string.Empty;
-                string strGatewayOrderNumber = string.Empty;
-                strGatewayOrderNumber = queryParameters.strOCToken;
+                string strOCToken = string.Empty;
+                strOCToken = queryParameters.strOCToken;
                 strUserId = queryParameters.objUserInfo.UserId;
                 strGroupId = queryParameters.objUserInfo.GroupId;
                 string strSIReference = strGatwayOrderNo;
@@ -58,7 +58,7 @@ namespace LORVETRO.MutualFundBL
                             sbOCString.Append(65).Append("=").Append(strPacketLength).Append("|");
                             // Tag 4 takes the order token (strOCToken). The reference being
                             // cancelled goes in tag 28.
-                            sbOCString.Append(4).Append("=").Append(strGatewayOrderNumber).Append("|");
+                            sbOCString.Append(4).Append("=").Append(strOCToken).Append("|");
                             sbOCString.Append(1).Append("=").Append(Convert.ToString(41)).Append("|");
                             sbOCString.Append(59).Append("=").Append(strUserId).Append("|");
                             sbOCString.Append(22).Append("=").Append(strOCMSMQMessageLabel).Append("|");
