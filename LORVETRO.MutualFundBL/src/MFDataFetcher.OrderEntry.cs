@@ -18,22 +18,22 @@ namespace LORVETRO.MutualFundBL
         /// <summary>
         /// queryParameters is read dynamically. A member it lacks throws at runtime and is caught
         /// below, not found at compile time. The caller's UserId is sent as tag 59, and GroupId is
-        /// passed to the procedure as the user id.
+        /// passed to the procedure as the group id.
         /// </summary>
         public static RestGenericResponse MFOrderEntry(dynamic queryParameters)
         {
             RestGenericResponse objRespone = new RestGenericResponse();
             try
             {
-                string strMessageSequenceNumber = string.Empty;
-                string OrderAuthenticationToken = string.Empty;
-                string strUserID = string.Empty;
+                string strOCToken = string.Empty;
+                string strUserId = string.Empty;
+                string strGroupId = string.Empty;
                 string strTransactionType = string.Empty;
                 string strOrderType = string.Empty;
                 string strExchangeCode = string.Empty;
                 string strAMCCode = string.Empty;
                 string strSchemeCode = string.Empty;
-                string strClientOrderDateTime = string.Empty;
+                string strGatewayOrderNumber = string.Empty;
                 string strAmount = string.Empty;
                 string strUnit = string.Empty;
                 string strAllUnitRedeemFlag = string.Empty;
@@ -52,10 +52,10 @@ namespace LORVETRO.MutualFundBL
                 string nBSEUCCMode = String.Empty;
                 string strOptionCode = String.Empty;
                 string strSchemecategory = String.Empty;
-                strMessageSequenceNumber = Convert.ToString(queryParameters.strOCToken);
-                OrderAuthenticationToken = Convert.ToString(queryParameters.objUserInfo.UserId);
+                strOCToken = Convert.ToString(queryParameters.strOCToken);
+                strUserId = Convert.ToString(queryParameters.objUserInfo.UserId);
 
-                strUserID = Convert.ToString(queryParameters.objUserInfo.GroupId);
+                strGroupId = Convert.ToString(queryParameters.objUserInfo.GroupId);
                 strTransactionType = Convert.ToString(queryParameters.Request.TransactionType);
                 strOrderType = Convert.ToString(queryParameters.Request.OrderType);
                 strExchangeCode = Convert.ToString(queryParameters.Request.ExchangeCode);
@@ -69,7 +69,7 @@ namespace LORVETRO.MutualFundBL
                 strClientRefNo = Convert.ToString(queryParameters.Request.ClientRefNo);
                 strEUINNo = Convert.ToString(queryParameters.Request.EUINNo);
                 strEUINDecl = Convert.ToString(queryParameters.Request.EUINDecl);
-                strClientOrderDateTime = Convert.ToString(queryParameters.Request.GatewayOrderNumber);
+                strGatewayOrderNumber = Convert.ToString(queryParameters.Request.GatewayOrderNumber);
                 strRemarks = Convert.ToString(queryParameters.Request.Remarks);
                 string sOCMsmqpath = Convert.ToString(queryParameters.objSITemplate.OCMsmqpath);
                 // stp_WAGetUserUCCDetail returns up to three tables. Table 0 holds ErrorFlag and
@@ -77,8 +77,8 @@ namespace LORVETRO.MutualFundBL
                 // sSchemeType. Convert.ToInt32 throws if SchemeCode is not numeric, and that ends
                 // in the generic catch below.
                 DataSet ds = DatabaseFactory.CreateDatabase(LORVETRO.GenericBL.GenericConfigManager.WEBADMIN_CONN_STRING, true)
-                            .ExecuteDataSet("stp_WAGetUserUCCDetail", OrderAuthenticationToken,
-                                strUserID, Convert.ToInt32(strSchemeCode));
+                            .ExecuteDataSet("stp_WAGetUserUCCDetail", strUserId,
+                                strGroupId, Convert.ToInt32(strSchemeCode));
                 // If the procedure returns no tables, nothing is added to the response. The caller
                 // then gets the default RestGenericResponse with no message.
                 if (ds.Tables.Count > 0)
@@ -127,12 +127,12 @@ namespace LORVETRO.MutualFundBL
                             strEntryOrder.Append(65).Append(DataElementSeparator).Append(strPACKET_LENGTH).Append(FieldSeperator);
                             // Request values go through RemoveSeparators so text from the caller
                             // cannot add a separator and shift the fields after it.
-                            // OrderAuthenticationToken and the three values read from the database
+                            // strUserId and the three values read from the database
                             // are appended as they are.
-                            strEntryOrder.Append(4).Append(DataElementSeparator).Append(RemoveSeparators(strMessageSequenceNumber)).Append(FieldSeperator);
+                            strEntryOrder.Append(4).Append(DataElementSeparator).Append(RemoveSeparators(strOCToken)).Append(FieldSeperator);
                             strEntryOrder.Append(1).Append(DataElementSeparator).Append(Convert.ToString(41)).Append(FieldSeperator);
                             strEntryOrder.Append(10).Append(DataElementSeparator).Append(RemoveSeparators(strClientRefNo)).Append(FieldSeperator);
-                            strEntryOrder.Append(59).Append(DataElementSeparator).Append(OrderAuthenticationToken).Append(FieldSeperator);
+                            strEntryOrder.Append(59).Append(DataElementSeparator).Append(strUserId).Append(FieldSeperator);
                             strEntryOrder.Append(368).Append(DataElementSeparator).Append(msgSeqNo).Append(FieldSeperator);
                             strEntryOrder.Append(11).Append(DataElementSeparator).Append(transactionMode).Append(FieldSeperator);
                             strEntryOrder.Append(22).Append(DataElementSeparator).Append(orderEntryType).Append(FieldSeperator);
@@ -146,11 +146,10 @@ namespace LORVETRO.MutualFundBL
                             strEntryOrder.Append(567).Append(DataElementSeparator).Append(RemoveSeparators(strFolioNumber)).Append(FieldSeperator);
                             strEntryOrder.Append(589).Append(DataElementSeparator).Append(RemoveSeparators(strClientRefNo)).Append(FieldSeperator);
                             // Tag 28 is written only for "MOD". Its value comes from the request's
-                            // GatewayOrderNumber, even though the variable is called
-                            // strClientOrderDateTime.
+                            // GatewayOrderNumber.
                             if (strTransactionType == "MOD")
                             {
-                                strEntryOrder.Append(28).Append(DataElementSeparator).Append(RemoveSeparators(strClientOrderDateTime)).Append(FieldSeperator);
+                                strEntryOrder.Append(28).Append(DataElementSeparator).Append(RemoveSeparators(strGatewayOrderNumber)).Append(FieldSeperator);
                             }
 
                             strEntryOrder.Append(574).Append(DataElementSeparator).Append(RemoveSeparators(strEUINDecl)).Append(FieldSeperator);
