@@ -19,7 +19,7 @@ namespace LORVETRO.MutualFundBL
         /// <returns></returns>
         public static RestGenericResponse MFSwitchOrderEntry(dynamic queryParameters)
         {
-            RestGenericResponse glst = new RestGenericResponse();
+            RestGenericResponse objRestResponse = new RestGenericResponse();
             try
             {
                 StringBuilder objrequest = new StringBuilder();
@@ -53,9 +53,9 @@ namespace LORVETRO.MutualFundBL
                     strSwitchSchemeCode, strTransactionMode, strAmount, strUnit, strAllUnitRedeemFlag, strFolioNumber,
                     strEUINDecl, strEUINNo, strRemarks))
                 {
-                    glst.ResponseStatus = false;
-                    glst.Messages.Add("Invalid order details");
-                    return glst;
+                    objRestResponse.ResponseStatus = false;
+                    objRestResponse.Messages.Add("Invalid order details");
+                    return objRestResponse;
                 }
 
                 // Convert.ToInt32 throws on a non-numeric or empty scheme code. The catch below
@@ -140,20 +140,20 @@ namespace LORVETRO.MutualFundBL
                                 if (!string.IsNullOrEmpty(strOrderID))
                                 {
                                     objResponse.Add("OrderId", strOrderID);
-                                    glst.ResponseObject = objResponse;
+                                    objRestResponse.ResponseObject = objResponse;
                                 }
-                                glst.ResponseStatus = true;
-                                glst.Messages.Add("Request Submitted Successfully");
+                                objRestResponse.ResponseStatus = true;
+                                objRestResponse.Messages.Add("Request Submitted Successfully");
                             }
                             else
                             {
-                                glst.ResponseStatus = false;
+                                objRestResponse.ResponseStatus = false;
                                 // The queue's own error text is preferred, with a generic retry
                                 // message used only when none is returned.
                                 if (!string.IsNullOrEmpty(strErrorMessage))
-                                    glst.Messages.Add(strErrorMessage);
+                                    objRestResponse.Messages.Add(strErrorMessage);
                                 else
-                                    glst.Messages.Add("Error occured, Kindly Place Order Again");
+                                    objRestResponse.Messages.Add("Error occured, Kindly Place Order Again");
                             }
                         }
                         else
@@ -162,15 +162,15 @@ namespace LORVETRO.MutualFundBL
                             // and ResponseStatus keeps its default value.
                             if (!string.IsNullOrEmpty(Convert.ToString(dt1.Tables[0].Rows[0]["ErrorMessage"])))
                             {
-                                glst.ResponseStatus = false;
-                                glst.Messages.Add(Convert.ToString(dt1.Tables[0].Rows[0]["ErrorMessage"]));
+                                objRestResponse.ResponseStatus = false;
+                                objRestResponse.Messages.Add(Convert.ToString(dt1.Tables[0].Rows[0]["ErrorMessage"]));
                             }
                         }
                     }
                     else
                     {
-                        glst.ResponseStatus = false;
-                        glst.Messages.Add("User Id not exists");
+                        objRestResponse.ResponseStatus = false;
+                        objRestResponse.Messages.Add("User Id not exists");
                     }
                 }
             }
@@ -178,11 +178,11 @@ namespace LORVETRO.MutualFundBL
             {
                 // Any exception, whether from dynamic binding on a missing member, the database or
                 // the queue, becomes one generic message. The details go only to the error log.
-                glst.ResponseStatus = false;
-                glst.Messages.Add("Error occurred, kindly contact administrator");
+                objRestResponse.ResponseStatus = false;
+                objRestResponse.Messages.Add("Error occurred, kindly contact administrator");
                 GenericBL.ErrorLog.WriteLog("MFDataFetcher.cs", "MFSwitchOrderEntry", ex.ToString());
             }
-            return glst;
+            return objRestResponse;
         }
 
         private static bool ContainsFieldDelimiter(params string[] values)
