@@ -15,8 +15,8 @@ namespace LORVETRO.MutualFundBL
         /// </summary>
         public List<string> MFSTPOrderCancelValidation(dynamic queryParameters)
         {
-            string strGatewayOrdNoCheck = string.Empty;
-            string strAffiliateMemberCode = string.Empty;
+            string strSTPRegistrationNo = string.Empty;
+            string strGatewayOrderNumber = string.Empty;
             strJSessionId = queryParameters.strOCToken;
             strUserID = queryParameters.strUserId;
             strGroupID = queryParameters.strGroupId;
@@ -24,10 +24,8 @@ namespace LORVETRO.MutualFundBL
             strUCCGroupId = queryParameters.strUCCGroupId;
             strProductCode = queryParameters.strProductCode;
 
-            // strGatewayOrdNoCheck holds the STP registration number and strAffiliateMemberCode
-            // holds the gateway order number. The later messages are worded to match that mapping.
-            strGatewayOrdNoCheck = queryParameters.Request.STPRegistrationNo;
-            strAffiliateMemberCode = queryParameters.Request.GatewayOrderNumber;
+            strSTPRegistrationNo = queryParameters.Request.STPRegistrationNo;
+            strGatewayOrderNumber = queryParameters.Request.GatewayOrderNumber;
             List<string> lstStatusAndException = new List<string>();
 
             try
@@ -38,15 +36,15 @@ namespace LORVETRO.MutualFundBL
 
                 // Exactly one of the two numbers must be given: both empty or both filled each add
                 // a message.
-                if (string.IsNullOrEmpty(strGatewayOrdNoCheck) && string.IsNullOrEmpty(strAffiliateMemberCode))
+                if (string.IsNullOrEmpty(strSTPRegistrationNo) && string.IsNullOrEmpty(strGatewayOrderNumber))
                 {
                     isValid = false;
                     lstStatusAndException.Add("either STP Registration Number or Gateway Order Number Required");
                 }
 
-                else if (!string.IsNullOrEmpty(strGatewayOrdNoCheck))
+                else if (!string.IsNullOrEmpty(strSTPRegistrationNo))
                 {
-                    if (!string.IsNullOrEmpty(strAffiliateMemberCode))
+                    if (!string.IsNullOrEmpty(strGatewayOrderNumber))
                     {
                         lstStatusAndException.Add("Gateway Order Number should be blank if STP Registration Number Provide");
                         isValid = false;
@@ -54,9 +52,9 @@ namespace LORVETRO.MutualFundBL
 
                 }
 
-                else if (!string.IsNullOrEmpty(strAffiliateMemberCode))
+                else if (!string.IsNullOrEmpty(strGatewayOrderNumber))
                 {
-                    if (!string.IsNullOrEmpty(strGatewayOrdNoCheck))
+                    if (!string.IsNullOrEmpty(strSTPRegistrationNo))
                     {
                         lstStatusAndException.Add("STP Registration Number should be blank if Gateway Order Number Provide");
                         isValid = false;
@@ -66,15 +64,15 @@ namespace LORVETRO.MutualFundBL
                 // For the registration number, the alphanumeric check comes before the length
                 // check, so at most one message is added. For example, an 11-character value with
                 // a symbol reports only the alphanumeric message.
-                if(!string.IsNullOrEmpty(strGatewayOrdNoCheck))
+                if(!string.IsNullOrEmpty(strSTPRegistrationNo))
                 {
-                    if (!IsAlphaAndNumeric(strGatewayOrdNoCheck))
+                    if (!IsAlphaAndNumeric(strSTPRegistrationNo))
                     {
                         lstStatusAndException.Add("STP Registration No should be Alpha numeric");
                         isValid = false;
                     }
 
-                    else if (strGatewayOrdNoCheck.Length > 10)
+                    else if (strSTPRegistrationNo.Length > 10)
                     {
                         lstStatusAndException.Add("STP Registration No contains more than " + Convert.ToString(10) + " characters.");
                         isValid = false;
@@ -84,15 +82,15 @@ namespace LORVETRO.MutualFundBL
 
                 // For the gateway order number, the order is reversed: the 28-character limit is
                 // checked first, then the alphanumeric rule.
-                if (!string.IsNullOrEmpty(strAffiliateMemberCode))
+                if (!string.IsNullOrEmpty(strGatewayOrderNumber))
                 {
-                    if (strAffiliateMemberCode.Length > 28)
+                    if (strGatewayOrderNumber.Length > 28)
                     {
                         lstStatusAndException.Add("Gateway Order Number contains more than " + Convert.ToString(28) + " characters.");
                         isValid = false;
                     }
 
-                    else if (!GenericMethods.IsAlphaAndNumeric(strAffiliateMemberCode))
+                    else if (!GenericMethods.IsAlphaAndNumeric(strGatewayOrderNumber))
                     {
                         lstStatusAndException.Add("Gateway Order should be Alphanumeric");
                         isValid = false;
