@@ -14,7 +14,7 @@ namespace LORVETRO.MutualFundBL
         /// </summary>
         public List<string> MFMandateMasterValidation(dynamic queryParameters)
         {
-            List<string> xRespMsg = new List<string>();
+            List<string> lstErrors = new List<string>();
 
             strJSessionId = queryParameters.strOCToken;
             strUserID = queryParameters.objUserInfo.UserId;
@@ -32,7 +32,7 @@ namespace LORVETRO.MutualFundBL
             {
                 // The list returned by the basic check becomes the result, so the status and type
                 // errors are appended after any session or user errors.
-                xRespMsg = MFBasicDataValidation(strJSessionId, strJKey, strUserID, strGroupID, strUCCClientId, strUCCGroupId, strProductCode);
+                lstErrors = MFBasicDataValidation(strJSessionId, strJKey, strUserID, strGroupID, strUCCClientId, strUCCGroupId, strProductCode);
 
 
                 // Convert.ToString turns a null value into an empty string, so a missing and a
@@ -40,23 +40,23 @@ namespace LORVETRO.MutualFundBL
                 if (string.IsNullOrEmpty(Convert.ToString(MandateStatus)))
                 {
                     isValid = false;
-                    xRespMsg.Add("Mandate status is not provided");
+                    lstErrors.Add("Mandate status is not provided");
                 }
                 else if (string.IsNullOrEmpty(Convert.ToString(MandateStatus)) == false && Convert.ToString(MandateStatus) != "0" && Convert.ToString(MandateStatus) != "1" && Convert.ToString(MandateStatus) != "2")
                 {
                     isValid = false;
-                    xRespMsg.Add("Mandate status should be 0 for ALL or 1 for APPROVED or 2 for ACTIVE");
+                    lstErrors.Add("Mandate status should be 0 for ALL or 1 for APPROVED or 2 for ACTIVE");
                 }
 
                 if (string.IsNullOrEmpty(Convert.ToString(MandateType)))
                 {
                     isValid = false;
-                    xRespMsg.Add("Mandate Type is not provided");
+                    lstErrors.Add("Mandate Type is not provided");
                 }
                 else if (string.IsNullOrEmpty(Convert.ToString(MandateType)) == false && Convert.ToString(MandateType) != "0" && Convert.ToString(MandateType) != "I" && Convert.ToString(MandateType) != "X" && Convert.ToString(MandateType) != "E")
                 {
                     isValid = false;
-                    xRespMsg.Add("Mandate Type should be 0 or I or X or E");
+                    lstErrors.Add("Mandate Type should be 0 or I or X or E");
                 }
             }
             catch (Exception ex)
@@ -64,7 +64,7 @@ namespace LORVETRO.MutualFundBL
                 // An exception is only logged; the errors gathered so far are still returned.
                 ErrorLog.WriteLog("MFRestAPIValidation.cs", "MFMandateMasterValidation", ex.ToString());
             }
-            return xRespMsg;
+            return lstErrors;
         }
     }
 }
