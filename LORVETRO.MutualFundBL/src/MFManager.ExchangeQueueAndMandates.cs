@@ -338,8 +338,8 @@ namespace LORVETRO.MutualFundBL
             // "order placed" alerts.
             if (objTransactionDetails.TransactionMode != "2")
             {
-                int strTransID = objTransactionDetails.MFTransactionID;
-                GenericResponse objResponse = GetProcessedOrderDetail(GenericConfigManager.MF_CONN_STRING, strTransID);
+                int intTransID = objTransactionDetails.MFTransactionID;
+                GenericResponse objResponse = GetProcessedOrderDetail(GenericConfigManager.MF_CONN_STRING, intTransID);
                 MsgFormats objEBuzzMessage = new MsgFormats();
                 string strTransType = objTransactionDetails.TransactionType.ToString();
                 string strScheme = "";
@@ -376,7 +376,7 @@ namespace LORVETRO.MutualFundBL
                     // the TargetScheme column whenever that lookup returns a row.
                     if (strTransType == "SO")
                     {
-                        GenericResponse objResponse2 = GetSwitchTargetSchemeName(GenericConfigManager.MF_CONN_STRING, strTransID);
+                        GenericResponse objResponse2 = GetSwitchTargetSchemeName(GenericConfigManager.MF_CONN_STRING, intTransID);
                         if (objResponse2.ResponseDataset.Tables[0].Rows.Count > 0)
                         {
                             strTargetScheme = Convert.ToString(objResponse2.ResponseDataset.Tables[0].Rows[0]["sSchemeName"]);
@@ -462,8 +462,8 @@ namespace LORVETRO.MutualFundBL
             }
             else
             {
-                int strTransID = objTransactionDetails.MFTransactionID;
-                GenericResponse objResponse = GetProcessedOrderDetail(GenericConfigManager.MF_CONN_STRING, strTransID);
+                int intTransID = objTransactionDetails.MFTransactionID;
+                GenericResponse objResponse = GetProcessedOrderDetail(GenericConfigManager.MF_CONN_STRING, intTransID);
                 string strSubTransType = string.Empty;
                 string strScheme = "";
                 // Unlike the placed path, a missing row does not stop this path. strScheme and
@@ -494,7 +494,7 @@ namespace LORVETRO.MutualFundBL
                 #region Target Scheme Modified In STP Or Switch
                 if (strTransType == "SI" || strTransType == "SO" || strTransType == "TO" || strTransType == "TI")
                 {
-                    GenericResponse objResponseTS = GetModifedTargetScheme(GenericConfigManager.MF_CONN_STRING, strTransID);
+                    GenericResponse objResponseTS = GetModifedTargetScheme(GenericConfigManager.MF_CONN_STRING, intTransID);
                     if (objResponseTS.ResponseDataset.Tables[0].Rows.Count > 0)
                     {
                         string strOldSchemeCode = objResponseTS.ResponseDataset.Tables[0].Rows[0]["nSchemeCode"].ToString();
@@ -533,7 +533,7 @@ namespace LORVETRO.MutualFundBL
                 // These resets repeat the values set above. The only new data is the current and
                 // old amounts and units, which come from the caller's object and not from the
                 // database.
-                strTransID = objTransactionDetails.MFTransactionID;
+                intTransID = objTransactionDetails.MFTransactionID;
                 objEBuzzMessage = new MsgFormats();
                 strTransType = objTransactionDetails.TransactionType.ToString();
                 strAmount = "";

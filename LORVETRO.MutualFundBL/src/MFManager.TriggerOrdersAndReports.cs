@@ -71,22 +71,22 @@ namespace LORVETRO.MutualFundBL
             }
             return objresponse;
         }
-        public static GenericResponse InsertTriggerOrder(string strMFConnection, string strLoginGroupId, string strLoginUserId, string intSchemeCode,
+        public static GenericResponse InsertTriggerOrder(string strMFConnection, string strLoginGroupId, string strLoginUserId, string strSchemeCode,
      string strTransactionType, int intExchangeMode, string strTransactionMode, string strfolio, string strPurchaseType,
-     string strTriggerType, double strTriggerVal, string strCloseAccount, double dblAmount, double dblRedeemUnits, int intToken, int intMarketSegmentId,
-     string intCreatedBy, string sRemarks, string strUpdateFlag, string intTriggerID, int nAutoFundAllocation)
+     string strTriggerType, double dblTriggerVal, string strCloseAccount, double dblAmount, double dblRedeemUnits, int intToken, int intMarketSegmentId,
+     string strCreatedBy, string sRemarks, string strUpdateFlag, string strTriggerID, int nAutoFundAllocation)
         {
             GenericResponse objresponse = new GenericResponse();
             objresponse.Messages = new List<string>();
 
             Database objDatabase = DatabaseFactory.CreateDatabase(strMFConnection, true);
             // There are twenty positional parameters, and their order must match
-            // stp_MFAddTriggerOrders. The trigger value is a double despite its str prefix.
-            // strUpdateFlag and intTriggerID go with the insert, so the same procedure can also
+            // stp_MFAddTriggerOrders.
+            // strUpdateFlag and strTriggerID go with the insert, so the same procedure can also
             // update an existing trigger.
-            objresponse.ResponseDataset = objDatabase.ExecuteDataSet("stp_MFAddTriggerOrders", new Object[] { strLoginGroupId, strLoginUserId, intSchemeCode, strTransactionType,
-                intExchangeMode, strTransactionMode, strfolio, strPurchaseType, strTriggerType, strTriggerVal, strCloseAccount, dblAmount, dblRedeemUnits,
-                intToken, intMarketSegmentId, intCreatedBy, sRemarks, strUpdateFlag, intTriggerID, nAutoFundAllocation });
+            objresponse.ResponseDataset = objDatabase.ExecuteDataSet("stp_MFAddTriggerOrders", new Object[] { strLoginGroupId, strLoginUserId, strSchemeCode, strTransactionType,
+                intExchangeMode, strTransactionMode, strfolio, strPurchaseType, strTriggerType, dblTriggerVal, strCloseAccount, dblAmount, dblRedeemUnits,
+                intToken, intMarketSegmentId, strCreatedBy, sRemarks, strUpdateFlag, strTriggerID, nAutoFundAllocation });
 
             if (objresponse.ResponseDataset != null)
             {
@@ -361,11 +361,11 @@ namespace LORVETRO.MutualFundBL
             return objresponse;
         }
 
-        public static GenericResponse FetchStoppedOrder(string strMFConnectionString, string intTransno)
+        public static GenericResponse FetchStoppedOrder(string strMFConnectionString, string strTransno)
         {
             GenericResponse objresponse = new GenericResponse();
             Database oDatabase = DatabaseFactory.CreateDatabase(strMFConnectionString, true);
-            objresponse.ResponseDataset = oDatabase.ExecuteDataSet("stp_MFStopDetails", new Object[] { intTransno });
+            objresponse.ResponseDataset = oDatabase.ExecuteDataSet("stp_MFStopDetails", new Object[] { strTransno });
             if (objresponse.ResponseDataset == null)
             {
                 objresponse.ResponseStatus = false;
