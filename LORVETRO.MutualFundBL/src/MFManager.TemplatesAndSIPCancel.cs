@@ -187,9 +187,9 @@ namespace LORVETRO.MutualFundBL
             GenericResponse objResponse = new GenericResponse();
             try
             {
-                // This is the value written into the leading length field. It is not the size of
-                // the buffer that is actually sent.
-                int MessageLength = 6150;
+                // This is the message code of a SIP cancel request, written into the leading field.
+                // It is not a length.
+                int nMessageCode = 6150;
 
                 // Unlike the numeric columns below, this one has no "0" fallback. It is parsed
                 // with Convert.ToInt64 when bprosTranId is built, so an empty or non-numeric
@@ -247,7 +247,7 @@ namespace LORVETRO.MutualFundBL
                 // BitConverter uses the machine's byte order, which is little-endian on the
                 // platforms .NET Framework runs on. The receiver must read the numeric fields in
                 // that order.
-                Byte[] bMessageLength = BitConverter.GetBytes(MessageLength);
+                Byte[] bMessageCode = BitConverter.GetBytes(nMessageCode);
                 Byte[] bSequenceNo = BitConverter.GetBytes(Convert.ToInt16(0));
                 Byte[] bTransactionCode = BitConverter.GetBytes(Convert.ToInt32(0));
                 Byte[] bMinLength = BitConverter.GetBytes(Convert.ToInt16(390));
@@ -298,9 +298,9 @@ namespace LORVETRO.MutualFundBL
                 // gives short strings zero padding.
                 Byte[] message = new byte[396];
 
-                // The length value is an Int32, so four bytes are copied, but its slot is two
+                // The message code is an Int32, so four bytes are copied, but its slot is two
                 // bytes wide. The sequence-number copy that follows writes over bytes 2 and 3.
-                System.Buffer.BlockCopy(bMessageLength, 0, message, offset, bMessageLength.Length);
+                System.Buffer.BlockCopy(bMessageCode, 0, message, offset, bMessageCode.Length);
                 offset = offset + 2;
 
                 System.Buffer.BlockCopy(bSequenceNo, 0, message, offset, bSequenceNo.Length);
