@@ -189,7 +189,7 @@ namespace LORVETRO.MutualFundBL
             {
                 // This is the message code of a SIP cancel request, written into the leading field.
                 // It is not a length.
-                int nMessageCode = 6150;
+                int nMessageCode = (int)MessageCode.ReqSIPCancel;
 
                 // Unlike the numeric columns below, this one has no "0" fallback. It is parsed
                 // with Convert.ToInt64 when bprosTranId is built, so an empty or non-numeric
