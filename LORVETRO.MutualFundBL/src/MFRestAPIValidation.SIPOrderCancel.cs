@@ -78,7 +78,7 @@ namespace LORVETRO.MutualFundBL
                         // The limit is 10 characters. An 11-character alphanumeric value fails
                         // here.
                         isValid = false;
-                        lstLogs.Add("SIP Registration No contains more than " + Convert.ToString("10") + " characters.");
+                        lstLogs.Add("SIP Registration No contains more than " + "10" + " characters.");
                     }
                 }
                 if (!string.IsNullOrEmpty(strGateWayOrderNo))
@@ -88,7 +88,7 @@ namespace LORVETRO.MutualFundBL
                     if (strGateWayOrderNo.Length > Convert.ToInt32("28"))
                     {
                         isValid = false;
-                        lstLogs.Add("Gateway Order Number contains more than " + Convert.ToString("28") + " characters.");
+                        lstLogs.Add("Gateway Order Number contains more than " + "28" + " characters.");
                     }
                     else if (GenericMethods.IsAlphaAndNumeric(strGateWayOrderNo) == false)
                     {
