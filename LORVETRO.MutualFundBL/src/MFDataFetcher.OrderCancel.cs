@@ -41,7 +41,7 @@ namespace LORVETRO.MutualFundBL
                 {
                     if (dsData.Tables[0].Rows.Count > 0)
                     {
-                        string messageTo = Convert.ToString(Convert.ToString(queryParameters.objSITemplate.OCMsmqpath));
+                        string messageTo = Convert.ToString(queryParameters.objSITemplate.OCMsmqpath);
                         StringBuilder sb = new StringBuilder();
                         string SINewLine = "3";
                         string strPacketLengthKey = "#PACKET_LENGTH#";
