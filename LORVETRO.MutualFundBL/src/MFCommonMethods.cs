@@ -3294,7 +3294,7 @@ namespace LORVETRO.MutualFundBL
 
                 // Managers set to Kafka read/write mode get the response through the configured
                 // Kafka queue. All others get it by direct TCP MSMQ to their own private queue.
-                if (intReadwrteMode == (int)LORVETRO.GenericBL.Constants.MutualFund.Trader_FUND_READWRITEMODE_KAFKA)
+                if (intReadwrteMode == LORVETRO.GenericBL.Constants.MutualFund.Trader_FUND_READWRITEMODE_KAFKA)
                 {
                     if (!String.IsNullOrWhiteSpace(LORVETRO.GenericBL.MFConfigManager.MF_BSE_ORDER_RESPONSE_KAFKA_QUEUE))
                     {
