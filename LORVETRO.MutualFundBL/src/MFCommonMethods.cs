@@ -3827,7 +3827,7 @@ namespace LORVETRO.MutualFundBL
                 }
                 else
                 {
-                    TransactionCode = BitConverter.GetBytes(Convert.ToInt32(0));  //4 Bytes
+                    TransactionCode = BitConverter.GetBytes(0);  //4 Bytes
                 }
 
 
@@ -3849,7 +3849,7 @@ namespace LORVETRO.MutualFundBL
                 else
                 {
                     sipRegNo = BitConverter.GetBytes(Convert.ToInt64(0));
-                    iNextStartDate = BitConverter.GetBytes(Convert.ToInt32(0));
+                    iNextStartDate = BitConverter.GetBytes(0);
                 }
 
                 byte[] Amount = BitConverter.GetBytes(TransDet.Amount);         //8 Bytes
@@ -4217,7 +4217,7 @@ namespace LORVETRO.MutualFundBL
                 }
                 else
                 {
-                    respOrderCode = BitConverter.GetBytes(Convert.ToInt32(0));  //4 Bytes
+                    respOrderCode = BitConverter.GetBytes(0);  //4 Bytes
                 }
 
                 string redemptionType = string.Empty;
@@ -4258,7 +4258,7 @@ namespace LORVETRO.MutualFundBL
                 }
                 else
                 {
-                    inSchemeCode = BitConverter.GetBytes(Convert.ToInt32(0));  //4 Bytes
+                    inSchemeCode = BitConverter.GetBytes(0);  //4 Bytes
                 }
 
                 int offSet = 0;
@@ -4612,7 +4612,7 @@ namespace LORVETRO.MutualFundBL
             {
                 byte[] messageCode = BitConverter.GetBytes(Convert.ToInt16(6107));        //2 Bytes 
                 byte[] messageErrorCode = BitConverter.GetBytes(Convert.ToInt16(0));      //2 Bytes 
-                byte[] timeStamp = BitConverter.GetBytes(Convert.ToInt32(0));             //4 Bytes 
+                byte[] timeStamp = BitConverter.GetBytes(0);             //4 Bytes 
                 byte[] msgLength = BitConverter.GetBytes(Convert.ToInt16(12));            //2 Bytes
                 byte[] nExstatus = BitConverter.GetBytes(Convert.ToInt16(nExchStatus));   //2 Bytes
 
@@ -4963,7 +4963,7 @@ namespace LORVETRO.MutualFundBL
 
                 byte[] messageCode = BitConverter.GetBytes(Convert.ToInt16(6160));     //2 Bytes
                 byte[] messageErrorCode = BitConverter.GetBytes(Convert.ToInt16(0));    //2 Bytes   
-                byte[] timeStamp = BitConverter.GetBytes(Convert.ToInt32(0));           //4 Bytes            
+                byte[] timeStamp = BitConverter.GetBytes(0);           //4 Bytes            
                 byte[] msgLength = BitConverter.GetBytes(Convert.ToInt16(126));         //2 Bytes   
                 byte[] mandateSeqNo = BitConverter.GetBytes(Convert.ToInt32(mandateDetails.MandateSeqNo));               //4 Bytes
                 byte[] clientCode = Encoding.ASCII.GetBytes(sClientCode);                 //11 Bytes
@@ -5090,7 +5090,7 @@ namespace LORVETRO.MutualFundBL
                             messageErrorCode = BitConverter.GetBytes(Convert.ToInt16(101)); //2 Bytes 
                         }
 
-                        timeStamp = BitConverter.GetBytes(Convert.ToInt32(0));              //4 Bytes 
+                        timeStamp = BitConverter.GetBytes(0);              //4 Bytes 
                         msgLength = BitConverter.GetBytes(Convert.ToInt16(331));            //2 Bytes 
                         userId = Encoding.ASCII.GetBytes(strUserID);                        //14 Bytes
                         lastUpdateTime = BitConverter.GetBytes(nLastUpdateTime);            //4 Bytes

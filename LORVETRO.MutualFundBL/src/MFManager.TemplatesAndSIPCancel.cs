@@ -249,7 +249,7 @@ namespace LORVETRO.MutualFundBL
                 // that order.
                 Byte[] bMessageCode = BitConverter.GetBytes(nMessageCode);
                 Byte[] bSequenceNo = BitConverter.GetBytes(Convert.ToInt16(0));
-                Byte[] bTransactionCode = BitConverter.GetBytes(Convert.ToInt32(0));
+                Byte[] bTransactionCode = BitConverter.GetBytes(0);
                 Byte[] bMinLength = BitConverter.GetBytes(Convert.ToInt16(390));
                 Byte[] bTranCode = BitConverter.GetBytes(tranCode);
                 // The string fields are ASCII-encoded, so any non-ASCII character arrives as '?'.

@@ -328,7 +328,7 @@ namespace LORVETRO.MutualFundBL
                 // A timeout of 0 removes the time limit for the bulk copy, and the same is true
                 // for CommandTimeout on the commands below.
                 sqlbulk.BulkCopyTimeout = 0;
-                sqlbulk.BatchSize = Convert.ToInt32(5000);
+                sqlbulk.BatchSize = 5000;
                 sqlbulk.WriteToServer(dtTemp);
                 sqlbulk.Close();
 
@@ -431,7 +431,7 @@ namespace LORVETRO.MutualFundBL
                 sqlbulk.ColumnMappings.Add(2, 4);
                 sqlbulk.ColumnMappings.Add(3, 3);
                 sqlbulk.BulkCopyTimeout = 0;
-                sqlbulk.BatchSize = Convert.ToInt32(5000);
+                sqlbulk.BatchSize = 5000;
                 sqlbulk.WriteToServer(dtTemp);
                 sqlbulk.Close();
 
@@ -528,7 +528,7 @@ namespace LORVETRO.MutualFundBL
                 sqlbulk.ColumnMappings.Add(2, 4);
                 sqlbulk.ColumnMappings.Add(3, 3);
                 sqlbulk.BulkCopyTimeout = 0;
-                sqlbulk.BatchSize = Convert.ToInt32(5000);
+                sqlbulk.BatchSize = 5000;
                 sqlbulk.WriteToServer(dtTemp);
                 sqlbulk.Close();
 
@@ -623,7 +623,7 @@ namespace LORVETRO.MutualFundBL
                 sqlbulk.ColumnMappings.Add(2, 4);
                 sqlbulk.ColumnMappings.Add(3, 3);
                 sqlbulk.BulkCopyTimeout = 0;
-                sqlbulk.BatchSize = Convert.ToInt32(5000);
+                sqlbulk.BatchSize = 5000;
                 sqlbulk.WriteToServer(dtTemp);
                 sqlbulk.Close();
 
@@ -716,7 +716,7 @@ namespace LORVETRO.MutualFundBL
                 sqlbulk.ColumnMappings.Add(2, 4);
                 sqlbulk.ColumnMappings.Add(3, 3);
                 sqlbulk.BulkCopyTimeout = 0;
-                sqlbulk.BatchSize = Convert.ToInt32(5000);
+                sqlbulk.BatchSize = 5000;
                 sqlbulk.WriteToServer(dtTemp);
                 sqlbulk.Close();
 
