@@ -391,7 +391,7 @@ namespace LORVETRO.MutualFundBL
                             objTransactionDetails.MessageCode = MFCommonMethods.GetErrorMessageCode(BitConverter.ToInt16(objData, 0));
 
                             //Write error message in audit trail
-                            string strErrMsg = string.Join("|", objResp.Messages.ToArray()); ;
+                            string strErrMsg = string.Join("|", objResp.Messages.ToArray());
                             strErrMsg = strErrMsg.Length > 250 ? strErrMsg.Substring(0, 250) : strErrMsg;
 
                             if (objTransactionDetails.MessageCode == (short)MessageCode.ErrorSIPCancel)
@@ -676,7 +676,7 @@ namespace LORVETRO.MutualFundBL
                         objTransDetails.TransactionType = Encoding.ASCII.GetString(objData, 51, 11).TrimStart('\0').TrimEnd('\0');
                         objTransDetails.AllocationMode = Encoding.ASCII.GetString(objData, 62, 1).TrimStart('\0').TrimEnd('\0');
                         objTransDetails.Amount = BitConverter.ToDouble(objData, 63);
-                        objTransDetails.Units = BitConverter.ToDouble(objData, 71); ;
+                        objTransDetails.Units = BitConverter.ToDouble(objData, 71);
                         objTransDetails.FolioNo = Encoding.ASCII.GetString(objData, 79, 21).TrimStart('\0').TrimEnd('\0');
                         objTransDetails.ClientAccountCode = Encoding.ASCII.GetString(objData, 100, 14).TrimStart('\0').TrimEnd('\0');
 
@@ -712,7 +712,7 @@ namespace LORVETRO.MutualFundBL
                         {
                             objTransDetails.StartingDate = Convert.ToString(BitConverter.ToInt32(objData, 114));
                             objTransDetails.Frequency = Encoding.ASCII.GetString(objData, 118, 1).TrimStart('\0').TrimEnd('\0');
-                            objTransDetails.EnrolmentPeriod = BitConverter.ToInt16(objData, 119); ;
+                            objTransDetails.EnrolmentPeriod = BitConverter.ToInt16(objData, 119);
                             objTransDetails.RemainingDues = objTransDetails.EnrolmentPeriod - 1;
                             objTransDetails.SIPFirstOrderToday = Convert.ToBoolean(BitConverter.ToInt16(objData, 121));
                             objTransDetails.MandateId = Encoding.ASCII.GetString(objData, 123, 26).TrimStart('\0').TrimEnd('\0');
@@ -820,7 +820,7 @@ namespace LORVETRO.MutualFundBL
                         {
                             //Get units and amount
                             objTransDetails.Amount = BitConverter.ToDouble(objData, 63);
-                            objTransDetails.Units = BitConverter.ToDouble(objData, 71); ;
+                            objTransDetails.Units = BitConverter.ToDouble(objData, 71);
 
                             //Get UAT values and set
                             objTransDetails.ExchOrderNo = Convert.ToString(BitConverter.ToInt64(objData, 149));

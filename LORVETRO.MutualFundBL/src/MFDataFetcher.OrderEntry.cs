@@ -61,7 +61,7 @@ namespace LORVETRO.MutualFundBL
                 strExchangeCode = Convert.ToString(queryParameters.Request.ExchangeCode);
                 strAMCCode = Convert.ToString(queryParameters.Request.AMCCode);
                 strSchemeCode = Convert.ToString(queryParameters.Request.SchemeCode);
-                strAmount = Convert.ToString(queryParameters.Request.Amount); ;
+                strAmount = Convert.ToString(queryParameters.Request.Amount);
                 strFolioNumber = Convert.ToString(queryParameters.Request.FolioNumber);
                 strUnit = Convert.ToString(queryParameters.Request.Unit);
                 strAllUnitRedeemFlag = Convert.ToString(queryParameters.Request.AllUnitRedeemFlag);

@@ -734,7 +734,7 @@ namespace LORVETRO.MutualFundBL
             objTranDetails.StartingDate = strStartDate;
             objTranDetails.InReinvestFlag = strSwitch_ORSTPInOptionCode;
             objTranDetails.InTransactionType = "TI";
-            objTranDetails.Option = ConvertOption(strOption); ;
+            objTranDetails.Option = ConvertOption(strOption);
             GenericResponse objGenericResponse = SubmitOrder(objTranDetails, bXPlazaEnabled);
             return objGenericResponse;
         }

@@ -1453,7 +1453,7 @@ namespace LORVETRO.MutualFundBL
                     else
                     {
                         nFailedCount++;
-                        sbErrorMessage.Append("An error occured while processing transaction for Order No. - " + dsTransDetails.Tables[0].Rows[0][0].ToString() + "\r\n"); ;
+                        sbErrorMessage.Append("An error occured while processing transaction for Order No. - " + dsTransDetails.Tables[0].Rows[0][0].ToString() + "\r\n");
                     }
                     
                 }
