@@ -75,13 +75,11 @@ namespace LORVETRO.MutualFundBL
                 // This is the queue path that WriteRequestToQueue writes the finished message to.
                 sSITemplate = Convert.ToString(queryParameters.objSITemplate.OCMsmqpath);
 
-                string sSQL = "stp_WAGetUserUCCDetail";
-
                 // The third procedure argument is the scheme code as an integer. A non-numeric
                 // code throws FormatException, which the outer catch turns into the generic
                 // administrator message.
                 DataSet dsDetail = DatabaseFactory.CreateDatabase(GenericConfigManager.WEBADMIN_CONN_STRING, true).
-                                    ExecuteDataSet(sSQL, sUserId, sGroupId, Convert.ToInt32(sSchemeCode));
+                                    ExecuteDataSet("stp_WAGetUserUCCDetail", sUserId, sGroupId, Convert.ToInt32(sSchemeCode));
 
                 if (dsDetail.Tables.Count > 0)
                 {

@@ -27,10 +27,9 @@ namespace LORVETRO.MutualFundBL
                 strOCToken = queryParameters.strOCToken;
                 strUserId = queryParameters.objUserInfo.UserId;
                 strGroupId = queryParameters.objUserInfo.GroupId;
-                string strSIReference = strGatwayOrderNo;
-                // This overwrites the strGatwayOrderNo parameter, so the branch choice below rests
+                // The strGatwayOrderNo parameter is not used, so the branch choice below rests
                 // only on queryParameters.Request.GatewayOrderNumber.
-                strSIReference = queryParameters.Request.GatewayOrderNumber;
+                string strSIReference = queryParameters.Request.GatewayOrderNumber;
                 // An empty or null product code becomes 0. Text that is not numeric throws, and
                 // the catch block turns that into the generic error response.
                 int intProductCode = Convert.ToInt32(string.IsNullOrEmpty(Convert.ToString(queryParameters.strProductCode)) ? "0" : queryParameters.strProductCode);

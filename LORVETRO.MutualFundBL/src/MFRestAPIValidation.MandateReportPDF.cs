@@ -69,8 +69,6 @@ namespace LORVETRO.MutualFundBL
         /// </summary>
         private static bool DateComparision(string dateComapare, string dateWithCompare)
         {
-            bool isValid = false;
-
             string dateComapareDay = dateComapare.Substring(0, dateComapare.IndexOf("-"));
             string dateComapareMonth = dateComapare.Substring(dateComapare.IndexOf("-") + 1, 2);
             // Builds year + month + day as one number, e.g. "05-03-2024" gives 20240305, so
@@ -82,10 +80,7 @@ namespace LORVETRO.MutualFundBL
             string dateWithCompareMonth = dateWithCompare.Substring(dateWithCompare.IndexOf("-") + 1, 2);
             int dateWithCompareInt = Convert.ToInt32(dateWithCompare.Substring(dateWithCompare.LastIndexOf("-") + 1) + dateWithCompareMonth + dateWithCompareDay);
 
-            if (dateCompareInt >= dateWithCompareInt)
-                isValid = true;
-
-            return isValid;
+            return dateCompareInt >= dateWithCompareInt;
         }
     }
 }
