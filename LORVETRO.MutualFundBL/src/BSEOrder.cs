@@ -224,8 +224,8 @@ namespace LORVETRO.MutualFundBL
                 {
                     objTransaction.ExchOrderNo = objBSEResponse.OrderNumber;
                     // The message code is remapped to a response code on success and to an error
-                    // code on failure before the branch below. 6106 and 6153 are compared as raw
-                    // values.
+                    // code on failure before the branch below. The response code 6106 is compared as a raw
+                    // value.
                     objTransaction.MessageCode = MFCommonMethods.GetResponseCode(objTransaction.MessageCode);
                     objTransaction.SIPRegNo = objBSEResponse.SIPRegNo;
                     if (objTransaction.MessageCode == 6106)
@@ -251,7 +251,7 @@ namespace LORVETRO.MutualFundBL
                     {
                         MFCommonMethods.ParseTransDownloadOrders(objTransaction, strRemarks, strPGExchUrl);
                     }
-                    else if (objTransaction.MessageCode == 6153)
+                    else if (objTransaction.MessageCode == (int)MessageCode.ErrorSIPCancel)
                     {
                         if (objTransaction.CancelSIPOrderToday)
                         {

@@ -3342,13 +3342,13 @@ namespace LORVETRO.MutualFundBL
             // example, 6110 and 6114 both give 6113.
             switch (Msgcode)
             {
-                case 6110:
+                case (short)MessageCode.ReqOrder:
                 case 6114:
                     {
                         intMsgCode = 6113;
                         break;
                     }
-                case 6120:
+                case (short)MessageCode.ReqMod:
                 case 6124:
                     {
                         intMsgCode = 6123;
@@ -3366,10 +3366,10 @@ namespace LORVETRO.MutualFundBL
                         intMsgCode = 6143;
                         break;
                     }
-                case 6150:
-                case 6154:
+                case (short)MessageCode.ReqSIPCancel:
+                case (short)MessageCode.AckSIPCancel:
                     {
-                        intMsgCode = 6153;
+                        intMsgCode = (int)MessageCode.ErrorSIPCancel;
                         break;
                     }
                 case 6160:
@@ -3378,9 +3378,9 @@ namespace LORVETRO.MutualFundBL
                         intMsgCode = 6162;
                         break;
                     }
-                case 6105:
+                case (short)MessageCode.ReqDownloadOrder:
                     {
-                        intMsgCode = 6106;
+                        intMsgCode = (int)BSEMFConst.DOWNLOADORDERRULE.ALREADYDOWNLOADED;
                         break;
                     }
             }
@@ -3399,12 +3399,12 @@ namespace LORVETRO.MutualFundBL
             // code plus 4, except 6160, which gives 6163.
             switch (Msgcode)
             {
-                case 6110:
+                case (short)MessageCode.ReqOrder:
                     {
                         intMsgCode = 6114;
                         break;
                     }
-                case 6120:
+                case (short)MessageCode.ReqMod:
                     {
                         intMsgCode = 6124;
                         break;
@@ -3419,9 +3419,9 @@ namespace LORVETRO.MutualFundBL
                         intMsgCode = 6144;
                         break;
                     }
-                case 6150:
+                case (short)MessageCode.ReqSIPCancel:
                     {
-                        intMsgCode = 6154;
+                        intMsgCode = (int)MessageCode.AckSIPCancel;
                         break;
                     }
                 case 6160:
@@ -3466,9 +3466,9 @@ namespace LORVETRO.MutualFundBL
                         intMsgCode = 6142;
                         break;
                     }
-                case 6154:
+                case (int)MessageCode.AckSIPCancel:
                     {
-                        intMsgCode = 6152;
+                        intMsgCode = (int)BSEMFConst.SIPORDERPROCESS.CANCELSIP;
                         break;
                     }
                 case 6163:
@@ -3476,7 +3476,7 @@ namespace LORVETRO.MutualFundBL
                         intMsgCode = 6161;
                         break;
                     }
-                case 6105:
+                case (int)MessageCode.ReqDownloadOrder:
                     {
                         intMsgCode = 6106;
                         break;
@@ -3501,11 +3501,11 @@ namespace LORVETRO.MutualFundBL
                         strType = "LOGIN";
                         break;
                     }
-                case 6110:
-                case 6120:
+                case (short)MessageCode.ReqOrder:
+                case (short)MessageCode.ReqMod:
                 case 6130:
                 case 6140:
-                case 6150:
+                case (short)MessageCode.ReqSIPCancel:
                     {
                         strType = "TRANSACTION";
                         break;
@@ -3539,19 +3539,19 @@ namespace LORVETRO.MutualFundBL
             string Mode = string.Empty;
             switch (TransMode)
             {
-                case 6110:
+                case (int)MessageCode.ReqOrder:
                 case 6140:
                     {
                         Mode = ((int)LORVETRO.GenericBL.Constants.MutualFund.TransactionMode.Physical).ToString();
                         break;
                     }
-                case 6120:
+                case (int)MessageCode.ReqMod:
                     {
                         Mode = ((int)LORVETRO.GenericBL.Constants.MutualFund.TransactionMode.OTP).ToString();
                         break;
                     }
                 case 6130:
-                case 6150:
+                case (int)MessageCode.ReqSIPCancel:
                     {
                         Mode = ((int)LORVETRO.GenericBL.Constants.MutualFund.TransactionMode.Electronic).ToString();
                         break;
