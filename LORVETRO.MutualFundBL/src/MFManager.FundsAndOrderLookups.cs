@@ -290,7 +290,7 @@ namespace LORVETRO.MutualFundBL
             double dblDiff = 0;
             string strFundWithDraw = string.Empty;
 
-            clsFundAllocation objFundAlloc = new clsFundAllocation(); ;
+            clsFundAllocation objFundAlloc = new clsFundAllocation();
             string strConnectionString = string.Empty;
             string strPGConnection = objUserDetails.UserInfo.PGWDBConString;
 

@@ -546,7 +546,7 @@ namespace LORVETRO.MutualFundBL
                             {
                                 for (int intErrorDictIndex = 0; intErrorDictIndex < dtStatusDetail.Rows.Count; intErrorDictIndex++)
                                 {
-                                    objGenResp.Messages.Add(dtStatusDetail.Rows[intErrorDictIndex]["ErrorMsg"].ToString()); ;
+                                    objGenResp.Messages.Add(dtStatusDetail.Rows[intErrorDictIndex]["ErrorMsg"].ToString());
                                 }
                                 objGenResp.ResponseStatus = false;
                                 objGenResp.ResponseString = MsgManager.GetMsgCodeValue("MF155");

@@ -70,7 +70,7 @@ namespace WebAdminComp
                 int nError = 0;
                 string strMessage = "";
                 string strQuery = "";
-                DataTable dtbl = new DataTable(); ;
+                DataTable dtbl = new DataTable();
 
                 df = new DataFetcher(strConn);
 
@@ -122,7 +122,7 @@ namespace WebAdminComp
                 int nError = 0;
                 string strMessage = "";
                 string strQuery = "";
-                DataTable dtbl = new DataTable(); ;
+                DataTable dtbl = new DataTable();
 
                 df = new DataFetcher(strConn);
 

@@ -76,7 +76,7 @@ namespace WebAdminComp
                 int nError = 0;
                 string strMessage = "";
                 string strQuery = "";
-                DataTable dtbl = new DataTable(); ;
+                DataTable dtbl = new DataTable();
 
                 df = new DataFetcher(strConn);
 
@@ -123,7 +123,7 @@ namespace WebAdminComp
                 int nError = 0;
                 string strMessage = "";
                 string strQuery = "";
-                DataTable dtbl = new DataTable(); ;
+                DataTable dtbl = new DataTable();
 
                 df = new DataFetcher(strConn);
 

@@ -62,7 +62,7 @@ namespace WebAdminComp
 				string strClientID = string.Empty;
 				string strH1Name = string.Empty ;
 				string strH1PAN = string.Empty ;
-				string strH1DOB =  string.Empty; ;
+				string strH1DOB =  string.Empty;
 				string strGuardian_Name =  string.Empty; 
 				string strGuardian_PAN =  string.Empty; 
 				string strGuardian_DOB = string.Empty;

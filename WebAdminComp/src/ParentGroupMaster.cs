@@ -100,7 +100,7 @@ namespace WebAdminComp
                 int nError = 0;
                 string strMessage = "";
                 string strQuery = "";
-                DataTable dtbl = new DataTable(); ;
+                DataTable dtbl = new DataTable();
 
                 df = new DataFetcher(strConn);
 
@@ -147,7 +147,7 @@ namespace WebAdminComp
                 int nError = 0;
                 string strMessage = "";
                 string strQuery = "";
-                DataTable dtbl = new DataTable(); ;
+                DataTable dtbl = new DataTable();
 
                 df = new DataFetcher(strConn);
 
@@ -205,7 +205,7 @@ namespace WebAdminComp
                 int nError = 0;
                 string strMessage = "";
                 string strQuery = "";
-                DataTable dtbl = new DataTable(); ;
+                DataTable dtbl = new DataTable();
 
                 df = new DataFetcher(strConn);
 
