@@ -49,7 +49,7 @@ namespace LORVETRO.MutualFundBL
                         sb.Append(64).Append("=").Append(621).Append("|");
                         sb.Append(65).Append("=").Append(strPacketLengthKey).Append("|");
                         sb.Append(4).Append("=").Append(strOCToken).Append("|");
-                        sb.Append(1).Append("=").Append(Convert.ToString(41)).Append("|");
+                        sb.Append(1).Append("=").Append("41").Append("|");
                         sb.Append(59).Append("=").Append(strUserId).Append("|");
                         sb.Append(22).Append("=").Append(SINewLine).Append("|");
                         sb.Append(28).Append("=").Append(strGWRefNo).Append("|");

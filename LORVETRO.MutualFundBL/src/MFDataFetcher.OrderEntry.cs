@@ -130,7 +130,7 @@ namespace LORVETRO.MutualFundBL
                             // strUserId and the three values read from the database
                             // are appended as they are.
                             strEntryOrder.Append(4).Append(DataElementSeparator).Append(RemoveSeparators(strOCToken)).Append(FieldSeperator);
-                            strEntryOrder.Append(1).Append(DataElementSeparator).Append(Convert.ToString(41)).Append(FieldSeperator);
+                            strEntryOrder.Append(1).Append(DataElementSeparator).Append("41").Append(FieldSeperator);
                             strEntryOrder.Append(10).Append(DataElementSeparator).Append(RemoveSeparators(strClientRefNo)).Append(FieldSeperator);
                             strEntryOrder.Append(59).Append(DataElementSeparator).Append(strUserId).Append(FieldSeperator);
                             strEntryOrder.Append(368).Append(DataElementSeparator).Append(msgSeqNo).Append(FieldSeperator);

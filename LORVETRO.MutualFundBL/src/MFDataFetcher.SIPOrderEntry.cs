@@ -136,7 +136,7 @@ namespace LORVETRO.MutualFundBL
                             sbRequest.Append("65").Append("=").Append(packetLength).Append("|");
 
                             sbRequest.Append("4").Append("=").Append(OCToken).Append("|");
-                            sbRequest.Append("1").Append("=").Append(Convert.ToString(41)).Append("|");
+                            sbRequest.Append("1").Append("=").Append("41").Append("|");
                             sbRequest.Append("10").Append("=").Append(ClientRefNo).Append("|");
                             sbRequest.Append("59").Append("=").Append(UCC).Append("|");
                             sbRequest.Append("368").Append("=").Append(BrokerTypeValue).Append("|");

@@ -110,7 +110,7 @@ namespace LORVETRO.MutualFundBL
                             // through PacketValue, so it reaches CalculateMessageLength unchanged.
                             strRequest.Append(string.Concat(new object[] { 65, "=", strMessageLength, "|" }));
                             strRequest.Append(4).Append("=").Append(PacketValue(sOCToken)).Append("|");
-                            strRequest.Append(1).Append("=").Append(Convert.ToString(41)).Append("|");
+                            strRequest.Append(1).Append("=").Append("41").Append("|");
                             strRequest.Append(10).Append("=").Append(PacketValue(sClientRefNo)).Append("|");
                             strRequest.Append(59).Append("=").Append(PacketValue(sUserId)).Append("|");
                             strRequest.Append(368).Append("=").Append(sDeviceId).Append("|");

@@ -94,7 +94,7 @@ namespace LORVETRO.MutualFundBL
                             objrequest.Append("4").Append("=").Append(strOCToken).Append("|");
                             // The message is a sequence of tag=value pairs separated by '|'. Tag
                             // 10 and tag 589 both carry the client reference number.
-                            objrequest.Append("1").Append("=").Append(Convert.ToString(41)).Append("|");
+                            objrequest.Append("1").Append("=").Append("41").Append("|");
                             objrequest.Append("10").Append("=").Append(strClientRefNo).Append("|");
                             objrequest.Append("59").Append("=").Append(strUserId).Append("|");
                             objrequest.Append("368").Append("=").Append(strTransactionCode).Append("|");

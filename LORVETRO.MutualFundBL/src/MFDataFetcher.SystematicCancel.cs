@@ -58,7 +58,7 @@ namespace LORVETRO.MutualFundBL
                             // Tag 4 takes the order token (strOCToken). The reference being
                             // cancelled goes in tag 28.
                             sbOCString.Append(4).Append("=").Append(strOCToken).Append("|");
-                            sbOCString.Append(1).Append("=").Append(Convert.ToString(41)).Append("|");
+                            sbOCString.Append(1).Append("=").Append("41").Append("|");
                             sbOCString.Append(59).Append("=").Append(strUserId).Append("|");
                             sbOCString.Append(22).Append("=").Append(strOCMSMQMessageLabel).Append("|");
                             sbOCString.Append(28).Append("=").Append(strSIReference).Append("|");

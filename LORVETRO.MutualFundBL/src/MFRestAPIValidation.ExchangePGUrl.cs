@@ -68,7 +68,7 @@ namespace LORVETRO.MutualFundBL
                         if (stgatewayOrder.Length > 28)
                         {
                             this.isValid = false;
-                            strErrors.Add("Gateway Order Number contains more than " + Convert.ToString(28) + " characters.");
+                            strErrors.Add("Gateway Order Number contains more than " + "28" + " characters.");
                         }
                     }
                 }

@@ -64,7 +64,7 @@ namespace LORVETRO.MutualFundBL
                     isValid = false;
                     lstAPIValidation.Add("Exchange Code is not provided");
                 }
-                else if (strExchangeCode != System.Convert.ToString(3))
+                else if (strExchangeCode != "3")
                 {
                     isValid = false;
                     lstAPIValidation.Add("Exchange Code should be 3");

@@ -50,7 +50,7 @@ namespace LORVETRO.MutualFundBL
                     isValid = false;
                     Messages.Add("Exchange Code is not provided");
                 }
-                else if (!string.IsNullOrEmpty(strExchangeCode) && strExchangeCode != Convert.ToString(0) && strExchangeCode != Convert.ToString(1) && strExchangeCode != Convert.ToString(2) && strExchangeCode != Convert.ToString(3))
+                else if (!string.IsNullOrEmpty(strExchangeCode) && strExchangeCode != "0" && strExchangeCode != "1" && strExchangeCode != "2" && strExchangeCode != "3")
                 {
                     isValid = false;
                     Messages.Add("Exchange Code should be 0 or 1 or 2 or 3");
@@ -67,7 +67,7 @@ namespace LORVETRO.MutualFundBL
                     if (strAMCCode.Length > 15)
                     {
                         isValid = false;
-                        Messages.Add("AMC Code contains more than " + Convert.ToString(15) + " characters.");
+                        Messages.Add("AMC Code contains more than " + "15" + " characters.");
                     }
                     else if (!MFCommonMethods.ContainSpecialCharacters(strAMCCode, "N"))
                     {

@@ -77,7 +77,7 @@ namespace LORVETRO.MutualFundBL
                     if (strGatewayOrderNumber.Length > 28)
                     {
                         isValid = false;
-                        lst.Add("Gateway Order Number contains more than " + Convert.ToString(28) + " characters.");
+                        lst.Add("Gateway Order Number contains more than " + "28" + " characters.");
                     }
                     else if (!GenericMethods.IsAlphaAndNumeric(strGatewayOrderNumber))
                     {

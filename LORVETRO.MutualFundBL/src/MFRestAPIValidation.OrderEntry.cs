@@ -118,7 +118,7 @@ namespace LORVETRO.MutualFundBL
                 {
                     // Only the text "1", "2" or "3" is accepted, so a value like "01" or " 1"
                     // fails.
-                    if (strExchangeCode != Convert.ToString(1) && strExchangeCode != Convert.ToString(2) && strExchangeCode != Convert.ToString(3))
+                    if (strExchangeCode != "1" && strExchangeCode != "2" && strExchangeCode != "3")
                     {
                         isValid = false;
                         lstError.Add("Exchange Code should be 1 or 2 or 3");
@@ -146,7 +146,7 @@ namespace LORVETRO.MutualFundBL
                     if (!string.IsNullOrEmpty(strAMCCode) && strAMCCode.Length > 15)
                     {
                         isValid = false;
-                        lstError.Add("AMC Code contains more than " + Convert.ToString(15) + " characters.");
+                        lstError.Add("AMC Code contains more than " + "15" + " characters.");
                     }
                     else
                     {
@@ -301,7 +301,7 @@ namespace LORVETRO.MutualFundBL
                             else if (!LORVETRO.GenericBL.GenericMethods.IsMaxDecimalNoWithOutDot(strAmount, 18))
                             {
                                 isValid = false;
-                                lstError.Add("Amount contains more than " + Convert.ToString(18) + " Digit.");
+                                lstError.Add("Amount contains more than " + "18" + " Digit.");
                             }
                             else if (Convert.ToDouble(strAmount) <= 0)
                             {
@@ -366,7 +366,7 @@ namespace LORVETRO.MutualFundBL
                             else if (!LORVETRO.GenericBL.GenericMethods.IsMaxDecimalNoWithOutDot(strAmount, 18))
                             {
                                 isValid = false;
-                                lstError.Add("Amount contains more than " + Convert.ToString(18) + " Digit.");
+                                lstError.Add("Amount contains more than " + "18" + " Digit.");
                             }
                             else if (Convert.ToDouble(strAmount) <= 0)
                             {
@@ -402,7 +402,7 @@ namespace LORVETRO.MutualFundBL
                             else if (!LORVETRO.GenericBL.GenericMethods.IsMaxDecimalNoWithOutDot(strUnit, 18))
                             {
                                 isValid = false;
-                                lstError.Add("Unit contains more than " + Convert.ToString(18) + " Digit.");
+                                lstError.Add("Unit contains more than " + "18" + " Digit.");
                             }
                             else if (Convert.ToDouble(strUnit) <= 0)
                             {
@@ -501,7 +501,7 @@ namespace LORVETRO.MutualFundBL
                         if (strFolioNumber.Length > 16)
                         {
                             isValid = false;
-                            lstError.Add("Folio Number contains more than " + Convert.ToString(16) + " characters.");
+                            lstError.Add("Folio Number contains more than " + "16" + " characters.");
                         }
                         else if (!LORVETRO.GenericBL.GenericMethods.IsNumericWithFwdSlash(strFolioNumber))
                         {
@@ -581,7 +581,7 @@ namespace LORVETRO.MutualFundBL
                             if (strGatewayOrderNumber.Length > 28)
                             {
                                 isValid = false;
-                                lstError.Add("Gateway Order Number contains more than " + Convert.ToString(28) + " characters.");
+                                lstError.Add("Gateway Order Number contains more than " + "28" + " characters.");
                             }
                             else if (!LORVETRO.GenericBL.GenericMethods.IsAlphaAndNumeric(strGatewayOrderNumber))
                             {
@@ -619,7 +619,7 @@ namespace LORVETRO.MutualFundBL
                         else if (strEUINNumber.Length > 10)
                         {
                             isValid = false;
-                            lstError.Add("EUIN Number contains more than " + Convert.ToString(10) + " characters.");
+                            lstError.Add("EUIN Number contains more than " + "10" + " characters.");
                         }
                         else if (!LORVETRO.GenericBL.GenericMethods.IsAlphaAndNumeric(strEUINNumber))
                         {
@@ -653,7 +653,7 @@ namespace LORVETRO.MutualFundBL
                     if (strRemarks.Length > 100)
                     {
                         isValid = false;
-                        lstError.Add("Remarks contains more than " + Convert.ToString(100) + " characters.");
+                        lstError.Add("Remarks contains more than " + "100" + " characters.");
                     }
                 }
                 #endregion

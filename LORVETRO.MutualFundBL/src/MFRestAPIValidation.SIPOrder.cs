@@ -85,7 +85,7 @@ namespace LORVETRO.MutualFundBL
                     isValid = false;
                     lstReasons.Add("Exchange Code is not provided");
                 }
-                else if (exchangeCode != Convert.ToString(1) && exchangeCode != Convert.ToString(2) && exchangeCode != Convert.ToString(3))
+                else if (exchangeCode != "1" && exchangeCode != "2" && exchangeCode != "3")
                 {
                     isValid = false;
                     lstReasons.Add("Exchange Code should be 1 or 2 or 3");
@@ -108,7 +108,7 @@ namespace LORVETRO.MutualFundBL
                     if (AMC_Code.Length > 15)
                     {
                         isValid = false;
-                        lstReasons.Add("AMC Code contains more than " + Convert.ToString(15) + " characters.");
+                        lstReasons.Add("AMC Code contains more than " + "15" + " characters.");
                     }
                     else if (!MFCommonMethods.ContainSpecialCharacters(AMC_Code, "N"))
                     {
@@ -186,7 +186,7 @@ namespace LORVETRO.MutualFundBL
                         if (Folio_No.Length > 16)
                         {
                             isValid = false;
-                            lstReasons.Add("Folio Number contains more than " + Convert.ToString(16) + " characters.");
+                            lstReasons.Add("Folio Number contains more than " + "16" + " characters.");
                         }
                         else if (!GenericMethods.IsNumericWithFwdSlash(Folio_No))
                         {
@@ -236,7 +236,7 @@ namespace LORVETRO.MutualFundBL
                     if (MandateID.Length > 25)
                     {
                         isValid = false;
-                        lstReasons.Add("Mandate ID contains more than " + Convert.ToString(25) + " characters.");
+                        lstReasons.Add("Mandate ID contains more than " + "25" + " characters.");
                     }
                     else if (strMandateType == "I")
                     {
@@ -309,7 +309,7 @@ namespace LORVETRO.MutualFundBL
                 else if (Convert.ToInt32(NoOfInstallment) > 999999)
                 {
                     isValid = false;
-                    lstReasons.Add("NO. Of Installment not greater than " + Convert.ToString(999999));
+                    lstReasons.Add("NO. Of Installment not greater than " + "999999");
                 }
 
                 //amount validation
@@ -332,7 +332,7 @@ namespace LORVETRO.MutualFundBL
                     else if (!GenericMethods.IsMaxDecimalNoWithOutDot(Amount, 18))
                     {
                         isValid = false;
-                        lstReasons.Add("Amount contains more than " + Convert.ToString(18) + " Digit.");
+                        lstReasons.Add("Amount contains more than " + "18" + " Digit.");
                     }
                     else if (Convert.ToDouble(Amount) <= 0)
                     {
@@ -384,7 +384,7 @@ namespace LORVETRO.MutualFundBL
                         else if (EUINNo.Length > 10)
                         {
                             isValid = false;
-                            lstReasons.Add("EUIN Number contains more than " + Convert.ToString(10) + " characters.");
+                            lstReasons.Add("EUIN Number contains more than " + "10" + " characters.");
                         }
                     }
                     else if (EUINDecl == "N" && !string.IsNullOrEmpty(EUINNo))
@@ -400,7 +400,7 @@ namespace LORVETRO.MutualFundBL
                     if (Remarks.Length > 100)
                     {
                         isValid = false;
-                        lstReasons.Add("Remarks contains more than " + Convert.ToString(100) + " characters.");
+                        lstReasons.Add("Remarks contains more than " + "100" + " characters.");
                     }
                 }
             }

@@ -82,9 +82,9 @@ namespace LORVETRO.MutualFundBL
                     isValid = false;
                     lstOut.Add("Exchange Code is not provided");
                 }
-                else if (strExchangeCode != Convert.ToString(1) &&
-                       strExchangeCode != Convert.ToString(2) &&
-                       strExchangeCode != Convert.ToString(3))
+                else if (strExchangeCode != "1" &&
+                       strExchangeCode != "2" &&
+                       strExchangeCode != "3")
                 {
                     isValid = false;
                     lstOut.Add("Exchange Code should be 1 or 2 or 3");
@@ -104,7 +104,7 @@ namespace LORVETRO.MutualFundBL
                     if (strAMCCode.Length > 15)
                     {
                         isValid = false;
-                        lstOut.Add("AMC Code contains more than " + Convert.ToString(15) + " characters.");
+                        lstOut.Add("AMC Code contains more than " + "15" + " characters.");
                     }
                     else if (!MFCommonMethods.ContainSpecialCharacters(strAMCCode, "N"))
                     {
@@ -187,7 +187,7 @@ namespace LORVETRO.MutualFundBL
                         if (strFolioNo.Length > 16)
                         {
                             isValid = false;
-                            lstOut.Add("Folio Number contains more than " + Convert.ToString(16) + " characters.");
+                            lstOut.Add("Folio Number contains more than " + "16" + " characters.");
                         }
                         else if (!LORVETRO.GenericBL.GenericMethods.IsNumericWithFwdSlash(strFolioNo))
                         {
@@ -262,7 +262,7 @@ namespace LORVETRO.MutualFundBL
                 else if (Convert.ToInt32(strNoOfTransfers) > 999999)
                 {
                     isValid = false;
-                    lstOut.Add("NO. Of Transfer not greater than " + Convert.ToString(999999));
+                    lstOut.Add("NO. Of Transfer not greater than " + "999999");
                 }
 
                 if (string.IsNullOrEmpty(strAmount))
@@ -282,7 +282,7 @@ namespace LORVETRO.MutualFundBL
                     else if (!LORVETRO.GenericBL.GenericMethods.IsMaxDecimalNoWithOutDot(strAmount, 18))
                     {
                         isValid = false;
-                        lstOut.Add("Amount contains more than " + Convert.ToString(18) + " Digit.");
+                        lstOut.Add("Amount contains more than " + "18" + " Digit.");
                     }
                     else if (Convert.ToDouble(strAmount) <= 0)
                     {
@@ -336,7 +336,7 @@ namespace LORVETRO.MutualFundBL
                         else if (strEuinNo.Length > 10)
                         {
                             isValid = false;
-                            lstOut.Add("EUIN Number contains more than " + Convert.ToString(10) + " characters.");
+                            lstOut.Add("EUIN Number contains more than " + "10" + " characters.");
                         }
                     }
                     else if (strEuinDeclaration == "N" && !string.IsNullOrEmpty(strEuinNo))
@@ -350,7 +350,7 @@ namespace LORVETRO.MutualFundBL
                 if (!string.IsNullOrEmpty(strRemarks) && strRemarks.Length > 100)
                 {
                     isValid = false;
-                    lstOut.Add("Remarks contains more than " + Convert.ToString(100) + " characters.");
+                    lstOut.Add("Remarks contains more than " + "100" + " characters.");
                 }
             }
             catch (Exception ex)

@@ -74,7 +74,7 @@ namespace LORVETRO.MutualFundBL
 
                     else if (strSTPRegistrationNo.Length > 10)
                     {
-                        lstStatusAndException.Add("STP Registration No contains more than " + Convert.ToString(10) + " characters.");
+                        lstStatusAndException.Add("STP Registration No contains more than " + "10" + " characters.");
                         isValid = false;
                     }
 
@@ -86,7 +86,7 @@ namespace LORVETRO.MutualFundBL
                 {
                     if (strGatewayOrderNumber.Length > 28)
                     {
-                        lstStatusAndException.Add("Gateway Order Number contains more than " + Convert.ToString(28) + " characters.");
+                        lstStatusAndException.Add("Gateway Order Number contains more than " + "28" + " characters.");
                         isValid = false;
                     }
 

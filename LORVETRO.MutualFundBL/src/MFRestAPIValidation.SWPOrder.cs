@@ -78,7 +78,7 @@ namespace LORVETRO.MutualFundBL
                     isValid = false;
                     lstValues.Add("Exchange Code is not provided");
                 }
-                else if ((strExchangeCode != Convert.ToString(1)) && (strExchangeCode != Convert.ToString(2)) && (strExchangeCode != Convert.ToString(3)))
+                else if ((strExchangeCode != "1") && (strExchangeCode != "2") && (strExchangeCode != "3"))
                 {
                     isValid = false;
                     lstValues.Add("Exchange Code should be 1 or 2 or 3");
@@ -101,7 +101,7 @@ namespace LORVETRO.MutualFundBL
                     if (strAMCCode.Length > 15)
                     {
                         isValid = false;
-                        lstValues.Add("AMC Code contains more than " + Convert.ToString(15) + " characters.");
+                        lstValues.Add("AMC Code contains more than " + "15" + " characters.");
                     }
                     else if (!MFCommonMethods.ContainSpecialCharacters(strAMCCode, "N"))
                     {
@@ -162,7 +162,7 @@ namespace LORVETRO.MutualFundBL
                         if (strFolioNo.Length > 16)
                         {
                             isValid = false;
-                            lstValues.Add("Folio Number contains more than " + Convert.ToString(16) + " characters.");
+                            lstValues.Add("Folio Number contains more than " + "16" + " characters.");
                         }
                         else if (!GenericMethods.IsNumericWithFwdSlash(strFolioNo))
                         {
@@ -243,7 +243,7 @@ namespace LORVETRO.MutualFundBL
                 else if (Convert.ToInt32(strNOOfInstallment) > 999999)
                 {
                     isValid = false;
-                    lstValues.Add("NO. Of Installment not greater than " + Convert.ToString(999999));
+                    lstValues.Add("NO. Of Installment not greater than " + "999999");
                 }
 
                 // The whitespace checks make a blank-only value count as missing, so exactly one
@@ -269,7 +269,7 @@ namespace LORVETRO.MutualFundBL
                     else if (!GenericMethods.IsMaxDecimalNoWithOutDot(strAmount, 18))
                     {
                         isValid = false;
-                        lstValues.Add("Amount contains more than " + Convert.ToString(18) + " Digit.");
+                        lstValues.Add("Amount contains more than " + "18" + " Digit.");
                     }
                     else if (Convert.ToDouble(strAmount) <= 0)
                     {
@@ -292,7 +292,7 @@ namespace LORVETRO.MutualFundBL
                     else if (!GenericMethods.IsMaxDecimalNoWithOutDot(strUnit, 18))
                     {
                         isValid = false;
-                        lstValues.Add("Unit contains more than " + Convert.ToString(18) + " Digit.");
+                        lstValues.Add("Unit contains more than " + "18" + " Digit.");
                     }
                     else if (Convert.ToDouble(strUnit) <= 0)
                     {
@@ -344,7 +344,7 @@ namespace LORVETRO.MutualFundBL
                         else if (strEuinNo.Length > 10)
                         {
                             isValid = false;
-                            lstValues.Add("EUIN Number contains more than " + Convert.ToString(10) + " characters.");
+                            lstValues.Add("EUIN Number contains more than " + "10" + " characters.");
                         }
                     }
                     else if (strEUINDeclaration == "N")
@@ -364,7 +364,7 @@ namespace LORVETRO.MutualFundBL
                 if ((!string.IsNullOrEmpty(strRemarks)) && (strRemarks.Length > 100))
                 {
                     isValid = false;
-                    lstValues.Add("Remarks contains more than " + Convert.ToString(100) + " characters.");
+                    lstValues.Add("Remarks contains more than " + "100" + " characters.");
                 }
             }
 

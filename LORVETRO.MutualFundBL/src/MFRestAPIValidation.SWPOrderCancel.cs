@@ -78,7 +78,7 @@ namespace LORVETRO.MutualFundBL
                     else if (strSWPRegistrationNo.Length > 10)
                     {
                         isValid = false;
-                        lstResult.Add("SWP Registration No contains more than " + Convert.ToString(10) + " characters.");
+                        lstResult.Add("SWP Registration No contains more than " + "10" + " characters.");
                     }
                 }
                 if (!string.IsNullOrEmpty(strGatewayOrderNumber))
@@ -88,7 +88,7 @@ namespace LORVETRO.MutualFundBL
                     if (strGatewayOrderNumber.Length > 28)
                     {
                         isValid = false;
-                        lstResult.Add("Gateway Order Number contains more than " + Convert.ToString(28) + " characters.");
+                        lstResult.Add("Gateway Order Number contains more than " + "28" + " characters.");
                     }
                     else if (!GenericMethods.IsAlphaAndNumeric(strGatewayOrderNumber))
                     {

@@ -62,9 +62,9 @@ namespace LORVETRO.MutualFundBL
                     isValid = false;
                     lstErrorMessage.Add("Exchange Code is not provided");
                 }
-                else if (strExchangeCode != Convert.ToString(1) &&
-                    strExchangeCode != Convert.ToString(2) &&
-                    strExchangeCode != Convert.ToString(3))
+                else if (strExchangeCode != "1" &&
+                    strExchangeCode != "2" &&
+                    strExchangeCode != "3")
                 {
                     isValid = false;
                     lstErrorMessage.Add("Exchange Code should be 1 or 2 or 3");
@@ -86,7 +86,7 @@ namespace LORVETRO.MutualFundBL
                     if (strAMCCode.Length > 15)
                     {
                         isValid = false;
-                        lstErrorMessage.Add("AMC Code contains more than " + Convert.ToString(15) + " characters.");
+                        lstErrorMessage.Add("AMC Code contains more than " + "15" + " characters.");
                     }
                     else if (!MFCommonMethods.ContainSpecialCharacters(strAMCCode, "N"))
                     {
@@ -215,7 +215,7 @@ namespace LORVETRO.MutualFundBL
                     else if (!GenericMethods.IsMaxDecimalNoWithOutDot(strAmount, 18))
                     {
                         isValid = false;
-                        lstErrorMessage.Add("Amount contains more than " + Convert.ToString(18) + " Digit.");
+                        lstErrorMessage.Add("Amount contains more than " + "18" + " Digit.");
                     }
                     else if (Convert.ToDouble(strAmount) <= 0)
                     {
@@ -238,7 +238,7 @@ namespace LORVETRO.MutualFundBL
                     else if (!GenericMethods.IsMaxDecimalNoWithOutDot(strUnit, 18))
                     {
                         isValid = false;
-                        lstErrorMessage.Add("Unit contains more than " + Convert.ToString(18) + " Digit.");
+                        lstErrorMessage.Add("Unit contains more than " + "18" + " Digit.");
                     }
                     else if (Convert.ToDouble(strUnit) <= 0)
                     {
@@ -310,7 +310,7 @@ namespace LORVETRO.MutualFundBL
                         if (strFolioNO.Length > 16)
                         {
                             isValid = false;
-                            lstErrorMessage.Add("Folio Number contains more than " + Convert.ToString(16) + " characters.");
+                            lstErrorMessage.Add("Folio Number contains more than " + "16" + " characters.");
                         }
                         else if (!GenericMethods.IsNumericWithFwdSlash(strFolioNO))
                         {
@@ -368,7 +368,7 @@ namespace LORVETRO.MutualFundBL
                         else if (strEuinNo.Length > 10)
                         {
                             isValid = false;
-                            lstErrorMessage.Add("EUIN Number contains more than " + Convert.ToString(10) + " characters.");
+                            lstErrorMessage.Add("EUIN Number contains more than " + "10" + " characters.");
                         }
                         else if (!GenericMethods.IsAlphaAndNumeric(strEuinNo))
                         {
@@ -398,7 +398,7 @@ namespace LORVETRO.MutualFundBL
                 if (!string.IsNullOrEmpty(strRemarks) && strRemarks.Length > 100)
                 {
                     isValid = false;
-                    lstErrorMessage.Add("Remarks contains more than " + Convert.ToString(100) + " characters.");
+                    lstErrorMessage.Add("Remarks contains more than " + "100" + " characters.");
                 }
             }
             catch (Exception ex)

@@ -49,8 +49,8 @@ namespace LORVETRO.MutualFundBL
                     isValid = false;
                     clientCodes.Add("Exchange Code is not provided");
                 }
-                else if (!string.IsNullOrEmpty(exchangeCode) && exchangeCode != Convert.ToString(0) && exchangeCode != Convert.ToString(1)
-                    && exchangeCode != Convert.ToString(2) && exchangeCode != Convert.ToString(3))
+                else if (!string.IsNullOrEmpty(exchangeCode) && exchangeCode != "0" && exchangeCode != "1"
+                    && exchangeCode != "2" && exchangeCode != "3")
                 {
                     isValid = false;
                     clientCodes.Add("Exchange Code should be 0 or 1 or 2 or 3");
@@ -69,7 +69,7 @@ namespace LORVETRO.MutualFundBL
                     if (AMCCode.Length > 15)
                     {
                         isValid = false;
-                        clientCodes.Add("AMC Code contains more than " + Convert.ToString(15) + " characters.");
+                        clientCodes.Add("AMC Code contains more than " + "15" + " characters.");
                     }
                     else if (!MFCommonMethods.ContainSpecialCharacters(AMCCode, "N"))
                     {
