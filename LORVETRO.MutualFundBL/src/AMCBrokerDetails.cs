@@ -617,7 +617,7 @@ namespace LORVETRO.MutualFundBL
                     bFlag = false;
                 }
                 string[] arrSplit = MFCommonMethods.SplitCsv(strLine);
-                strGroupId = arrSplit.Length > 0 ? arrSplit[0].Trim() : string.Empty;
+                strGroupId = arrSplit[0].Trim();
                 strAMCCode = arrSplit.Length > 1 ? arrSplit[1].Trim().ToUpper() : string.Empty;
                 if (string.IsNullOrEmpty(strGroupId))
                 {
@@ -660,10 +660,6 @@ namespace LORVETRO.MutualFundBL
             if (iInserted != iRowCount)
             {
                 genRes.ResponseStatus = false;
-            }
-            else
-            {
-                genRes.ResponseStatus = true;
             }
             genRes.TotalRecords = iRowCount;
             genRes.SucessRecords = iInserted;
@@ -732,7 +728,7 @@ namespace LORVETRO.MutualFundBL
                 // Columns are positional: group id first, scheme code second. Any extra cells are
                 // ignored.
                 string[] arrSplit = MFCommonMethods.SplitCsv(strLine);
-                strGroupId = arrSplit.Length > 0 ? arrSplit[0].Trim() : string.Empty;
+                strGroupId = arrSplit[0].Trim();
                 strSchemeCode = arrSplit.Length > 1 ? arrSplit[1].Trim() : string.Empty;
                 //Validation for GroupId
                 if (string.IsNullOrEmpty(strGroupId))
@@ -815,10 +811,6 @@ namespace LORVETRO.MutualFundBL
             if (iInserted != iRowCount)
             {
                 genRes.ResponseStatus = false;
-            }
-            else
-            {
-                genRes.ResponseStatus = true;
             }
             genRes.TotalRecords = iRowCount;
             genRes.SucessRecords = iInserted;

@@ -87,10 +87,9 @@ namespace LORVETRO.MutualFundBL
                         if (!string.IsNullOrWhiteSpace(objTransactionDetails.MandateId))
                         {
                             // Filter By Mandate ID.
-                            var mandateRows = dsResponse.Tables[13].AsEnumerable().Where(x => x.Field<string>("sMandateId") == objTransactionDetails.MandateId).ToList();
-                            var dt = mandateRows.Count > 0 ? mandateRows.CopyToDataTable() : dsResponse.Tables[13].Clone();
-                            var mndId = dt.Rows.Count > 0 ? Convert.ToString(dt.Rows[0]["sMandateId"]) : string.Empty;
-                            var mndType = dt.Rows.Count > 0 ? Convert.ToString(dt.Rows[0]["sMandateType"]) : string.Empty;
+                            var mandateRow = dsResponse.Tables[13].AsEnumerable().FirstOrDefault(x => x.Field<string>("sMandateId") == objTransactionDetails.MandateId);
+                            var mndId = mandateRow == null ? string.Empty : Convert.ToString(mandateRow["sMandateId"]);
+                            var mndType = mandateRow == null ? string.Empty : Convert.ToString(mandateRow["sMandateType"]);
 
                             // The mandate type is compared before SubTransactionType is rewritten
                             // on the next lines, so the comparison uses the caller's raw code.
@@ -101,7 +100,7 @@ namespace LORVETRO.MutualFundBL
                                 // changes the caller's object, so running it twice would compare
                                 // against the already mapped value.
                                 objTransactionDetails.SubTransactionType = objTransactionDetails.SubTransactionType == "I" ? "NSIP" : objTransactionDetails.SubTransactionType == "N" ? "NSIP" : "XSIP";
-                                objTransactionDetails.MandateBalAmount = Convert.ToDouble(dt.Rows[0]["nBalAmount"]);
+                                objTransactionDetails.MandateBalAmount = Convert.ToDouble(mandateRow["nBalAmount"]);
                             }
                         }
                         else

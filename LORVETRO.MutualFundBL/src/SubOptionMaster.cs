@@ -196,7 +196,7 @@ namespace LORVETRO.MutualFundBL
                 {
                     Array.Resize(ref strSplitValues, 3);
                 }
-                strSubOptionCode = (strSplitValues[0] ?? string.Empty).Trim();
+                strSubOptionCode = strSplitValues[0].Trim();
                 strSubOptionName = (strSplitValues[1] ?? string.Empty).Trim();
                 strStatus = (strSplitValues[2] ?? string.Empty).Trim();
 
