@@ -3972,7 +3972,9 @@ namespace LORVETRO.MutualFundBL
                     objMSMQLibraryReq.UserId = Encoding.ASCII.GetString(bdata, 10, 16).TrimStart('\0').TrimEnd('\0');
                     objMSMQLibraryReq.SessionId = Encoding.ASCII.GetString(bdata, 59, 51).TrimStart('\0').TrimEnd('\0');
 
-                    string strSessionId = string.Empty;
+                    // Stays null unless a session is stored for the user, so that an empty
+                    // session id never matches.
+                    string strSessionId = null;
 
                     if (BSEGateway.Sessionlst != null && !string.IsNullOrEmpty(objMSMQLibraryReq.SessionId))
                     {

@@ -295,6 +295,8 @@ namespace Enterprise.Tests
             start = Answer(6105);
             Assert.Equal(101, BitConverter.ToInt16(start, 2));
             Assert.Equal("Invalid Session", Text(start, 10, 129));
+            GatewayManager.ProcessOdinMessage(Session(6104, "I16DEALER", ""));
+            Assert.Equal(101, BitConverter.ToInt16(Answer(6105), 2));
 
             // Logoff 6102 ends that session only (6103 to its manager); the other user's session
             // still downloads.
