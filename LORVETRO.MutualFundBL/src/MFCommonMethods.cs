@@ -660,11 +660,11 @@ namespace LORVETRO.MutualFundBL
                 }
                 else if (reader.NodeType == XmlNodeType.EndElement)
                 {
-                    // Any end tag stops collection, so only direct children before the first
-                    // closing tag are mapped. Parsing stops at the section's own end tag.
-                    isNodeFound = false;
+                    // Parsing stops at the section's own end tag; a child's end tag does not
+                    // stop collection.
                     if (strNodeName.ToUpper().Equals(Convert.ToString(reader.Name).ToUpper()))
                     {
+                        isNodeFound = false;
                         break;
                     }
                 }

@@ -130,9 +130,7 @@ namespace WebAdminComp
                             
                             //Execute Procedure 
 
-                            strDPName = Utils.ReplaceApostrophe(strDPName.Trim());
-                            
-                            strSqlCommand = "Exec stp_InsertClientDpDetailsNSDL '" + Utils.ReplaceApostrophe(strDPId.ToUpper().Trim()) + "','" + strDPName.ToUpper().Trim() + "','" + Utils.ReplaceApostrophe(strBranchCode.Trim()) +
+                            strSqlCommand = "Exec stp_InsertClientDpDetailsNSDL '" + Utils.ReplaceApostrophe(strDPId.ToUpper().Trim()) + "','" + Utils.ReplaceApostrophe(strDPName.ToUpper().Trim()) + "','" + Utils.ReplaceApostrophe(strBranchCode.Trim()) +
                                 "','" + Utils.ReplaceApostrophe(strH1Name.Trim()) + "','" + Utils.ReplaceApostrophe(strH1PAN.ToUpper().Trim()) + "','" + Utils.ReplaceApostrophe(strH2Name.Trim()) + "','" + Utils.ReplaceApostrophe(strH2PAN.ToUpper().Trim()) +
                                 "','" + Utils.ReplaceApostrophe(strH3Name.Trim()) + "','" + Utils.ReplaceApostrophe(strH3PAN.ToUpper().Trim()) + "','" + Utils.ReplaceApostrophe(strPin.Trim()) +
                                 "','" + Utils.ReplaceApostrophe(strUserId.Trim()) + "'," + intExchangeNo + "," + "''";
@@ -429,8 +427,7 @@ namespace WebAdminComp
                            
                             if (intCount2 == 2)
                             {
-                                strDPName = Utils.ReplaceApostrophe(strDPName.Trim());
-                                strSqlCommand = "Exec stp_InsertClientDpDetailsCDSL '" + Utils.ReplaceApostrophe(strDPId.ToUpper().Trim()) + "', '" + strDPName.ToUpper().Trim() + "', '" + strBenID.Trim() +
+                                strSqlCommand = "Exec stp_InsertClientDpDetailsCDSL '" + Utils.ReplaceApostrophe(strDPId.ToUpper().Trim()) + "', '" + Utils.ReplaceApostrophe(strDPName.ToUpper().Trim()) + "', '" + strBenID.Trim() +
                                 "', '" + strH1Name.Trim() + "','" + strPAN.ToUpper().Trim() + "','" + strClientId.Trim() + "','" + Utils.ReplaceApostrophe(strEnteredBy.Trim()) + "'," + intExchangeNo + "," + "''";
 
                                 try

@@ -42,9 +42,9 @@ namespace WebAdminComp
 				}
 				else if (xr.NodeType == XmlNodeType.EndElement)
 				{
-					blTargetCategory = false;
 					if (strNodeName.ToUpper().Equals(Convert.ToString(xr.Name).ToUpper()))
 					{
+						blTargetCategory = false;
 						break;
 					}
 				}

@@ -98,7 +98,8 @@ namespace Enterprise.Tests
         {
             string dp = "IN" + Digits(6), ben = Digits(8), admin = NewId("T19A"), u1 = NewId("T19U");
             User(u1, 'Y', 3);
-            string map = "<DP>" + string.Concat(DPColumns.Select((c, i) => "<" + c + " INDEX=\"" + (i + 1) + "\"/>")) + "</DP>";
+            // Each column of the map closed by its own end tag.
+            string map = "<DP>" + string.Concat(DPColumns.Select((c, i) => "<" + c + " INDEX=\"" + (i + 1) + "\"></" + c + ">")) + "</DP>";
             string file = Files(map, "Dp Type,Dp Id,Dp Name,Exchange,Beneficiary,Client,H1,PAN1,DOB1,G,GPAN,GDOB,H2,PAN2,DOB2,H3,PAN3,DOB3,Status,Default",
                 "NSDL," + dp + ",Upload DP,NSE," + ben + "," + u1 + ",Ravi Kumar,ABCDE1234F,01/02/1980,,,,,,,,,,A,N");
             var upload = new DPUploadCSV(Conn, file, MapOf(file), "T1");
@@ -121,11 +122,12 @@ namespace Enterprise.Tests
             string nsdl = Files("", NsdlLine(ben1, "CL" + ben1, "Ravi Kumar", "ABCDE1234F"), NsdlLine(ben2, "CL" + ben2, "Asha Rao", "ABCDE1234G").TrimEnd(),
                 NsdlLine(ben3, "CL" + ben3, "Mohan Das", "ABC"));
             var import = new FileParserDPImport(Conn, nsdl, "T1");
-            import.ParseNSDLData("NSDL", dp, "Nsdl Dp", admin, 1);
+            import.ParseNSDLData("NSDL", dp, "Nsdl's Dp", admin, 1);
             Assert.Equal(new[] { 3, 2, 1 }, Counts(import));
             Assert.Contains("For First Holder Mohan Das with Client ID CL" + ben3 + ": First holder's PAN No ABC should be of 10 characters. Import failed.", EndUserLog(admin));
             var master = new DPMaster(Conn);
             Assert.Equal(new[] { "CL" + ben2 }, Column(master.GetClientForDPDetails(dp, ben2), "sUserId"));
+            Assert.Equal(new[] { "NSDL'S DP" }, Column(Query("SELECT DISTINCT sDPName FROM tbl_DPMaster WHERE sDPId = @p0", dp), "sDPName"));
 
             // CDSL: a master line (M) and a detail line (D) a record; the counts take lines.
             string cdp = Digits(8), cben1 = Digits(16), cben2 = Digits(16), cben3 = Digits(16);
@@ -133,10 +135,11 @@ namespace Enterprise.Tests
                 "M|CD" + cben1 + "|Ravi Kumar|ABCDE1234F", "D|x|" + cdp + cben1, "M|CD" + cben2 + "|Asha Rao|ABCDE1234G", "D|x|" + cdp + cben2,
                 "M|CD" + cben3 + "|Mohan Das|BAD", "D|x|" + cdp + cben3);
             import = new FileParserDPImport(Conn, cdsl, "T2");
-            import.ParseCDSLData("CDSL", cdp, "Cdsl Dp", admin, "|", MapOf(cdsl), 2);
+            import.ParseCDSLData("CDSL", cdp, "Cdsl's Dp", admin, "|", MapOf(cdsl), 2);
             Assert.Equal(new[] { 6, 2, 1 }, Counts(import));
             Assert.Contains("For Holder Mohan Das with Client ID CD" + cben3 + ": First holder's PAN No BAD should be of 10 characters. Import failed.", EndUserLog(admin));
             Assert.Equal(new[] { "CD" + cben2 }, Column(master.GetClientForDPDetails(cdp, cben2), "sUserId"));
+            Assert.Equal(new[] { "CDSL'S DP" }, Column(Query("SELECT DISTINCT sDPName FROM tbl_DPMaster WHERE sDPId = @p0", cdp), "sDPName"));
         }
     }
 }
