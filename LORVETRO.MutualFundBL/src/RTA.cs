@@ -305,6 +305,16 @@ namespace LORVETRO.MutualFundBL
             objExportTransaction.PurchaseType = string.Empty;
             objExportTransaction.PhoneNo = string.Empty;
             objExportTransaction.Mobile = string.Empty;
+            // The second and third holders' tax residency is read only for joint holdings, so a
+            // single holder's row must not keep the previous row's values.
+            objExportTransaction.PlaceBirth2 = string.Empty;
+            objExportTransaction.CountryBirth2 = string.Empty;
+            objExportTransaction.TaxRes2 = string.Empty;
+            objExportTransaction.TaxResID2 = string.Empty;
+            objExportTransaction.PlaceBirth3 = string.Empty;
+            objExportTransaction.CountryBirth3 = string.Empty;
+            objExportTransaction.TaxRes3 = string.Empty;
+            objExportTransaction.TaxResID3 = string.Empty;
         }
 
         /// <summary>
