@@ -1367,6 +1367,11 @@ namespace LORVETRO.MutualFundBL
                             fileResponse.SucessRecords = fileResponse.SucessRecords + objFileResponse.SucessRecords;
                             fileResponse.FailedRecords = fileResponse.FailedRecords + objFileResponse.FailedRecords;
                         }
+                        catch (NotImplementedException)
+                        {
+                            ErrorLog.WriteLog("ScheduleNCT", "ExportNCTDetails", "NCT : Modify Nomination file format is not available.");
+                            break;
+                        }
                         catch (Exception ex)
                         {
                             fileResponse.FailedRecords += 1;
@@ -1390,6 +1395,11 @@ namespace LORVETRO.MutualFundBL
                                 fileResponse.TotalRecords = fileResponse.TotalRecords + objFileResponse.TotalRecords;
                                 fileResponse.SucessRecords = fileResponse.SucessRecords + objFileResponse.SucessRecords;
                                 fileResponse.FailedRecords = fileResponse.FailedRecords + objFileResponse.FailedRecords;
+                            }
+                            catch (NotImplementedException)
+                            {
+                                ErrorLog.WriteLog("ScheduleNCT", "ExportNCTDetails", "NCT : Modify Address file format is not available.");
+                                break;
                             }
                             catch (Exception ex)
                             {

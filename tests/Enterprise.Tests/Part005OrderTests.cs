@@ -291,5 +291,27 @@ namespace Enterprise.Tests
             orders.Rows.Add("1");
             Assert.False(new TransactionDetails().ExportTransaction("I14RTA", "", "I14EXPORT", "", "", "", "", "", 0, "7", "", orders, true, "", Mf, "", "", "", "", "", "").ResponseStatus);
         }
+
+        // A registrar whose NCT file has none of the five change layouts.
+        class NoNCTLayoutsRTA : RTA
+        {
+            protected override bool CreateNCTFile(string strAMCCode) { return true; }
+        }
+
+        // Each NCT section that the registrar has no layout for is skipped, not counted as failed rows.
+        [Fact]
+        public void NCTExportSkipsTheSectionsARegistrarHasNoLayoutFor()
+        {
+            DataSet changes = new DataSet();
+            for (int i = 0; i < 5; i++)
+            {
+                DataTable section = changes.Tables.Add();
+                section.Columns.Add("sUserId");
+                section.Columns.Add("sGroupId");
+                section.Rows.Add(Client, Group);
+            }
+            GenericResponse response = new NoNCTLayoutsRTA().ExportNCT(Amc, changes, "7", "i14" + Guid.NewGuid().ToString("N"), Mf, "1");
+            Assert.Equal(new[] { 0, 0, 0 }, new[] { response.TotalRecords, response.SucessRecords, response.FailedRecords });
+        }
     }
 }
