@@ -831,7 +831,7 @@ namespace LORVETRO.MutualFundBL
                 }
 
                 #region Parsing Alternate Scheme Details if it Exists
-                if ((objResponse.ResponseDataset.Tables.Count > 2) && (objResponse.ResponseDataset.Tables[2].Rows.Count > 0))
+                if ((objResponse.ResponseDataset.Tables.Count > 2) && (objResponse.ResponseDataset.Tables[2].Select("nExchangeCode =" + objTransactionDetails.ExchangeCode).Length > 0))
                 {
                     DataView dv = objResponse.ResponseDataset.Tables[2].DefaultView;
                     dv.RowFilter = "nExchangeCode =" + objTransactionDetails.ExchangeCode;
@@ -1512,48 +1512,17 @@ namespace LORVETRO.MutualFundBL
                     {
                         // A start date closer than the minimum gap is moved to the same day of a
                         // later month. The loop moves ahead one month at a time while that month
-                        // has fewer days than the requested day, and it never goes past January of
-                        // the following year.
+                        // has fewer days than the requested day.
                         if ((dtStartDate.Date - DateTime.Now.Date).Days < nMinTempGap)
                         {
                             int day = dtStartDate.Day;
-                            bool nextMonthFlag = false;
-                            // The loop keeps dtSystemDate unchanged, so each pass tests the
-                            // current month's length. In practice it either settles on the next
-                            // month or stops at January of the next year.
                             for (int i = 1; i <= 12; i++)
                             {
-                                if ((DateTime.DaysInMonth(dtSystemDate.Year, dtSystemDate.Month) >= day))
+                                DateTime dtMonth = dtSystemDate.AddMonths(i);
+                                if (DateTime.DaysInMonth(dtMonth.Year, dtMonth.Month) >= day)
                                 {
-                                    if (nextMonthFlag)
-                                    {
-                                        dtStartDate = new DateTime(dtSystemDate.Year, dtSystemDate.Month, day);
-                                    }
-                                    else
-                                    {
-                                        if (dtSystemDate.Month == 12)
-                                        {
-                                            dtStartDate = new DateTime(dtSystemDate.Year + 1, 1, day);
-                                        }
-                                        else
-                                        {
-                                            dtStartDate = new DateTime(dtSystemDate.Year, dtSystemDate.Month + 1, day);
-                                        }
-                                    }
+                                    dtStartDate = new DateTime(dtMonth.Year, dtMonth.Month, day);
                                     break;
-                                }
-                                else
-                                {
-                                    if (dtSystemDate.Month == 12)
-                                    {
-                                        dtStartDate = new DateTime(dtSystemDate.Year + 1, 1, day);
-                                        break;
-                                    }
-                                    else
-                                    {
-                                        dtStartDate = new DateTime(dtSystemDate.Year, dtSystemDate.Month + 1, day);
-                                    }
-                                    nextMonthFlag = true;
                                 }
                             }
                             // The moved date is written back in dd-MM-yyyy form, so the saved
