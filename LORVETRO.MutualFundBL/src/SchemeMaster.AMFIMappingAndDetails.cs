@@ -437,9 +437,10 @@ namespace LORVETRO.MutualFundBL
             int intPurchase = -1, intRedeem = -1, intSIP = -1, intSWP = -1, intSTP = -1;
             int intOthers = -1, intLOAD = -1, intFundDetails = -1, intInvestDetails = -1;
             DbTransaction trxMF = null;
+            DbConnection dbCon = null;
             try
             {
-                DbConnection dbCon = dbMF.CreateConnection();
+                dbCon = dbMF.CreateConnection();
                 dbCon.Open();
                 trxMF = dbCon.BeginTransaction();
                 // Parameters are matched by position, so this list must follow the procedure's
@@ -591,6 +592,13 @@ namespace LORVETRO.MutualFundBL
                 objGenericResponse.ResponseStatus = false;
 
                 objGenericResponse.Messages.Add(MsgManager.GetMsgCodeValue("MF126"));
+            }
+            finally
+            {
+                if (dbCon != null)
+                {
+                    dbCon.Close();
+                }
             }
             return objGenericResponse;
         }

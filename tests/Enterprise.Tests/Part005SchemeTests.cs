@@ -56,9 +56,9 @@ namespace Enterprise.Tests
             return new List<MFManager.SchemeFrequencyTemplate> { new MFManager.SchemeFrequencyTemplate { Frequency = frequency, StartDates = dates, MinAmount = amount, MinInstallments = installments } };
         }
 
-        static SchemeMaster NewScheme(string amcSchemeCode, string name, string isin)
+        static SchemeMaster NewScheme(string amcSchemeCode, string name, string isin, string connection = null)
         {
-            return new SchemeMaster(Mf)
+            return new SchemeMaster(connection ?? Mf)
             {
                 AMCSchemeCode = amcSchemeCode, SchemeName = name, AMCCode = Amc, PlanCode = "I12PLAN", OptionCode = "GR", SubOptionCode = "I12SUB",
                 Status = "1", ISIN = isin, StartDate = "02-Jan-2097 10:00", EndDate = "31-Dec-2097 15:00", UnitFaceValue = "10", FundManager = "I12 Manager",
@@ -127,6 +127,10 @@ namespace Enterprise.Tests
             GenericResponse again = NewScheme("I12S1", "I12 Equity Fund", "").SubmitSchemeDetails("A", 0);
             Assert.False(again.ResponseStatus);
             Assert.Equal(MsgManager.GetMsgCodeValue("WAMF210"), again.Messages.Single());
+
+            // Each save gives its connection back: three saves through a pool of two connections.
+            for (int i = 1; i <= 3; i++)
+                Assert.True(NewScheme("I12P" + i, "I12 Pool Fund " + i, "INI12P00000" + i, Mf + ";Maximum Pool Size=2;Connection Timeout=3").SubmitSchemeDetails("A", 0).ResponseStatus);
         }
         // The fields of the 98-column scheme file, in the order SchemeMaster.AssignValues reads them.
         static readonly string[] SchemeFields = ("AMCSchemeCode RTASchemeCode SchemeName AMCCode PlanCode OptionCode SchemeType Status CreationDateTime " +
