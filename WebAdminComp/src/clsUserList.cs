@@ -771,10 +771,9 @@ namespace WebAdminComp
                 string strResult = "";
 
                 object objrt = dfData.ExecuteScalar(strQuery, ref intRes, ref strErrMsg);
-                // A null scalar throws here. That lands in the catch, which returns a FAILURE row.
-                strResult = objrt.ToString(); 
+                // A failed call gives a null scalar, which becomes "", and its error code is returned below.
+                strResult = Convert.ToString(objrt); 
 
-                // If ExecuteScalar or ToString throws, this close is skipped.
                 dfData.CloseConnection();
 
 				if(intRes != (int)MessageDefinitions.SUCCESS)

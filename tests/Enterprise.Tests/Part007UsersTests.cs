@@ -87,6 +87,8 @@ namespace Enterprise.Tests
             DataTable created = clsUserList.CreateNewUserByAdmin(Conn, user, "secret", 1, "Pune", 3, 1, "ravi@example.com", admin);
             Assert.Equal(0, created.Rows[0]["ErrorCode"]);
             string applicant = (string)created.Rows[0]["ApplicantId"];
+            // The same user again: the database's duplicate-key error comes back.
+            Assert.Equal(1062, clsUserList.CreateNewUserByAdmin(Conn, user, "secret", 1, "Pune", 3, 1, "ravi@example.com", admin).Rows[0]["ErrorCode"]);
             Assert.Equal(1, clsUserList.GetUserDetails(Conn, user, "").Rows[0]["nStatus"]);
             Assert.Equal(0, clsUserList.CreateNewUserByAdmin(Conn, user2, "secret", 2, "Blue", admin));
             Assert.Equal(new[] { "1", "0" }, new[] { clsUserList.CheckForDuplicateUserId(Conn, user2), clsUserList.CheckForDuplicateUserId(Conn, NewId("T19X")) });
