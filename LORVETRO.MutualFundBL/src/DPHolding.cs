@@ -735,7 +735,7 @@ namespace LORVETRO.MutualFundBL
                 if (sBcpCmd.Length > 0)
                 {
                     // Shell waits for the bcp process to end before the error count is read. If
-                    // sBcpCmd is empty, nothing runs and result stays null.
+                    // sBcpCmd is empty, nothing runs, result stays null and the upload fails.
                     if (Microsoft.VisualBasic.Interaction.Shell(sBcpCmd, Microsoft.VisualBasic.AppWinStyle.Hide, true) != -1)
                     {
                         //Check If BCP Ran Successfully else Error Occured And Log the Error.
@@ -777,7 +777,7 @@ namespace LORVETRO.MutualFundBL
                         gr.FailedRecords = Convert.ToInt32(result.Tables[0].Rows[0]["Failed"]);
                     }
                 }
-                if (gr.FailedRecords > 0 || bcpFailCnt == 1)
+                if (gr.FailedRecords > 0 || bcpFailCnt > 0 || result == null)
                 {
                     gr.ResponseStatus = false;
                     gr.ResponseString = ErrMsg;

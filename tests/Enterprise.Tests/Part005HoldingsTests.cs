@@ -208,6 +208,10 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { 2, 1, 1 }, new[] { run.TotalRecords, run.SucessRecords, run.FailedRecords });
             Assert.Equal(75m, DPUnits(bse[1]));
             Assert.Contains("====== FOR ROW : 2 ========Action is not valid", File.ReadAllText(Path.Combine(AdminConfigManager.UPLOAD_LOG_PATH, log + ".txt")));
+
+            // Rows that bcp can't load (a field too many) fail the upload.
+            csv = DPFile(DPLine(BSEAccount, bse[1], "75", "R") + ",x", DPLine(BSEAccount, bse[1], "5", "R") + ",x");
+            Assert.False(MFManager.ImportFiles("DPHOLDINGUPLOAD", csv, "", "", log, Mf, "I13ADMIN", null, "", "1", false, "", "", "0").ResponseStatus);
         }
     }
 }
