@@ -16,7 +16,7 @@ namespace LORVETRO.GenericBL
         public static string SMTP_RESETPASSMAIL_FROM => S(nameof(SMTP_RESETPASSMAIL_FROM));
 
         /// <summary>Redemption type sent to the manager: the codes ParseTransData reads back (1 all units, 2 units, 3 amount).</summary>
-        public enum TransType { Amount = 1, Units = 2, AllUnits = 3 }
+        public enum TransType { AllUnits = 1, Units = 2, Amount = 3 }
         /// <summary>Mode of a manager order: 1 is a new order (MFOrderMode.Purchase).</summary>
         public enum TransactionMode { Physical = 1 }
         /// <summary>BSE UCC mode of a mandate: 1 is MFD.</summary>

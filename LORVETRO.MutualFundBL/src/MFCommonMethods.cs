@@ -4228,7 +4228,7 @@ namespace LORVETRO.MutualFundBL
                 // catch.
                 if (TransDetails.CloseAccount == "Y")
                 {
-                    redemptionType = ((int)GenericConfigManager.TransType.Amount).ToString();
+                    redemptionType = ((int)GenericConfigManager.TransType.AllUnits).ToString();
                 }
                 else if (TransDetails.Units != 0)
                 {
@@ -4236,7 +4236,7 @@ namespace LORVETRO.MutualFundBL
                 }
                 else if (TransDetails.Amount != 0)
                 {
-                    redemptionType = ((int)GenericConfigManager.TransType.AllUnits).ToString();
+                    redemptionType = ((int)GenericConfigManager.TransType.Amount).ToString();
                 }
                 byte[] redemType = BitConverter.GetBytes(Convert.ToInt16(redemptionType));           //2 Bytes
 
