@@ -348,7 +348,7 @@ namespace LORVETRO.MutualFundBL
             var sortedData = objdtFiltered.AsEnumerable()
     .Select(row =>
     {
-        string Schemename = row.Field<string>("sSchemeName");
+        string Schemename = row.Field<string>("sSchemeName") ?? string.Empty;
         int relevanceScore = 0;
 
         // Prepare the normalized scheme name

@@ -278,6 +278,7 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { "I17 Growth Equity Fund", "I17 Equity Growth Plus" },
                 fetcher.FetchSchemeMasterDataByAMCSchemeOptionLastUpdateTimeOR(Amc, "EQUITY GROWTH", "", "", "EQUITY GROWTH").Rows.Cast<DataRow>().Select(r => r["sSchemeName"]));
             Assert.Equal("I17 Equity Growth Plus", fetcher.newRelevanceRanking(master, "I17 EQUITY").Rows[0]["sSchemeName"]);
+            Assert.Equal(2, fetcher.RelevanceRanking(Table("sSchemeName", new object[] { null }, new object[] { "I17 Equity" }), "").Rows.Count);
             Assert.Equal(new[] { "I17 Open Offer" }, fetcher.FetchSchemeMasterDatawithAMCSchemeCode(Amc, Scheme["I17N1"].ToString(), "GR", "").Rows.Cast<DataRow>().Select(r => r["sSchemeName"]));
         }
 
