@@ -75,6 +75,9 @@ namespace Enterprise.Tests
             GenericResponse templateColumns = profiles.GetUserProfileTemplateColumns(User, growth, 0);
             Assert.True(templateColumns.ResponseStatus);
             Assert.Equal(new[] { 15, 4 }, Ints(templateColumns.ResponseDataset.Tables[0], "ColumnId"));
+            // A figure that a scheme lacks is shown blank, as a figure that is not positive is.
+            DataTable watch = Part005ApiValidationTests.Table("4 8 11 12", new object[] { "I12 Fund", "12.5", "", null }, new object[] { "I12 Debt", "0", "-1", "3" });
+            Assert.Equal(new[] { "12.5||", "||3" }, profiles.FillMWTable(watch.Clone(), watch).Rows.Cast<DataRow>().Select(r => r["8"] + "|" + r["11"] + "|" + r["12"]));
 
             Assert.True(profiles.DeleteUserProfile(User, growth, "N").ResponseStatus);
             Assert.True(profiles.DeleteUserProfile(User, debt, "N").ResponseStatus);
