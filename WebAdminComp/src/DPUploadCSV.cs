@@ -460,6 +460,9 @@ namespace WebAdminComp
 			{
 				LogWriter.WriteLog("DPUploadCSV.cs", "Parse DP Upload", ex.Message);
 				LogWriter.WriteLogEndUser(TimeStamp, "Parse DP Upload", "Import stopped: " + ex.Message, strEnteredBy.Trim());
+				// the row that stopped the import counts as failed
+				FailedRecords = FailedRecords + 1;
+				TotalRecords = SucessRecords + FailedRecords;
 			}
 			finally
 			{

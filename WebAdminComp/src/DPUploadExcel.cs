@@ -284,6 +284,10 @@ namespace WebAdminComp
             catch (Exception e)
             {
                 LogWriter.WriteLog("DPUploadExcel.cs", "Parse DP Upload", e.Message);
+                LogWriter.WriteLogEndUser(TimeStamp, "Parse DP Upload", "Import stopped: " + e.Message, strEnteredBy.Trim());
+                // the row that stopped the import counts as failed
+                FailedRecords = FailedRecords + 1;
+                TotalRecords = SucessRecords + FailedRecords;
             }
             finally
             {

@@ -10,7 +10,7 @@ namespace WebAdminComp
     {
 
         private string strConnectionString;
-        public static char chMD = 'D'; //For checking the ValidateDP that whether it is irom File Import or Master 'M'
+        public char chMD = 'D'; //For checking the ValidateDP that whether it is irom File Import or Master 'M'
         private DataFetcher df;
         private Hashtable htFileFormatData =null;
         private Hashtable htFileData =null;

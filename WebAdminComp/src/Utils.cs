@@ -394,7 +394,7 @@ namespace WebAdminComp
 			string strErrMsg = string.Empty;
 			try
 			{
-				DateTime dt = Convert.ToDateTime(strPersonDOB.Substring(0, 10));
+				DateTime dt = Convert.ToDateTime(strPersonDOB.Split(' ')[0]);
 				TimeSpan ts = dt - new DateTime(DateTime.MinValue.Year, DateTime.MinValue.Month, DateTime.MinValue.Day);
 				DateTime dt2 = DateTime.Now.Subtract(ts);
 				int intAge = 1;
@@ -450,8 +450,8 @@ namespace WebAdminComp
 			DateTime dtRequestDate = DateTime.Now;
 			try
 			{
-				String strDateRequested = Convert.ToDateTime(strDate).ToString("MM/dd/yyyy HH:mm:ss");
-				dtRequestDate = DateTime.Parse(strDateRequested);
+				String strDateRequested = Convert.ToDateTime(strDate).ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+				dtRequestDate = DateTime.Parse(strDateRequested, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			catch (Exception ex)
 			{

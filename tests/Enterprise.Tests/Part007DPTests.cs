@@ -67,16 +67,20 @@ namespace Enterprise.Tests
         [Fact]
         public void UploadsDPAccountsFromCsv()
         {
-            string dp = "IN" + Digits(6), ben1 = Digits(8), ben2 = Digits(8), ben3 = Digits(8), admin = NewId("T19A"), u1 = NewId("T19U"), u2 = NewId("T19U"), missing = NewId("T19X");
-            User(u1, 'Y', 3); User(u2, 'Y', 3);
+            string dp = "IN" + Digits(6), ben1 = Digits(8), ben2 = Digits(8), ben3 = Digits(8), ben4 = Digits(8), admin = NewId("T19A"), u1 = NewId("T19U"), u2 = NewId("T19U"), u4 = NewId("T19U"), missing = NewId("T19X");
+            User(u1, 'Y', 3); User(u2, 'Y', 3); User(u4, 'Y', 3);
             string map = "<DP>" + string.Concat(DPColumns.Select((c, i) => "<" + c + " INDEX=\"" + (i + 1) + "\"/>")) + "</DP>";
             string file = Files(map, "DP TYPE,DP ID,DP NAME,EXCHANGE,BENEFICIARY,CLIENT,H1,PAN1,DOB1,G,GPAN,GDOB,H2,PAN2,DOB2,H3,PAN3,DOB3,STATUS,DEFAULT",
                 "NSDL," + dp + ",Upload DP,NSE," + ben1 + "," + u1 + ",Ravi Kumar,ABCDE1234F,01/02/1980,,,,Sita Devi,ABCDE1234G,1/2/1981,,,,A,N",
                 "NSDL," + dp + ",Upload DP,BSE," + ben2 + "," + u2 + ",Asha Rao,ABCDE1234H,12-5-1980,,,,,,,,,,A,Y",
-                "NSDL," + dp + ",Upload DP,NSE," + ben3 + "," + missing + ",Mohan Das,ABCDE1234J,01/02/1970,,,,,,,,,,A,N");
+                "NSDL," + dp + ",Upload DP,NSE," + ben3 + "," + missing + ",Mohan Das,ABCDE1234J,01/02/1970,,,,,,,,,,A,N",
+                // A minor's date of birth written short, with no guardian; then a row cut short, which stops the import.
+                "NSDL," + dp + ",Upload DP,NSE," + ben4 + "," + u4 + ",Baby Rao,ABCDE1234K,1/2/2015,,,,,,,,,,A,N", "NSDL," + dp + ",Upload DP");
             var upload = new DPUploadCSV(Conn, file, MapOf(file), "T1");
             upload.ParseDPUpload(admin);
-            Assert.Equal(new[] { 3, 2, 1 }, Counts(upload));
+            Assert.Equal(new[] { 5, 2, 3 }, Counts(upload));
+            Assert.Contains("For First Holder Baby Rao with Client Beneficiary ID " + ben4 + " and with Client ID " + u4 + ": Please enter Guardian's Details, since First Holder is a minor", EndUserLog(admin));
+            Assert.Contains("Import stopped: ", EndUserLog(admin));
             Assert.Contains("For First Holder Mohan Das with Client Beneficiary ID " + ben3 + " and with Client ID " + missing + ": The Client ID " + missing + " does not exist in the system.", EndUserLog(admin));
             var master = new DPMaster(Conn);
             Assert.Equal("02-01-1981", master.GetDPDetails(dp, ben1).Rows[0]["s2DOB"]);
@@ -133,13 +137,19 @@ namespace Enterprise.Tests
             string cdp = Digits(8), cben1 = Digits(16), cben2 = Digits(16), cben3 = Digits(16);
             string cdsl = Files("<DPDetails><USER_ID INDEX=\"2\"/><HOLDER_NAME INDEX=\"3\"/><PAN_NO INDEX=\"4\"/></DPDetails>",
                 "M|CD" + cben1 + "|Ravi Kumar|ABCDE1234F", "D|x|" + cdp + cben1, "M|CD" + cben2 + "|Asha Rao|ABCDE1234G", "D|x|" + cdp + cben2,
-                "M|CD" + cben3 + "|Mohan Das|BAD", "D|x|" + cdp + cben3);
+                "M|CD" + cben3 + "|Mohan Das|BAD", "D|x|" + cdp + cben3, "M|CD" + cben1 + "|Ravi Kumar|ABCDE1234F");
             import = new FileParserDPImport(Conn, cdsl, "T2");
             import.ParseCDSLData("CDSL", cdp, "Cdsl's Dp", admin, "|", MapOf(cdsl), 2);
-            Assert.Equal(new[] { 6, 2, 1 }, Counts(import));
+            Assert.Equal(new[] { 7, 2, 1 }, Counts(import));
             Assert.Contains("For Holder Mohan Das with Client ID CD" + cben3 + ": First holder's PAN No BAD should be of 10 characters. Import failed.", EndUserLog(admin));
             Assert.Equal(new[] { "CD" + cben2 }, Column(master.GetClientForDPDetails(cdp, cben2), "sUserId"));
             Assert.Equal(new[] { "CDSL'S DP" }, Column(Query("SELECT DISTINCT sDPName FROM tbl_DPMaster WHERE sDPId = @p0", cdp), "sDPName"));
+
+            // The CDSL file ended on a master line: the next NSDL import still checks its beneficiary ids.
+            string ben7 = Digits(7);
+            import = new FileParserDPImport(Conn, Files("", NsdlLine(ben7, "CL" + ben7, "Gita Sen", "ABCDE1234L")), "T3");
+            import.ParseNSDLData("NSDL", dp, "Nsdl's Dp", admin, 1);
+            Assert.Equal(new[] { 1, 0, 1 }, Counts(import));
         }
     }
 }
