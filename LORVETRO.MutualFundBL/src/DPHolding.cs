@@ -14,11 +14,9 @@ namespace LORVETRO.MutualFundBL
     {
 
         /// <summary>
-        /// Shared by every instance and static method in this class. The first connection string
-        /// used creates it, and later calls with a different string still reuse that first
-        /// database.
+        /// Each instance's own database, created from its connection string on first use.
         /// </summary>
-        static Database dbAdmin;
+        Database dbAdmin;
         /// <summary>
         /// The fields below hold the current CSV row between the parse, validate and insert steps.
         /// One instance must therefore process one file at a time.
@@ -53,7 +51,7 @@ namespace LORVETRO.MutualFundBL
             GenericResponse gr = new GenericResponse();
             try
             {
-                if (dbAdmin == null) { dbAdmin = DatabaseFactory.CreateDatabase(strMFConn); }
+                Database dbAdmin = DatabaseFactory.CreateDatabase(strMFConn);
                 gr.ResponseDataset = dbAdmin.ExecuteDataSet("stp_MFGetHoldingsDetailsForUser", strUserDetailsXML);
                 if (gr.ResponseDataset == null)
                 {
@@ -723,7 +721,7 @@ namespace LORVETRO.MutualFundBL
                 int bcpFailCnt = 0;
                 string ErrMsg = string.Empty;
                 string sFileName = Path.Combine(AdminConfigManager.UPLOAD_LOG_PATH, strErrorLogFileName + ".txt");
-                // This local variable hides the static field, so this method always uses
+                // This local variable hides the field, so this method always uses
                 // strConnection.
                 Database dbAdmin = DatabaseFactory.CreateDatabase(strConnection);
                 // The temp table must be emptied before bcp, or rows from an earlier upload would

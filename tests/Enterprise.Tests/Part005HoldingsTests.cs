@@ -199,6 +199,9 @@ namespace Enterprise.Tests
             // The flush for the selected client refuses a file with A or S rows, and empties the client's DP holdings.
             Assert.False(new DPHolding(Mf).ImportDPHoldingsFlushSelectedUser(DPFile(DPLine(BSEAccount, bse[1], "20", "A")), "", "", log, "I13ADMIN", null, "1", "1").ResponseStatus);
             Assert.Equal(90m, DPUnits(bse[1]));
+            // An import under another connection string works in that database (the web admin one, which has no DP holdings).
+            new DPHolding(WebAdmin).ImportDPHoldingsFlushSelectedUser(DPFile(DPLine(BSEAccount, bse[1], "20", "R")), "", "", log, "I13ADMIN", null, "1", "1");
+            Assert.Equal(90m, DPUnits(bse[1]));
             Assert.True(new DPHolding(Mf).ImportDPHoldingsFlushSelectedUser(DPFile(DPLine(BSEAccount, bse[1], "20", "R")), "", "", log, "I13ADMIN", null, "1", "1").ResponseStatus);
             Assert.Null(Part005SchemeTests.SqlScalar(Mf, "SELECT nUnits FROM tbl_MFDPHolding WHERE sUserId = @p0", DPUser));
 
