@@ -128,6 +128,7 @@ namespace LORVETRO.MutualFundBL
                         }
                         catch (Exception ex)
                         {
+                            objGenericResponse = new GenericResponse();
                             objGenericResponse.ResponseStatus = false;
                             ErrorLog.WriteLog("ScheduleBSE.cs", "ImportBSEScheme", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
                             ErrorLog.WriteUploadFileLog(strUploadFileName, ex.Message);
@@ -243,6 +244,7 @@ namespace LORVETRO.MutualFundBL
                         }
                         catch (Exception ex)
                         {
+                            objGenericResponse = new GenericResponse();
                             objGenericResponse.ResponseStatus = false;
                             ErrorLog.WriteLog("ScheduleBSE.cs", "ImportBSEScheme", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
                             ErrorLog.WriteUploadFileLog(strUploadFileName, ex.Message);
@@ -348,6 +350,7 @@ namespace LORVETRO.MutualFundBL
                         }
                         catch (Exception ex)
                         {
+                            objGenericResponse = new GenericResponse();
                             objGenericResponse.ResponseStatus = false;
                             ErrorLog.WriteLog("ScheduleBSE.cs", "ImportBSESMandate", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
                             ErrorLog.WriteUploadFileLog(strUploadFileName, ex.Message);
@@ -455,6 +458,7 @@ namespace LORVETRO.MutualFundBL
                         }
                         catch (Exception ex)
                         {
+                            objGenericResponse = new GenericResponse();
                             objGenericResponse.ResponseStatus = false;
                             ErrorLog.WriteLog("ScheduleBSE.cs", "ImportBSESIPProvisional", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
                             ErrorLog.WriteUploadFileLog(strUploadFileName, ex.Message);
@@ -561,6 +565,7 @@ namespace LORVETRO.MutualFundBL
                         }
                         catch (Exception ex)
                         {
+                            objGenericResponse = new GenericResponse();
                             objGenericResponse.ResponseStatus = false;
                             ErrorLog.WriteLog("ScheduleBSE.cs", "ImportNAVScheme", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
                             ErrorLog.WriteUploadFileLog(strUploadFileName, ex.Message);
@@ -752,6 +757,7 @@ namespace LORVETRO.MutualFundBL
 
                 foreach (string fileName in fileNames)
                 {
+                    StreamReader sr = null;
                     try
                     {
                         objGenericResponse1 = new GenericResponse();
@@ -759,9 +765,9 @@ namespace LORVETRO.MutualFundBL
 
                         strErrorMsg = new StringBuilder();
 
-                        // The reader is closed before the file is moved. An exception while
-                        // reading skips that close and leaves the file open, so the move can fail.
-                        StreamReader sr = new StreamReader(fileName);
+                        // The reader is closed before the file is moved, by the catch when reading
+                        // throws.
+                        sr = new StreamReader(fileName);
                         strUploadFileName = DateTime.Now.ToString("ddMMMyyyy") + DateTime.Now.ToString("HHmmss");
 
                         DataRow aRow = null;
@@ -924,6 +930,8 @@ namespace LORVETRO.MutualFundBL
                     {
                         // objGenericResponse1 is renewed at the top of the try, so it is never
                         // left over from the previous file when this line runs.
+                        if (sr != null)
+                            sr.Close();
                         objGenericResponse1.ResponseStatus = false;
                         ErrorLog.WriteLog("ScheduleBSE.cs", "ImportBSEAllotment", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
                         ErrorLog.WriteUploadFileLog(strUploadFileName, ex.Message);
@@ -1053,6 +1061,7 @@ namespace LORVETRO.MutualFundBL
                 foreach (string fileName in fileNames)
                 {
 
+                    StreamReader sr = null;
                     try
                     {
                         // Both partial responses are renewed for each file, so counts never carry
@@ -1061,7 +1070,7 @@ namespace LORVETRO.MutualFundBL
                         totalCount = 0;
                         strErrorMsg = new StringBuilder();
 
-                        StreamReader sr = new StreamReader(fileName);
+                        sr = new StreamReader(fileName);
                         strUploadFileName = DateTime.Now.ToString("ddMMMyyyy") + DateTime.Now.ToString("HHmmss");
 
                             DataRow aRow = null;
@@ -1248,6 +1257,8 @@ namespace LORVETRO.MutualFundBL
                     {
                         // objGenericResponse1 is renewed first thing in the try, so a failure
                         // later in that block still finds an object here.
+                        if (sr != null)
+                            sr.Close();
                         objGenericResponse1.ResponseStatus = false;
                         ErrorLog.WriteLog("ScheduleBSE.cs", "ImportBSEAllotment", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
                         ErrorLog.WriteUploadFileLog(strUploadFileName, ex.Message);
@@ -1950,6 +1961,7 @@ namespace LORVETRO.MutualFundBL
                         }
                         catch (Exception ex)
                         {
+                            objGenericResponse = new GenericResponse();
                             objGenericResponse.ResponseStatus = false;
                             ErrorLog.WriteLog("ScheduleBSE.cs", "ImportCancellationReportBSEXSIP", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
                             ErrorLog.WriteUploadFileLog(strUploadFileName, ex.Message);
@@ -2084,6 +2096,7 @@ namespace LORVETRO.MutualFundBL
                         }
                         catch (Exception ex)
                         {
+                            objGenericResponse = new GenericResponse();
                             objGenericResponse.ResponseStatus = false;
                             ErrorLog.WriteLog("ScheduleBSE.cs", "ImportBSESIPRegistrationReport", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
                             ErrorLog.WriteUploadFileLog(strUploadFileName, ex.Message);

@@ -187,9 +187,9 @@ namespace LORVETRO.MutualFundBL
                         }
                         catch (Exception ex)
                         {                            
-                            // If the upload throws, objResponse still holds the previous file's
-                            // counts, or defaults on the first file. Only the status is forced to
-                            // false.
+                            // If the upload throws, the file has no counts of its own: the response
+                            // starts afresh, and only the status is forced to false.
+                            objResponse = new GenericResponse();
                             objResponse.ResponseStatus = false;
                             ErrorLog.WriteLog("ScheduleNSE.cs", "ImportNSEScheme", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
                             ErrorLog.WriteUploadFileLog(timestamp, ex.Message);
@@ -314,6 +314,7 @@ namespace LORVETRO.MutualFundBL
                         }
                         catch (Exception ex)
                         {
+                            objResponse = new GenericResponse();
                             objResponse.ResponseStatus = false;
                             ErrorLog.WriteLog("ScheduleNSE.cs", "ImportNAVScheme", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
                             ErrorLog.WriteUploadFileLog(strTransactionNo, ex.Message);

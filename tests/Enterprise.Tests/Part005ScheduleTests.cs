@@ -205,6 +205,34 @@ namespace Enterprise.Tests
             Assert.Contains("<tr><td>Successful records</td><td>1</td></tr>", NewMail(mails, "Import BSE Scheme"));
         }
 
+        // Two BSE NAV files: one whose row has a field too long, then one whose line has too many fields,
+        // which throws. Each file is filed and mailed with its own counts.
+        [Fact]
+        public void FilesAndMailsEachFailedBseFileWithItsOwnCounts()
+        {
+            DataTable columns = new DataTable();
+            foreach (string column in new[] { "nExchangeCode", "nUploadId", "nSequence", "nLength" }) columns.Columns.Add(column, typeof(int));
+            columns.Columns.Add("sColumnName");
+            for (int i = 1; i <= 8; i++) columns.Rows.Add(3, 3, i, 10, "Field " + i);
+            string nav = Path.Combine(Root, "BSE", "NAV");
+            Directory.CreateDirectory(nav);
+            File.WriteAllText(Path.Combine(nav, "i15long.txt"), "17-12-2026|I15BSE1|A scheme name far too long|R1|N|INI15S000011|25|CAMS|x\r\n");
+            File.WriteAllText(Path.Combine(nav, "i15wide.txt"), string.Join("|", Enumerable.Repeat("x", 12)) + "\r\n");
+            string[] mails = Mails();
+
+            ScheduleBSE.ImportNAVScheme(Mf, columns);
+
+            string[] sent = Directory.GetFiles("mail").Except(mails).Select(File.ReadAllText).Where(m => m.Contains("Subject: Import BSE NAV")).ToArray();
+            Assert.Equal(new[] { "0", "1" }, sent.Select(m => m.Split(new[] { "<tr><td>Total records</td><td>" }, StringSplitOptions.None)[1].Split('<')[0]).OrderBy(t => t));
+            Assert.Equal(2, Directory.GetFiles(Path.Combine(Root, "BSE", "Failed"), "*.txt", SearchOption.AllDirectories).Length);
+
+            // An allotment file with a line shorter than its layout fails, is filed and let go.
+            Directory.CreateDirectory(Path.Combine(Root, "BSE", "Allotment"));
+            File.WriteAllText(Path.Combine(Root, "BSE", "Allotment", "i15short.txt"), "x|y|z\r\n");
+            ScheduleBSE.ImportBSEAllotment(Mf, columns);
+            File.WriteAllText(Directory.GetFiles(Path.Combine(Root, "BSE", "Failed"), "i15short.txt", SearchOption.AllDirectories).Single(), "");
+        }
+
         [Fact]
         public void ConfirmsAndRejectsNseOrdersFromTheExchangesFiles()
         {
