@@ -918,20 +918,27 @@ namespace LORVETRO.MutualFundBL
             Excel_OLE_Con.ConnectionString = Excel_Con;
             Excel_OLE_Con.Open();
 
-            // A "]" in the sheet name is doubled so the name stays inside the bracketed
-            // identifier. The "$" picks the worksheet.
-            string str = "SELECT * FROM [" + (strSheetName ?? string.Empty).Replace("]", "]]") + "$]";
-            Excel_OLE_Cmd.CommandText = str;
-            Excel_OLE_Cmd.Connection = Excel_OLE_Con;
-
-            OleDbDataAdapter Excel_DataAdapter = new OleDbDataAdapter(Excel_OLE_Cmd);
-            DataSet objDataSet = new DataSet();
-            Excel_DataAdapter.Fill(objDataSet);
-            objGenericResponse.ResponseDataset = objDataSet;
-
-            if (objGenericResponse.ResponseDataset == null)
+            try
             {
-                objGenericResponse.ResponseStatus = false;
+                // A "]" in the sheet name is doubled so the name stays inside the bracketed
+                // identifier. The "$" picks the worksheet.
+                string str = "SELECT * FROM [" + (strSheetName ?? string.Empty).Replace("]", "]]") + "$]";
+                Excel_OLE_Cmd.CommandText = str;
+                Excel_OLE_Cmd.Connection = Excel_OLE_Con;
+
+                OleDbDataAdapter Excel_DataAdapter = new OleDbDataAdapter(Excel_OLE_Cmd);
+                DataSet objDataSet = new DataSet();
+                Excel_DataAdapter.Fill(objDataSet);
+                objGenericResponse.ResponseDataset = objDataSet;
+
+                if (objGenericResponse.ResponseDataset == null)
+                {
+                    objGenericResponse.ResponseStatus = false;
+                }
+            }
+            finally
+            {
+                Excel_OLE_Con.Close();
             }
 
             return objGenericResponse;
@@ -949,46 +956,53 @@ namespace LORVETRO.MutualFundBL
             //Get data from CSV.
             StreamReader strmReader = new StreamReader(new FileStream(strFilePath, FileMode.Open, FileAccess.Read, FileShare.Read));
 
-            // Read CSV from Stream.
-            string strDataFromCSV = string.Empty;
-            String[] arrData = null;
-            bool isHeader = true;
-            //create table to bind.
-            DataTable dtBind = new DataTable();
-
-            objGenericResponse.ResponseDataset = new DataSet();
-
-            objGenericResponse.ResponseDataset.Tables.Add(dtBind);
-            // The first non-empty line becomes the string columns. A later line with more fields
-            // than the header throws on the index.
-            while ((strDataFromCSV = strmReader.ReadLine()) != null)
+            try
             {
-                if (strDataFromCSV.Length > 0)
+                // Read CSV from Stream.
+                string strDataFromCSV = string.Empty;
+                String[] arrData = null;
+                bool isHeader = true;
+                //create table to bind.
+                DataTable dtBind = new DataTable();
+
+                objGenericResponse.ResponseDataset = new DataSet();
+
+                objGenericResponse.ResponseDataset.Tables.Add(dtBind);
+                // The first non-empty line becomes the string columns. A later line with more fields
+                // than the header throws on the index.
+                while ((strDataFromCSV = strmReader.ReadLine()) != null)
                 {
-                    arrData = LORVETRO.GenericBL.GenericMethods.SplitCsv(strDataFromCSV);
-
-                    if (isHeader)
+                    if (strDataFromCSV.Length > 0)
                     {
-                        for (int x = 0; x < arrData.Length; x++)
-                        {
-                            //set columns.
-                            dtBind.Columns.Add(arrData[x].Trim(), typeof(string));
-                        }
-                        isHeader = false;
-                    }
-                    else
-                    {
-                        //set rows.
-                        DataRow dr = dtBind.NewRow();
+                        arrData = LORVETRO.GenericBL.GenericMethods.SplitCsv(strDataFromCSV);
 
-                        for (int i = 0; i < arrData.Length; i++)
+                        if (isHeader)
                         {
-                            dr[i] = arrData[i].Trim();
+                            for (int x = 0; x < arrData.Length; x++)
+                            {
+                                //set columns.
+                                dtBind.Columns.Add(arrData[x].Trim(), typeof(string));
+                            }
+                            isHeader = false;
                         }
+                        else
+                        {
+                            //set rows.
+                            DataRow dr = dtBind.NewRow();
 
-                        dtBind.Rows.Add(dr);
+                            for (int i = 0; i < arrData.Length; i++)
+                            {
+                                dr[i] = arrData[i].Trim();
+                            }
+
+                            dtBind.Rows.Add(dr);
+                        }
                     }
                 }
+            }
+            finally
+            {
+                strmReader.Close();
             }
             return objGenericResponse;
         }
@@ -1416,19 +1430,26 @@ namespace LORVETRO.MutualFundBL
             objOleDBConn.ConnectionString = strConnString;
             objOleDBConn.Open();
 
-            // The DBF file name is bracketed and escaped the same way as the sheet name.
-            string strSql = "Select * from [" + (strFileName ?? string.Empty).Replace("]", "]]") + "]";
-            objOleDBCommand.CommandText = strSql;
-            objOleDBCommand.Connection = objOleDBConn;
-
-            OleDbDataAdapter objOleDbDataAdapter = new OleDbDataAdapter(objOleDBCommand);
-            DataSet objDataSet = new DataSet();
-            objOleDbDataAdapter.Fill(objDataSet);
-            objGenericResponse.ResponseDataset = objDataSet;
-
-            if (objGenericResponse.ResponseDataset == null)
+            try
             {
-                objGenericResponse.ResponseStatus = false;
+                // The DBF file name is bracketed and escaped the same way as the sheet name.
+                string strSql = "Select * from [" + (strFileName ?? string.Empty).Replace("]", "]]") + "]";
+                objOleDBCommand.CommandText = strSql;
+                objOleDBCommand.Connection = objOleDBConn;
+
+                OleDbDataAdapter objOleDbDataAdapter = new OleDbDataAdapter(objOleDBCommand);
+                DataSet objDataSet = new DataSet();
+                objOleDbDataAdapter.Fill(objDataSet);
+                objGenericResponse.ResponseDataset = objDataSet;
+
+                if (objGenericResponse.ResponseDataset == null)
+                {
+                    objGenericResponse.ResponseStatus = false;
+                }
+            }
+            finally
+            {
+                objOleDBConn.Close();
             }
 
             return objGenericResponse;
@@ -4915,7 +4936,7 @@ namespace LORVETRO.MutualFundBL
                             if (dtSchemeCategoery.Rows.Count > 0)
                             {
                                 SqlCommand cmd = new SqlCommand("truncate table tbl_MFCDSMappedSchemeCategory", connection);
-                                cmd.BeginExecuteNonQuery();
+                                cmd.ExecuteNonQuery();
                                 sbc.WriteToServer(dtSchemeCategoery);
                             }
 

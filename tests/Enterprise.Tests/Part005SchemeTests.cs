@@ -258,6 +258,13 @@ namespace Enterprise.Tests
             string log = Run(new string[0], (f, n) => schemes.ImportAMFISchemeMapping(f, "", "", n, Mf), out amfi);
             Assert.Equal(new[] { false, false, false }, new[] { bse.ResponseStatus, nse.ResponseStatus, amfi.ResponseStatus });
             Assert.Contains(MsgManager.GetMsgCodeValue("WAMF49"), log);
+
+            // A row with more fields than the header stops the load, which lets the file go.
+            string wide = Path.Combine(Path.GetTempPath(), "i12wide.csv");
+            File.WriteAllLines(wide, new[] { "AMC,Scheme", "I12AMC,I12B1,GR" });
+            Assert.ThrowsAny<Exception>(() => schemes.ImportAMFISchemeMapping(wide, "", "", "i12wide", Mf));
+            File.WriteAllText(wide, "");
+            File.Delete(wide);
         }
 
         // bcp runs as the program runs it, from the PATH: the stand-in's folder goes first.
