@@ -315,6 +315,7 @@ namespace LORVETRO.MutualFundBL
             objExportTransaction.CountryBirth3 = string.Empty;
             objExportTransaction.TaxRes3 = string.Empty;
             objExportTransaction.TaxResID3 = string.Empty;
+            objExportTransaction.NRI_SF = string.Empty;
         }
 
         /// <summary>
@@ -841,7 +842,7 @@ namespace LORVETRO.MutualFundBL
 
                                 // Minor status is decided from the first holder's DOB string.
                                 // Guardian financial data is read only for minors and blanked
-                                // otherwise. GuardianDOB is assigned only in the minor branch.
+                                // otherwise, and so is GuardianDOB.
                                 if (GenericMethods.IsMinorUser(objExportTransaction.DOB))
                                 {
                                     objExportTransaction.IsMinor = true;
@@ -861,6 +862,7 @@ namespace LORVETRO.MutualFundBL
                                     objExportTransaction.NetDateG = string.Empty;
                                     objExportTransaction.PEPg = string.Empty;
                                     objExportTransaction.OCCCODG = string.Empty;
+                                    objExportTransaction.GuardianDOB = string.Empty;
                                 }
                                 objExportTransaction.ForexMCS = Convert.ToString(dtExportTransaction.Rows[intIndex]["sForexMCS"]);
                                 objExportTransaction.GameGable = Convert.ToString(dtExportTransaction.Rows[intIndex]["sGameGable"]);

@@ -292,6 +292,39 @@ namespace Enterprise.Tests
             Assert.False(new TransactionDetails().ExportTransaction("I14RTA", "", "I14EXPORT", "", "", "", "", "", 0, "7", "", orders, true, "", Mf, "", "", "", "", "", "").ResponseStatus);
         }
 
+        // A registrar whose file takes every record; it keeps each record's NRI account and guardian birth date.
+        class KeepingRTA : RTA
+        {
+            public readonly System.Collections.Generic.List<string> Kept = new System.Collections.Generic.List<string>();
+            public KeepingRTA() { ExportTrans = new ExportTransaction(); }
+            protected override bool CreateExportFiles(string strAMCCode, string strTransactionType, DataTable dtTransList) { return true; }
+            protected override GenericResponse InsertTransaction(string strAMCCode, DataRow drExportTransaction, string strConnectionString, string strFileTransactionType)
+            {
+                Kept.Add(ExportTrans.NRI_SF + "|" + ExportTrans.GuardianDOB);
+                return new GenericResponse { ResponseStatus = false };
+            }
+        }
+
+        // An NRI minor's purchase, then a resident adult's: the second record has no NRI account and no guardian.
+        [Fact]
+        public void ExportGivesEachRecordOnlyItsOwnNRIAccountAndGuardian()
+        {
+            DataTable orders = Microsoft.Practices.EnterpriseLibrary.Data.DatabaseFactory.CreateDatabase(Mf).ExecuteDataSet("stp_MFGetExportTransactionDetails", "I14NONE", "P", "", "", 0, "", "", "").Tables[0];
+            foreach (string[] row in new[] { new[] { "21", "NRI001", "01/01/2015", "02/02/1980" }, new[] { "01", "RES001", "01/01/1980", "" } })
+            {
+                DataRow order = orders.NewRow();
+                order["sTransactionType"] = "P";
+                order["sFTTaxStatus"] = row[0];
+                order["sAccountNo"] = row[1];
+                order["sDOB"] = row[2];
+                order["sGDOB"] = row[3];
+                orders.Rows.Add(order);
+            }
+            KeepingRTA rta = new KeepingRTA();
+            rta.ExportTransaction(Amc, orders, "7", "i14" + Guid.NewGuid().ToString("N"), Mf, "1");
+            Assert.Equal(new[] { "NRI001|02/02/1980", "|" }, rta.Kept);
+        }
+
         // A registrar whose NCT file has none of the five change layouts.
         class NoNCTLayoutsRTA : RTA
         {
