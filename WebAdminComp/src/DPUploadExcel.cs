@@ -147,13 +147,13 @@ namespace WebAdminComp
                                 if (!string.IsNullOrEmpty(strAccHolderDOB.Trim()))
                                 {
                                     strAccHolderDOB = strAccHolderDOB.Replace('/', '-');
-                                    strAccHolderDOB = Utils.ConvertToNormalDate(strAccHolderDOB.Substring(0, 10).Trim());
+                                    strAccHolderDOB = Utils.ConvertToNormalDate(strAccHolderDOB.Split(' ')[0].Trim());
                                 }
 
                                 if (!string.IsNullOrEmpty(strGuardian_DOB.Trim()))
                                 {
                                     strGuardian_DOB = strGuardian_DOB.Replace('/', '-');
-                                    strGuardian_DOB = Utils.ConvertToNormalDate(strGuardian_DOB.Substring(0, 10).Trim());
+                                    strGuardian_DOB = Utils.ConvertToNormalDate(strGuardian_DOB.Split(' ')[0].Trim());
                                 }
                                 else
                                 {
@@ -163,7 +163,7 @@ namespace WebAdminComp
                                 if (!string.IsNullOrEmpty(strHolder2DOB.Trim()))
                                 {
                                     strHolder2DOB = strHolder2DOB.Replace('/', '-');
-                                    strHolder2DOB = Utils.ConvertToNormalDate(strHolder2DOB.Substring(0, 10).Trim());
+                                    strHolder2DOB = Utils.ConvertToNormalDate(strHolder2DOB.Split(' ')[0].Trim());
                                 }
                                 else
                                 {
@@ -173,7 +173,7 @@ namespace WebAdminComp
                                 if (!string.IsNullOrEmpty(strHolder3DOB.Trim()))
                                 {
                                     strHolder3DOB = strHolder3DOB.Replace('/', '-');
-                                    strHolder3DOB = Utils.ConvertToNormalDate(strHolder3DOB.Substring(0, 10).Trim());
+                                    strHolder3DOB = Utils.ConvertToNormalDate(strHolder3DOB.Split(' ')[0].Trim());
                                 }
                                 else
                                 {
@@ -806,7 +806,7 @@ namespace WebAdminComp
             strMsg = "";
             try
             {
-                if (Utils.IsMinor(strH1DOB.Substring(0, 10).Trim()) == true)
+                if (Utils.IsMinor(strH1DOB.Split(' ')[0].Trim()) == true)
                 {
                     if (Validation.IsBlank(strGuardian_Name.Trim()) && Validation.IsBlank(strGuardian_PAN.Trim()) && Validation.IsBlank(strGuardian_DOB.Trim()))
                     {
@@ -867,12 +867,12 @@ namespace WebAdminComp
                         strMsg = "Guardian's Date Of Birth is not in DD/MM/YYYY format";
                         return false;
                     }
-                    else if (Validation.IsLessThanCurrentDate(strGuardian_DOB.Substring(0, 10).Trim()) == false)
+                    else if (Validation.IsLessThanCurrentDate(strGuardian_DOB.Split(' ')[0].Trim()) == false)
                     {
                         strMsg = "Guardian's Date Of Birth cannot be greater than current date";
                         return false;
                     }
-                    else if (Utils.IsMinor(strGuardian_DOB.Substring(0, 10).Trim()) == true)
+                    else if (Utils.IsMinor(strGuardian_DOB.Split(' ')[0].Trim()) == true)
                     {
                         strMsg = "Guardian can not be a minor";
                         return false;
